@@ -1,0 +1,12 @@
+using UnityEngine;
+
+[System.Serializable]
+public class DownLineNode {
+
+	public bool showing;
+	public bool obstructed;
+
+	public DownLineNode () {
+	}
+
+}
