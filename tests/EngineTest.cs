@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The host's part of every test: a fresh engine, and the log that it writes.</summary>
+public abstract class EngineTest : IDisposable
+{
+    protected readonly List<string> log = new List<string>();
+
+    protected EngineTest()
+    {
+        Engine.Reset();
+        Application.logMessageReceived += OnLog;
+    }
+
+    void OnLog(string message, string stack, LogType type) { log.Add(message); }
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        Engine.Reset();
+    }
+
+    /// <summary>A new object holding a component of the given type, as a scene would.</summary>
+    protected static T Make<T>(string name = null) where T : Component
+    {
+        return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
+    }
+}
