@@ -13,7 +13,16 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         Engine.Reset();
+        ClearSingletons();
         Application.logMessageReceived += OnLog;
+    }
+
+    /// <summary>A new process starts with empty singleton slots; tests share one process.</summary>
+    static void ClearSingletons()
+    {
+        foreach (Type t in typeof(PL_DefaultBooter).Assembly.GetTypes())
+            if (t.IsClass && !t.ContainsGenericParameters)
+                typeof(PlatformLayer.Singleton<>).MakeGenericType(t).GetMethod("DestroyBySettingToNull").Invoke(null, null);
     }
 
     void OnLog(string message, string stack, LogType type) { log.Add(message); }

@@ -76,7 +76,7 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 if (type.IsAssignableFrom(typeof(GameObject))) found.Add(go);
                 foreach (Component c in go.m_components)
-                    if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) found.Add(c);
+                    if (type.IsInstanceOfType(c) && !c.m_destroyed) found.Add(c);
             }
             return found.ToArray();
         }
