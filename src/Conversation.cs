@@ -31,8 +31,8 @@ public class ConversationEvent
     
     public bool                     shouldWaitForInput			= true;
     
-    public SpeakerMood              leftSpeakerMood				= SpeakerMood.NoChange;
-    public SpeakerMood              rightSpeakerMood			= SpeakerMood.NoChange;
+    public SpeakerMood              leftSpeakerMood				= SpeakerMood.Normal;
+    public SpeakerMood              rightSpeakerMood			= SpeakerMood.Normal;
     
     public float                    postDelay					= 0.0f;
 

@@ -71,7 +71,7 @@ public class DetailsSideBar : MonoBehaviour
 		
 		// This overrides the inspector value: map icons and awards are never shown outside single
 		// player.
-		if (ApplicationModel.gameType != GameType.SP) {
+		if (ApplicationModel.gameType != GameType.singlePlayer) {
 			shouldShowMapStuff = false;
 		}
 		

@@ -174,7 +174,7 @@ public class InWorldConversationCanvas : MonoBehaviour {
 		setClosedState();
 		if (!resetIntoNewConvo){
 			if (shouldStopTime){
-				if (ApplicationModel.gameType == GameTypes.Prince && GamePauseController.controller != null){
+				if (ApplicationModel.gameType == GameType.singlePlayer && GamePauseController.controller != null){
 					GamePauseController.controller.resumeForObserver(this);
 				}
 				shouldStopTime = false;

@@ -109,7 +109,7 @@ public class NuBabaAgentCanvas : MonoBehaviour {
     void OnEnable() {
         NuBabaAgentCanvas.isShowing = true;
         finishedIntro = false;
-        if (ApplicationModel.gameType == GameType.SinglePlayer && GamePauseController.controller != null) {
+        if (ApplicationModel.gameType == GameType.singlePlayer && GamePauseController.controller != null) {
             GamePauseController.controller.pauseForObserver(this);
         }
 
@@ -156,7 +156,7 @@ public class NuBabaAgentCanvas : MonoBehaviour {
     void OnDisable() {
         NuBabaAgentCanvas.isShowing = false;
         finishedIntro = true;
-        if (ApplicationModel.gameType == GameType.SinglePlayer && GamePauseController.controller != null) {
+        if (ApplicationModel.gameType == GameType.singlePlayer && GamePauseController.controller != null) {
             GamePauseController.controller.resumeForObserver(this);
         }
 

@@ -149,7 +149,7 @@ public class TerminalCanvas : MonoBehaviour
 
         // Pausing is skipped while the login animation plays. OnDisable still calls resume either
         // way.
-        if(shouldLogin == false && ApplicationModel.gameType == GameType.Main)
+        if(shouldLogin == false && ApplicationModel.gameType == GameType.singlePlayer)
         {
             if (GamePauseController.controller != null)
             {
@@ -179,7 +179,7 @@ public class TerminalCanvas : MonoBehaviour
         isShowing = false;
         // Reset so the next opening skips the login unless showTerminal asks for it again.
         shouldLogin = false;
-        if (ApplicationModel.gameType == GameType.Main)
+        if (ApplicationModel.gameType == GameType.singlePlayer)
         {
             if (GamePauseController.controller != null)
             {
