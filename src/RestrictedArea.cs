@@ -1,0 +1,75 @@
+using UnityEngine;
+using UnityEngine.Events;
+using System.Collections.Generic;
+
+/// <summary>
+/// A guarded area (a trigger tagged "RestrictedArea"). Agents of a faction not allowed in it
+/// panic when they enter; the player inside it counts as restricted (no fast travel). Its guards
+/// are listed, and each gang boss guarding it records whether its guards were alerted. When the
+/// player is spotted inside, playerSpottedAction runs once.
+/// </summary>
+public class RestrictedArea : MonoBehaviour
+{
+    public Faction[] allowedFactions = new Faction[0];
+
+    public List<GameObject> guards = new List<GameObject>();
+
+    [HideInInspector]
+    public Dictionary<TargetPathing, bool> guardsAlertedPerBoss = new Dictionary<TargetPathing, bool>();
+
+    [HideInInspector]
+    public UnityAction playerSpottedAction;
+
+    [HideInInspector]
+    public bool playerInArea;
+
+    public bool checkIfFactionIsAllowed(Faction faction)
+    {
+        return System.Array.IndexOf(allowedFactions, faction) != -1;
+    }
+
+    public void addGuardToArea(GameObject guard)
+    {
+        if (guards.IndexOf(guard) == -1)
+        {
+            guards.Add(guard);
+        }
+    }
+
+    /// <summary>
+    /// Called when a guard of the area sees the player inside it.
+    /// </summary>
+    public void playerWasSpotted()
+    {
+        UnityAction action = playerSpottedAction;
+        playerSpottedAction = null;
+        if (action != null)
+        {
+            action();
+        }
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.gameObject.tag == "Player")
+        {
+            playerInArea = true;
+            if (PlayerReactions.current != null)
+            {
+                PlayerReactions.current.isInRestrictedArea = true;
+            }
+        }
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        if (other.gameObject.tag == "Player")
+        {
+            playerInArea = false;
+            if (PlayerReactions.current != null)
+            {
+                PlayerReactions.current.isInRestrictedArea = false;
+            }
+        }
+    }
+}
