@@ -87,8 +87,7 @@ namespace UnityEngine
             {
                 if (mb.m_started || !mb.m_awoken || !mb.isActiveAndEnabled) continue;
                 mb.m_started = true;
-                object result = CallByName(mb, "Start", null);
-                if (result is IEnumerator routine) StartCoroutine(mb, routine);
+                CallMessage(mb, "Start", null);
             }
         }
 
