@@ -52,6 +52,7 @@ namespace UnityEngine
 
         public static void Step()
         {
+            Input.NextFrame();
             Time.BeginFrame(frameTime);
             SceneManagement.SceneManager.ProcessPending();
             RunStarts();
