@@ -66,6 +66,7 @@ namespace UnityEngine
             }
             RunStarts();
             Broadcast("Update");
+            WorldStep.Frame();
             ResumeCoroutines(false);
             RunInvokes();
             Broadcast("LateUpdate");
