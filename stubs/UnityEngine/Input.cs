@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static class Input
     {
-        static readonly HashSet<string> s_held = new HashSet<string>(), s_heldLastFrame = new HashSet<string>();
+        static readonly HashSet<string> s_held = new HashSet<string>(), s_heldThisFrame = new HashSet<string>(), s_heldLastFrame = new HashSet<string>();
         static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
         static string[] s_joystickNames = new string[0];
 
@@ -38,16 +38,19 @@ namespace UnityEngine
         /// <summary>Host-only: releases everything (Engine.Reset).</summary>
         public static void Reset()
         {
-            s_held.Clear(); s_heldLastFrame.Clear(); s_axes.Clear();
+            s_held.Clear(); s_heldThisFrame.Clear(); s_heldLastFrame.Clear(); s_axes.Clear();
             s_joystickNames = new string[0];
             mousePosition = Vector3.zero;
         }
 
-        /// <summary>Rolls the per-frame state: what is held now was held last frame.</summary>
+        /// <summary>Rolls the per-frame state at the start of a frame: what was held during the
+        /// frame before is what Down and Up compare with.</summary>
         internal static void NextFrame()
         {
             s_heldLastFrame.Clear();
-            s_heldLastFrame.UnionWith(s_held);
+            s_heldLastFrame.UnionWith(s_heldThisFrame);
+            s_heldThisFrame.Clear();
+            s_heldThisFrame.UnionWith(s_held);
         }
 
         /// <summary>Unity's name for a key: "a", "1", "[1]", "left shift", "joystick 1 button 0", "mouse 0".</summary>
