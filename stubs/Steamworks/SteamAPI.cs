@@ -14,11 +14,13 @@ namespace Steamworks
 
         public static bool Init() { return true; }
 
-        /// <summary>The session ends: the local user leaves its lobbies and undelivered callbacks are dropped.</summary>
+        /// <summary>The session ends: the local user leaves its lobbies; nothing more is delivered to the
+        /// Callback and CallResult objects made so far.</summary>
         public static void Shutdown()
         {
             SteamMatchmaking.LeaveAll();
             s_queue.Clear();
+            s_targets.Clear();
         }
 
         public static void RunCallbacks()
@@ -41,7 +43,7 @@ namespace Steamworks
         /// <summary>Posts a notice to the Callback objects of its type.</summary>
         internal static void Post(object notice) { s_queue.Add(new Posted { data = notice }); }
 
-        internal static void Reset() { s_queue.Clear(); s_targets.Clear(); s_nextCall = 1; }
+        internal static void Reset() { Shutdown(); s_nextCall = 1; }
     }
 
     internal interface ICallbackTarget { void Deliver(object data, ulong call); }
