@@ -52,6 +52,7 @@ namespace UnityEngine
 
         public static void Step()
         {
+            Input.NextFrame();
             Time.BeginFrame(frameTime);
             SceneManagement.SceneManager.ProcessPending();
             RunStarts();
@@ -65,6 +66,7 @@ namespace UnityEngine
             }
             RunStarts();
             Broadcast("Update");
+            WorldStep.Frame();
             ResumeCoroutines(false);
             RunInvokes();
             Broadcast("LateUpdate");
@@ -87,8 +89,7 @@ namespace UnityEngine
             {
                 if (mb.m_started || !mb.m_awoken || !mb.isActiveAndEnabled) continue;
                 mb.m_started = true;
-                object result = CallByName(mb, "Start", null);
-                if (result is IEnumerator routine) StartCoroutine(mb, routine);
+                CallMessage(mb, "Start", null);
             }
         }
 
