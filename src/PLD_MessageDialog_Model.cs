@@ -153,7 +153,7 @@ public class PLD_MessageDialog_Model
 	/// Per-frame step: the view reports a button press first, then the override may change it
 	/// through ref. The dialog closes if the override returns StopDisplaying or the final result is
 	/// any press, so a press closes it even when the override says KeepDisplaying, unless the
-	/// override resets it to DidNothing.
+	/// override resets it to None.
 	/// </summary>
 	public EUpdateStatus Update( PLUI_MessageDialog_View cView )
 	{
@@ -165,13 +165,13 @@ public class PLD_MessageDialog_Model
 
 		//check for and then respond to any button presses
 		if( 	(eStatus == EUpdateStatus.StopDisplaying)
-			||	(eButtonResult != PLUI_MessageDialog_View.EButtonPressResult.DidNothing) )
+			||	(eButtonResult != PLUI_MessageDialog_View.EButtonPressResult.None) )
 		{
 			//pass the button that was pressed (if any) onto any owner who may have passed us a callback
 			if( CallbackOnDialogClosed != null )
 			{
 				// Runs once, on the update that closes the dialog. When the override alone stopped
-				// it, the button passed here is DidNothing.
+				// it, the button passed here is None.
 				CallbackOnDialogClosed( this, eButtonResult );
 			}
 

@@ -23,7 +23,7 @@ public class PLD_MsgDlgMdl_ConfirmWithAnyController : PLD_MessageDialog_Model
 	{
 		IPLI_UIInputsMessageDialog cIM = (IPLI_UIInputsMessageDialog)PLManager.Get().InputManager;
 		// eButton is left untouched, so the callback gets whatever the view reported, which may be
-		// DidNothing.
+		// None.
 		if( cIM.GetControllerID_IfButtonHasJustBeenPressed_Confirm().IsValid() )
 		{
 			// Stop displaying.

@@ -31,6 +31,7 @@ public class PLManager : MonoBehaviour
     EGameLoadStatus m_eGameLoadStatus = EGameLoadStatus.NotLoading;
     EAutoSaveStatus m_eAutoSaveStatus = EAutoSaveStatus.Idle;
     SPL_Identity m_sActiveIdentity = SPL_Identity.Invalid;
+    PL_GameFocusManager m_cGameFocusManager = new PL_GameFocusManager();
 
     public static PLManager Get()
     {
@@ -38,8 +39,23 @@ public class PLManager : MonoBehaviour
     }
 
     #region Managers and UIs
+    public PL_LocalisationManager LocalisationManager { get { return Singleton<PL_LocalisationManager>.Instance; } }
+    public PL_InputManager InputManager { get { return Singleton<PL_InputManager>.Instance; } }
+    public PL_OnlineManager OnlineManager { get { return Singleton<PL_OnlineManager>.Instance; } }
+    public PL_IdentityManager IdentityManager { get { return Singleton<PL_IdentityManager>.Instance; } }
+    public PL_DialogManager DialogManager { get { return Singleton<PL_DialogManager>.Instance; } }
+    public VELVELOR_GameSpecific GameSpecific { get { return Singleton<VELVELOR_GameSpecific>.Instance; } }
+    public PL_GameFocusManager GameFocusManager { get { return m_cGameFocusManager; } }
+    public PLUI_ButtonHelpBar UIButtonHelpBar { get { return Singleton<PLUI_ButtonHelpBar>.Instance; } }
+    public LoadingScreen LoadingScreen { get { return LoadingScreen.shared; } }
 
+    public PLUI_LoadAndSave LoadAndSaveUI { get; private set; }
+    public PLUI_LoadingScreen LoadingScreenUI { get; private set; }
+    public PLUI_MessageDialog_View MessageDialogUI { get; private set; }
 
+    public void RegisterUI_LoadAndSave(PLUI_LoadAndSave cUI) { LoadAndSaveUI = cUI; }
+    public void RegisterUI_LoadingScreen(PLUI_LoadingScreen cUI) { LoadingScreenUI = cUI; }
+    public void RegisterUI_MessageDialog(PLUI_MessageDialog_View cUI) { MessageDialogUI = cUI; }
     #endregion
 
     #region Active identity
@@ -83,6 +99,24 @@ public class PLManager : MonoBehaviour
     #endregion
 
     #region Autosave
+    /// <summary>
+    /// Saves the current data of the active user. The status reads Saving until the user data
+    /// manager answers, then SaveFinished or Error until the next request.
+    /// </summary>
+    public void RequestAutoSave()
+    {
+        PLID_UserDataManager cUserData = IdentityManager.UserDataManager;
+        if (false == cUserData.CanAttemptToSave())
+        {
+            m_eAutoSaveStatus = EAutoSaveStatus.Error;
+            return;
+        }
+
+        m_eAutoSaveStatus = EAutoSaveStatus.Saving;
+        cUserData.RequestSave(cUDM => { m_eAutoSaveStatus = EAutoSaveStatus.SaveFinished; },
+                              cUDM => { m_eAutoSaveStatus = EAutoSaveStatus.Error; });
+    }
+
     public EAutoSaveStatus CheckAutoSaveProgress()
     {
         return m_eAutoSaveStatus;
@@ -99,6 +133,16 @@ public class PLManager : MonoBehaviour
         if (this.CreateSingletonOrDestroyIfDuplicate())
         {
             DontDestroyOnLoad(gameObject);
+        }
+    }
+
+    void Update()
+    {
+        PL_IdentityManager cIdentityManager = IdentityManager;
+        if (null != cIdentityManager)
+        {
+            cIdentityManager.ControllerManager.FromPLManager_Update(false);
+            cIdentityManager.UserManager.FromPLManager_Update(false);
         }
     }
 

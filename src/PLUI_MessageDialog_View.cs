@@ -216,9 +216,9 @@ public class PLUI_MessageDialog_View : MonoBehaviour
         {
           if ( EventSystem.current.currentSelectedGameObject != m_ButtonOne.gameObject && EventSystem.current.currentSelectedGameObject != m_ButtonTwo.gameObject )
           {
-            // Yes as the default focuses button one, anything else button two; the same rule as at
+            // Button one as the default focuses button one, button two focuses button two; the same rule as at
             // show time.
-            GameObject objFocusButton = (EPLMessageButtonTypes.Yes == m_cCurrentlyDisplayedDialog.GetDefaultButton()) ? m_ButtonOne.gameObject : m_ButtonTwo.gameObject;
+            GameObject objFocusButton = (PLD_MessageDialog_Model.EDefaultButton.One == m_cCurrentlyDisplayedDialog.GetDefaultButton()) ? m_ButtonOne.gameObject : m_ButtonTwo.gameObject;
             m_UIInputModule.ManuallySelect( objFocusButton );
           }
         } break;
@@ -265,7 +265,7 @@ public class PLUI_MessageDialog_View : MonoBehaviour
         m_cDualButtonOneText.text = cDescriptor.GetText_ButtonOne();
         m_cDualButtonTwoText.text = cDescriptor.GetText_ButtonTwo();
 
-        m_UIInputModule.StartHandlingInputWithDefaultSelection( (EPLMessageButtonTypes.Yes == cDescriptor.GetDefaultButton()) ? m_ButtonOne.gameObject : m_ButtonTwo.gameObject );
+        m_UIInputModule.StartHandlingInputWithDefaultSelection( (PLD_MessageDialog_Model.EDefaultButton.One == cDescriptor.GetDefaultButton()) ? m_ButtonOne.gameObject : m_ButtonTwo.gameObject );
       } break;
     }
   }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using PlatformLayer.UI;
+using System.Collections.Generic;
 using UnityEngine.UI;
 
 
@@ -20,5 +20,13 @@ public static class PL_UtilityExtensionMethods
         cCG.alpha = 0.0f;
         cCG.blocksRaycasts = false;
         cCG.interactable = false;
+    }
+
+    /// <summary>
+    /// Whether the list holds an item equal to this one.
+    /// </summary>
+    public static bool HasInIt<tType>(this List<tType> lstList, tType cItem)
+    {
+        return lstList.Contains(cItem);
     }
 }

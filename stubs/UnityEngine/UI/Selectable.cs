@@ -29,6 +29,11 @@ namespace UnityEngine.UI
         [SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
         [SerializeField] bool m_Interactable = true;
 
+        protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
+        /// <summary>The look the selectable last transitioned to (state only: nothing is drawn).</summary>
+        protected SelectionState currentSelectionState { get; private set; }
+        protected virtual void DoStateTransition(SelectionState state, bool instant) { currentSelectionState = state; }
+
         public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
