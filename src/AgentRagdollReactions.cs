@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Networking;
 
 /// <summary>
 /// While sphereActive, the object mirrors its position into the register's sphere at sphIndex every
@@ -113,5 +114,106 @@ public class CivSphereDetails{
 		this.civSpawner = null;
 
 		this.isLeaving = false;
+	}
+}
+
+/// <summary>
+/// Added by AgentReactions to the fallen civilian's RootJoint. While it lives the civilian counts as
+/// ragdolling; a kill by the local player raises his wanted level. After the stay-down time (varied
+/// by up to half either way unless the time is constant) the civilian gets up, or CivilianRegister
+/// stands a reused body up at once through disableRagdoll and enableAgent.
+/// </summary>
+public class AgentRagdollReactions : MonoBehaviour {
+
+	public bool shouldHaveStayDownRandomness = true;
+	public float avgStayDownTime = 15.0f;
+	public bool isAFakeRagdoll;
+	public int wantedPointsForKill = 10;
+	public NetworkInstanceId killerNetworkViewId = NetworkInstanceId.Invalid;
+
+	private AgentPathing pathing;
+	private AgentReactions reactions;
+
+	void Awake(){
+		pathing = transform.parent.GetComponent<AgentPathing> ();
+		reactions = transform.parent.GetComponent<AgentReactions> ();
+		if (pathing) {
+			pathing.isRagdolling = true;
+		}
+	}
+
+	void Start(){
+		float stayDownTime = avgStayDownTime;
+		if (shouldHaveStayDownRandomness) {
+			stayDownTime *= Random.Range (0.5f, 1.5f);
+		}
+		Invoke ("getUp", stayDownTime);
+	}
+
+	public void setKillerNetworkViewId(NetworkInstanceId killerId){
+		killerNetworkViewId = killerId;
+		if (killerId == NetworkInstanceId.Invalid || WantedSystem.shared == null) {
+			return;
+		}
+		GameObject killer = ClientScene.FindLocalObject (killerId);
+		NetworkIdentity killerIdentity = killer == null ? null : killer.GetComponent<NetworkIdentity> ();
+		if (killerIdentity != null && killerIdentity.isLocalPlayer) {
+			WantedSystem.shared.addWantedPoints (wantedPointsForKill);
+		}
+	}
+
+	public void getUp(){
+		CancelInvoke ("getUp");
+		disableRagdoll ();
+		enableAgent ();
+		if (reactions) {
+			reactions.gotUpFromRagDoll ();
+		}
+	}
+
+	/// <summary>Stops the bones' physics: the fake ragdoll's body and box go, a full ragdoll's bodies turn kinematic.</summary>
+	public void disableRagdoll(){
+		if (isAFakeRagdoll) {
+			Destroy (GetComponent<BoxCollider> ());
+			Destroy (GetComponent<Rigidbody> ());
+		} else {
+			foreach (Rigidbody bone in transform.parent.GetComponentsInChildren<Rigidbody> ()) {
+				if (bone.transform != transform.parent) {
+					bone.isKinematic = true;
+				}
+			}
+		}
+	}
+
+	/// <summary>Stands the agent up where its body lies and hands it back to navigation and animation.</summary>
+	public void enableAgent(){
+		Transform armature = transform.parent;
+		armature.position = new Vector3 (transform.position.x, armature.position.y, transform.position.z);
+		armature.rotation = Quaternion.Euler (0f, armature.rotation.eulerAngles.y, 0f);
+		Rigidbody armatureBody = armature.GetComponent<Rigidbody> ();
+		if (armatureBody) {
+			armatureBody.freezeRotation = true;
+		}
+		Collider armatureCollider = armature.GetComponent<Collider> ();
+		if (armatureCollider) {
+			armatureCollider.enabled = true;
+		}
+		Animator animator = armature.GetComponent<Animator> ();
+		if (animator) {
+			animator.enabled = true;
+		} else if (armature.GetComponent<Animation> ()) {
+			armature.GetComponent<Animation> ().enabled = true;
+		}
+		NavMeshAgent navAgent = armature.GetComponent<NavMeshAgent> ();
+		if (navAgent) {
+			navAgent.enabled = true;
+		}
+		if (pathing) {
+			pathing.isRagdolling = false;
+		}
+		if (reactions) {
+			reactions.ragReact = null;
+		}
+		Destroy (this);
 	}
 }
