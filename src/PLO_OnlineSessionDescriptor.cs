@@ -1,0 +1,12 @@
+/// <summary>
+/// One online session (a lobby or a game) as the platform identifies it.
+/// </summary>
+public class PLO_OnlineSessionDescriptor
+{
+    public string SessionID { get; private set; }
+
+    public PLO_OnlineSessionDescriptor( string strSessionID )
+    {
+        SessionID = strSessionID;
+    }
+}

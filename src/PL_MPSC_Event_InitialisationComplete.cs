@@ -1,0 +1,6 @@
+public class PL_MPSC_Event_InitialisationComplete : PL_MPServiceChangedEvent
+{
+    public PL_MPSC_Event_InitialisationComplete() : base( EType.InitialisationComplete )
+    {
+    }
+}
