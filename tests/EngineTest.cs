@@ -13,6 +13,8 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         Engine.Reset();
+        UnityEngine.Networking.NetworkHost.Reset();
+        Steamworks.SteamHost.Reset();
         ClearSingletons();
         Application.logMessageReceived += OnLog;
     }

@@ -31,6 +31,7 @@ namespace UnityEngine
             s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroyQueue.Clear();
             s_fixedAccumulator = 0f;
             Time.Reset();
+            Input.Reset();
             SceneManagement.SceneManager.Reset();
             PlayerPrefs.DeleteAll();
             Application.Reset();
@@ -310,7 +311,7 @@ namespace UnityEngine
             GameObject copy = CloneTree(source, map);
             copy.name = source.name + "(Clone)";
             foreach (var pair in map.ToArray())
-                if (pair.Key is Component from && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
+                if (pair.Key is Component from && from.GetType() != typeof(Transform)) CopyFields(from, (Component)pair.Value, map);
             Transform t = copy.transform, s = source.transform;
             t.localPosition = s.localPosition; t.localRotation = s.localRotation; t.localScale = s.localScale;
             if (parent != null) t.SetParent(parent, false);
@@ -324,6 +325,7 @@ namespace UnityEngine
         {
             var copy = new GameObject(source.name);
             copy.m_activeSelf = false;
+            if (source.transform.GetType() != typeof(Transform)) copy.AddComponent(source.transform.GetType());
             copy.tag = source.tag; copy.layer = source.layer;
             map[source] = copy;
             map[source.transform] = copy.transform;
@@ -364,7 +366,7 @@ namespace UnityEngine
         /// hierarchy point at their copies.</summary>
         static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
-            for (Type t = from.GetType(); t != null && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
+            for (Type t = from.GetType(); t != null && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(Object) && t != typeof(Transform); t = t.BaseType)
             {
                 bool engine = IsEngineType(t);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

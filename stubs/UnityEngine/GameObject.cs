@@ -57,6 +57,14 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             var c = (Component)Activator.CreateInstance(componentType, true);
+            if (c is Transform t && m_components.Count > 0)
+            {
+                // A RectTransform takes the place of the plain Transform, as on a UI object.
+                t.m_gameObject = this;
+                transform.MoveTo(t);
+                m_components[0] = t;
+                return t;
+            }
             c.m_gameObject = this;
             c.name = name;
             m_components.Add(c);

@@ -54,6 +54,16 @@ namespace UnityEngine
         }
         static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
+        internal void MoveTo(Transform other)
+        {
+            other.m_parent = m_parent;
+            if (m_parent != null) m_parent.m_children[m_parent.m_children.IndexOf(this)] = other;
+            other.m_children.AddRange(m_children);
+            foreach (Transform c in m_children) c.m_parent = other;
+            m_children.Clear();
+            other.m_localPosition = m_localPosition; other.m_localRotation = m_localRotation; other.m_localScale = m_localScale;
+        }
+
         /// <summary>Finds a child by name, or by a path of names ("A/B").</summary>
         public Transform Find(string name)
         {
