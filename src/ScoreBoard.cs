@@ -91,7 +91,7 @@ public class ScoreBoard : NetworkBehaviour
 		curStr = curStr.Replace("<killed type>", killedText);
 		string strToAdd = curStr;
 		
-		if (ApplicationModel.gameType != ApplicationModel.GameType.SinglePlayer)
+		if (ApplicationModel.gameType != GameType.singlePlayer)
 		{
 			CmdUpdateNotificationLog(strToAdd, killerName, killedName, killerId);
 		}

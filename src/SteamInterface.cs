@@ -556,7 +556,7 @@ public class SteamInterface : MonoBehaviour {
 			if (cWeapon != null) {
 				isFirstWep = true;
 				// Each entry is "weaponClass,subId", and entries are joined with "#". The string
-				// is read back by StaticMethods.parseWeaponStringIntoLists.
+				// is read back by MainMenu.main.parseWeaponStringIntoLists.
 				sWeaponStrData += string.Empty + (i > 0 ? "#" : string.Empty) + ((int)cWeapon.weaponClass) + "," + cWeapon.weaponSubId;
 			}
 
@@ -566,9 +566,9 @@ public class SteamInterface : MonoBehaviour {
 
 			Grenade cGrenade = cMap.startingGrenades [e];
 			if (cGrenade != null) {
-				// Grenades are stored under WeaponClass.GRENADE with their grenade id in place of
+				// Grenades are stored under WeaponType.grenade with their grenade id in place of
 				// a sub id, in the same list as the weapons.
-				sWeaponStrData += string.Empty + (isFirstWep == true ? "#" : string.Empty) + ((int)WeaponClass.GRENADE) + "," + cGrenade.id;
+				sWeaponStrData += string.Empty + (isFirstWep == true ? "#" : string.Empty) + ((int)WeaponType.grenade) + "," + cGrenade.id;
 				isFirstWep = true;
 			}
 
@@ -591,7 +591,7 @@ public class SteamInterface : MonoBehaviour {
 			Grenade cGrenade = cMap.possibleGrenadeSpawns [e];
 			if (cGrenade != null) {
 				isFirstPossible = true;
-				spawnAbleWeaponStr += string.Empty + (isFirstPossible == true ? "#" : string.Empty) + ((int)WeaponClass.GRENADE) + "," + cGrenade.id;
+				spawnAbleWeaponStr += string.Empty + (isFirstPossible == true ? "#" : string.Empty) + ((int)WeaponType.grenade) + "," + cGrenade.id;
 			}
 
 		}
@@ -787,14 +787,14 @@ public class SteamInterface : MonoBehaviour {
 		List<Weapon> startingWeapons = new List<Weapon> ();
 		List<Grenade> startingGrenades = new List<Grenade> ();
 
-		StaticMethods.parseWeaponStringIntoLists (sStartingLoadoutStr, startingWeapons, startingGrenades);
+		MainMenu.main.parseWeaponStringIntoLists (sStartingLoadoutStr, startingWeapons, startingGrenades);
 
 		//Parse pickupLoadout (SpawnAble)
 
 		List<Weapon> possibleWeapons = new List<Weapon> ();
 		List<Grenade> possibleGrenades = new List<Grenade> ();
 
-		StaticMethods.parseWeaponStringIntoLists(sPickupLoadoutStr, possibleWeapons, possibleGrenades);
+		MainMenu.main.parseWeaponStringIntoLists(sPickupLoadoutStr, possibleWeapons, possibleGrenades);
 
 		//Get Game Type
 
