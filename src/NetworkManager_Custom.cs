@@ -13,16 +13,17 @@ using UnityEngine.Networking;
 /// </summary>
 public class NetworkManager_Custom : NetworkManager
 {
-	public static NetworkManager_Custom netManager;
 	public static string loadInBlurb;
 
-	public NetworkDiscovery discovery;
+	/// <summary>
+	/// The scene's network manager, which NetworkManager's own Awake makes the singleton.
+	/// </summary>
+	public static NetworkManager_Custom netManager { get { return singleton as NetworkManager_Custom; } }
 
-	void Awake()
-	{
-		netManager = this;
-		discovery = GetComponent<NetworkDiscovery>();
-	}
+	/// <summary>
+	/// The LAN discovery beside the manager on its object.
+	/// </summary>
+	public NetworkDiscovery discovery { get { return GetComponent<NetworkDiscovery>(); } }
 
 	public void setOfflineScene(string sceneName)
 	{
