@@ -54,7 +54,7 @@ public class GameControls : MonoBehaviour
 	{
 		if (padUsed()) {
 			inputState = InputState.Controller;
-		} else if (Input.anyKeyDown || Input.GetAxisRaw("Mouse X") != 0f || Input.GetAxisRaw("Mouse Y") != 0f) {
+		} else if (keysOrMouseUsed()) {
 			inputState = InputState.MouseKeyboard;
 		}
 
@@ -105,6 +105,17 @@ public class GameControls : MonoBehaviour
 		return Mathf.Abs(Input.GetAxisRaw("Horizontal")) > k_fDeadZone || Mathf.Abs(Input.GetAxisRaw("Vertical")) > k_fDeadZone
 			|| Mathf.Abs(Input.GetAxisRaw("RightStickHorizontal")) > k_fDeadZone || Mathf.Abs(Input.GetAxisRaw("RightStickVertical")) > k_fDeadZone
 			|| Input.GetAxisRaw("LeftTrigger") > k_fDeadZone || Input.GetAxisRaw("RightTrigger") > k_fDeadZone;
+	}
+
+	bool keysOrMouseUsed()
+	{
+		foreach (KeyCode bound in keyBindings.aKeyBindings) {
+			if (Input.GetKeyDown(bound)) {
+				return true;
+			}
+		}
+		return Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1) || Input.GetMouseButtonDown(2)
+			|| Input.GetAxisRaw("Mouse X") != 0f || Input.GetAxisRaw("Mouse Y") != 0f;
 	}
 
 	bool onPad()

@@ -128,7 +128,7 @@ public class MultiplayerLevel : Level
 	public void initPlayer(GameObject playerObj)
 	{
 		player = playerObj;
-		player.GetComponent<PlayerSync>().SetSendPlayerToPosition(SpawnPointController.controller.getRandomSpawnPoint().worldPosition);
+		player.GetComponent<PlayerSyncOverflow>().SetSendPlayerToPosition(SpawnPointController.controller.getRandomSpawnPoint().worldPosition);
 		ScoreBoard.ownPlayer = player;
 
 		GameObject objectiveCompass = GameObject.Find("ObjectiveCompass") as GameObject;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Each is/init pair caches the last value sent. Setters forward to PlayerSync only on a change, or
+/// Each is/init pair caches the last value sent. Setters forward to PlayerSyncOverflow only on a change, or
 /// on the first call after a reset, so repeating the same value sends nothing.
 /// </summary>
 public class PlayerAnimationController : MonoBehaviour {
@@ -9,7 +9,7 @@ public class PlayerAnimationController : MonoBehaviour {
 	// PUBLIC PROPERTIES
 
 	[HideInInspector] public Animator animator;
-	[HideInInspector] private PlayerSync sync;
+	[HideInInspector] private PlayerSyncOverflow sync;
 	private PlayerAudio playerAudio;
 
 	private float moveAngleFloat;
@@ -52,11 +52,11 @@ public class PlayerAnimationController : MonoBehaviour {
 	private bool initThrowAiming = false;
 
 	/// <summary>
-	/// This needs a PlayerSync on the parent and a PlayerAudio on this object. Most setters use
+	/// This needs a PlayerSyncOverflow on the parent and a PlayerAudio on this object. Most setters use
 	/// both.
 	/// </summary>
 	public virtual void Awake() {
-		sync = transform.parent.GetComponent<PlayerSync>();
+		sync = transform.parent.GetComponent<PlayerSyncOverflow>();
 		animator = GetComponent<Animator>();
 		playerAudio = GetComponent<PlayerAudio>();
 	}

@@ -151,7 +151,7 @@ public class PlayerMovement : MonoBehaviour {
 	public bool playerJustFinishedFiring;
 
 	[HideInInspector]
-	public PlayerSync sync;
+	public PlayerSyncOverflow sync;
 
 	[HideInInspector]
 	public PlayerReactions reactions;
@@ -195,7 +195,7 @@ public class PlayerMovement : MonoBehaviour {
 
 		zoomLocked = false;
 
-		sync = transform.parent.GetComponent<PlayerSync>();
+		sync = transform.parent.GetComponent<PlayerSyncOverflow>();
 
 		inventory = GetComponent<PlayerWeaponInventory>();
 		

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 /// <summary>
-/// Sits on the player body, whose parent must carry PlayerSync. The static current points only at
+/// Sits on the player body, whose parent must carry PlayerSyncOverflow. The static current points only at
 /// the local player's instance.
 /// </summary>
 public class PlayerReactions : MonoBehaviour {
@@ -20,7 +20,7 @@ public class PlayerReactions : MonoBehaviour {
 	[HideInInspector] public GameObject[] airRespawnPoints;
 	public bool isInRestrictedArea;
 	
-	[HideInInspector] public PlayerSync sync;
+	[HideInInspector] public PlayerSyncOverflow sync;
 	[HideInInspector] public PlayerMovement movement;
 	[HideInInspector] public Collider playerCollider;
 	[HideInInspector] public Animator anim;
@@ -35,9 +35,9 @@ public class PlayerReactions : MonoBehaviour {
 
 	void Awake () {
 
-		// Every later call goes through sync, so a parent without PlayerSync fails on first use
+		// Every later call goes through sync, so a parent without PlayerSyncOverflow fails on first use
 		// rather than here.
-		sync = this.transform.parent.GetComponent<PlayerSync>();
+		sync = this.transform.parent.GetComponent<PlayerSyncOverflow>();
 		movement = this.GetComponent<PlayerMovement>();
 		playerCollider = this.GetComponent<Collider>();
 		playerRigidbody = this.GetComponent<Rigidbody>();

@@ -13,6 +13,8 @@ public class PlayerSyncOverflow : NetworkBehaviour {
 	PlayerClothing clothing;
 	PlayerMovement movement;
 	PlayerReactions reactions;
+	PlayerWeaponInventory inventory;
+	Animator anim;
 
 	void Awake() {
 		isNetworked = !(ApplicationModel.gameType == GameType.singlePlayer);
@@ -22,6 +24,135 @@ public class PlayerSyncOverflow : NetworkBehaviour {
 		clothing = armature.GetComponent<PlayerClothing>();
 		movement = armature.GetComponent<PlayerMovement>();
 		reactions = armature.GetComponent<PlayerReactions>();
+		inventory = armature.GetComponent<PlayerWeaponInventory>();
+		anim = armature.GetComponent<Animator>();
+	}
+
+	// The members below were called as PlayerSync's: each acts here and, when networked, on the
+	// other copies of this player.
+
+	public bool isLocal() {
+		return !isNetworked || isLocalPlayer;
+	}
+
+	// animation
+
+	public void SetAnimBool(bool value, string parameter) {
+		anim.SetBool(parameter, value);
+		if(isNetworked)
+			CmdAnimBool(value, parameter);
+	}
+
+	public void SetAnimFloat(float value, string parameter) {
+		anim.SetFloat(parameter, value);
+		if(isNetworked)
+			CmdAnimFloat(value, parameter);
+	}
+
+	public void SetAnimTrigger(string parameter) {
+		anim.SetTrigger(parameter);
+		if(isNetworked)
+			CmdAnimTrigger(parameter);
+	}
+
+	[Command] void CmdAnimBool(bool value, string parameter) { RpcAnimBool(value, parameter); }
+	[Command] void CmdAnimFloat(float value, string parameter) { RpcAnimFloat(value, parameter); }
+	[Command] void CmdAnimTrigger(string parameter) { RpcAnimTrigger(parameter); }
+
+	[ClientRpc] void RpcAnimBool(bool value, string parameter) {
+		if(!isLocalPlayer)
+			anim.SetBool(parameter, value);
+	}
+
+	[ClientRpc] void RpcAnimFloat(float value, string parameter) {
+		if(!isLocalPlayer)
+			anim.SetFloat(parameter, value);
+	}
+
+	[ClientRpc] void RpcAnimTrigger(string parameter) {
+		if(!isLocalPlayer)
+			anim.SetTrigger(parameter);
+	}
+
+	// body state
+
+	public void setCrouchValues(float height, float speedMultiplier, Vector3 center, bool crouched) {
+		applyCrouchValues(height, speedMultiplier, center);
+		if(isNetworked)
+			CmdCrouchValues(height, speedMultiplier, center, crouched);
+	}
+
+	void applyCrouchValues(float height, float speedMultiplier, Vector3 center) {
+		movement.playerCapsule.height = height;
+		movement.playerCapsule.center = center;
+		movement.crouchSpeedMultiplier = speedMultiplier;
+	}
+
+	[Command] void CmdCrouchValues(float height, float speedMultiplier, Vector3 center, bool crouched) {
+		RpcCrouchValues(height, speedMultiplier, center, crouched);
+	}
+
+	[ClientRpc] void RpcCrouchValues(float height, float speedMultiplier, Vector3 center, bool crouched) {
+		if(!isLocalPlayer)
+			applyCrouchValues(height, speedMultiplier, center);
+	}
+
+	public void setRagdolling(bool ragdolling) {
+		movement.isRagdolling = ragdolling;
+		if(isNetworked)
+			CmdRagdolling(ragdolling);
+	}
+
+	[Command] void CmdRagdolling(bool ragdolling) { RpcRagdolling(ragdolling); }
+
+	[ClientRpc] void RpcRagdolling(bool ragdolling) {
+		if(!isLocalPlayer)
+			movement.isRagdolling = ragdolling;
+	}
+
+	public void SetSelectedWeapon(WeaponType weaponClass, float weaponSubId) {
+		if(isNetworked)
+			CmdSelectedWeapon(weaponClass, weaponSubId);
+	}
+
+	[Command] void CmdSelectedWeapon(WeaponType weaponClass, float weaponSubId) { RpcSelectedWeapon(weaponClass, weaponSubId); }
+
+	[ClientRpc] void RpcSelectedWeapon(WeaponType weaponClass, float weaponSubId) {
+		if(!isLocalPlayer)
+			inventory.setSelectedWeaponTypeAndSubId(weaponClass, weaponSubId);
+	}
+
+	public void SetTeleport(NetworkInstanceId teleporterId, NetworkInstanceId destinationId) {
+		GameObject teleporter = ClientScene.FindLocalObject(teleporterId);
+		GameObject destination = ClientScene.FindLocalObject(destinationId);
+		if(teleporter != null && destination != null) {
+			teleporter.GetComponent<TeleporterDetails>().SetPerformTeleport();
+			SetSendPlayerToPosition(destination.transform.position);
+		}
+	}
+
+	public void SetSpawnVisibleAirSpawnAnimation(Vector3 pos) {
+		reactions.spawnVisibleAirSpawnAnimation(pos);
+		if(isNetworked)
+			CmdSpawnVisibleAirSpawnAnimation(pos);
+	}
+
+	[Command] void CmdSpawnVisibleAirSpawnAnimation(Vector3 pos) { RpcSpawnVisibleAirSpawnAnimation(pos); }
+
+	[ClientRpc] void RpcSpawnVisibleAirSpawnAnimation(Vector3 pos) {
+		if(!isLocalPlayer)
+			reactions.spawnVisibleAirSpawnAnimation(pos);
+	}
+
+	public void SetPlayerDied() {
+		if(isNetworked)
+			CmdPlayerDied();
+		else
+			reactions.playerDied();
+	}
+
+	[Command] void CmdPlayerDied() {
+		reactions.playerDied();
 	}
 	
 	// attack stuff
@@ -175,6 +306,73 @@ public class PlayerSyncOverflow : NetworkBehaviour {
 	}
 	
 	// ragdolling
+
+	public void SetBulletRagdollPlayer(Vector3 collisionPoint, Vector3 bulletVelocity, float bulletForce, NetworkInstanceId bulletOwnerId, int weaponId, float weaponSubId) {
+		reactions.bulletRagdollPlayer(collisionPoint, bulletVelocity, bulletForce, bulletOwnerId, weaponId, weaponSubId);
+		if(isNetworked)
+			CmdBulletRagdollPlayer(collisionPoint, bulletVelocity, bulletForce, bulletOwnerId, weaponId, weaponSubId);
+	}
+
+	[Command] void CmdBulletRagdollPlayer(Vector3 collisionPoint, Vector3 bulletVelocity, float bulletForce, NetworkInstanceId bulletOwnerId, int weaponId, float weaponSubId) {
+		RpcBulletRagdollPlayer(collisionPoint, bulletVelocity, bulletForce, bulletOwnerId, weaponId, weaponSubId);
+	}
+
+	[ClientRpc] void RpcBulletRagdollPlayer(Vector3 collisionPoint, Vector3 bulletVelocity, float bulletForce, NetworkInstanceId bulletOwnerId, int weaponId, float weaponSubId) {
+		if(!isLocalPlayer)
+			reactions.bulletRagdollPlayer(collisionPoint, bulletVelocity, bulletForce, bulletOwnerId, weaponId, weaponSubId);
+	}
+
+	public void SetGrenadeRagdollPlayer(Vector3 forceVec, NetworkInstanceId grenadeOwnerId, int grenadeId) {
+		reactions.grenadeRagdollPlayer(forceVec, grenadeOwnerId, grenadeId);
+		if(isNetworked)
+			CmdGrenadeRagdollPlayer(forceVec, grenadeOwnerId, grenadeId);
+	}
+
+	[Command] void CmdGrenadeRagdollPlayer(Vector3 forceVec, NetworkInstanceId grenadeOwnerId, int grenadeId) {
+		RpcGrenadeRagdollPlayer(forceVec, grenadeOwnerId, grenadeId);
+	}
+
+	[ClientRpc] void RpcGrenadeRagdollPlayer(Vector3 forceVec, NetworkInstanceId grenadeOwnerId, int grenadeId) {
+		if(!isLocalPlayer)
+			reactions.grenadeRagdollPlayer(forceVec, grenadeOwnerId, grenadeId);
+	}
+
+	public void SetMeleeRagdollPlayer(Vector3 collisionPoint, Vector3 forceVec, NetworkInstanceId meleeOwnerId, float meleeWeaponSubId) {
+		reactions.meleeRagdollPlayer(collisionPoint, forceVec, meleeOwnerId, meleeWeaponSubId);
+		if(isNetworked)
+			CmdMeleeRagdollPlayer(collisionPoint, forceVec, meleeOwnerId, meleeWeaponSubId);
+	}
+
+	[Command] void CmdMeleeRagdollPlayer(Vector3 collisionPoint, Vector3 forceVec, NetworkInstanceId meleeOwnerId, float meleeWeaponSubId) {
+		RpcMeleeRagdollPlayer(collisionPoint, forceVec, meleeOwnerId, meleeWeaponSubId);
+	}
+
+	[ClientRpc] void RpcMeleeRagdollPlayer(Vector3 collisionPoint, Vector3 forceVec, NetworkInstanceId meleeOwnerId, float meleeWeaponSubId) {
+		if(!isLocalPlayer)
+			reactions.meleeRagdollPlayer(collisionPoint, forceVec, meleeOwnerId, meleeWeaponSubId);
+	}
+
+	/// <summary>
+	/// The ragdoll's get-up: the body's PlayerRagdollReactions, added by a ragdoll, stands the player.
+	/// </summary>
+	public void SetGetUp() {
+		getUp();
+		if(isNetworked)
+			CmdGetUp();
+	}
+
+	void getUp() {
+		PlayerRagdollReactions ragdoll = armature.Find("RootJoint").GetComponent<PlayerRagdollReactions>();
+		if(ragdoll != null)
+			ragdoll.getUp();
+	}
+
+	[Command] void CmdGetUp() { RpcGetUp(); }
+
+	[ClientRpc] void RpcGetUp() {
+		if(!isLocalPlayer)
+			getUp();
+	}
 	
 	public void SetBikeRagdollPlayer(Vector3 collisionPoint, Vector3 forceVec, NetworkInstanceId meleeOwnerId) {
 		reactions.bikeRagdollPlayer(collisionPoint, forceVec, meleeOwnerId);

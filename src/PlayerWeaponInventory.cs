@@ -60,7 +60,7 @@ public class PlayerWeaponInventory : WeaponInventory
 	[HideInInspector]
 	public GameObject weaponButton;
 	[HideInInspector]
-	private PlayerSync sync;
+	private PlayerSyncOverflow sync;
 	[HideInInspector]
 	public Animator outlineCanvasAnimator;
 	[HideInInspector]
@@ -87,7 +87,7 @@ public class PlayerWeaponInventory : WeaponInventory
 	private GameObject grenadeButton;
 
 	void Awake(){
-		sync = transform.parent.GetComponent<PlayerSync>();
+		sync = transform.parent.GetComponent<PlayerSyncOverflow>();
 		audioSource = GetComponent<AudioSource>();
 
 		GameObject outlineCanvasGroup = GameObject.Find("OutlineCanvasGroup");
