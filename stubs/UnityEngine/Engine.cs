@@ -52,6 +52,7 @@ namespace UnityEngine
 
         public static void Step()
         {
+            Input.NextFrame();
             Time.BeginFrame(frameTime);
             SceneManagement.SceneManager.ProcessPending();
             RunStarts();
@@ -65,6 +66,7 @@ namespace UnityEngine
             }
             RunStarts();
             Broadcast("Update");
+            WorldStep.Frame();
             ResumeCoroutines(false);
             RunInvokes();
             Broadcast("LateUpdate");
