@@ -59,14 +59,14 @@ public class AchievementsMenu:MonoBehaviour
 		tokyoTourismText = transform.FindChild ("Collectables/WheresThat/Text_Number_WheresThat").GetComponent <Text>();
 
 		// Outside single-player missions the menu stays off. OnEnable repeats the check.
-		if (ApplicationModel.gameType != EGameType.SP_Mission) {
+		if (ApplicationModel.gameType != GameType.singlePlayer) {
 			gameObject.SetActive (false);
 		}
 	}
 
 	void OnEnable ()
 	{
-		if (ApplicationModel.gameType == EGameType.SP_Mission) {
+		if (ApplicationModel.gameType == GameType.singlePlayer) {
 			StartCoroutine (fillInUIOverTime ());
 		}
 	}

@@ -439,7 +439,7 @@ public class MainMenu : MonoBehaviour
 
 							switch( eOnlineCheckResult )
 							{
-								case PL_OnlineManager.ECBOnlineCheckResult.Success:
+								case PL_OnlineManager.ECBOnlineCheckResult.Ok:
 								{
 									PLManager.Get().LoadingScreen.RequestLoadLevel( MultiplayerMenu.k_strScene_MultiplayerMenu );
 								}

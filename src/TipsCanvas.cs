@@ -22,7 +22,7 @@ public class TipsCanvas : MonoBehaviour {
     void Update()
     {
         isShowingDebug = isShowing;
-        if (GameControls.controls.GetInputState() == InputState.KeyboardMouse)
+        if (GameControls.controls.GetInputState() == InputState.MouseKeyboard)
         {
             // Compares before setting so the animator is not written every frame.
             if (anim.GetFloat("isGamepad") != 0.0f)

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : UIBehaviour, IScrollHandler
     {
         Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
 
@@ -13,5 +13,8 @@ namespace UnityEngine.UI
             get { return m_NormalizedPosition.y; }
             set { m_NormalizedPosition.y = Mathf.Clamp01(value); }
         }
+
+        /// <summary>Nothing is laid out, so the wheel moves nothing.</summary>
+        public virtual void OnScroll(PointerEventData data) { }
     }
 }
