@@ -1,13 +1,193 @@
 using UnityEngine;
+
+/// <summary>
+/// A civilian's walking, on its Armature beside the NavMeshAgent. It wanders from one waypoint of
+/// its area to another at random, stops at activities it is sent to, and when panicked runs to the
+/// nearest spawner to leave the area. Civilians of a standing crowd stay where they were put until
+/// they panic; fearless ones never panic. The animation is given the speed at which it really moves.
+/// </summary>
 public class AgentPathing : MonoBehaviour {
-	public virtual void Awake(){}
-	public virtual void Start(){}
-	public virtual void Update(){}
-	public virtual void OnDestroy(){}
-	public virtual void OnTriggerEnter(Collider other){}
-	public virtual void beginHunters(){}
-	public virtual void changeTargetToNewRandom(){}
-	public virtual void goToOtherActivity(Vector3 activityPos){}
-	public virtual void setBeginToPanic(Vector3 threatPosition){}
-	public virtual void setLeaveArea(GameObject despawnObject, NavMeshPath pathToUse){}
+
+	public float walkSpeed = 1.5f;
+	public float runSpeed = 6f;
+	public float speedCheckInterval = 0.2f;
+	public GameObject skin;
+	public Vector3 presetDestination;
+	public bool presetDestinationFlag;
+
+	[HideInInspector] public NavMeshAgent agent;
+	[HideInInspector] public Rigidbody body;
+	[HideInInspector] public Collider thisCollider;
+	[HideInInspector] public AgentAnimationController civAnim;
+	[HideInInspector] public FactionDetails faction;
+	[HideInInspector] public ClothingInventory clothing;
+	[HideInInspector] public AgentReactions reactions;
+	[HideInInspector] public CivilianBoundingSphere civBoundingSphere;
+
+	[HideInInspector] public CivilianSpawner originSpawn;
+	[HideInInspector] public CivilianWaypoint startingWayPoint;
+	[HideInInspector] public StandingCrowdSpawner parentCrowdSpawner;
+	[HideInInspector] public GameObject[] pathTargets;
+	[HideInInspector] public GameObject despawnTarget;
+
+	[HideInInspector] public bool busyWithActivity;
+	[HideInInspector] public CivilianActivity activity;
+
+	[HideInInspector] public bool isPanicked;
+	[HideInInspector] public bool isLeaving;
+	[HideInInspector] public bool isRagdolling;
+	[HideInInspector] public bool fearless;
+	[HideInInspector] public bool agentEnabled;
+	[HideInInspector] public bool agentsWerePaused;
+	[HideInInspector] public bool isVisible;
+
+	[HideInInspector] public Vector3 previousPos;
+
+	public virtual void Awake(){
+		agent = GetComponent<NavMeshAgent> ();
+		body = GetComponent<Rigidbody> ();
+		thisCollider = GetComponent<Collider> ();
+		civAnim = GetComponent<AgentAnimationController> ();
+		faction = GetComponent<FactionDetails> ();
+		clothing = GetComponent<ClothingInventory> ();
+		reactions = GetComponent<AgentReactions> ();
+		civBoundingSphere = GetComponent<CivilianBoundingSphere> ();
+		if (skin == null) {
+			skin = gameObject;
+		}
+	}
+
+	public virtual void Start(){
+		previousPos = transform.position;
+		agentEnabled = true;
+		if (presetDestinationFlag && !busyWithActivity && agent.isOnNavMesh) {
+			agent.SetDestination (presetDestination);
+		} else if (!busyWithActivity) {
+			beginHunters ();
+		}
+		InvokeRepeating ("setRotationAtInterval", 0, 0.05f);
+		InvokeRepeating ("updateAnimatorSpeed", 0, speedCheckInterval);
+	}
+
+	public virtual void OnDestroy(){
+		CancelInvoke ("setRotationAtInterval");
+		CancelInvoke ("updateAnimatorSpeed");
+	}
+
+	/// <summary>Turns the body to face the way the agent walks.</summary>
+	void setRotationAtInterval(){
+		if (agent && agent.enabled && !isRagdolling) {
+			Vector3 heading = new Vector3 (agent.velocity.x, 0f, agent.velocity.z);
+			if (heading.sqrMagnitude > 0.01f) {
+				transform.rotation = Quaternion.LookRotation (heading, Vector3.up);
+			}
+		}
+	}
+
+	/// <summary>While paused the agent stands; afterwards it goes on. A wanderer that arrived picks its next waypoint.</summary>
+	public virtual void Update(){
+		if (GamePauseController.paused) {
+			if (!agentsWerePaused) {
+				agentsWerePaused = true;
+				if (agent.enabled && agent.isOnNavMesh) {
+					agent.Stop ();
+				}
+			}
+			return;
+		}
+		if (agentsWerePaused) {
+			agentsWerePaused = false;
+			if (agent.enabled && agent.isOnNavMesh) {
+				agent.Resume ();
+			}
+		}
+		if (agentEnabled && !isRagdolling && !busyWithActivity && !isLeaving && parentCrowdSpawner == null
+			&& agent.enabled && agent.isOnNavMesh && !agent.pathPending && agent.remainingDistance < 1f) {
+			changeTargetToNewRandom ();
+		}
+	}
+
+	/// <summary>The speed it really moved at since the last check, for the animation.</summary>
+	void updateAnimatorSpeed(){
+		float speed = (transform.position - previousPos).magnitude / speedCheckInterval;
+		previousPos = transform.position;
+		if (civAnim && !isRagdolling) {
+			civAnim.setMovementSpeed (speed);
+		}
+	}
+
+	/// <summary>Starts walking: first to the waypoint it was spawned for, if any.</summary>
+	public virtual void beginHunters(){
+		if (parentCrowdSpawner != null || agent == null || !agent.enabled || !agent.isOnNavMesh) {
+			return;
+		}
+		agent.speed = isLeaving ? runSpeed : walkSpeed;
+		if (startingWayPoint != null) {
+			agent.SetDestination (startingWayPoint.transform.position);
+			startingWayPoint = null;
+		} else {
+			changeTargetToNewRandom ();
+		}
+	}
+
+	/// <summary>A random waypoint of its spawner's area (CivilianRegister keeps them by area).</summary>
+	public virtual void changeTargetToNewRandom(){
+		if (agent == null || !agent.enabled || !agent.isOnNavMesh) {
+			return;
+		}
+		if ((pathTargets == null || pathTargets.Length == 0) && CivilianRegister.shared != null) {
+			pathTargets = CivilianRegister.shared.getPathTargetsForSpawner (originSpawn);
+		}
+		if (pathTargets != null && pathTargets.Length > 0) {
+			agent.SetDestination (pathTargets [Random.Range (0, pathTargets.Length)].transform.position);
+		}
+	}
+
+	public virtual void goToOtherActivity(Vector3 activityPos){
+		if (agent.enabled && agent.isOnNavMesh) {
+			agent.speed = walkSpeed;
+			agent.SetDestination (activityPos);
+		}
+	}
+
+	/// <summary>Drops any activity and runs off to the spawner nearest to it, away from the threat's side.</summary>
+	public virtual void setBeginToPanic(Vector3 threatPosition){
+		if (fearless || isRagdolling) {
+			return;
+		}
+		isPanicked = true;
+		gameObject.layer = LayerMask.NameToLayer ("PanicAgent");
+		if (busyWithActivity && activity != null) {
+			activity.clearAgentFromActivity (gameObject);
+		}
+		busyWithActivity = false;
+		activity = null;
+		if (CivilianRegister.shared != null) {
+			GameObject despawn = CivilianRegister.shared.getClosestDespawnToPoint (2f * transform.position - threatPosition);
+			if (despawn != null) {
+				setLeaveArea (despawn, null);
+			}
+		}
+	}
+
+	/// <summary>Heads for the despawn point (along the given path when there is one) at a run.</summary>
+	public virtual void setLeaveArea(GameObject despawnObject, NavMeshPath pathToUse){
+		isLeaving = true;
+		despawnTarget = despawnObject;
+		if (agent.enabled && agent.isOnNavMesh) {
+			agent.speed = runSpeed;
+			if (pathToUse != null) {
+				agent.SetPath (pathToUse);
+			} else {
+				agent.SetDestination (despawnObject.transform.position);
+			}
+		}
+	}
+
+	/// <summary>Arriving at its activity starts the activity's animation.</summary>
+	public virtual void OnTriggerEnter(Collider other){
+		if (busyWithActivity && activity != null && other.gameObject == activity.activityLocationObject) {
+			activity.setAgentActivity (gameObject);
+		}
+	}
 }
