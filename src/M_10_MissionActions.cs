@@ -78,7 +78,7 @@ public class M_10_MissionActions : MissionActions {
                     CinematicCamera.frozenForCinematic = true;
                     MainCameraController.controller.autoSwivelToCorrectRotation (7);
 
-                    PlayerMovement.current.setFrozenInAnim (true);
+                    PlayerMovement.current.setFrozenInAnim (true,true);
                     PlayerMovement.current.transform.position = playerCinematicPosition.transform.position;
                     PlayerMovement.current.transform.LookAt (new Vector3 (sashaCharacter.transform.position.x, PlayerMovement.current.transform.position.y, sashaCharacter.transform.position.z));
                     PlayerMovement.current.resetAnimatorValues ();
@@ -136,7 +136,7 @@ public class M_10_MissionActions : MissionActions {
         PlayerRotation.current.cinematicCameraObject = null;
 
         CinematicCamera.frozenForCinematic = false;
-        PlayerMovement.current.setFrozenInAnim (false);
+        PlayerMovement.current.setFrozenInAnim (false,true);
 
         secondTipTrigger.SetActive (true);
 
@@ -160,7 +160,7 @@ public class M_10_MissionActions : MissionActions {
         PlayerRotation.current.cinematicCameraActive = false;
         PlayerRotation.current.cinematicCameraObject = null;
         CinematicCamera.frozenForCinematic = false;
-        PlayerMovement.current.setFrozenInAnim (false);
+        PlayerMovement.current.setFrozenInAnim (false,true);
 
         base.clearBeforeDeletion ();
 

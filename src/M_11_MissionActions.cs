@@ -114,7 +114,7 @@ public class M_11_MissionActions : MissionActions {
 
     public override void clearBeforeDeletion ()
     {
-        PlayerMovement.current.setFrozenInAnim (false);
+        PlayerMovement.current.setFrozenInAnim (false,true);
 
         PlayerRotation.current.cinematicCameraActive = false;
         PlayerRotation.current.cinematicCameraObject = null;

@@ -27,7 +27,7 @@ public class M_14_MissionActions : MissionActions {
             SoundLoopController.controller.playNuBabaCutScene ();
             ScreenBlock.shared.fadeIn (delegate {
 
-                PlayerMovement.current.setFrozenInAnim (true);
+                PlayerMovement.current.setFrozenInAnim (true,true);
                 PlayerMovement.current.resetAnimatorValues ();
 
                 startConversationCinematic ();
@@ -127,7 +127,7 @@ public class M_14_MissionActions : MissionActions {
         LerpFollowTarget.shared.uiCam.enabled = true;
         showGuiStuff ();
 
-        PlayerMovement.current.setFrozenInAnim (false);
+        PlayerMovement.current.setFrozenInAnim (false,true);
 
         PlayerRotation.current.cinematicCameraActive = false;
 
@@ -165,7 +165,7 @@ public class M_14_MissionActions : MissionActions {
                 LerpFollowTarget.shared.uiCam.enabled = true;
                 showGuiStuff ();
 
-                PlayerMovement.current.setFrozenInAnim (false);
+                PlayerMovement.current.setFrozenInAnim (false,true);
 
                 PlayerRotation.current.cinematicCameraActive = false;
 

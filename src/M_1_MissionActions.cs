@@ -68,7 +68,7 @@ public class M_1_MissionActions : MissionActions
 			// the TV conversation releases them.
 			PlayerMovement.current.rigidBody.isKinematic = true;
 			PlayerMovement.current.playerCapsule.isTrigger = true;
-			PlayerMovement.current.setFrozenInAnim(true);
+			PlayerMovement.current.setFrozenInAnim(true,true);
 			PlayerMovement.current.onFirstMission = true;
 			PlayerMovement.current.transform.position = startPos.transform.position;
 			PlayerRotation.current.cinematicCameraObject = PlayerRotation.current.gameObject;
@@ -131,7 +131,7 @@ public class M_1_MissionActions : MissionActions
 					PlayerMovement.current.anim.animator.SetFloat("idleBehaviour",0);
 					PlayerRotation.current.cinematicCameraActive = false;
 					PlayerMovement.current.rigidBody.isKinematic = false;
-					PlayerMovement.current.setFrozenInAnim(false);
+					PlayerMovement.current.setFrozenInAnim(false,true);
 					SoundLoopController.controller.startApartmentAction(true);
 					moveTip.SetActive(true);
 
@@ -148,7 +148,7 @@ public class M_1_MissionActions : MissionActions
 					PlayerMovement.current.anim.animator.SetFloat("idleBehaviour",0);
 					PlayerRotation.current.cinematicCameraActive = false;
 					PlayerMovement.current.rigidBody.isKinematic = false;
-					PlayerMovement.current.setFrozenInAnim(false);
+					PlayerMovement.current.setFrozenInAnim(false,true);
 					SoundLoopController.controller.startApartmentAction(true);
 					moveTip.SetActive(true);
 
@@ -188,7 +188,7 @@ public class M_1_MissionActions : MissionActions
 
 			LerpFollowTarget.shared.transform.position = outsideApartmentPos.transform.position;
 			PlayerMovement.current.transform.position = outsideApartmentPos.transform.position;
-			PlayerMovement.current.setFrozenInAnim(true);
+			PlayerMovement.current.setFrozenInAnim(true,true);
 			PlayerMovement.current.resetAnimatorValues();
 			PlayerRotation.current.cinematicCameraObject = PlayerRotation.current.gameObject;
 			PlayerRotation.current.cinematicCameraActive = true;
@@ -211,7 +211,7 @@ public class M_1_MissionActions : MissionActions
 		CinematicCamera.shared.startOpeningCinematic();
 
 		WantedSystem.shared.isWanted = true;
-		DropShipManager.manager.spawnDropShipAtPosition(policeSpawnPos.transform.position,DropshipConfig.Drop_6,PlayerMovement.current.gameObject,new string[]{"enforcerPistol"},GroupTactics.aggressive);
+		DropShipManager.manager.spawnDropShipAtPosition(policeSpawnPos.transform.position,DropshipConfig.Drop_6,PlayerMovement.current.gameObject,new string[]{"enforcerPistol"},GroupTactics.aggressive,0,0);
 		if (DropShipManager.manager.currentShip != null)
 		{
 			DropShipManager.manager.currentShip.shouldMakeTeamNeverStopSearch = true;
@@ -222,7 +222,7 @@ public class M_1_MissionActions : MissionActions
 	{
 		PlayerRotation.current.cinematicCameraObject = null;
 		PlayerRotation.current.cinematicCameraActive = false;
-		PlayerMovement.current.setFrozenInAnim(false);
+		PlayerMovement.current.setFrozenInAnim(false,true);
 		PlayerMarkerController.controller.hidePlayerMarker(false);
 
 		if (conversationCanvasWrapper != null)

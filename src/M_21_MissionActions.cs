@@ -20,7 +20,7 @@ public class M_21_MissionActions : MissionActions
 		WireChatCanvas.shared.convo = returnedCatConvo;
 		WireChatCanvas.shared.postConvoAction = delegate() {
 			TrackaAnimal cat = TrackaRegistry.registry.getTrackaWithId(catItem.trackaId);
-			PlayerTrackaInventory.current.addTrackaToInventory(cat);
+			PlayerTrackaInventory.current.addTrackaToInventory(cat,true);
 			base.completeMission();
 		};
 		WireChatCanvas.shared.initChat();

@@ -38,7 +38,7 @@ public class M_36_MissionActions : MissionActions
 
 			ScreenBlock.shared.fadeIn(delegate {
 				// Freeze Player
-				PlayerMovement.current.setFrozenInAnim(true);
+				PlayerMovement.current.setFrozenInAnim(true,true);
 				MainCameraController.controller.changeCameraZoomToFactor(1.5f);
 				PlayerMovement.current.zoomLocked = true;
 
@@ -92,7 +92,7 @@ public class M_36_MissionActions : MissionActions
 										BikeMovement.playerBike.getOffBikeAction = delegate {
 											MissionUpdate.shared.failMission(LocalizableStrings.shared.getStringForStringCode("VELVELOR_MISSIONFAILED_115_0"));
 										};
-										PlayerMovement.current.setFrozenInAnim(false);
+										PlayerMovement.current.setFrozenInAnim(false,true);
 
 										for(int i = 0;i < bikeAgents.Length;i++) {
 											bikeAgents[i].startRacing();
@@ -133,7 +133,7 @@ public class M_36_MissionActions : MissionActions
 							BikeMovement.playerBike.getOffBikeAction = delegate {
 								MissionUpdate.shared.failMission(LocalizableStrings.shared.getStringForStringCode("VELVELOR_MISSIONFAILED_115_0"));
 							};
-							PlayerMovement.current.setFrozenInAnim(false);
+							PlayerMovement.current.setFrozenInAnim(false,true);
 
 							for(int i = 0;i < bikeAgents.Length;i++) {
 								bikeAgents[i].startRacing();
@@ -244,7 +244,7 @@ public class M_36_MissionActions : MissionActions
 		PlayerMovement.current.transform.position = playerConvoPos.position;
 		if(PlayerMovement.current != null) {
 			PlayerMovement.current.zoomLocked = false;
-			PlayerMovement.current.setFrozenInAnim(false);
+			PlayerMovement.current.setFrozenInAnim(false,true);
 		}
 
 		// Also make sure cinematic camera is turned off
