@@ -50,7 +50,7 @@ public class MissionActions : MonoBehaviour
         {
             wireChatCanvasWrapper = WireChatCanvas.shared.transform.parent.gameObject;
         }
-        singlePlayerCanvas = GameObject.Find("SinglePlayerCanvas");
+        singlePlayerCanvas = GameObject.Find("00_BasicFunctionality/CanvasSinglePlayer");
         onScreenButtonsCanvas = GameObject.Find("OnScreenButtonsCanvas");
         emotionGuiCanvas = GameObject.Find("EmotionGuiCanvas");
     }
