@@ -18,7 +18,7 @@ namespace UnityEngine
         public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
     }
 
-    /// <summary>A UI object's transform. Here it is added beside the object's Transform, keeping
+    /// <summary>A UI object's transform: added to an object, it takes the place of its Transform, keeping
     /// its rectangle's placement as state.</summary>
     public sealed class RectTransform : Transform
     {

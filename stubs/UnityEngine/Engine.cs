@@ -322,7 +322,9 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Dictionary<object, object> map)
         {
-            var copy = new GameObject(source.name);
+            var rect = source.transform as RectTransform;
+            var copy = rect != null ? new GameObject(source.name, typeof(RectTransform)) : new GameObject(source.name);
+            if (rect != null) { var cr = (RectTransform)copy.transform; cr.anchoredPosition = rect.anchoredPosition; cr.sizeDelta = rect.sizeDelta; }
             copy.m_activeSelf = false;
             copy.tag = source.tag; copy.layer = source.layer;
             map[source] = copy;

@@ -59,7 +59,13 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_gameObject = this;
             c.name = name;
-            m_components.Add(c);
+            // As in Unity, a RectTransform takes the place of the object's Transform.
+            if (c is RectTransform && m_components.Count > 0 && !(m_components[0] is RectTransform))
+            {
+                ((Transform)c).TakePlaceOf(transform);
+                m_components[0] = c;
+            }
+            else m_components.Add(c);
             Engine.ComponentAdded(c);
             return c;
         }

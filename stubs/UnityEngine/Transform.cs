@@ -54,6 +54,17 @@ namespace UnityEngine
         }
         static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
+        /// <summary>Host-only (not Unity API): takes over the pose, parent and children of the
+        /// Transform that this one replaces.</summary>
+        internal void TakePlaceOf(Transform old)
+        {
+            m_localPosition = old.m_localPosition; m_localRotation = old.m_localRotation; m_localScale = old.m_localScale;
+            m_parent = old.m_parent;
+            if (m_parent != null) m_parent.m_children[m_parent.m_children.IndexOf(old)] = this;
+            foreach (Transform c in old.m_children) { c.m_parent = this; m_children.Add(c); }
+            old.m_children.Clear(); old.m_parent = null;
+        }
+
         /// <summary>Finds a child by name, or by a path of names ("A/B").</summary>
         public Transform Find(string name)
         {
