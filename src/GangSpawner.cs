@@ -184,7 +184,7 @@ public class GangSpawner : NetworkBehaviour
                     CharacterDetails details = gang.gangLeader.transform.parent.GetComponent<CharacterDetails>();
                     if (details != null)
                     {
-                        details.NetworkcharName = "a gang member";
+                        details.charName = "a gang member";
                         details.type = faction.ToString();
                     }
                 }

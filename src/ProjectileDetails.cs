@@ -12,7 +12,7 @@ public class ProjectileDetails : MonoBehaviour {
 	[HideInInspector]
 	public bool isNetworked;			// a copy fired on another machine: it shows the shot, the owner's machine judges hits
 	public WeaponType weaponType;
-	public int weaponSubId;
+	public float weaponSubId;
 	public int grenadeId;
 	public float lifeTime = 2f;
 

@@ -49,6 +49,18 @@ public class RestrictedArea : MonoBehaviour
         }
     }
 
+    /// <summary>A guard of the boss saw the player: BodyGuardPathing calls this once per boss.</summary>
+    public void playerSpotted(TargetPathing boss)
+    {
+        playerWasSpotted();
+    }
+
+    /// <summary>guard: the dead guard's root object; he no longer guards the area.</summary>
+    public void guardDidDie(GameObject guard)
+    {
+        guards.Remove(guard);
+    }
+
     void OnTriggerEnter(Collider other)
     {
         if (other.gameObject.tag == "Player")

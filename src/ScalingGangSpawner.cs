@@ -288,7 +288,7 @@ public class ScalingGangSpawner : MonoBehaviour
 					CharacterDetails details = gang.gangLeader.transform.parent.GetComponent<CharacterDetails>();
 					if (details != null)
 					{
-						details.NetworkcharName = "a gang member";
+						details.charName = "a gang member";
 						details.type = faction.ToString();
 					}
 				}

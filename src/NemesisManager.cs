@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Networking;
+
+/// <summary>Spawns the named nemeses that missions send after a target.</summary>
+public class NemesisManager : MonoBehaviour {
+
+	public static NemesisManager manager;
+
+	public GameObject nemesisPrefab;
+
+	void Awake(){
+		manager = this;
+	}
+
+	/// <summary>
+	/// A nemesis of the type at the position (on the NavMesh if one is near), after the target, moving
+	/// among the cover zones given; he waits until the mission sets him engaging. Returns his Armature.
+	/// </summary>
+	public GameObject spawnNemesisAtLocationWithTarget(NemesisType type, Vector3 position, GameObject target, List<GameObject> coverZones, string nemesisName, bool shouldStayDown){
+		NavMeshHit hit;
+		if (NavMesh.SamplePosition (position, out hit, 10f, -1)) {
+			position = hit.position;
+		}
+		GameObject nemesis = Instantiate (nemesisPrefab, position, Quaternion.identity) as GameObject;
+		if (NetworkServer.active) {
+			NetworkServer.Spawn (nemesis);
+		}
+		CharacterDetails details = nemesis.GetComponent<CharacterDetails> ();
+		if (details) {
+			details.charName = nemesisName;
+		}
+		GameObject armature = nemesis.transform.FindChild ("Armature").gameObject;
+		NemesisPathing pathing = armature.GetComponent<NemesisPathing> ();
+		pathing.type = type;
+		pathing.target = target;
+		pathing.coverZones = coverZones != null ? new List<GameObject> (coverZones) : new List<GameObject> ();
+		armature.GetComponent<NemesisReactions> ().shouldStayDown = shouldStayDown;
+		pathing.postInit ();
+		pathing.setBehaviour (NemesisBehaviour.waiting);
+		return armature;
+	}
+}
