@@ -47,6 +47,7 @@ public class AgentEnforcerPathing : MonoBehaviour {
 
 	[HideInInspector] public Vector3 velocity;			// the movement of the last frame
 	private Vector3 previousPos;
+	private Vector3 lastDestination;
 
 	public virtual void Awake(){
 		agent = GetComponent<NavMeshAgent> ();
@@ -110,7 +111,8 @@ public class AgentEnforcerPathing : MonoBehaviour {
 
 	/// <summary>Sets a new destination unless it is within half a unit of the current one (or forced).</summary>
 	public void setNewDestination(Vector3 destination, bool forceUpdate){
-		if (forceUpdate || (agent.destination - destination).magnitude > 0.5f) {
+		if (forceUpdate || !agent.hasPath || (lastDestination - destination).magnitude > 0.5f) {
+			lastDestination = destination;
 			agent.SetDestination (destination);
 		}
 	}

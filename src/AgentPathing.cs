@@ -42,6 +42,7 @@ public class AgentPathing : MonoBehaviour {
 	[HideInInspector] public bool isVisible;
 
 	[HideInInspector] public Vector3 previousPos;
+	private Vector3 lastDestination;
 
 	public virtual void Awake(){
 		agent = GetComponent<NavMeshAgent> ();
@@ -61,7 +62,7 @@ public class AgentPathing : MonoBehaviour {
 		previousPos = transform.position;
 		agentEnabled = true;
 		if (presetDestinationFlag && !busyWithActivity && agent.isOnNavMesh) {
-			agent.SetDestination (presetDestination);
+			walkTo (presetDestination);
 		} else if (!busyWithActivity) {
 			beginHunters ();
 		}
@@ -84,25 +85,17 @@ public class AgentPathing : MonoBehaviour {
 		}
 	}
 
-	/// <summary>While paused the agent stands; afterwards it goes on. A wanderer that arrived picks its next waypoint.</summary>
+	/// <summary>Nothing moves on while paused. A wanderer that arrived picks its next waypoint.</summary>
 	public virtual void Update(){
 		if (GamePauseController.paused) {
 			if (!agentsWerePaused) {
 				agentsWerePaused = true;
-				if (agent.enabled && agent.isOnNavMesh) {
-					agent.Stop ();
-				}
 			}
 			return;
 		}
-		if (agentsWerePaused) {
-			agentsWerePaused = false;
-			if (agent.enabled && agent.isOnNavMesh) {
-				agent.Resume ();
-			}
-		}
+		agentsWerePaused = false;
 		if (agentEnabled && !isRagdolling && !busyWithActivity && !isLeaving && parentCrowdSpawner == null
-			&& agent.enabled && agent.isOnNavMesh && !agent.pathPending && agent.remainingDistance < 1f) {
+			&& agent.enabled && agent.isOnNavMesh && (!agent.hasPath || (transform.position - lastDestination).magnitude < 1f)) {
 			changeTargetToNewRandom ();
 		}
 	}
@@ -123,7 +116,7 @@ public class AgentPathing : MonoBehaviour {
 		}
 		agent.speed = isLeaving ? runSpeed : walkSpeed;
 		if (startingWayPoint != null) {
-			agent.SetDestination (startingWayPoint.transform.position);
+			walkTo (startingWayPoint.transform.position);
 			startingWayPoint = null;
 		} else {
 			changeTargetToNewRandom ();
@@ -139,14 +132,14 @@ public class AgentPathing : MonoBehaviour {
 			pathTargets = CivilianRegister.shared.getPathTargetsForSpawner (originSpawn);
 		}
 		if (pathTargets != null && pathTargets.Length > 0) {
-			agent.SetDestination (pathTargets [Random.Range (0, pathTargets.Length)].transform.position);
+			walkTo (pathTargets [Random.Range (0, pathTargets.Length)].transform.position);
 		}
 	}
 
 	public virtual void goToOtherActivity(Vector3 activityPos){
 		if (agent.enabled && agent.isOnNavMesh) {
 			agent.speed = walkSpeed;
-			agent.SetDestination (activityPos);
+			walkTo (activityPos);
 		}
 	}
 
@@ -179,7 +172,7 @@ public class AgentPathing : MonoBehaviour {
 			if (pathToUse != null) {
 				agent.SetPath (pathToUse);
 			} else {
-				agent.SetDestination (despawnObject.transform.position);
+				walkTo (despawnObject.transform.position);
 			}
 		}
 	}
@@ -189,5 +182,10 @@ public class AgentPathing : MonoBehaviour {
 		if (busyWithActivity && activity != null && other.gameObject == activity.activityLocationObject) {
 			activity.setAgentActivity (gameObject);
 		}
+	}
+
+	void walkTo(Vector3 destination){
+		lastDestination = destination;
+		agent.SetDestination (destination);
 	}
 }

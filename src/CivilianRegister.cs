@@ -156,7 +156,7 @@ public class CivilianRegister : MonoBehaviour
         // Balancing starts 2 seconds in, after the first culling events have been handled.
         InvokeRepeating("checkOnScreenCountAndBalance", 2.0f, 0.3f);
         civilianCanSpawn = true;
-        if (ApplicationModel.gameType == GameType.SINGLE_PLAYER)
+        if (ApplicationModel.gameType == GameType.singlePlayer)
         {
             civilianCullGroup = new CullingGroup();
             civilianCullGroup.targetCamera = Camera.main;

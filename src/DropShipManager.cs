@@ -19,7 +19,7 @@ public class DropShipManager : MonoBehaviour {
 		// The ship is only built here for networked games. In other game types,
 		// currentShipContainer and currentShip must already be set before spawnDropShipAtPosition
 		// runs.
-		if (ApplicationModel.gameType == ApplicationModel.GameType.NETWORKED) {
+		if (ApplicationModel.gameType == GameType.server) {
 			// Build a clone of the Drop Ship, and Network Spawn it
 			currentShipContainer = Instantiate (dropShipPrefab, new Vector3 (0, 1000, 0), Quaternion.Euler (new Vector3 (0, Random.Range (0, 360), 0))) as GameObject;
 			NetworkServer.Spawn (currentShipContainer);

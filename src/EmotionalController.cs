@@ -61,7 +61,7 @@ public class EmotionalController : MonoBehaviour
         {
             // Not gated on ragdolling, unlike the other setters, but it cannot move the state out
             // of none or dead.
-            if (state != EmotionState.none && state != EmotionState.dead)
+            if (state != EmotionState.chill && state != EmotionState.dead)
             {
                 state = EmotionState.chill;
                 emotionAnim.SetTrigger("Chill");
@@ -202,7 +202,7 @@ public class EmotionalController : MonoBehaviour
     public virtual void setState(EmotionState nextState)
     {
         //Check if we can...
-        if (!pathing.getIsRagdolling() || nextState == EmotionState.none)
+        if (!pathing.getIsRagdolling() || nextState == EmotionState.chill)
         {
             if (emotionAnim != null && emotionAnim.isInitialized)
             {

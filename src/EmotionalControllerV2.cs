@@ -84,7 +84,7 @@ public class EmotionalControllerV2 : EmotionalController {
     }
 
     public override void setChill() {
-        if(state != EmotionState.none && state != EmotionState.dead) {
+        if(state != EmotionState.chill && state != EmotionState.dead) {
             state = EmotionState.chill;
             setModulesForState(state);
 
@@ -146,7 +146,7 @@ public class EmotionalControllerV2 : EmotionalController {
 
     public override void setState(EmotionState nextState) {
         //Check if we can...
-        if(!pathing.getIsRagdolling() || nextState == EmotionState.none) {
+        if(!pathing.getIsRagdolling() || nextState == EmotionState.chill) {
             if(nextState != state) { //avoid triggering an animation again that is already triggered.
                 state = nextState;
 
@@ -200,7 +200,7 @@ public class EmotionalControllerV2 : EmotionalController {
         isFriendlyToPlayer = isFriendly; //keep this here
 
         //just reset the animation...
-        if(state == EmotionState.none) {
+        if(state == EmotionState.chill) {
             setModulesForState(EmotionState.chill);
         }
 

@@ -141,7 +141,8 @@ public class NemesisBallistics : MonoBehaviour {
 
 	/// <summary>Everyone within reach of the blade's origin is hit by it, pushed away from it.</summary>
 	public void swipeSword(Vector3 origin, NetworkInstanceId strikerId){
-		foreach (Collider col in Physics.OverlapSphere (origin, swordReach)) {
+		int hitMask = 1 << LayerMask.NameToLayer ("Agents") | 1 << LayerMask.NameToLayer ("Player") | 1 << LayerMask.NameToLayer ("PanicAgent") | 1 << LayerMask.NameToLayer ("BodyGuard") | 1 << LayerMask.NameToLayer ("TargetAgent");
+		foreach (Collider col in Physics.OverlapSphere (origin, swordReach, hitMask)) {
 			if (col.transform == transform) {
 				continue;
 			}

@@ -22,6 +22,7 @@ public class NemesisPathing : MonoBehaviour {
 	[HideInInspector] public NemesisBehaviour currentBehaviour = NemesisBehaviour.waiting;
 
 	private NavMeshAgent agent;
+	private Vector3 lastDestination;
 	private NemesisBallistics ballistics;
 	private NemesisSync sync;
 
@@ -66,7 +67,8 @@ public class NemesisPathing : MonoBehaviour {
 			return;
 		}
 		Vector3 destination = findPosition ();
-		if ((agent.destination - destination).magnitude > 0.5f) {
+		if (!agent.hasPath || (lastDestination - destination).magnitude > 0.5f) {
+			lastDestination = destination;
 			agent.SetDestination (destination);
 		}
 	}

@@ -20,7 +20,7 @@ public class PizzaDoorController : MonoBehaviour
     /// </summary>
     public void openPizzaDoor()
     {
-        PlayerMovement.current.setFrozenInAnim(true);
+        PlayerMovement.current.setFrozenInAnim(true,true);
 
         if(StoryEventController.controller != null)
         {
@@ -45,7 +45,7 @@ public class PizzaDoorController : MonoBehaviour
 
                             ScreenBlock.shared.fadeOut(delegate
                             {
-                                PlayerMovement.current.setFrozenInAnim(false);
+                                PlayerMovement.current.setFrozenInAnim(false,true);
                             });
                         });
                     };

@@ -27,7 +27,7 @@ public class SecretDoorController : MonoBehaviour
 	{
 		//VELVELOR_game specific
 		//only load opened door from save files on a new game
-		if (ApplicationModel.gameType == EGameType.New) {
+		if (ApplicationModel.gameType == GameType.singlePlayer) {
 			// Opens doors that registered before this Start ran. Doors that register later are
 			// checked in addSecretDoorToRegister instead.
 			loadDoorOpenedStatus ();

@@ -17,7 +17,7 @@ public class TankAudio : MonoBehaviour
 	public void startTank()
 	{
 		running = true;
-		effectSource.PlayOneShot(startUp);
+		playEffect(startUp);
 		engineSource.Play();
 	}
 
@@ -25,7 +25,7 @@ public class TankAudio : MonoBehaviour
 	{
 		running = false;
 		engineSource.Stop();
-		effectSource.PlayOneShot(shutDownClip);
+		playEffect(shutDownClip);
 	}
 
 	/// <summary>The engine's pitch rises from 1 to 2 with the speed.</summary>
@@ -39,11 +39,17 @@ public class TankAudio : MonoBehaviour
 
 	public void startJump()
 	{
-		effectSource.PlayOneShot(jump);
+		playEffect(jump);
 	}
 
 	public void land()
 	{
-		effectSource.PlayOneShot(landing);
+		playEffect(landing);
+	}
+
+	void playEffect(AudioClip clip)
+	{
+		effectSource.clip = clip;
+		effectSource.Play();
 	}
 }

@@ -87,7 +87,7 @@ public class WantedSystem : MonoBehaviour {
 	}
 	
 	public void addWantedPoints (int points) {
-		if (!overrideWantedSystemDisabled && ApplicationModel.gameType == EGameType.SP_Mission) {
+		if (!overrideWantedSystemDisabled && ApplicationModel.gameType == GameType.singlePlayer) {
 			wantedLevel += points;
 			
 			// Caps the level just past the top threshold. With a top threshold of 350, any value

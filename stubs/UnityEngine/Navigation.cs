@@ -105,6 +105,7 @@ namespace UnityEngine
             return true;
         }
 
+        public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) { return NavMesh.CalculatePath(transform.position, targetPosition, areaMask, path); }
         public bool SetPath(NavMeshPath path)
         {
             if (path == null || path.m_corners.Length == 0 || path.m_status == NavMeshPathStatus.PathInvalid) return false;
