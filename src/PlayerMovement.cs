@@ -286,7 +286,7 @@ public class PlayerMovement : MonoBehaviour {
 
 			if (!isRagdolling) {
 
-				if (ApplicationModel.gameType == GameType.SinglePlayer || !GameShortcuts.anyMenuShown()) {
+				if (ApplicationModel.gameType == GameType.singlePlayer || !GameShortcuts.anyMenuShown()) {
 
 					if (BikeMovement.playerBike == null || !BikeMovement.playerBike.bikeActive) {
 

@@ -210,7 +210,7 @@ public class PlayerReactions : MonoBehaviour {
 		if (this.sync.isLocal()) {
 			// Single player always resets to clothing type 0, and other modes pick a random look.
 			if (PlayerClothing.current.randomiseAppreanceOnDeath && !PlayerClothing.current.preventChanges) {
-				if (ApplicationModel.gameType == GameType.single_player) {
+				if (ApplicationModel.gameType == GameType.singlePlayer) {
 					PlayerClothing.current.changeToClothingOfType(0);
 				} else {
 					PlayerClothing.current.randomiseAppearance(false);
@@ -230,7 +230,7 @@ public class PlayerReactions : MonoBehaviour {
 			this.sync.SetGetUp();
 		}
 		
-		if (ApplicationModel.gameType == GameType.single_player) {
+		if (ApplicationModel.gameType == GameType.singlePlayer) {
 			// During a mission the position is left as it is.
 			if (MissionManager.activeMissionDetails != null) {
 				/* respawning in story mode, do nothing */

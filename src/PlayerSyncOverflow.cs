@@ -37,8 +37,9 @@ public class PlayerSyncOverflow : NetworkBehaviour {
 
 	// animation
 
-	public void SetAnimBool(bool value, string parameter) {
-		anim.SetBool(parameter, value);
+	/// <summary>The value comes as the string "true" or "false".</summary>
+	public void SetAnimBool(string value, string parameter) {
+		anim.SetBool(parameter, value == "true");
 		if(isNetworked)
 			CmdAnimBool(value, parameter);
 	}
@@ -55,13 +56,13 @@ public class PlayerSyncOverflow : NetworkBehaviour {
 			CmdAnimTrigger(parameter);
 	}
 
-	[Command] void CmdAnimBool(bool value, string parameter) { RpcAnimBool(value, parameter); }
+	[Command] void CmdAnimBool(string value, string parameter) { RpcAnimBool(value, parameter); }
 	[Command] void CmdAnimFloat(float value, string parameter) { RpcAnimFloat(value, parameter); }
 	[Command] void CmdAnimTrigger(string parameter) { RpcAnimTrigger(parameter); }
 
-	[ClientRpc] void RpcAnimBool(bool value, string parameter) {
+	[ClientRpc] void RpcAnimBool(string value, string parameter) {
 		if(!isLocalPlayer)
-			anim.SetBool(parameter, value);
+			anim.SetBool(parameter, value == "true");
 	}
 
 	[ClientRpc] void RpcAnimFloat(float value, string parameter) {

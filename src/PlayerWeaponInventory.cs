@@ -111,7 +111,7 @@ public class PlayerWeaponInventory : WeaponInventory
 
 		// Saved inventory is loaded after the defaults, so saved items are added on top of them;
 		// the add methods skip duplicates by id.
-		if (ApplicationModel.gameType == ApplicationModel.GameType.SINGLE_PLAYER) {
+		if (ApplicationModel.gameType == GameType.singlePlayer) {
 			loadInventoryStatus();
 		}
 

@@ -148,7 +148,7 @@ public class RocketLifeCycle : NetworkBehaviour {
 					if (ownerTransform) {
 						GameObject ownerObj = ownerTransform.gameObject;
 						if (StaticMethods.calculateVisibilityFromTransformToAnother (bPath.transform, ownerObj.transform, worldLayerMask)) {
-							bPath.protectFromDanger (ownerObj);
+							bPath.protectFromDanger (ownerObj, false);
 						} else {
 							//It still provides an inside threat
 							if(!bPath.threatDetected){

@@ -106,9 +106,9 @@ public class WeaponWheelController : MonoBehaviour {
 	{
 		if (this.wheelCanvasWrapper != null) {
 			this.wheelCanvasWrapper.GetComponent<ChildCanvasEnabler> ().setShouldShow (true);
-			if (ApplicationModel.gameType == GameType.SafeHouse &&
+			if (ApplicationModel.gameType == GameType.singlePlayer &&
 				GamePauseController.controller != null) {
-				// Pauses only in the safe house. The matching resume is in hidingFinished.
+				// Pauses only in single player. The matching resume is in hidingFinished.
 				GamePauseController.controller.pauseForObserver (this);
 			}
 		}
@@ -138,7 +138,7 @@ public class WeaponWheelController : MonoBehaviour {
 			this.outfitToChangeTo = null;
 		}
 		this.wheelCanvasWrapper.GetComponent<ChildCanvasEnabler> ().setShouldShow (false);
-		if (ApplicationModel.gameType == GameType.SafeHouse &&
+		if (ApplicationModel.gameType == GameType.singlePlayer &&
 			GamePauseController.controller != null) {
 			GamePauseController.controller.resumeForObserver (this);
 		}
