@@ -1,29 +1,53 @@
 using UnityEngine;
 
-/// <summary>The zone around a bike where the interact key gets the player on it, or off it again.</summary>
+/// <summary>
+/// The zone around the player's bike: inside it, interact gets on the bike, or off it (which runs
+/// the bike's getOffBikeAction).
+/// </summary>
 public class BikeInteractTrigger : MonoBehaviour
 {
-	public BikeMovement bike;
-	public bool playerInZone;
+    public BikeMovement bike;
 
-	void Update()
-	{
-		if (playerInZone && GameControls.controls.interactKeyPressed() && !PlayerMovement.current.frozenInAnim) {
-			bike.useBike(!bike.bikeActive);
-		}
-	}
+    [HideInInspector]
+    public bool playerInZone;
 
-	void OnTriggerEnter(Collider other)
-	{
-		if (PlayerMovement.current != null && other.gameObject == PlayerMovement.current.gameObject) {
-			playerInZone = true;
-		}
-	}
+    void Update()
+    {
+        if (GamePauseController.paused || bike.bikeFrozen)
+        {
+            return;
+        }
 
-	void OnTriggerExit(Collider other)
-	{
-		if (PlayerMovement.current != null && other.gameObject == PlayerMovement.current.gameObject) {
-			playerInZone = false;
-		}
-	}
+        if (playerInZone && GameControls.controls.interactKeyPressed())
+        {
+            if (bike.bikeActive)
+            {
+                bike.useBike(false);
+                if (bike.getOffBikeAction != null)
+                {
+                    bike.getOffBikeAction();
+                }
+            }
+            else
+            {
+                bike.useBike(true);
+            }
+        }
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.gameObject.tag == "Player")
+        {
+            playerInZone = true;
+        }
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        if (other.gameObject.tag == "Player")
+        {
+            playerInZone = false;
+        }
+    }
 }

@@ -1,69 +1,80 @@
 using UnityEngine;
+using UnityEngine.Events;
 
 /// <summary>
-/// The player's bike. useBike(true) makes it the player's bike and puts the player on it
-/// (PlayerMovement then keeps the player on playerPositionNub); while ridden and not frozen the
-/// movement axes drive and steer it. Getting off runs getOffBikeAction, which a mission may set.
+/// The player's bike (playerBike, the latest spawned). While the player rides it (bikeActive) and
+/// it is not frozen, the movement controls steer and drive its body; the player sits at
+/// playerPositionNub (PlayerMovement follows it). Getting off takes the bike away.
 /// </summary>
 public class BikeMovement : MonoBehaviour
 {
-	public static BikeMovement playerBike;
+    public static BikeMovement playerBike;
 
-	public bool bikeActive;
-	public Rigidbody bikeBody;
-	public Transform bikeBodyTransform;
-	public Transform playerPositionNub;
-	public BikeInteractTrigger interactTrigger;
-	public float driveForce = 40f;
-	public float turnSpeed = 120f;
+    public Rigidbody bikeBody;
+    public Transform playerPositionNub;
+    public BikeInteractTrigger interactTrigger;
+    public float maxSpeed = 20f;
+    public float turnSpeed = 90f;
 
-	public System.Action getOffBikeAction;
+    [HideInInspector]
+    public Transform bikeBodyTransform;
+    [HideInInspector]
+    public bool bikeActive;
+    [HideInInspector]
+    public bool bikeFrozen;
 
-	bool frozen;
+    /// <summary>Runs when the player gets off by their own choice.</summary>
+    public UnityAction getOffBikeAction;
 
-	void Awake()
-	{
-		if (bikeBody == null) {
-			bikeBody = GetComponent<Rigidbody>();
-		}
-		if (bikeBodyTransform == null) {
-			bikeBodyTransform = bikeBody != null ? bikeBody.transform : transform;
-		}
-	}
+    void Awake()
+    {
+        playerBike = this;
+        bikeBodyTransform = bikeBody.transform;
+    }
 
-	public void useBike(bool use)
-	{
-		if (use) {
-			playerBike = this;
-			bikeActive = true;
-		} else if (bikeActive) {
-			bikeActive = false;
-			bikeBody.velocity = Vector3.zero;
-			if (getOffBikeAction != null) {
-				getOffBikeAction();
-			}
-		}
-	}
+    void OnDestroy()
+    {
+        if (playerBike == this)
+        {
+            playerBike = null;
+        }
+    }
 
-	public void freezeBike()
-	{
-		frozen = true;
-		bikeBody.velocity = Vector3.zero;
-		bikeBody.isKinematic = true;
-	}
+    public void useBike(bool use)
+    {
+        bikeActive = use;
+        if (!use)
+        {
+            bikeBody.velocity = Vector3.zero;
+            Destroy(transform.root.gameObject);
+        }
+    }
 
-	public void unFreezeBike()
-	{
-		frozen = false;
-		bikeBody.isKinematic = false;
-	}
+    public void freezeBike()
+    {
+        bikeFrozen = true;
+        bikeBody.velocity = Vector3.zero;
+        bikeBody.isKinematic = true;
+    }
 
-	void FixedUpdate()
-	{
-		if (!bikeActive || frozen || GamePauseController.paused) {
-			return;
-		}
-		bikeBodyTransform.Rotate(0f, GameControls.controls.getHorizontalAxis() * turnSpeed * Time.fixedDeltaTime, 0f);
-		bikeBody.AddForce(bikeBodyTransform.forward * GameControls.controls.getVerticalAxis() * driveForce);
-	}
+    public void unFreezeBike()
+    {
+        bikeFrozen = false;
+        bikeBody.isKinematic = false;
+    }
+
+    void FixedUpdate()
+    {
+        if (!bikeActive || bikeFrozen || GamePauseController.paused)
+        {
+            return;
+        }
+
+        float turn = GameControls.controls.getHorizontalAxis();
+        float throttle = GameControls.controls.getVerticalAxis();
+        bikeBodyTransform.rotation = Quaternion.Euler(0f, turn * turnSpeed * Time.fixedDeltaTime, 0f) * bikeBodyTransform.rotation;
+        Vector3 velocity = bikeBodyTransform.forward * throttle * maxSpeed;
+        velocity.y = bikeBody.velocity.y;
+        bikeBody.velocity = velocity;
+    }
 }
