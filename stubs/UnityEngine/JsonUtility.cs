@@ -2,6 +2,7 @@
 // handed on to System.Text.Json.
 using System;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Text.Json.Serialization.Metadata;
 
@@ -20,6 +21,9 @@ namespace UnityEngine
         static void UnityFields(JsonTypeInfo info)
         {
             if (info.Kind != JsonTypeInfoKind.Object) return;
+            // Unity makes an object without calling a constructor that takes arguments.
+            if (info.Type.IsClass && info.Type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                info.CreateObject = () => RuntimeHelpers.GetUninitializedObject(info.Type);
             info.Properties.Clear();
             for (Type t = info.Type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -28,10 +32,18 @@ namespace UnityEngine
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
                     JsonPropertyInfo p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
                     FieldInfo field = f;
-                    p.Get = o => field.GetValue(o);
+                    // Unity writes a null field of a [Serializable] class as a default object.
+                    bool defaultForNull = f.FieldType.IsClass && f.FieldType.IsSerializable && !f.FieldType.IsArray && f.FieldType != typeof(string);
+                    p.Get = o => field.GetValue(o) ?? (defaultForNull ? New(field.FieldType) : null);
                     p.Set = (o, v) => field.SetValue(o, v);
                     info.Properties.Add(p);
                 }
+        }
+
+        static object New(Type t)
+        {
+            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
         }
 
         public static string ToJson(object obj) { return ToJson(obj, false); }
