@@ -57,15 +57,17 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             var c = (Component)Activator.CreateInstance(componentType, true);
+            if (c is Transform t && m_components.Count > 0)
+            {
+                // A RectTransform takes the place of the plain Transform, as on a UI object.
+                t.m_gameObject = this;
+                transform.MoveTo(t);
+                m_components[0] = t;
+                return t;
+            }
             c.m_gameObject = this;
             c.name = name;
-            // As in Unity, a RectTransform takes the place of the object's Transform.
-            if (c is RectTransform && m_components.Count > 0 && !(m_components[0] is RectTransform))
-            {
-                ((Transform)c).TakePlaceOf(transform);
-                m_components[0] = c;
-            }
-            else m_components.Add(c);
+            m_components.Add(c);
             Engine.ComponentAdded(c);
             return c;
         }
