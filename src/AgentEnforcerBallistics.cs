@@ -23,6 +23,7 @@ public class AgentEnforcerBallistics : MonoBehaviour {
 	[HideInInspector] public bool shouldStaySearchingForever;
 	[HideInInspector] public bool aimingOverride;
 	[HideInInspector] public bool isDisabled;
+	[HideInInspector] public bool ignoreFactions;
 	[HideInInspector] public float accuracyOffset;
 	[HideInInspector] public int grenadeAmmo;
 
@@ -41,7 +42,14 @@ public class AgentEnforcerBallistics : MonoBehaviour {
 		}
 	}
 
-	public void startHunting(GameObject newTarget){
+	/// <summary>Hunts the new target, unless he is of the agent's own faction and factions count.</summary>
+	public void setHunting(GameObject newTarget){
+		if (!ignoreFactions && enforcerPathing && enforcerPathing.faction) {
+			FactionDetails targetFaction = newTarget.GetComponent<FactionDetails> ();
+			if (targetFaction && targetFaction.faction == enforcerPathing.faction.faction) {
+				return;
+			}
+		}
 		target = newTarget;
 		isHunting = true;
 		isSearching = false;

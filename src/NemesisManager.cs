@@ -9,6 +9,8 @@ public class NemesisManager : MonoBehaviour {
 
 	public GameObject nemesisPrefab;
 
+	private List<GameObject> spawnedNemeses = new List<GameObject> ();
+
 	void Awake(){
 		manager = this;
 	}
@@ -23,6 +25,7 @@ public class NemesisManager : MonoBehaviour {
 			position = hit.position;
 		}
 		GameObject nemesis = Instantiate (nemesisPrefab, position, Quaternion.identity) as GameObject;
+		spawnedNemeses.Add (nemesis);
 		if (NetworkServer.active) {
 			NetworkServer.Spawn (nemesis);
 		}
@@ -39,5 +42,15 @@ public class NemesisManager : MonoBehaviour {
 		pathing.postInit ();
 		pathing.setBehaviour (NemesisBehaviour.waiting);
 		return armature;
+	}
+
+	/// <summary>Removes every nemesis spawned here that is still in the world.</summary>
+	public void clearAllNemeses(){
+		for (int i = 0; i < spawnedNemeses.Count; i++) {
+			if (spawnedNemeses [i] != null) {
+				Destroy (spawnedNemeses [i]);
+			}
+		}
+		spawnedNemeses.Clear ();
 	}
 }

@@ -168,7 +168,7 @@ public class TargetPathing : MonoBehaviour {
 		guard.targetNeedsShield = true;
 		guard.bodyBallistics.hasBeenToldToSearchByTarget = false;
 		guard.cover.threatPosition = threat.transform.position;
-		guard.bodyBallistics.startHunting (threat);
+		guard.bodyBallistics.setHunting (threat);
 		if (guard.index < guard.minimumNumberOfGuardsInShield + 1) {
 			guard.behavior.setBehaviourState (GuardBehaviourState.engagingFromCover);
 		} else {
