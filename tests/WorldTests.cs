@@ -1,0 +1,207 @@
+using UnityEngine;
+using UnityEngine.Networking;
+using Xunit;
+
+public class WorldTests : EngineTest
+{
+    /// <summary>The local player as the network would have spawned him: held inactive, only his object is used.</summary>
+    static Collider Player()
+    {
+        var root = new GameObject("Player");
+        root.SetActive(false);
+        var armature = new GameObject("Armature");
+        armature.transform.SetParent(root.transform);
+        PlayerMovement.current = armature.AddComponent<PlayerMovement>();
+        return armature.AddComponent<CapsuleCollider>();
+    }
+
+    static CulledArea Area(string name)
+    {
+        var area = Make<CulledArea>(name);
+        area.gameObject.tag = "CulledArea";
+        new GameObject(name + "_Buildings").transform.SetParent(area.transform);
+        return area;
+    }
+
+    static bool Shown(CulledArea area) { return area.transform.GetChild(0).gameObject.activeSelf; }
+
+    static void NewSave()
+    {
+        GameSaveManager.CreateInstance();
+        GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
+    }
+
+    static SoundLoopController Music()
+    {
+        var music = Make<SoundLoopController>();
+        foreach (var field in typeof(SoundLoopController).GetFields())
+            if (field.FieldType == typeof(AudioSource))
+                field.SetValue(music, music.gameObject.AddComponent<AudioSource>());
+        return music;
+    }
+
+    // Job 45: entering a zone shows its areas and hides, in time, an area with no visible sphere;
+    // an observer asking for all shown brings it back at once.
+    [Fact]
+    public void EnteringAZoneShowsItsAreasAndHidesTheOthers()
+    {
+        CulledArea street = Area("Street"), temple = Area("Temple");
+        var culling = Make<AreaCullingController>();
+        var zone = Make<AreaCullingZone>("StreetZone");
+        zone.gameObject.AddComponent<BoxCollider>();
+        zone.areasVisibleFromZone = new[] { street };
+        Collider player = Player();
+        Engine.Step();
+
+        zone.OnTriggerEnter(player);
+        Assert.True(Shown(temple));
+        Engine.RunFor(1f);
+        Assert.True(Shown(street));
+        Assert.False(Shown(temple));
+
+        culling.addObserverRequiringAllShown(zone);
+        Assert.True(Shown(temple));
+        culling.removeObserverRequiringAllShown(zone);
+        Assert.False(Shown(temple));
+    }
+
+    // Job 46: vehicle lines are filled one a frame and run only while the player's zone sees them;
+    // the bus opens its doors and closes them after its time.
+    [Fact]
+    public void TrafficFollowsThePlayersZoneAndTheBusClosesItsDoors()
+    {
+        var linePrefab = new GameObject("Line");
+        linePrefab.AddComponent<Animation>();
+        var traffic = Make<TrafficController>();
+        var zone = Make<TrafficZone>();
+        zone.gameObject.AddComponent<BoxCollider>();
+        traffic.vehiclePrefabs = new[] { new GameObject("Car") };
+        traffic.vehicleLines = new[] { new VehicleLine { maxVehiclesInLine = 2, prefab = linePrefab,
+            upperParent = new GameObject("Up").transform, lowerParent = new GameObject("Down").transform,
+            clipToUse = new AnimationClip { name = "drive", length = 10f }, trafficZonesVisibleFrom = new[] { zone } } };
+        Engine.Step();
+        Assert.Single(traffic.vehicleLines[0].vehicles);
+        Engine.Run(2);
+        VehicleLine line = traffic.vehicleLines[0];
+        Assert.Equal(2, line.vehicles.Count);
+        Assert.False(line.isEnabled || line.vehicles[0].activeSelf);
+
+        zone.OnTriggerEnter(Player());
+        Assert.True(line.isEnabled && line.vehicles[1].activeSelf && line.lineAnims[1].enabled);
+
+        var obstacles = new GameObject("BusDoor_NavObstacles").AddComponent<Animator>();
+        var bus = Make<BusController>();
+        bus.gameObject.AddComponent<NetworkIdentity>();
+        bus.gameObject.AddComponent<Animator>();
+        var doors = new GameObject("BusDoors").AddComponent<Animator>();
+        doors.transform.SetParent(bus.transform);
+        NetworkServer.Listen(7777);
+        NetworkServer.Spawn(bus.gameObject);
+        bus.openDoors();
+        Assert.True(obstacles.GetBool("busDoorsOpen") && doors.GetBool("actualBusDoorsOpen"));
+        Engine.RunFor(5.2f);
+        Assert.False(obstacles.GetBool("busDoorsOpen"));
+        Assert.True(doors.GetBool("actualBusDoorsClose"));
+        Engine.RunFor(2f);
+        Assert.True(bus.GetComponent<Animator>().GetBool("busLeaving"));
+    }
+
+    static SecretDoor Door(int id, params SecretDoorActivator[] switches)
+    {
+        var door = Make<Animator>("Door" + id).gameObject.AddComponent<SecretDoor>();
+        door.doorId = id;
+        door.shouldSaveStatus = true;
+        door.switches.AddRange(switches);
+        return door;
+    }
+
+    static SecretDoorButton Button(string name)
+    {
+        var button = new GameObject(name);
+        button.AddComponent<Animator>();
+        return button.AddComponent<SecretDoorButton>();
+    }
+
+    // Job 47: buttons pressed in the required order open a door, which the controller records; a
+    // button out of order only fails.
+    [Fact]
+    public void ButtonsInOrderOpenTheDoorAndItIsRecorded()
+    {
+        NewSave();
+        Music();
+        Make<GameProgressHandler>();
+        var doors = Make<SecretDoorController>();
+        SecretDoorButton first = Button("First"), second = Button("Second");
+        SecretDoor door = Door(4, first, second);
+        door.sequenceLock = true;
+        Door(5);
+        Collider player = Player();
+        Engine.Run(2);
+
+        second.SendMessage("OnTriggerEnter", player);
+        Assert.False(second.activated);
+        Assert.True(door.GetComponent<Animator>().GetBool("fail"));
+
+        first.SendMessage("OnTriggerEnter", player);
+        second.SendMessage("OnTriggerEnter", player);
+        Assert.True(door.GetComponent<Animator>().GetBool("complete"));
+        Assert.Equal(new[] { 4 }, doors.openedDoorIds);
+        Assert.Equal("1/2", doors.getSecretDoorsString());
+        Assert.True(GameProgressHandler.shared.secretDoorsChanged);
+    }
+
+    // Job 48: a tourism spot counts once, is saved, shows in the count; the last one awards Tourist.
+    [Fact]
+    public void EachTourismSpotCountsOnceAndAllAwardTheAchievement()
+    {
+        NewSave();
+        Make<GameProgressHandler>();
+        var tourism = Make<TokyoTourismController>();
+        var temple = Make<TokyoTourismTrigger>();
+        var tower = Make<TokyoTourismTrigger>();
+        tower.triggerId = 1;
+        Engine.Run(3);
+
+        temple.wasClicked();
+        temple.wasClicked();
+        Assert.True(temple.hasBeenClicked);
+        Assert.Equal("1/2", tourism.getTokyoTourismString());
+        Assert.Equal(new[] { 0 }, GameSaveManager.Instance.GetTourismStatus().touredTriggerIds);
+        Assert.False(Steamworks.SteamHost.IsAchieved("Tourist"));
+
+        tower.wasClicked();
+        Assert.True(Steamworks.SteamHost.IsAchieved("Tourist"));
+    }
+
+    // Job 49: a temple teleporter sends the player to another teleporter of its group, which will not
+    // send him straight back.
+    [Fact]
+    public void TempleTeleporterSendsToAnotherOfItsGroup()
+    {
+        NetworkServer.Listen(7777);
+        var group = new GameObject("Temple");
+        group.SetActive(false);
+        var pads = new TempleTeleporterTrigger[3];
+        for (int i = 0; i < pads.Length; i++)
+        {
+            var pad = new GameObject("Pad" + i);
+            pad.transform.SetParent(group.transform);
+            pad.AddComponent<NetworkIdentity>();
+            pads[i] = pad.AddComponent<TempleTeleporterTrigger>();
+        }
+        group.AddComponent<TempleTeleporterGroup>();
+        group.SetActive(true);
+        foreach (var pad in pads)
+            NetworkServer.Spawn(pad.gameObject);
+
+        for (int i = 0; i < 10; i++)
+        {
+            pads[0].canTeleport = true;
+            pads[0].SetPerformTeleport();
+            GameObject arrival = pads[0].destinationGameObject;
+            Assert.NotEqual(pads[0].gameObject, arrival);
+            Assert.False(arrival.GetComponent<TeleporterDetails>().canTeleport);
+            arrival.GetComponent<TeleporterDetails>().canTeleport = true;
+        }
+    }
+}
