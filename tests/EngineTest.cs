@@ -25,6 +25,10 @@ public abstract class EngineTest : IDisposable
         foreach (Type t in typeof(PL_DefaultBooter).Assembly.GetTypes())
             if (t.IsClass && !t.ContainsGenericParameters)
                 typeof(PlatformLayer.Singleton<>).MakeGenericType(t).GetMethod("DestroyBySettingToNull").Invoke(null, null);
+        // The platform layer's frame events are static too: a new process starts with no handlers.
+        foreach (Type t in new[] { typeof(PL_UpdateFirst), typeof(PL_UpdateLast) })
+            foreach (var f in t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+                if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
     }
 
     void OnLog(string message, string stack, LogType type) { log.Add(message); }

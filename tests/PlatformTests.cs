@@ -1,8 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using PlatformLayer;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
-public class PlatformTests : EngineTest
+public class PlatformTests : EngineTest, IDisposable
 {
+    readonly string m_saveFolder = Path.Combine(Path.GetTempPath(), "velvelor-platform-" + Guid.NewGuid().ToString("N"));
+    PLManager m_plm;
+    PLUI_LoadAndSave m_saveUI;
+    PLUI_LoadingScreen m_loadingUI;
+
+    public new void Dispose()
+    {
+        base.Dispose();
+        if (Directory.Exists(m_saveFolder)) Directory.Delete(m_saveFolder, true);
+    }
+
+    /// <summary>An object that is woken only once the test has set its fields, as a scene's object is.</summary>
+    static T MakeSet<T>(string name, Action<T> set, params Type[] others) where T : Component
+    {
+        var o = new GameObject(name);
+        o.SetActive(false);
+        foreach (Type t in others) o.AddComponent(t);
+        T c = o.AddComponent<T>();
+        set(c);
+        o.SetActive(true);
+        return c;
+    }
+
+    static Text Label(GameObject parent)
+    {
+        var o = new GameObject("Text");
+        o.transform.SetParent(parent.transform);
+        return o.AddComponent<Text>();
+    }
+
+    /// <summary>The platform layer's scenes, as the booter loads them, with what they hold.</summary>
+    void MakePlatformLayer(float safeArea = 1f)
+    {
+        SceneManager.LoadScene(Constants.k_strScene_00_PlatformLayer, LoadSceneMode.Additive);
+        Engine.Step();
+        SceneManager.SetActiveScene(SceneManager.GetSceneByName(Constants.k_strScene_00_PlatformLayer));
+
+        Make<PL_UpdateFirst>();
+        m_plm = Make<PLManager>();
+        m_plm.m_SystemUISafeAreaRatio = safeArea;
+        Make<PL_LocalisationManager>();
+        Make<VELVELOR_GameSpecific>().m_SaveFolder = m_saveFolder;
+        Make<PL_IdentityManager>();
+        Make<PLID_ControllerManager>();
+        Make<PLID_UserManager>();
+        Make<PLID_UserDataManager>();
+        Make<PLI_ControllerInputDefinitionManager>();
+        Make<PL_InputManager>();
+        Make<PLUI_NavigationMode>();
+        Make<PL_DialogManager>();
+        Make<PL_OnlineManager>();
+        Make<PLO_MultiPlayerService>();
+        m_saveUI = MakeSet<PLUI_LoadAndSave>("SaveLoadUI", ui =>
+        {
+            ui.m_LoadAndSaveUICanvas = ui.GetComponent<Canvas>();
+            ui.m_AutoSaveMessage = new GameObject("AutoSave").AddComponent<CanvasGroup>();
+            ui.m_LoadingUI = new GameObject("Loading").AddComponent<CanvasGroup>();
+            ui.m_SavingUI = new GameObject("Saving").AddComponent<CanvasGroup>();
+        }, typeof(Canvas));
+        m_loadingUI = MakeSet<PLUI_LoadingScreen>("LoadingScreenUI", ui =>
+        {
+            ui.m_LoadingScreenCanvas = ui.GetComponent<Canvas>();
+            ui.m_LoadingScreenCanvasGroup = ui.GetComponent<CanvasGroup>();
+            ui.m_MinimumLoadingScreenDisplayTime = 0.25f;
+        }, typeof(Canvas), typeof(CanvasGroup));
+        Make<LoadingScreen>();
+        Make<PLUI_ButtonHelpBar>();
+        Make<PL_UpdateLast>();
+    }
+
+    // Job 3: the platform layer starts, the UIs register with the hub, the safe-area scale applies and
+    // the loading overlay covers a level load.
+    [Fact]
+    public void StartUpRegistersTheUIsAndTheLoadingOverlayCoversALoad()
+    {
+        MakePlatformLayer(0.9f);
+        var hud = new GameObject("HUD");
+        hud.AddComponent<RectTransform>();
+        hud.AddComponent<PLUI_SystemSafeArea_UIScaler>();
+        Engine.Step();
+
+        Assert.Same(m_saveUI, m_plm.LoadAndSaveUI);
+        Assert.Same(m_loadingUI, m_plm.LoadingScreenUI);
+        Assert.NotNull(m_plm.GameSpecific);
+        Assert.NotNull(GameSaveManager.Instance);
+        Assert.Equal(Vector3.one * 0.9f, hud.transform.localScale);
+
+        m_plm.LoadingScreen.RequestLoadLevel(Constants.k_strScene_02_TitleScreen);
+        Engine.Step();
+        Assert.True(m_plm.IsLoading());
+        Assert.Equal(1f, m_loadingUI.m_LoadingScreenCanvasGroup.alpha);
+        Assert.True(Engine.RunUntil(() => !m_plm.IsLoading(), 100));
+        Assert.Equal(0f, m_loadingUI.m_LoadingScreenCanvasGroup.alpha);
+        Assert.Equal(Constants.k_strScene_02_TitleScreen, SceneManager.GetActiveScene().name);
+    }
+
     // Job 3 (part): the post-load manager switches its scene's DelayedEnablers on and reports
     // completion once the registered behaviours have ticked through.
     [Fact]
@@ -31,6 +133,85 @@ public class PlatformTests : EngineTest
         Assert.True(manager.HasFinishedEnabling());
     }
 
+    // Job 4: each splash fades in with its sprite and clip, then the autosave message shows and the
+    // title screen loads through the loading screen.
+    [Fact]
+    public void SplashesFadeInThenTheAutosaveMessageThenTheTitleScreen()
+    {
+        MakePlatformLayer();
+        var sprites = new[] { new Sprite(), new Sprite() };
+        var clips = new[] { new AudioClip(), new AudioClip() };
+        MakeSet<PL_SplashScreenContainer>("SplashContainer", c =>
+        {
+            c.m_SplashItems = new PL_SplashScreenContainer.PL_SplashScreenItem[2];
+            for (int i = 0; i < 2; i++)
+                c.m_SplashItems[i] = new PL_SplashScreenContainer.PL_SplashScreenItem { m_SplashSprite = sprites[i], m_SplashClip = clips[i], m_SplashScreenTime = 0.5f };
+            c.m_SplashFadeTime = 0.25f;
+            c.m_SplashDefaultDisplayTime = 0.5f;
+        });
+        var a = new GameObject("A").AddComponent<CanvasGroup>();
+        var b = new GameObject("B").AddComponent<CanvasGroup>();
+        a.gameObject.AddComponent<Image>();
+        b.gameObject.AddComponent<Image>();
+        var splashes = MakeSet<PL_SplashScreens>("Splashes", s =>
+        {
+            s.m_SplashDisplayerA = a;
+            s.m_SplashDisplayerB = b;
+            s.m_SplashAudioSource = s.GetComponent<AudioSource>();
+        }, typeof(AudioSource));
+
+        Assert.True(Engine.RunUntil(() => a.alpha == 1f, 100));
+        Assert.Same(sprites[0], a.GetComponent<Image>().sprite);
+        Assert.Same(clips[0], splashes.m_SplashAudioSource.clip);
+        Assert.True(Engine.RunUntil(() => b.alpha == 1f, 100));
+        Assert.Same(sprites[1], b.GetComponent<Image>().sprite);
+        Assert.True(Engine.RunUntil(() => a.alpha == 0f, 5));
+        Assert.Same(clips[1], splashes.m_SplashAudioSource.clip);
+
+        Assert.True(Engine.RunUntil(() => m_saveUI.m_AutoSaveMessage.alpha == 1f, 100));
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == Constants.k_strScene_02_TitleScreen, 200));
+        Assert.Equal(0f, m_saveUI.m_AutoSaveMessage.alpha);
+    }
+
+    // Job 5: a pad and mouse-and-keys are listed with connect and disconnect events, and the pad's
+    // buttons and sticks, the mouse and its wheel read through the input manager.
+    [Fact]
+    public void ControllersConnectAndReadThroughTheInputManager()
+    {
+        MakePlatformLayer();
+        var controllers = PLManager.Get().IdentityManager.ControllerManager;
+        var connected = new List<SPL_ControllerID>();
+        var disconnected = new List<SPL_ControllerID>();
+        controllers.Event_OnControllerWasConnected += connected.Add;
+        controllers.Event_OnControllerWasDisconnected += disconnected.Add;
+        Input.SetJoystickNames("Xbox Pad");
+        Engine.Step();
+        var pad = new SPL_ControllerID(0);
+        Assert.Equal(new[] { pad, SPL_ControllerID.MouseAndKeys }, connected);
+        Assert.Equal("Xbox Pad", controllers.GetConnectedControllerTypeName(pad));
+
+        var input = PLManager.Get().InputManager;
+        Input.SetKey("joystick 1 button 0", true);
+        Input.SetAxis("Joy1Axis1", 1f);
+        Input.SetMouseButton(0, true);
+        Input.SetAxis("Mouse ScrollWheel", 0.5f);
+        Input.mousePosition = new Vector3(10f, 20f, 0f);
+        Engine.Step();
+        Assert.True(input.ButtonHasJustBeenPressed(pad, PL_InputManager.EJoyPadButtons.Confirm));
+        Assert.Equal(1f, input.GetStick(pad, PL_InputManager.EJoyPadSticks.Primary).x, 3);
+        Assert.True(input.MouseButtonIsPressed(PL_InputManager.EMouseButtons.Left));
+        Assert.Equal(0.5f, input.GetMouseWheel());
+        Assert.Equal(new Vector2(10f, 20f), input.GetMousePosition());
+
+        Input.SetKey("joystick 1 button 0", false);
+        Engine.Step();
+        Assert.True(input.ButtonHasJustBeenReleased(pad, PL_InputManager.EJoyPadButtons.Confirm));
+
+        Input.SetJoystickNames();
+        Engine.Step();
+        Assert.Equal(new[] { pad }, disconnected);
+    }
+
     // Job 5 (part): a key is read and rebound by action.
     [Fact]
     public void KeyBindingsGetAndSetTheKeyOfAnAction()
@@ -40,5 +221,54 @@ public class PlatformTests : EngineTest
 
         bindings.setKeyCodeForAction(KeyCode.J, VELVELOR_KeyAction.eJump);
         Assert.Equal(KeyCode.J, bindings.getKeyCodeForAction(VELVELOR_KeyAction.eJump));
+    }
+
+    // Job 7: user 0 signs in on the first update with mouse and keys; a sign-in request answers on
+    // the next frame; the display name is the Steam persona.
+    [Fact]
+    public void TheUserSignsInOnTheFirstUpdateAndARequestAnswersNextFrame()
+    {
+        MakePlatformLayer();
+        var users = PLManager.Get().IdentityManager.UserManager;
+        var signedIn = new List<SPL_UserID>();
+        users.Event_OnUserSignedIn += signedIn.Add;
+        Engine.Run(2);
+        Assert.Equal(new[] { new SPL_UserID(0) }, signedIn);
+        Assert.Equal(new SPL_UserID(0), m_plm.ActiveUser);
+        Assert.Equal(SPL_ControllerID.MouseAndKeys, m_plm.ActiveController);
+
+        SPL_UserID answered = SPL_UserID.Invalid;
+        users.RequestSystemUserSignInUIForController(SPL_ControllerID.MouseAndKeys, (c, u) => answered = u, c => { });
+        Assert.Equal(PLID_UserManager.ESystemUserSignInUIStatus.Busy, users.UserSignInWithControllerCheckStatus());
+        Engine.Step();
+        Assert.Equal(new SPL_UserID(0), answered);
+        Assert.Equal(PLID_UserManager.ESystemUserSignInUIStatus.Inactive, users.UserSignInWithControllerCheckStatus());
+        Assert.Equal(Steamworks.SteamFriends.GetPersonaName(), users.GetUserDisplayName(answered));
+    }
+
+    // Job 9: the language file loads and strings are looked up by id; an id with no text comes back
+    // as itself.
+    [Fact]
+    public void TheLanguageFileLoadsAndStringsAreFoundById()
+    {
+        MakePlatformLayer();
+        Engine.Step();
+        var loc = m_plm.LocalisationManager;
+        Assert.Equal("OK", loc.GetLocalisedStringForStringID("ID_OK"));
+        Assert.True(loc.GetLocalisedStringCount() > 10);
+        Assert.Equal("NO_SUCH_ID", loc.GetLocalisedStringForStringID("NO_SUCH_ID"));
+    }
+
+    // Job 9 (fallback): Steam reports French, which has no file, so English loads.
+    [Fact]
+    public void ALanguageWithNoFileFallsBackToEnglish()
+    {
+        Steamworks.SteamHost.gameLanguage = "french";
+        Make<SteamInterface>();
+        MakePlatformLayer();
+        Engine.Step();
+        Assert.Equal(PL_LocalisationManager.ESupportedLanguages.French, m_plm.LocalisationManager.GetSystemLanguage());
+        Assert.Contains(log, l => l.Contains("Localisation Text Resource Not Found"));
+        Assert.Equal("OK", m_plm.LocalisationManager.GetLocalisedStringForStringID("ID_OK"));
     }
 }
