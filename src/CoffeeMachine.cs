@@ -1,31 +1,25 @@
 using UnityEngine;
 
 /// <summary>
-/// A coffee machine: a save point on the PlayerInteractOnly layer. Walking up to it saves the
-/// game there (CoffeeMachineController); the player respawns at its spawnLocation. Its animator
-/// shows its state.
+/// A coffee machine, the single player's save point: the player respawns at its spawnLocation
+/// once it is the current save machine. Its state shows on its Animator.
 /// </summary>
 public class CoffeeMachine : MonoBehaviour
 {
-	public CoffeeMachineState state = CoffeeMachineState.locked;
-	public Transform spawnLocation;
-	public Animator anim;
+    public Transform spawnLocation;
 
-	[HideInInspector]
-	public bool hasBeenSpawnedIn;
+    [HideInInspector]
+    public CoffeeMachineState state;
+    [HideInInspector]
+    public bool hasBeenSpawnedIn;
 
-	public void setState(CoffeeMachineState newState)
-	{
-		state = newState;
-		if (anim != null) {
-			anim.SetInteger("state", (int)newState);
-		}
-	}
-
-	void OnTriggerEnter(Collider other)
-	{
-		if (PlayerMovement.current != null && other.gameObject == PlayerMovement.current.gameObject && CoffeeMachineController.controller != null) {
-			CoffeeMachineController.controller.playerReachedMachine(this);
-		}
-	}
+    public void setState(CoffeeMachineState newState)
+    {
+        state = newState;
+        Animator anim = GetComponent<Animator>();
+        if (anim != null)
+        {
+            anim.SetInteger("state", (int)newState);
+        }
+    }
 }

@@ -1,15 +1,17 @@
 using UnityEngine;
 
-/// <summary>The names given to characters and riders that have none of their own.</summary>
+/// <summary>
+/// Names for agents that were given none (riders, bots).
+/// </summary>
 public static class NameBank
 {
-	static readonly string[] k_names = {
-		"Akira", "Hana", "Kenji", "Yuki", "Ren", "Sora", "Daichi", "Mei", "Haruto", "Aoi",
-		"Takeshi", "Rin", "Kaito", "Emi", "Shin", "Noa", "Riku", "Saki", "Jun", "Mika"
-	};
+    static readonly string[] k_names = {
+        "Akira", "Bex", "Cole", "Dara", "Eiji", "Fen", "Gus", "Hana", "Ivo", "Juno",
+        "Kai", "Lux", "Mika", "Nico", "Oz", "Pia", "Quin", "Rin", "Sol", "Taro"
+    };
 
-	public static string getRandomName()
-	{
-		return k_names[Random.Range(0, k_names.Length)];
-	}
+    public static string getRandomName()
+    {
+        return k_names[Random.Range(0, k_names.Length)];
+    }
 }
