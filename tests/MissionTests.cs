@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -18,6 +19,163 @@ public class MissionTests : EngineTest
             t = next;
         }
         return t.gameObject.GetComponent<T>() ?? t.gameObject.AddComponent<T>();
+    }
+
+    /// <summary>A scene object whose serialised fields are set before its Awake, as a scene loads it.</summary>
+    static T Scene<T>(string name, Action<T> set) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        T component = go.AddComponent<T>();
+        set(component);
+        go.SetActive(true);
+        return component;
+    }
+
+    static void NewSave()
+    {
+        GameSaveManager.CreateInstance();
+        GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
+    }
+
+    static void StringTable()
+    {
+        Make<PL_UpdateFirst>();
+        Make<PLManager>();
+        Make<PL_LocalisationManager>();
+        Make<LocalizableStrings>();
+        Engine.Step();
+    }
+
+    static GameObject MarkerPrefab()
+    {
+        GameObject prefab = new GameObject("MarkerPrefab");
+        prefab.AddComponent<Animator>();
+        prefab.AddComponent<GuiMarker>();
+        return prefab;
+    }
+
+    static MissionObjective Objective(int id, ObjectiveType type)
+    {
+        MissionObjective objective = new MissionObjective();
+        objective.objectiveId = id;
+        objective.objectiveType = type;
+        return objective;
+    }
+
+    /// <summary>The mission's details, its prefab with the given actions, and the manager that owns it.</summary>
+    static MissionDetails Mission<T>(int id, Action<T> setActions, params MissionObjective[] primaries) where T : MissionActions
+    {
+        GameObject prefab = new GameObject("M_" + id);
+        setActions(prefab.AddComponent<T>());
+        MissionDetails details = Make<MissionDetails>("Mission_" + id);
+        details.missionId = id;
+        details.missionPrefab = prefab;
+        details.primaryObjectives = primaries;
+        details.optionalObjectives = new MissionObjective[0];
+        Scene<MissionManager>("MissionManager", m => m.availableMissionDetails = new[] { details });
+        return details;
+    }
+
+    static GameObject Agent(string name)
+    {
+        GameObject agent = new GameObject(name);
+        Child<Transform>(agent.transform, "Armature/RootJoint");
+        return agent;
+    }
+
+    static Collider PlayerCollider()
+    {
+        GameObject player = new GameObject("Player");
+        player.tag = "Player";
+        return player.AddComponent<CapsuleCollider>();
+    }
+
+    // Job 33: names, descriptions, blurbs and prerequisites are looked up by the mission's id;
+    // without a string the id shows, without the string table the FAIL-LOCALE text.
+    [Fact]
+    public void MissionTextIsLocalisedById()
+    {
+        MissionDetails mission = Make<MissionDetails>();
+        mission.missionId = 14;
+        Assert.Equal("FAIL-LOCALE-MN_14", mission.getLocalisedMissionName());
+
+        StringTable();
+        Assert.Equal("Complete missions 11, 12 and 13 first.", mission.getLocalisedMissionPrerequisites());
+        Assert.Equal("VELVELOR_MISSIONDESC_14", mission.getLocalisedMissionDesc());
+        mission.missionType = MissionType.parkourGeneric;
+        mission.storyMissionSequence = 4;
+        Assert.Equal("VELVELOR_MISSIONNAME_PARKOUR4", mission.getLocalisedMissionName());
+        Assert.Equal("FAIL-LOCALE-MB_14", mission.getLocalisedMissionBlurb());
+    }
+
+    // Job 34: a trigger, a located agent clicked and a cleared group complete the objectives in
+    // turn; the markers follow, and the last objective completes and records the mission.
+    [Fact]
+    public void ObjectivesCompleteFromTheWorld()
+    {
+        NewSave();
+        OnScreenMarkerManager markers = Scene<OnScreenMarkerManager>("Markers", m =>
+        {
+            m.genericGuiMarker = MarkerPrefab();
+            m.clearGroupTargetGuiMarkerPrefab = MarkerPrefab();
+        });
+        Make<MissionUpdate>();
+        BoxCollider triggerCollider = Make<BoxCollider>("Trigger");
+        ObjectiveTrigger trigger = triggerCollider.gameObject.AddComponent<ObjectiveTrigger>();
+        GameObject target = Agent("Target");
+        GameObject guard = Agent("Guard");
+        ClearObjective group = Scene<ClearObjective>("Group", g => g.targetsToClear.Add(guard));
+        MissionObjective reach = Objective(0, ObjectiveType.trigger);
+        reach.triggerCollider = triggerCollider;
+        reach.mapMarkerLocation = triggerCollider.gameObject;
+        MissionObjective find = Objective(1, ObjectiveType.locate);
+        find.locateTarget = target;
+        MissionObjective clear = Objective(2, ObjectiveType.clear);
+        clear.clearGroup = group.gameObject;
+        Mission<MissionActions>(7, a => { }, reach, find, clear);
+
+        MissionManager.manager.setMissionWithIdAsActive(7);
+        Assert.Single(markers.missionTransforms);
+        Engine.Step();
+        Assert.Equal(2, markers.miscWorldTransforms.Count);
+
+        trigger.OnTriggerEnter(PlayerCollider());
+        Assert.Equal(ObjectiveState.complete, reach.objectiveState);
+        Assert.False(trigger.gameObject.activeSelf);
+        Assert.Empty(markers.missionTransforms);
+
+        target.transform.Find("Armature").GetComponent<AgentClickedScript>().agentWasClicked();
+        Assert.Equal(ObjectiveState.complete, find.objectiveState);
+
+        group.setAgentAsCleared(guard);
+        Assert.Equal(ObjectiveState.complete, clear.objectiveState);
+        Assert.False(markers.miscWorldTransforms.Contains(guard.transform.Find("Armature/RootJoint")));
+        Assert.True(MissionManager.manager.checkIfMissionIsCompleted(7));
+        Assert.Null(MissionManager.activeMissionObject);
+        Assert.Contains(7, GameSaveManager.Instance.GetStatusTracker().completedMissionIds);
+    }
+
+    // Objectives complete in order and once: one not yet started is refused, and a clear group
+    // that reports again does not complete the next one.
+    [Fact]
+    public void ObjectivesCompleteInOrderAndOnce()
+    {
+        GameObject guard = Agent("Guard");
+        ClearObjective group = Scene<ClearObjective>("Group", g => g.targetsToClear.Add(guard));
+        MissionObjective clear = Objective(0, ObjectiveType.clear);
+        clear.clearGroup = group.gameObject;
+        MissionObjective collect = Objective(1, ObjectiveType.trigger);
+        Mission<MissionActions>(3, a => { }, clear, collect);
+        MissionManager.manager.setMissionWithIdAsActive(3);
+        MissionActions actions = MissionManager.activeMissionObject.GetComponent<MissionActions>();
+
+        Assert.False(actions.tryToCompleteObjective(1));
+        group.setAgentAsCleared(guard);
+        group.setAgentAsCleared(guard);
+        Assert.Equal(ObjectiveState.complete, clear.objectiveState);
+        Assert.Equal(ObjectiveState.inProgress, collect.objectiveState);
+        Assert.False(actions.tryToCompleteObjective(0));
     }
 
     // Job 36 (the canvas part): the race canvas shows the lap and the running time.
