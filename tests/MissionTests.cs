@@ -178,6 +178,84 @@ public class MissionTests : EngineTest
         Assert.False(actions.tryToCompleteObjective(0));
     }
 
+    // Job 35: M_18 started through MissionManager: being spotted in the restricted area skips the
+    // stealth objective, the last objective completes the mission with its debrief, and the
+    // completion and rewards are recorded.
+    [Fact]
+    public void StoryMissionSkipsWhenSpottedAndCompletesWithItsDebrief()
+    {
+        ScreenTests.StringTable();
+        NewSave();
+        WireChatCanvas chat = ScreenTests.WireChat();
+        PlayerPurse purse = Make<PlayerPurse>();
+        RestrictedArea area = Make<RestrictedArea>();
+        Conversation debrief = Make<Conversation>();
+        MissionObjective sneak = Objective(0, ObjectiveType.trigger);
+        MissionObjective escape = Objective(1, ObjectiveType.trigger);
+        MissionDetails details = Mission<M_18_MissionActions>(18, a =>
+        {
+            a.restrictedArea = area;
+            a.debriefing = debrief;
+        }, sneak, escape);
+        details.reward = 500;
+        details.reputationEarned = 20;
+
+        MissionManager.manager.setMissionWithIdAsActive(18);
+        area.playerWasSpotted();
+        Assert.Equal(ObjectiveState.skipped, sneak.objectiveState);
+        Assert.Equal(ObjectiveState.inProgress, escape.objectiveState);
+
+        MissionManager.activeMissionObject.GetComponent<MissionActions>().tryToCompleteObjective(1);
+        Assert.Same(debrief, chat.convo);
+        Assert.True(MissionManager.manager.checkIfMissionIsCompleted(18));
+        Assert.Equal(500, purse.playerMoney);
+        Assert.Equal(20, GameSaveManager.Instance.GetPurseContent().reputation);
+    }
+
+    // M_14 may start only once missions 11, 12 and 13 are all completed.
+    [Fact]
+    public void Mission14NeedsMissions11To13()
+    {
+        MissionDetails[] earlier = new MissionDetails[3];
+        for (int i = 0; i < 3; i++)
+        {
+            earlier[i] = Make<MissionDetails>();
+            earlier[i].missionId = 11 + i;
+        }
+        Scene<MissionManager>("MissionManager", m => m.availableMissionDetails = earlier);
+        M_14_MissionPrerequisites prerequisites = Make<M_14_MissionPrerequisites>();
+
+        MissionManager.manager.listOfCompletedDetails.Add(earlier[0]);
+        MissionManager.manager.listOfCompletedDetails.Add(earlier[2]);
+        Assert.False(prerequisites.getPrerequisitesMet());
+        MissionManager.manager.listOfCompletedDetails.Add(earlier[1]);
+        Assert.True(prerequisites.getPrerequisitesMet());
+    }
+
+    // Job 37: the player starts at the spawn stored in the save, else at the level's spawn.
+    [Fact]
+    public void LevelPlacesThePlayerAtTheStoredSpawnElseTheLevelSpawn()
+    {
+        NewSave();
+        GameObject spawn = new GameObject("PlayerSpawn");
+        spawn.transform.position = new Vector3(1f, 2f, 3f);
+        SinglePlayerLevel level = Scene<SinglePlayerLevel>("Level", l =>
+        {
+            l.playerSpawn = spawn;
+            l.shouldAutoStartMusic = false;
+        });
+        GameObject player = new GameObject("Player");
+        Make<SpawnPointController>();
+        level.initPlayer(player);
+        Assert.Equal(spawn.transform.position, player.transform.position);
+
+        GameSaveManager.Instance.GetSpawnPointsStatus().startSpawn = new Vector3(40f, 0f, -8f);
+        Make<SpawnPointController>();
+        level.initPlayer(player);
+        Assert.Equal(new Vector3(40f, 0f, -8f), player.transform.position);
+        Assert.Same(player, ScoreBoard.ownPlayer);
+    }
+
     // Job 36 (the canvas part): the race canvas shows the lap and the running time.
     [Fact]
     public void RaceCanvasShowsLapAndTime()
