@@ -256,9 +256,8 @@ public class MissionTests : EngineTest
         Assert.Same(player, ScoreBoard.ownPlayer);
     }
 
-    // Job 36 (the canvas part): the race canvas shows the lap and the running time.
-    [Fact]
-    public void RaceCanvasShowsLapAndTime()
+    /// <summary>The race canvas with its texts and tag prefabs, inside its wrapper.</summary>
+    static RaceTrackCanvas RaceCanvas()
     {
         GameObject wrapper = new GameObject("RaceWrapper");
         ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
@@ -266,18 +265,94 @@ public class MissionTests : EngineTest
         canvasObj.transform.SetParent(wrapper.transform);
         enabler.childTransform = canvasObj.transform;
         const string bg = "TopLeftGroup/TopTopLeftWhiteBG/";
+        foreach (string part in new[] { "Lap_Group/Lap_Ammount", "Time_Group/Time_Ammount", "Position_Group/P_Ammount" })
+        {
+            Child<Text>(canvasObj.transform, bg + part);
+        }
         Child<Transform>(canvasObj.transform, bg + "SplitsGroup");
-        Text lap = Child<Text>(canvasObj.transform, bg + "Lap_Group/Lap_Ammount");
-        Text time = Child<Text>(canvasObj.transform, bg + "Time_Group/Time_Ammount");
-        Child<Text>(canvasObj.transform, bg + "Position_Group/P_Ammount");
+        GameObject tag = new GameObject("RaceTag");
+        foreach (string part in new[] { "RacerName_Text", "Position_Text", "Split_Text" })
+        {
+            Child<Text>(tag.transform, part);
+        }
+        canvasObj.SetActive(false);
         RaceTrackCanvas canvas = canvasObj.AddComponent<RaceTrackCanvas>();
+        canvas.raceTag = tag;
+        canvas.playerRaceTag = tag;
+        canvasObj.SetActive(true);
+        return canvas;
+    }
+
+    static Text LapText(RaceTrackCanvas canvas)
+    {
+        return canvas.transform.Find("TopLeftGroup/TopTopLeftWhiteBG/Lap_Group/Lap_Ammount").GetComponent<Text>();
+    }
+
+    // Job 36 (the canvas part): the race canvas shows the lap and the running time.
+    [Fact]
+    public void RaceCanvasShowsLapAndTime()
+    {
+        RaceTrackCanvas canvas = RaceCanvas();
+        Text time = canvas.transform.Find("TopLeftGroup/TopTopLeftWhiteBG/Time_Group/Time_Ammount").GetComponent<Text>();
 
         canvas.setShowing(true);
         canvas.startRace(3);
-        Assert.Equal("1/3", lap.text);
+        Assert.Equal("1/3", LapText(canvas).text);
         Engine.RunFor(1.5f);
         Assert.StartsWith("00:01", time.text);
         canvas.setLap(2);
-        Assert.Equal("2/3", lap.text);
+        Assert.Equal("2/3", LapText(canvas).text);
+    }
+
+    // Job 36: the checkpoints count each racer's laps, the player's lap shows, and the first
+    // racer through the finish line on the last lap wins.
+    [Fact]
+    public void FirstRacerToFinishAllLapsWins()
+    {
+        RaceTrackCanvas canvas = RaceCanvas();
+        canvas.startRace(2);
+        GameObject course = new GameObject("Course");
+        M_36_RaceCheckPoint halfway = Child<M_36_RaceCheckPoint>(course.transform, "Halfway");
+        halfway.pointType = RaceCheckPointType.timeCheck;
+        M_36_RaceCheckPoint finish = Child<M_36_RaceCheckPoint>(course.transform, "Finish");
+        finish.pointType = RaceCheckPointType.finishLine;
+        M_36_CheckPointList list = Scene<M_36_CheckPointList>("Race", l =>
+        {
+            l.numberOfLaps = 2;
+            course.transform.SetParent(l.transform);
+        });
+        int wins = 0;
+        list.raceWonAction = delegate { wins++; };
+
+        Rigidbody body = Make<Rigidbody>("BikeBasic_body");
+        BikeMovement bike = Scene<BikeMovement>("PlayerBike", b => b.bikeBody = body);
+        body.transform.SetParent(bike.transform);
+        Collider playerPart = body.gameObject.AddComponent<BoxCollider>();
+        body.gameObject.AddComponent<BikeCollisionPart>();
+        M_36_BikeAgent rival = Scene<M_36_BikeAgent>("Rival", r =>
+        {
+            r.gameObject.AddComponent<Rigidbody>();
+            r.bikeBodyTransform = Child<Transform>(r.transform, "Body");
+            r.frontSuspensionTransform = Child<Transform>(r.transform, "Suspension");
+            Child<NavMeshAgent>(r.transform, "NavMeshObj");
+        });
+        Collider rivalCollider = rival.gameObject.AddComponent<BoxCollider>();
+
+        for (int lap = 1; lap <= 2; lap++)
+        {
+            foreach (Collider racer in new[] { rivalCollider, playerPart })
+            {
+                halfway.SendMessage("OnTriggerEnter", racer);
+                finish.SendMessage("OnTriggerEnter", racer);
+            }
+            Assert.Equal(lap, finish.racerTracker[rivalCollider.gameObject]);
+            Assert.Equal(lap == 1 ? 0 : 1, wins);
+            if (lap == 1)
+            {
+                Assert.Equal("2/2", LapText(canvas).text);
+            }
+        }
+        Assert.Same(rival.gameObject, list.raceWinner);
+        Assert.Equal(new[] { rival.gameObject, bike.gameObject }, list.finishedRaceList);
     }
 }
