@@ -204,4 +204,60 @@ public class WorldTests : EngineTest
             arrival.GetComponent<TeleporterDetails>().canTeleport = true;
         }
     }
+
+    static CityZoneSoundScape Scape(CityZone zone)
+    {
+        return new CityZoneSoundScape { zone = zone, ambientLoop = new AudioClip { name = zone + "Ambient" },
+            actionLoop = new AudioClip { name = zone + "Action" }, actionLoopTransitionIn = new AudioClip { name = zone + "In" },
+            actionLoopTransitionOut = new AudioClip { name = zone + "Out" } };
+    }
+
+    // Job 50: the zone's ambient loop plays and follows the player into a new zone, aggro brings
+    // the zone's action loop, the crowd gets louder with the civilians on screen; the tutorial
+    // applies the stored audio settings and saves a change.
+    [Fact]
+    public void MusicFollowsZoneAndActionAndTheCrowd()
+    {
+        var go = new GameObject("Music");
+        go.SetActive(false);
+        var music = go.AddComponent<SoundLoopController>();
+        foreach (var field in typeof(SoundLoopController).GetFields())
+            if (field.FieldType == typeof(AudioSource))
+                field.SetValue(music, go.AddComponent<AudioSource>());
+        music.cityZoneSoundScapes = new[] { Scape(CityZone.apartment), Scape(CityZone.market) };
+        music.mainMixer = new UnityEngine.Audio.AudioMixer();
+        music.crowdMixer = new UnityEngine.Audio.AudioMixer();
+        go.SetActive(true);
+
+        music.startAmbient();
+        Assert.Equal("apartmentAmbient", music.mainLoopPlayer.clip.name);
+        music.playerEnteredZone(CityZone.market);
+        Engine.RunFor(6f);
+        Assert.Equal("marketAmbient", music.mainLoopPlayer.clip.name);
+        music.transitionToState(LoopState.action);
+        Engine.RunFor(1f);
+        Assert.Equal("marketAction", music.mainLoopPlayer.clip.name);
+
+        float volume;
+        music.setCivilianScreenCount(30);
+        music.crowdMixer.GetFloat("CrowdVolume", out volume);
+        Assert.Equal(-48f, volume);
+
+        PlayerPrefs.SetFloat("MusicVolume", -10f);
+        var tutorialObj = new GameObject("Tutorial");
+        tutorialObj.SetActive(false);
+        var tutorial = tutorialObj.AddComponent<TutorialAudioController>();
+        tutorial.tutorialMixer = new UnityEngine.Audio.AudioMixer();
+        tutorial.musicSlider = new GameObject("Music").AddComponent<UnityEngine.UI.Slider>();
+        tutorial.musicSlider.minValue = -80f;
+        tutorial.sfxSlider = new GameObject("Sfx").AddComponent<UnityEngine.UI.Slider>();
+        tutorial.audioMutedButton = new GameObject("Mute").AddComponent<UnityEngine.UI.Toggle>();
+        tutorialObj.SetActive(true);
+        Engine.Step();
+        tutorial.tutorialMixer.GetFloat("MusicVolume", out volume);
+        Assert.Equal(-10f, volume);
+        Assert.Equal(-10f, tutorial.musicSlider.value);
+        tutorial.SetTutorialMusicVolume(-39.5f);
+        Assert.Equal(-80f, PlayerPrefs.GetFloat("MusicVolume"));
+    }
 }
