@@ -46,10 +46,11 @@ public class CharacterTests : EngineTest
     }
 
     /// <summary>A guard prefab's parts on an Armature under a networked root, escorting the target.</summary>
-    static T Guard<T>(string name, GameObject target, Vector3 position) where T : BodyGuardPathing
+    static T Guard<T>(string name, GameObject target, Vector3 position, Transform prefabs = null) where T : BodyGuardPathing
     {
         var root = new GameObject(name);
         root.SetActive(false);
+        root.transform.SetParent(prefabs);
         root.AddComponent<NetworkIdentity>();
         root.AddComponent<AgentEnforcerSync>();
         GameObject arm = Child(root.transform, "Armature").gameObject;
@@ -72,7 +73,8 @@ public class CharacterTests : EngineTest
         var guard = arm.AddComponent<T>();
         guard.target = target;
         root.SetActive(true);
-        NetworkServer.Spawn(root);
+        if (prefabs == null)
+            NetworkServer.Spawn(root);
         return guard;
     }
 
@@ -130,6 +132,72 @@ public class CharacterTests : EngineTest
         streamer.startEnable();
         Engine.Step();
         Assert.True(streamer.zonesInChildren[0].gameObject.activeSelf && streamer.zonesInChildren[1].gameObject.activeSelf);
+        Assert.Empty(log);
+    }
+
+    /// <summary>Prefabs wait under an inactive holder: their copies come out active, as from an asset.</summary>
+    static Transform Prefabs()
+    {
+        var holder = new GameObject("Prefabs");
+        holder.SetActive(false);
+        return holder.transform;
+    }
+
+    /// <summary>A gang prefab: a leader guarding himself, who spawns guards of the guard prefab.</summary>
+    static GameObject GangPrefab(Transform prefabs)
+    {
+        GameObject guardPrefab = Guard<BodyGuardPathing>("Gangster", null, Vector3.zero, prefabs).transform.parent.gameObject;
+        var gang = new GameObject("Gang");
+        gang.transform.SetParent(prefabs);
+        gang.AddComponent<NetworkIdentity>();
+        var leader = Guard<BodyGuardPathingPatrol>("Leader", null, Vector3.zero, gang.transform);
+        leader.target = leader.gameObject;
+        leader.patrolPoints = new GameObject[0];
+        leader.gameObject.AddComponent<TargetPathing>().bodyGuardPrefab = guardPrefab;
+        gang.AddComponent<GangGroup>().gangLeader = leader.gameObject;
+        return gang;
+    }
+
+    static void Shoot(GameObject armature)
+    {
+        armature.GetComponent<BodyGuardReactions>().hitByBullet(armature.transform.position, Vector3.forward, 1f, NetworkInstanceId.Invalid, false);
+    }
+
+    // Job 42: a gang spawner's gang comes with its leader and the bodyguards he spawns; killed, it is
+    // reported once and removed, and a new one comes after the respawn delay.
+    [Fact]
+    public void GangSpawnsIsKilledOnceAndRespawns()
+    {
+        Scene();
+        Transform prefabs = Prefabs();
+        var spawner = Make<GangSpawner>();
+        spawner.gameObject.AddComponent<NetworkIdentity>();
+        spawner.gangPrefab = GangPrefab(prefabs);
+        spawner.spawnPoint = new GameObject("GangSpawn");
+        spawner.patrolPoints = new GameObject[0];
+        spawner.gangSize = 3;
+        spawner.weaponList = new[] { "pistol" };
+        spawner.faction = Faction.Punks;
+        spawner.respawnDelay = 8f;
+        int killed = 0;
+        spawner.gangKilledEvent = delegate { killed++; };
+        Engine.Run(3);
+        GangGroup gang = spawner.gangGroupObject.GetComponent<GangGroup>();
+        TargetPathing leader = gang.gangLeader.GetComponent<TargetPathing>();
+        Assert.Equal(3, leader.guardScripts.Count);
+        Assert.Equal(Faction.Punks, leader.guardScripts[2].faction.faction);
+
+        foreach (BodyGuardPathing guard in leader.guardScripts.ToArray())
+            Shoot(guard.gameObject);
+        Assert.True(gang.allDead);
+        Engine.RunFor(5f);
+        Assert.Equal(1, killed);
+        Assert.Null(spawner.gangGroupObject);
+        Engine.RunFor(4f);
+        Assert.True(gang == null);
+        Engine.RunFor(5f);
+        Assert.NotNull(spawner.gangGroupObject);
+        Assert.Equal(1, killed);
         Assert.Empty(log);
     }
 }
