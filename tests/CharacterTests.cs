@@ -36,7 +36,8 @@ public class CharacterTests : EngineTest
     static void Scene()
     {
         NetworkServer.Listen(7777);
-        Make<WeaponRegistry>().weaponArray = new[] { new Weapon { weaponName = "pistol", weaponClass = WeaponType.pistol, projectile = new WeaponProjectile() } };
+        Make<WeaponRegistry>().weaponArray = new[] { new Weapon { weaponName = "pistol", weaponClass = WeaponType.pistol, projectile = new WeaponProjectile() },
+            new Weapon { weaponName = "enforcerPistol", weaponClass = WeaponType.pistol, weaponSubId = 1, projectile = new WeaponProjectile() } };
         var marker = new GameObject("EmotionMarker");
         marker.AddComponent<Animator>();
         marker.AddComponent<GuiMarker>();
@@ -198,6 +199,85 @@ public class CharacterTests : EngineTest
         Engine.RunFor(5f);
         Assert.NotNull(spawner.gangGroupObject);
         Assert.Equal(1, killed);
+        Assert.Empty(log);
+    }
+
+    static CityZoneSoundScape Scape(CityZone zone)
+    {
+        return new CityZoneSoundScape { zone = zone, ambientLoop = new AudioClip(), actionLoop = new AudioClip() };
+    }
+
+    /// <summary>The single-player scene's parts the wanted system talks to: its canvas, the music, the player.</summary>
+    static WantedSystem WantedScene()
+    {
+        Transform canvas = Child(new GameObject("00_BasicFunctionality").transform, "CanvasSinglePlayer/SystemScaler/WantedSystemCanvasGroup");
+        canvas.gameObject.AddComponent<Animator>();
+        Child(canvas, "ScoreGroup/CurrentScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
+        Child(canvas, "ScoreGroup/AddedScoreGroup/AddedScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
+        Child(canvas, "WantedStarsLayout");
+        Child(new GameObject("TrackacatCanvasGroup").transform, "CopDropGroup/LvlText_Wrapper/Lvl_Text").gameObject.AddComponent<UnityEngine.UI.Text>();
+        Make<Animator>("TrackaCatCanvas").gameObject.AddComponent<TrackaCatCanvasController>();
+        var musicObj = new GameObject("Music");
+        musicObj.SetActive(false);
+        var music = musicObj.AddComponent<SoundLoopController>();
+        foreach (var field in typeof(SoundLoopController).GetFields())
+            if (field.FieldType == typeof(AudioSource))
+                field.SetValue(music, musicObj.AddComponent<AudioSource>());
+        music.cityZoneSoundScapes = new[] { Scape(CityZone.apartment) };
+        music.mainMixer = new UnityEngine.Audio.AudioMixer();
+        musicObj.SetActive(true);
+        GameObject player = Player(Vector3.zero);
+        PlayerReactions.current = player.AddComponent<PlayerReactions>();
+        ScoreBoard.ownPlayer = player.transform.parent.gameObject;
+        var wanted = Make<WantedSystem>();
+        wanted.copDropStarPrefab = new GameObject("Star");
+        return wanted;
+    }
+
+    // Job 43: wanted points raise the level through its bands in single player, each band adding a
+    // star and calling a drop ship with its enforcers; the level decays to the band's floor; the
+    // score shows what was added.
+    [Fact]
+    public void WantedLevelRaisesBandsDecaysAndDropsEnforcers()
+    {
+        Scene();
+        WantedSystem wanted = WantedScene();
+        Transform prefabs = Prefabs();
+        var ship = new GameObject("EnforcerDropShip");
+        ship.SetActive(false);
+        ship.AddComponent<Animator>();
+        Child(ship.transform, "EnforcerDropshipInnards/EnforcerDropship_PodDropper").gameObject.AddComponent<Animator>();
+        for (int i = 1; i <= 2; i++)
+            Child(ship.transform, "EnforcerDropshipInnards/EnforcerDropship_PodDropper/EnforcerDropship_Capsule" + i + "/enforcerDropSpawn_" + i);
+        var drop = ship.AddComponent<DropShipScript>();
+        drop.enforcerPrefab = Guard<BodyGuardPathing>("Enforcer", null, Vector3.zero, prefabs).transform.parent.gameObject;
+        drop.logicMiniPrefab = Make<NavMeshAgent>("LogicMini").gameObject;
+        ship.SetActive(true);
+        var drops = Make<DropShipManager>();
+        drops.currentShipContainer = ship;
+        drops.currentShip = drop;
+        drops.currentShipAnim = ship.GetComponent<Animator>();
+        Engine.Step();
+
+        wanted.addWantedPoints(30);
+        Assert.Equal(1, wanted.currentThresholdIndex);
+        Assert.Equal(1, GameObject.Find("WantedStarsLayout").transform.childCount);
+        Assert.Equal("LVL 1", GameObject.Find("Lvl_Text").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal(DropshipConfig.Drop_2, drop.dropConfiguration);
+        Assert.True(drops.currentShipAnim.GetBool("eDrop_tutorial_FlyIn"));
+
+        drop.triggerEnforcerDrop();
+        Engine.RunFor(3.5f);
+        BodyGuardPathing[] enforcers = Object.FindObjectsOfType<BodyGuardPathing>();
+        Assert.Equal(2, enforcers.Length);
+        Assert.All(enforcers, e => Assert.True(e.isFalling));
+        Assert.NotNull(enforcers[0].target.GetComponent<ResponseTeam>());
+
+        Engine.RunFor(12f);
+        Assert.Equal(20, wanted.wantedLevel);
+        wanted.addPlayerScore(50);
+        Assert.Equal("+50", GameObject.Find("AddedScoreText").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("50", GameObject.Find("CurrentScoreText").GetComponent<UnityEngine.UI.Text>().text);
         Assert.Empty(log);
     }
 }
