@@ -280,4 +280,148 @@ public class CharacterTests : EngineTest
         Assert.Equal("50", GameObject.Find("CurrentScoreText").GetComponent<UnityEngine.UI.Text>().text);
         Assert.Empty(log);
     }
+
+    /// <summary>A logic mini prefab's parts: the tank root walking on the NavMesh, its Armature thinking and shooting.</summary>
+    static MiniTankBallistics MiniTank(Vector3 position, Weapon gun)
+    {
+        var root = new GameObject("LogicMini");
+        root.SetActive(false);
+        root.transform.position = position;
+        root.AddComponent<NavMeshAgent>();
+        root.AddComponent<Rigidbody>();
+        root.AddComponent<NetworkIdentity>();
+        Child(root.transform, "EmotionalMarker").gameObject.AddComponent<Animator>();
+        GameObject arm = Child(root.transform, "Armature").gameObject;
+        arm.AddComponent<CapsuleCollider>();
+        arm.AddComponent<Animator>();
+        Child(arm.transform, "SmokeWrapper/Smoke").gameObject.AddComponent<Animator>();
+        Transform shell = Child(arm.transform, "LogicMini_Eye/LogicMini_Gun_Shell");
+        shell.gameObject.AddComponent<Animator>();
+        var aim = shell.gameObject.AddComponent<WeaponAimLerp>();
+        aim.restriction = AimRestriction.horizontalOnly;
+        aim.aimSpeed = 360f;
+        aim.linedUpThresholdAngle = 30f;
+        Child(shell, "LogicMini_GunBarrel/firingNub");
+        var audio = arm.AddComponent<TankAudio>();
+        audio.engineSource = arm.AddComponent<AudioSource>();
+        audio.effectSource = arm.AddComponent<AudioSource>();
+        audio.startUp = new AudioClip();
+        arm.AddComponent<MiniTankAnimationController>();
+        arm.AddComponent<MiniTankBehaviour>();
+        arm.AddComponent<MiniTankMovement>();
+        arm.AddComponent<TankEmotionController>().isLogicMini = true;
+        var damage = arm.AddComponent<MiniTankDamage>();
+        damage.lives = 2;
+        damage.numberOfBulletsPerLife = 3;
+        var tank = arm.AddComponent<MiniTankBallistics>();
+        tank.machineGunWeaponType = gun.weaponClass;
+        tank.machineGunWeaponSubId = gun.weaponSubId;
+        tank.machineGunFireRate = 0.2f;
+        root.AddComponent<MiniTankSync>();
+        root.SetActive(true);
+        NetworkServer.Spawn(root);
+        return tank;
+    }
+
+    /// <summary>A nemesis prefab's parts: a full skeleton, his sync and name on the root.</summary>
+    static NemesisReactions Nemesis(Vector3 position, GameObject cashPrefab)
+    {
+        var root = new GameObject("Nemesis");
+        root.SetActive(false);
+        root.AddComponent<NetworkIdentity>();
+        root.AddComponent<CharacterDetails>().charName = "Siva";
+        GameObject arm = Child(root.transform, "Armature").gameObject;
+        arm.transform.position = position;
+        foreach (string bone in new[] { "L_Thigh/L_LowerLeg", "R_Thigh/R_LowerLeg", "Spine_Top/spineVerticalController/spineHorizontalControlle/Spine_Chest/Neck/Head",
+            "Spine_Top/spineVerticalController/spineHorizontalControlle/Spine_Chest/Neck/L_Clavicle/L_UpperArm/L_Forearm",
+            "Spine_Top/spineVerticalController/spineHorizontalControlle/Spine_Chest/Neck/R_Clavicle/R_UpperArm/R_Forearm" })
+            Child(arm.transform, "RootJoint/Pelvis/Spine_Bot/" + bone);
+        arm.AddComponent<NavMeshAgent>();
+        arm.AddComponent<Rigidbody>();
+        arm.AddComponent<CapsuleCollider>();
+        arm.AddComponent<Animator>();
+        arm.AddComponent<AgentEnforcerAnimationController>();
+        arm.AddComponent<NemesisWeaponSwitch>();
+        arm.AddComponent<NemesisPathing>();
+        arm.AddComponent<NemesisBallistics>();
+        var reactions = arm.AddComponent<NemesisReactions>();
+        reactions.bloodSpray = new GameObject("Blood").transform;
+        reactions.shouldStayDown = true;
+        reactions.shouldDropCash = true;
+        reactions.cashPrefab = cashPrefab;
+        root.AddComponent<NemesisSync>();
+        root.SetActive(true);
+        NetworkServer.Spawn(root);
+        return reactions;
+    }
+
+    // Job 44: a logic mini aggroes on the player and fires at him, loses a life a rear hit and dies
+    // once; a killed nemesis sinks into the floor and drops his cash; a swarm hunts the player once
+    // he sets off its trigger.
+    [Fact]
+    public void MiniTankNemesisAndSwarmFight()
+    {
+        Scene();
+        Transform prefabs = Prefabs();
+        Weapon gun = WeaponRegistry.registry.weaponArray[0];
+        var bullet = new GameObject("Bullet");
+        bullet.transform.SetParent(prefabs);
+        bullet.AddComponent<Rigidbody>();
+        bullet.AddComponent<SphereCollider>();
+        bullet.AddComponent<ProjectileDetails>();
+        bullet.AddComponent<BasicBulletTrigger>();
+        gun.projectile.projectilePrefab = bullet;
+        Make<ProjectilesInSceneController>();
+        var aggro = Make<PlayerAggroManager>();
+        var marker = new GameObject("TankMarker");
+        marker.AddComponent<Animator>();
+        marker.AddComponent<GuiMarker>();
+        OnScreenMarkerManager.manager.logicMiniEmotionGuiMarkerPrefab = marker;
+        GameObject player = Player(new Vector3(0f, 0f, 6f));
+        PlayerReactions.current = player.AddComponent<PlayerReactions>();
+
+        MiniTankBallistics tank = MiniTank(Vector3.zero, gun);
+        int destroyed = 0;
+        tank.destroyedAction = delegate { destroyed++; };
+        Engine.Step();
+        tank.setAggroOnTarget(player, false);
+        Assert.Equal(TankBehaviourState.engaging, tank.GetComponent<MiniTankBehaviour>().currentBehaviour);
+        Assert.True(aggro.isAggroed);
+        Engine.RunFor(1f);
+        Assert.NotEmpty(Object.FindObjectsOfType<ProjectileDetails>());
+        var damage = tank.GetComponent<MiniTankDamage>();
+        damage.rearHit();
+        Assert.Equal(TankBehaviourState.engaging, tank.GetComponent<MiniTankBehaviour>().currentBehaviour);
+        damage.rearHit();
+        damage.hitFromAngle(0f, true);
+        Assert.Equal(TankBehaviourState.dead, tank.GetComponent<MiniTankBehaviour>().currentBehaviour);
+        Assert.Equal(1, destroyed);
+
+        var cash = new GameObject("Cash");
+        cash.transform.SetParent(prefabs);
+        Child(cash.transform, "MoneyPickupCollider").gameObject.AddComponent<MoneyPickup>();
+        NemesisReactions nemesis = Nemesis(new Vector3(10f, 0f, 0f), cash);
+        Engine.Step();
+        nemesis.hitByMelee(nemesis.transform.position, Vector3.forward, NetworkInstanceId.Invalid);
+        Assert.True(nemesis.GetComponent<NemesisPathing>().isRagdolling);
+        Engine.RunFor(8f);
+        Assert.True(nemesis.transform.position.y < -1.9f);
+        Assert.Equal(NemesisReactions.nemesisKillCashAward, Object.FindObjectOfType<MoneyPickup>().amountOfMoneyToAdd);
+        Assert.True(nemesis.transform.parent.GetComponent<CharacterDetails>() == null);
+
+        GameObject swarmObj = Make<Animator>("Swarm").gameObject;
+        swarmObj.AddComponent<NavMeshAgent>();
+        var swarm = swarmObj.AddComponent<SwarmMovement>();
+        swarm.moveUpdateInterval = 0.5f;
+        var trigger = Make<SwarmTrigger>();
+        trigger.swarms = new[] { swarm };
+        trigger.turretAgents = new TurretAgent[0];
+        trigger.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        Assert.True(swarm.isActive && swarm.GetComponent<Animator>().GetBool("swarmOn"));
+        Assert.Equal(player.transform, swarm.targetTransform);
+        Assert.False(trigger.gameObject.activeSelf);
+        Engine.RunFor(3f);
+        Assert.True((swarm.transform.position - player.transform.position).magnitude < 6f);
+        Assert.Empty(log);
+    }
 }
