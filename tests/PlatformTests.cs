@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using PlatformLayer;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -37,6 +38,31 @@ public class PlatformTests : EngineTest, IDisposable
         var o = new GameObject("Text");
         o.transform.SetParent(parent.transform);
         return o.AddComponent<Text>();
+    }
+
+    static PLUI_Button DialogButton(string name)
+    {
+        var o = new GameObject(name);
+        Label(o);
+        return o.AddComponent<PLUI_Button>();
+    }
+
+    /// <summary>The message dialog scene: the view, its texts, buttons and its own EventSystem.</summary>
+    static PLUI_MessageDialog_View MakeDialogView()
+    {
+        var module = MakeSet<PLUI_InputModule>("DialogEventSystem", m => { }, typeof(EventSystem));
+        return MakeSet<PLUI_MessageDialog_View>("MessageDialogUI", v =>
+        {
+            v.m_UIInputModule = module;
+            v.m_Title = new GameObject("Title").AddComponent<Text>();
+            v.m_Message = new GameObject("Message").AddComponent<Text>();
+            v.m_DialogUI = v.GetComponent<Canvas>();
+            v.m_SingleButtonGroup = new GameObject("Single").AddComponent<CanvasGroup>();
+            v.m_DualButtonGroup = new GameObject("Dual").AddComponent<CanvasGroup>();
+            v.m_SingleButton = DialogButton("OK");
+            v.m_ButtonOne = DialogButton("One");
+            v.m_ButtonTwo = DialogButton("Two");
+        }, typeof(Canvas));
     }
 
     /// <summary>The platform layer's scenes, as the booter loads them, with what they hold.</summary>
@@ -244,6 +270,120 @@ public class PlatformTests : EngineTest, IDisposable
         Assert.Equal(new SPL_UserID(0), answered);
         Assert.Equal(PLID_UserManager.ESystemUserSignInUIStatus.Inactive, users.UserSignInWithControllerCheckStatus());
         Assert.Equal(Steamworks.SteamFriends.GetPersonaName(), users.GetUserDisplayName(answered));
+    }
+
+    // Job 6: the menu's module restores the remembered selection when the pad takes over, repeats a
+    // held move after the threshold, submits (cancel wins over confirm), and gives way to a dialog's
+    // EventSystem and back.
+    [Fact]
+    public void MenuNavigationRestoresRepeatsSubmitsAndSwapsTheEventSystem()
+    {
+        MakePlatformLayer();
+        var items = new Button[3];
+        for (int i = 0; i < 3; i++)
+        {
+            items[i] = new GameObject("Item" + i).AddComponent<Button>();
+            items[i].transform.position = new Vector3(0f, -i, 0f);
+        }
+        int presses = 0;
+        items[1].onClick.AddListener(() => presses++);
+        var menu = MakeSet<PLUI_InputModule>("MenuEventSystem", m =>
+        {
+            m.m_ParentEventSystemStartsEnabled = true;
+            m.GetComponent<EventSystem>().firstSelectedGameObject = items[0].gameObject;
+        }, typeof(EventSystem));
+        var system = menu.GetComponent<EventSystem>();
+        var nav = m_plm.InputManager.UINavigation;
+        Engine.Run(2);
+        Assert.True(nav.ModeIs(PLUI_NavigationMode.EMode.Mouse));
+
+        Input.SetAxis("Vertical", -1f);
+        Engine.Step();
+        Assert.True(nav.ModeIs(PLUI_NavigationMode.EMode.Controller));
+        Assert.Same(items[0].gameObject, system.currentSelectedGameObject);
+        float heldFrom = Time.unscaledTime;
+        Assert.True(Engine.RunUntil(() => system.currentSelectedGameObject == items[1].gameObject, 60));
+        Assert.True(Time.unscaledTime - heldFrom >= 0.5f);
+        Assert.True(Engine.RunUntil(() => system.currentSelectedGameObject == items[2].gameObject, 8));
+
+        Input.SetAxis("Vertical", 0f);
+        Engine.Step();
+        Input.SetAxis("Vertical", 1f);
+        Engine.Step();
+        Assert.Same(items[1].gameObject, system.currentSelectedGameObject);
+        Input.SetAxis("Vertical", 0f);
+        Input.SetKey("return", true);
+        Input.SetKey("escape", true);
+        Engine.Step();
+        Assert.Equal(0, presses);
+        Input.SetKey("return", false);
+        Input.SetKey("escape", false);
+        Engine.Step();
+        Input.SetKey("return", true);
+        Engine.Step();
+        Assert.Equal(1, presses);
+
+        var dialog = MakeSet<PLUI_InputModule>("DialogEventSystem", m => { }, typeof(EventSystem));
+        dialog.StartHandlingInputWithDefaultSelection(items[0].gameObject);
+        Assert.False(system.enabled);
+        Assert.Same(dialog.GetComponent<EventSystem>(), EventSystem.current);
+        dialog.StopHandlingInput();
+        Assert.True(system.enabled);
+        Assert.Same(system, EventSystem.current);
+    }
+
+    // Job 8: the dialog stack shows each kind through the view with its localised texts; a press, a
+    // met condition, the end of a wait or a pad's confirm closes it and the callback gets the result.
+    [Fact]
+    public void MessageDialogsShowTheirTextsAndCloseOnAPressOrCondition()
+    {
+        Input.SetJoystickNames("Xbox Pad");
+        MakePlatformLayer();
+        var view = MakeDialogView();
+        Engine.Run(2);
+        var dialogs = m_plm.DialogManager;
+        var results = new List<PLUI_MessageDialog_View.EButtonPressResult>();
+        PLD_MessageDialog_Model.delOnDialogClosedCallback closed = (m, r) => results.Add(r);
+
+        var question = new PLD_MessageDialog_Model(closed, "IDTITLE_NOTIFICATION", "IDMSG_AUTOSAVE_ERROR", "ID_OK", "ID_CANCEL", PLD_MessageDialog_Model.EDefaultButton.Two);
+        dialogs.PushDialogOntoDisplayStackIfNotAlreadyInStack(question);
+        Engine.Run(2);
+        Assert.Same(question, view.GetCurrentlyDisplayedDialog());
+        Assert.Equal("Notification", view.m_Title.text);
+        Assert.Equal("The game could not be saved.", view.m_Message.text);
+        Assert.Equal("Cancel", view.m_ButtonTwo.GetComponentInChildren<Text>().text);
+        Assert.Equal(1f, view.m_DualButtonGroup.alpha);
+        Assert.Same(view.m_ButtonTwo.gameObject, EventSystem.current.currentSelectedGameObject);
+        Assert.True(m_plm.GameFocusManager.PlatformLayerHasFocus());
+        view.UIEventCB_OnButtonTwoSelected();
+        Engine.Step();
+        Assert.Equal(new[] { PLUI_MessageDialog_View.EButtonPressResult.ButtonTwo }, results);
+        Assert.False(view.m_DialogUI.enabled);
+
+        var until = new PLD_MsgDlgMdl_DisplayUntilConditionMet(closed, "IDTITLE_NOTIFICATION", "IDMSG_LOADINGSAVE_ERROR");
+        dialogs.PushDialogOntoDisplayStackIfNotAlreadyInStack(until);
+        Engine.Run(3);
+        Assert.Same(until, view.GetCurrentlyDisplayedDialog());
+        until.ConditionMetStopDisplaying();
+        Engine.Step();
+        Assert.Null(view.GetCurrentlyDisplayedDialog());
+
+        var wait = new PLD_MsgDlgMdl_PleaseWait(closed, "IDTITLE_NOTIFICATION", "IDMSG_AUTOSAVE_ERROR");
+        dialogs.PushDialogOntoDisplayStackIfNotAlreadyInStack(wait);
+        Engine.Step();
+        Assert.StartsWith("The game could not be saved.\n", view.m_Message.text);
+        Assert.Equal(PLD_MsgDlgMdl_PleaseWait.CloseRequestResult.MinimumTimeHasNotPassedWillCloseLater, wait.RequestCloseDialog());
+        Engine.Step();
+        Assert.Same(wait, view.GetCurrentlyDisplayedDialog());
+        Assert.True(Engine.RunUntil(() => view.GetCurrentlyDisplayedDialog() == null, 90));
+
+        var reacquire = new PLD_MsgDlgMdl_ReaquireController(closed, "IDTITLE_NOTIFICATION", "IDMSG_LOADINGSAVE_ERROR");
+        dialogs.PushDialogOntoDisplayStackIfNotAlreadyInStack(reacquire);
+        Engine.Step();
+        Input.SetKey("joystick 1 button 0", true);
+        Assert.True(Engine.RunUntil(() => view.GetCurrentlyDisplayedDialog() == null, 3));
+        Assert.Equal(new SPL_ControllerID(0), reacquire.GetConfirmedController());
+        Assert.Equal(4, results.Count);
     }
 
     // Job 9: the language file loads and strings are looked up by id; an id with no text comes back
