@@ -1,0 +1,407 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using PlatformLayer;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using MP = PLO_MultiPlayerService;
+using EType = PL_MPServiceChangedEvent.EType;
+
+/// <summary>Online and lobbies (jobs 12-16): the platform online layer, the Steam lobbies, LAN and the multiplayer menus.</summary>
+public class OnlineTests : EngineTest
+{
+    // ---- 16. Platform online layer ----
+
+    List<EType> events = new List<EType>();
+
+    MP MakeService()
+    {
+        Make<PLManager>();
+        MP service = Make<MP>();
+        service.Event_OnServiceChanged += (s, e) => events.Add(e.Type);
+        return service;
+    }
+
+    [Fact]
+    public void Job16_OnlineManagerReportsItsStateAndEndpoint_ServiceInitialisesAndReportsEvents()
+    {
+        MP service = MakeService();
+        PL_OnlineManager online = Make<PL_OnlineManager>();
+        var changes = new List<PL_OnlineManager.EConnectionState>();
+        online.Event_OnConnectionChanged += (m, last, now) => changes.Add(now);
+
+        service.InitialiseAsync(7777);
+        Engine.Step();
+        service.StartLobbySessionAsync(false, null);
+        Engine.Run(2);
+
+        Assert.Equal(new[] { PL_OnlineManager.EConnectionState.Online }, changes);
+        Assert.Same(service, PLManager.Get().OnlineManager.MultiplayerService);
+        Assert.Equal(MP.EState.LobbySession_Owner, service.CurrentState);
+        Assert.Equal(new[] { EType.InitialisationComplete, EType.LobbySession_MemberListChanged }, events);
+
+        Assert.Equal(PL_OnlineManager.EEndPointStatus.Creating, online.NetworkEndPoint_CreateAsync(SPLO_EndPointDescriptor.CreateLoopbackDescriptor(7777)));
+        Assert.Equal(PL_OnlineManager.EEndPointStatus.Valid, online.NetworkEndPoint_CheckStatus());
+        var endPoint = (IPEndPoint)online.NetworkEndPoint_GetCurrent();
+        Assert.True(IPAddress.IsLoopback(endPoint.Address));
+        Assert.Equal(7777, endPoint.Port);
+    }
+
+    [Fact]
+    public void Endpoint_AnInvalidDescriptorIsRefusedAndLeavesThePendingRequest()
+    {
+        Make<PLManager>();
+        PL_OnlineManager online = Make<PL_OnlineManager>();
+
+        online.NetworkEndPoint_CreateAsync(SPLO_EndPointDescriptor.CreateLoopbackDescriptor(25025));
+        Assert.Equal(PL_OnlineManager.EEndPointStatus.Error_Request_InvalidDescriptor, online.NetworkEndPoint_CreateAsync(SPLO_EndPointDescriptor.Invalid));
+
+        online.NetworkEndPoint_CheckStatus();
+        Assert.Equal(25025, ((IPEndPoint)online.NetworkEndPoint_GetCurrent()).Port);
+    }
+
+    [Fact]
+    public void Matchmaking_ACancelReturnsToTheSession_AFailedStartIsAnError()
+    {
+        MP service = MakeService();
+        service.InitialiseAsync(7777);
+        service.StartLobbySessionAsync(false, null);
+        Engine.Run(3);
+        events.Clear();
+
+        service.LobbyOwner_FindGame_Start(new PLO_MatchmakingOptions());
+        service.LobbyOwner_FindGame_Cancel();
+        Engine.Run(3);
+        Assert.Equal(MP.EState.LobbySession_Owner, service.CurrentState);
+        Assert.Equal(new[] { EType.LobbySession_Owner_FindGameFailed }, events);
+
+        // Finding players fails to start on this platform.
+        service.GameLobbyHost_FindPlayers_Start(new PLO_MatchmakingOptions());
+        Engine.Step();
+        Assert.Equal(MP.EState.Error_GameSession_Host_FindingPlayers, service.CurrentState);
+        Assert.True(service.CurrentStateIsError());
+        Assert.Equal(EType.GameSession_Host_FindPlayersFailed, events[1]);
+    }
+
+    [Fact]
+    public void FullShutdown_DropsQueuedWorkAndIsSilent()
+    {
+        MP service = MakeService();
+        service.InitialiseAsync(7777);
+        Engine.Step();
+        service.StartLobbySessionAsync(false, null);
+        events.Clear();
+
+        service.ForceFullShutdown();
+        Engine.Run(4);
+
+        Assert.Equal(MP.EState.Uninitialised, service.CurrentState);
+        Assert.False(service.IsPerformingAFullShutdown);
+        Assert.Empty(events);
+    }
+
+    // ---- The main menu scene's multiplayer part, as the scene holds it ----
+
+    MultiplayerMenu_PC menu;
+    MultiplayerEntryScreen_PC entry;
+    MultiplayerGameSettings_PC settings;
+    MultiplayerMapMenu mapMenu;
+    MultiplayerGameList_PC gameList;
+    MultiplayerLobby_PC lobby;
+    MultiplayerGamePreview_PC preview;
+    MainMenuLoadingScreen loading;
+
+    /// <summary>A child at the given path under root, made with the parents it needs.</summary>
+    static GameObject At(GameObject root, string path)
+    {
+        Transform t = root.transform;
+        foreach (string name in path.Split('/'))
+        {
+            Transform c = t.Find(name);
+            if (c == null)
+            {
+                c = new GameObject(name).transform;
+                c.SetParent(t, false);
+            }
+            t = c;
+        }
+        return t.gameObject;
+    }
+
+    /// <summary>Adds a component to an inactive object, lets the caller set its fields, then activates it (Awake sees the fields).</summary>
+    static T Scene<T>(string name, System.Action<T> setFields, params System.Type[] before) where T : Component
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        foreach (System.Type t in before) go.AddComponent(t);
+        T c = go.AddComponent<T>();
+        setFields(c);
+        go.SetActive(true);
+        return c;
+    }
+
+    static MultiplayerMap Map(MapCode code, string scene, MultiplayerGameType type)
+    {
+        return new MultiplayerMap { mapCode = code, sceneName = scene, displayNameStringID = "map_" + code, availableGameTypes = new[] { type } };
+    }
+
+    static GameObject Template(string name, string[] textPaths, System.Type component)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<Button>();
+        foreach (string p in textPaths) At(go, p).AddComponent<Text>();
+        go.AddComponent(component);
+        return go;
+    }
+
+    void MakeMenus()
+    {
+        Make<PL_UpdateFirst>();
+        Make<PL_LocalisationManager>();
+        Make<PLManager>();
+        Make<PL_IdentityManager>();
+        Make<PLID_ControllerManager>();
+        Make<PLID_UserManager>();
+        Make<PLUI_ButtonHelpBar>();
+        GameSaveManager.CreateInstance();
+        GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
+        Make<WeaponRegistry>();
+        Make<GrenadeRegistry>();
+        Make<SteamManager>();
+        Make<SteamInterface>();
+        var nm = new GameObject("NetworkManager");
+        nm.AddComponent<LanGameDiscovery>();
+        nm.AddComponent<NetworkManager_Custom>();
+        Scene<MainMenu>("MainMenu", m => m.enabled = false);
+        loading = Scene<MainMenuLoadingScreen>("LoadingScreen", l => l.loadInText = At(l.gameObject, "Text").AddComponent<Text>(), typeof(Animator));
+
+        Scene<MenuToast>("Toast", t => t.messageText = At(t.gameObject, "Text").AddComponent<Text>(), typeof(Animator));
+        menu = Scene<MultiplayerMenu_PC>("MultiplayerMenu", m => { }, typeof(Animator));
+        entry = Scene<MultiplayerEntryScreen_PC>("Entry", e =>
+        {
+            e.deathMatchGroup = At(e.gameObject, "DM").AddComponent<CanvasGroup>();
+            e.royaleGroup = At(e.gameObject, "Royale").AddComponent<CanvasGroup>();
+        });
+        settings = Scene<MultiplayerGameSettings_PC>("Settings", c =>
+        {
+            c.maps = new[] { Map(MapCode.market, "LEVEL01", MultiplayerGameType.deathMatch), Map(MapCode.tears, "LEVEL04_Tears", MultiplayerGameType.deathMatch),
+                Map(MapCode.autoshow, "MP_03_AutoShow", MultiplayerGameType.deathMatch), Map(MapCode.MainArea, "Main_StartingArea", MultiplayerGameType.royale) };
+            c.killLimitSlider = At(c.gameObject, "KillLimit").AddComponent<Slider>();
+            c.civCountSlider = At(c.gameObject, "CivCount").AddComponent<Slider>();
+            c.killLimitSlider.maxValue = c.civCountSlider.maxValue = 100;
+        });
+        var mapParent = new GameObject("MapPicker");
+        At(mapParent, "TextButton").AddComponent<Text>();
+        At(mapParent, "Maps/MapImage").AddComponent<Image>();
+        mapMenu = At(mapParent, "Maps").AddComponent<MultiplayerMapMenu>();
+
+        gameList = Scene<MultiplayerGameList_PC>("GameList", g =>
+        {
+            g.sortGroup = At(g.gameObject, "Sort").AddComponent<CanvasGroup>();
+            g.listParent = At(g.gameObject, "Content").transform;
+            g.gameListItem = Template("GameRow", new[] { "Text_GameName", "Text_MapName", "Text_CivCount", "Text_PlayerCount", "Mode_Wrapper/Text_Mode", "Status_Wrapper/Text_Status" }, typeof(MPJoinGameListItem_PC));
+        });
+        lobby = Scene<MultiplayerLobby_PC>("Lobby", l =>
+        {
+            var discovery = At(l.gameObject, "ClientDiscovery").AddComponent<LanGameDiscovery>();
+            discovery.broadcastPort = 47778;
+            l.clientDiscovery = discovery;
+            l.customiseButton = At(l.gameObject, "Customise").AddComponent<Button>();
+            l.beginButton = At(l.gameObject, "Begin").AddComponent<Button>();
+            l.beginButton.interactable = false;
+            l.playerListParent = At(l.gameObject, "Players").transform;
+            var row = new GameObject("PlayerRow");
+            At(row, "NameButton/Text").AddComponent<Text>();
+            At(row, "BaseState_Wrapper").AddComponent<Animator>();
+            row.AddComponent<PlayerListItem_PC>();
+            l.playerLabelPrefab = row;
+        }, typeof(Animator));
+        var previewGroup = new GameObject("PreviewGroup");
+        previewGroup.AddComponent<CanvasGroup>();
+        GameObject previewObject = At(previewGroup, "Preview");
+        previewObject.SetActive(false);
+        previewObject.AddComponent<Animator>();
+        const string details = "GameDetails_Group/Mask_Details/Details_Layout/";
+        foreach (string group in new[] { "StartingAmmo_Group/", "Pickups_Group/" })
+        {
+            At(previewObject, group + "Scroll_Panel_Loadout/ScrollArea/Content");
+            foreach (string ammo in new[] { "Grenade", "Pistol", "Rifle", "Sniper", "Special" })
+                At(previewObject, group + "Panel_StartingAmmo/ScrollArea/Content/" + ammo + "Ammo/Details/Text_Ammount").AddComponent<Text>();
+        }
+        foreach (string text in new[] { "Text_GameType", "Text_MapName", "Details_Row/Object_Kills/Text_Ammount", "Details_Row/Object_CivCount/Text_Ammount" })
+            At(previewObject, details + text).AddComponent<Text>();
+        At(previewObject, details + "Button_Customise").AddComponent<Button>();
+        At(previewObject, details + "MapImageWrapper/MapImage").AddComponent<Image>();
+        preview = previewObject.AddComponent<MultiplayerGamePreview_PC>();
+        preview.weaponListItem = Template("WeaponRow", new[] { "WeaponDetails/Text_WeaponName" }, typeof(Image));
+        At(preview.weaponListItem, "WeaponDetails/Image_Weapon").AddComponent<Image>();
+        previewObject.SetActive(true);
+        Engine.Run(2);
+        menu.startMultiplayerMenu();
+    }
+
+    void NoExceptions() { Assert.DoesNotContain(log, l => l.Contains("Exception")); }
+
+    List<MPJoinGameListItem_PC> Rows() { return gameList.listItems.Where(r => r != null).ToList(); }
+
+    static string Text(Component c, string path) { return c.transform.Find(path).GetComponent<Text>().text; }
+
+    /// <summary>A LAN game's broadcast, as NetworkManager_Custom.startBroadcastingLan writes it.</summary>
+    static string LanGame(string name, MapCode map, string players, LobbyGameStatus status)
+    {
+        return "NetworkManager:localhost:7777:" + name + "|40|" + (int)map + "|30,30,10,3,10,60,60,20,5,2|||0|15|" + players + "|" + (int)status;
+    }
+
+    static NetworkDiscovery Broadcaster(string data, int port = 47777)
+    {
+        var d = new GameObject("OtherMachine").AddComponent<NetworkDiscovery>();
+        d.broadcastPort = port;
+        d.broadcastData = data;
+        d.Initialize();
+        d.StartAsServer();
+        return d;
+    }
+
+    static CSteamID FriendLobby(string friend, MultiplayerGameType type, LobbyGameStatus status)
+    {
+        CSteamID owner = SteamHost.AddUser(friend);
+        CSteamID id = SteamHost.CreateLobby(owner, ELobbyType.k_ELobbyTypePublic, 8);
+        var data = new Dictionary<string, string> { { "LobbyName", friend + "'s Game" }, { "CivCount", "40" }, { "MapCode", type == MultiplayerGameType.royale ? "4" : "0" },
+            { "AmmoData", "30,30,10,3,10,60,60,20,5,2" }, { "StartingLoadout", "1,0" }, { "PickupLoadout", "3,0" }, { "GameType", ((int)type).ToString() },
+            { "KillLimit", "15" }, { "GameStatus", ((int)status).ToString() }, { "HostId", owner.ToString() } };
+        foreach (var kv in data) SteamHost.SetLobbyData(id, kv.Key, kv.Value);
+        return id;
+    }
+
+    // ---- 12. Mode choice and game list ----
+
+    [Fact]
+    public void Job12_ModeButtonsShowTheirScreen_ListFillsFromSteamLobbiesAndLanBroadcasts()
+    {
+        MakeMenus();
+
+        menu.ButtonPressTypeT42Royale();
+        Assert.Equal(1f, entry.royaleGroup.alpha);
+        Assert.Equal(0f, entry.deathMatchGroup.alpha);
+        Assert.True(menu.menuAnim.GetBool("GameEntry"));
+
+        FriendLobby("Ann", MultiplayerGameType.royale, LobbyGameStatus.inLobby);
+        FriendLobby("Bob", MultiplayerGameType.royale, LobbyGameStatus.inGame);
+        FriendLobby("Cat", MultiplayerGameType.deathMatch, LobbyGameStatus.inLobby);
+        menu.ButtonPressFindGame();
+        Engine.Run(3);
+        Assert.Equal(new[] { "Ann's Game" }, Rows().Select(r => Text(r, "Text_GameName")));
+
+        menu.ToggleSelectLan(true);
+        NetworkDiscovery host = Broadcaster(LanGame("Dan's Game", MapCode.market, "Dan", LobbyGameStatus.inLobby));
+        Engine.RunFor(2.5f);
+        MPJoinGameListItem_PC row = Assert.Single(Rows());
+        Assert.Equal("Dan's Game", Text(row, "Text_GameName"));
+        Assert.True(row.GetComponent<Button>().interactable);
+        Assert.Equal(15, row.gameData.iKillLimit);
+
+        host.StopBroadcast();
+        Engine.RunFor(5f);
+        Assert.Empty(Rows());
+        NoExceptions();
+    }
+
+    // ---- 13. Lobby ----
+
+    [Fact]
+    public void Job13_SteamHostHasTheLocalRow_AFriendJoinsAndBeginOpens()
+    {
+        MakeMenus();
+        menu.ButtonPressCreateGame();
+        Engine.Run(3);
+        Assert.True(lobby.inRoom);
+        Assert.Equal(new[] { SteamFriends.GetPersonaName() }, lobby.playerList.Select(p => p.playerName));
+        Assert.False(lobby.beginButton.interactable);
+        SteamMatchmaking.RequestLobbyList();
+        CSteamID hosted = SteamMatchmaking.GetLobbyByIndex(0);
+        Assert.Equal(SteamUser.GetSteamID().ToString(), SteamMatchmaking.GetLobbyData(hosted, "HostId"));
+
+        CSteamID eve = SteamHost.AddUser("Eve");
+        SteamHost.Join(hosted, eve);
+        Engine.Run(2);
+        Assert.Equal(new[] { SteamFriends.GetPersonaName(), "Eve" }, lobby.playerList.Select(p => p.playerName));
+        Assert.True(lobby.beginButton.interactable);
+
+        SteamHost.Leave(hosted, eve);
+        Engine.Run(2);
+        Assert.Single(lobby.playerList);
+        Assert.False(lobby.beginButton.interactable);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void SteamClient_TheHostLeavingEmptiesTheRoom()
+    {
+        MakeMenus();
+        CSteamID annsLobby = FriendLobby("Ann", MultiplayerGameType.deathMatch, LobbyGameStatus.inLobby);
+        menu.ButtonPressTypeDeathMatch();
+        menu.ButtonPressFindGame();
+        Engine.Run(3);
+        Assert.Single(Rows()).GetComponent<Button>().onClick.Invoke();
+        Engine.Run(3);
+        Assert.Equal(LobbyType.client, lobby.type);
+        Assert.Equal(new[] { "Ann", SteamFriends.GetPersonaName() }, lobby.playerList.Select(p => p.playerName).OrderBy(n => n != "Ann"));
+
+        SteamHost.Leave(annsLobby, SteamHost.GetLobbyOwner(annsLobby));
+        Engine.Run(2);
+        Assert.False(lobby.inRoom);
+        Assert.Empty(lobby.playerList);
+        Assert.Equal(0, SteamMatchmaking.GetNumLobbyMembers(annsLobby));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void LanHost_AGuestAppearsByBroadcast_AndIsDroppedWhenSilent()
+    {
+        MakeMenus();
+        menu.ButtonPressCreateLANGame();
+        Engine.Run(2);
+        Assert.Single(lobby.playerList);
+
+        NetworkDiscovery guest = Broadcaster("Guest|1234", 47778);
+        Engine.RunFor(1.5f);
+        Assert.Equal("Guest", lobby.playerList[1].playerName);
+        Assert.True(lobby.beginButton.interactable);
+        Assert.EndsWith("|" + lobby.getPlayerListAsString() + "|0", NetworkManager_Custom.netManager.discovery.broadcastData);
+
+        guest.StopBroadcast();
+        Engine.RunFor(7f);
+        Assert.Single(lobby.playerList);
+        Assert.False(lobby.beginButton.interactable);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void LanClient_HostDataRefreshesTheMembers_ASilentHostEmptiesTheRoom()
+    {
+        MakeMenus();
+        menu.ButtonPressTypeDeathMatch();
+        menu.ToggleSelectLan(true);
+        NetworkDiscovery host = Broadcaster(LanGame("Dan's Game", MapCode.tears, "Dan", LobbyGameStatus.inLobby));
+        Engine.RunFor(1.5f);
+        Assert.Single(Rows()).GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(LobbyType.lanClient, lobby.type);
+
+        host.StopBroadcast();
+        host.broadcastData = LanGame("Dan's Game", MapCode.tears, "Dan&Fay", LobbyGameStatus.inLobby);
+        host.StartAsServer();
+        Engine.RunFor(2f);
+        Assert.Equal(new[] { "Dan", "Fay" }, lobby.playerList.Skip(1).Select(p => p.playerName));
+        Assert.Equal(MapCode.tears, lobby.hostGameData.eMapCode);
+
+        host.StopBroadcast();
+        Engine.RunFor(9f);
+        Assert.False(lobby.inRoom);
+        Assert.Empty(lobby.playerList);
+        NoExceptions();
+    }
+}
