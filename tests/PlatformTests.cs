@@ -258,7 +258,7 @@ public class PlatformTests : EngineTest, IDisposable
         var users = PLManager.Get().IdentityManager.UserManager;
         var signedIn = new List<SPL_UserID>();
         users.Event_OnUserSignedIn += signedIn.Add;
-        Engine.Run(2);
+        Engine.Step();
         Assert.Equal(new[] { new SPL_UserID(0) }, signedIn);
         Assert.Equal(new SPL_UserID(0), m_plm.ActiveUser);
         Assert.Equal(SPL_ControllerID.MouseAndKeys, m_plm.ActiveController);

@@ -82,6 +82,7 @@ public class SaveTests : EngineTest, IDisposable
     public void AutosaveWritesTheFileAndALoadReadsItBack()
     {
         SignInAndLoad();
+        Assert.True(File.Exists(Path.Combine(m_folder, "Save.Mount")));
         var saves = GameSaveManager.Instance;
         saves.SetPurseContents(new PurseContents { cash = 1234 });
 
