@@ -386,6 +386,50 @@ public class PlatformTests : EngineTest, IDisposable
         Assert.Equal(4, results.Count);
     }
 
+    // Job 8 (the one-button kinds): updatable text, a cancellable wait, confirm with any pad (space on
+    // the keyboard) and no-controllers, which closes once a controller can engage.
+    [Fact]
+    public void OneButtonDialogsUpdateTheirTextAndCloseOnAPressOrAnyConfirm()
+    {
+        MakePlatformLayer();
+        var view = MakeDialogView();
+        Engine.Run(2);
+        var dialogs = m_plm.DialogManager;
+        var results = new List<PLUI_MessageDialog_View.EButtonPressResult>();
+        PLD_MessageDialog_Model.delOnDialogClosedCallback closed = (m, r) => results.Add(r);
+        Text buttonText = view.m_SingleButton.GetComponentInChildren<Text>();
+
+        var updatable = new PLD_MsgDlgMdl_ConfirmationWithUpdatableText(closed, "IDTITLE_NOTIFICATION", "IDMSG_AUTOSAVE_ERROR");
+        dialogs.PushDialogOntoDisplayStackIfNotAlreadyInStack(updatable);
+        Engine.Step();
+        Assert.Equal("OK", buttonText.text);
+        Assert.Equal(1f, view.m_SingleButtonGroup.alpha);
+        updatable.UpdateMessageFromLOCsID("IDMSG_LOADINGSAVE_ERROR");
+        Engine.Step();
+        Assert.Equal("The save data could not be loaded.", view.m_Message.text);
+        view.UIEventCB_OnButtonOneSelected();
+        Engine.Step();
+
+        var cancellable = new PLD_MsgDlgMdl_PleaseWaitCancellable(closed, "IDTITLE_NOTIFICATION", "IDMSG_AUTOSAVE_ERROR");
+        dialogs.PushDialogOntoDisplayStackIfNotAlreadyInStack(cancellable);
+        Engine.Step();
+        Assert.Equal("Cancel", buttonText.text);
+        view.UIEventCB_OnButtonOneSelected();
+        Engine.Step();
+
+        var anyPad = new PLD_MsgDlgMdl_ConfirmWithAnyController(closed, "IDTITLE_NOTIFICATION", "IDMSG_AUTOSAVE_ERROR", "ID_OK");
+        dialogs.PushDialogOntoDisplayStackIfNotAlreadyInStack(anyPad);
+        Engine.Step();
+        Input.SetKey("space", true);
+        Assert.True(Engine.RunUntil(() => view.GetCurrentlyDisplayedDialog() == null, 3));
+
+        dialogs.PushDialogOntoDisplayStackIfNotAlreadyInStack(new PLD_MsgDlgMdl_NoControllers(closed, "IDTITLE_NOTIFICATION", "IDMSG_AUTOSAVE_ERROR"));
+        Engine.Step();
+        Assert.Null(view.GetCurrentlyDisplayedDialog());
+        Assert.Equal(new[] { PLUI_MessageDialog_View.EButtonPressResult.ButtonOne, PLUI_MessageDialog_View.EButtonPressResult.ButtonOne,
+            PLUI_MessageDialog_View.EButtonPressResult.None, PLUI_MessageDialog_View.EButtonPressResult.None }, results);
+    }
+
     // Job 9: the language file loads and strings are looked up by id; an id with no text comes back
     // as itself.
     [Fact]
