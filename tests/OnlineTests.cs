@@ -166,10 +166,10 @@ public class OnlineTests : EngineTest
         Make<PL_IdentityManager>();
         Make<PLID_ControllerManager>();
         Make<PLID_UserManager>();
-        Make<PLUI_ButtonHelpBar>();
+        Object.DontDestroyOnLoad(Make<PLUI_ButtonHelpBar>().gameObject);
         GameSaveManager.CreateInstance();
         GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
-        Make<WeaponRegistry>();
+        Make<WeaponRegistry>().weaponArray = new[] { new Weapon { weaponName = "Pistol", weaponClass = WeaponType.pistol } };
         Make<GrenadeRegistry>();
         Make<SteamManager>();
         Make<SteamInterface>();
@@ -244,7 +244,7 @@ public class OnlineTests : EngineTest
         menu.startMultiplayerMenu();
     }
 
-    void NoExceptions() { Assert.DoesNotContain(log, l => l.Contains("Exception")); }
+    void NoExceptions() { Assert.Null(log.FirstOrDefault(l => l.Contains("Exception"))); }
 
     List<MPJoinGameListItem_PC> Rows() { return gameList.listItems.Where(r => r != null).ToList(); }
 
@@ -403,5 +403,122 @@ public class OnlineTests : EngineTest
         Assert.False(lobby.inRoom);
         Assert.Empty(lobby.playerList);
         NoExceptions();
+    }
+
+    // ---- 14. Match start ----
+
+    [Fact]
+    public void Job14_LanHostHostsTheMapScene_OnlineHostPublishesItsMatch()
+    {
+        MakeMenus();
+        menu.ButtonPressTypeDeathMatch();
+        menu.ButtonPressCreateLANGame();
+        Broadcaster("Guest|1234", 47778);
+        Engine.RunFor(1.5f);
+        menu.ButtonPressBeginGame();
+        loading.finishedFade();
+        Engine.RunFor(1.5f);
+        Assert.Equal("LEVEL01", SceneManager.GetActiveScene().name);
+        Assert.True(NetworkServer.active);
+        Assert.Equal(GameType.server, ApplicationModel.gameType);
+        Assert.EndsWith("|" + (int)LobbyGameStatus.inGame, NetworkManager_Custom.netManager.discovery.broadcastData);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void OnlineHost_MakesAMatchAndPublishesItToTheLobby()
+    {
+        MakeMenus();
+        menu.ButtonPressTypeDeathMatch();
+        menu.ButtonPressCreateGame();
+        Engine.Run(3);
+        SteamMatchmaking.RequestLobbyList();
+        CSteamID hosted = SteamMatchmaking.GetLobbyByIndex(0);
+        SteamHost.Join(hosted, SteamHost.AddUser("Eve"));
+        Engine.Run(2);
+
+        menu.ButtonPressBeginGame();
+        loading.finishedFade();
+        Engine.RunFor(1.5f);
+        Assert.Equal((ulong)NetworkManager_Custom.netManager.matchInfo.networkId, ulong.Parse(SteamMatchmaking.GetLobbyData(hosted, "MatchNetworkID")));
+        Assert.True(NetworkServer.active);
+        Assert.Equal("LEVEL01", SceneManager.GetActiveScene().name);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void LobbyMember_JoinsTheMatchTheHostPublishes()
+    {
+        MakeMenus();
+        CSteamID annsLobby = FriendLobby("Ann", MultiplayerGameType.deathMatch, LobbyGameStatus.inLobby);
+        menu.ButtonPressTypeDeathMatch();
+        menu.ButtonPressFindGame();
+        Engine.Run(3);
+        Rows()[0].GetComponent<Button>().onClick.Invoke();
+        Engine.Run(3);
+
+        var match = NetworkHost.CreateMatch("Ann's Game", 8);
+        SteamHost.SetLobbyData(annsLobby, "MatchNetworkID", ((ulong)match).ToString());
+        Engine.Run(2);
+        Assert.Equal(OnlineConnectionState.joining, lobby.connectionState);
+        loading.finishedFade();
+        Engine.RunFor(1.5f);
+        Assert.Equal(GameType.client, ApplicationModel.gameType);
+        Assert.Equal(match, NetworkManager_Custom.netManager.matchInfo.networkId);
+        Assert.Equal("LEVEL01", SceneManager.GetActiveScene().name);
+        NoExceptions();
+    }
+
+    // ---- 15. Match settings ----
+
+    [Fact]
+    public void Job15_SettingsSaveOrCancel_PreviewShowsTheGame_MapPickerCyclesAndWraps()
+    {
+        MakeMenus();
+        menu.ButtonPressTypeDeathMatch();
+        menu.ButtonPressCreateLANGame();
+        Engine.Run(2);
+        const string details = "GameDetails_Group/Mask_Details/Details_Layout/";
+        Assert.Equal("10", Text(preview, details + "Details_Row/Object_Kills/Text_Ammount"));
+        Assert.Equal("50", Text(preview, details + "Details_Row/Object_CivCount/Text_Ammount"));
+        Assert.Equal(1, preview.transform.Find("StartingAmmo_Group/Scroll_Panel_Loadout/ScrollArea/Content").childCount);
+
+        mapMenu.resetOptions();
+        Assert.Equal(3, mapMenu.visibleMaps.Count);
+        var scenes = new List<string>();
+        for (int i = 0; i < 3; i++) { mapMenu.switchImages(); scenes.Add(mapMenu.mapSceneName); }
+        Assert.Equal(new[] { "LEVEL04_Tears", "MP_03_AutoShow", "LEVEL01" }, scenes);
+        mapMenu.switchImages();
+
+        settings.killLimitSlider.value = 25;
+        settings.saveMatchSettingsPressed();
+        Engine.RunFor(1.5f);
+        Assert.Equal(25, GameSaveManager.Instance.GetMultiplayerSetupStatus().iKillLimit);
+        Assert.Equal(MapCode.tears, MultiplayerGameSettings.currentGameData.eMapCode);
+        Assert.Equal("25", Text(preview, details + "Details_Row/Object_Kills/Text_Ammount"));
+        Assert.Contains("|" + (int)MapCode.tears + "|", NetworkManager_Custom.netManager.discovery.broadcastData);
+
+        settings.killLimitSlider.value = 40;
+        settings.cancelMatchSettingsPressed();
+        Assert.Equal(25f, settings.killLimitSlider.value);
+        Assert.Equal(25, MultiplayerGameSettings.currentGameData.iKillLimit);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void Settings_TheLoadoutKeepsOneToThreeWeapons()
+    {
+        MakeMenus();
+        var knife = new WeaponDesignation(WeaponType.melee, 0);
+        var sniper = new WeaponDesignation(WeaponType.sniper, 0);
+        Assert.False(settings.loadoutWeaponDesignationToggled(sniper));
+        Assert.True(settings.loadoutWeaponDesignationToggled(knife));
+        Assert.True(settings.loadoutWeaponDesignationToggled(sniper));
+        Assert.True(settings.loadoutWeaponDesignationToggled(new WeaponDesignation(WeaponType.pistol, 0)));
+        Assert.True(settings.loadoutWeaponDesignationToggled(new WeaponDesignation(WeaponType.rifle, 0)));
+        Assert.False(settings.loadoutWeaponDesignationToggled(sniper));
+
+        settings.saveMatchSettingsPressed();
+        Assert.Equal(new[] { WeaponType.sniper }, GameSaveManager.Instance.GetMultiplayerSetupStatus().loadOut.Select(d => d.type));
     }
 }
