@@ -43,12 +43,18 @@ public class PlayerTests : EngineTest
             frag = new Grenade { id = 0, grenadeName = "Frag" };
             banana = new Grenade { id = 1, grenadeName = "Banana" };
             var registries = new GameObject("Registries");
+            registries.AddComponent<PL_UpdateFirst>();
+            registries.AddComponent<PL_LocalisationManager>();
+            registries.AddComponent<PLManager>();
+            registries.AddComponent<LocalizableStrings>();
             registries.AddComponent<WeaponRegistry>().weaponArray = new[] { pistol, rifle };
             registries.AddComponent<GrenadeRegistry>().grenadeArray = new[] { frag, banana };
             var skins = registries.AddComponent<SkinRegistry>();
             skins.weaponSkins = new[] { new Skin { id = 0, type = SkinType.weapon }, new Skin { id = 1, type = SkinType.weapon } };
             skins.coatSkins = new[] { new Skin { id = 0, type = SkinType.coat } };
             skins.catSkins = new[] { new Skin { id = 0, type = SkinType.cat }, new Skin { id = 1, type = SkinType.cat } };
+            registries.AddComponent<OutfitRegistry>().outfitArray = new[] { new Outfit { id = 0 }, new Outfit { id = 1 } };
+            registries.AddComponent<TrackaRegistry>();
             registries.AddComponent<GameControls>();
             registries.AddComponent<KeyLocking>();
             registries.AddComponent<GamePauseController>();
@@ -97,6 +103,8 @@ public class PlayerTests : EngineTest
             arm.AddComponent<PlayerWeaponSwitch>();
             arm.AddComponent<PlayerBallistics>();
             arm.AddComponent<PlayerReactions>();
+            arm.AddComponent<PlayerClothing>();
+            arm.AddComponent<PlayerTrackaInventory>();
             root.SetActive(true);
             NetworkServer.AddPlayerForConnection(new NetworkConnection(), root, 0);
             return arm;
@@ -141,5 +149,134 @@ public class PlayerTests : EngineTest
         inventory.useAmmoForWeaponType(WeaponType.pistol);
         Assert.False(inventory.useAmmoForWeaponType(WeaponType.pistol));
         Assert.True(shown.transform.parent.Find("NoAmmoImage").GetComponent<Image>().enabled);
+    }
+
+    static T Pickup<T>(string colliderName) where T : Pickup
+    {
+        var root = new GameObject("PickupRoot");
+        return Scene.Child(root, colliderName).AddComponent<T>();
+    }
+
+    static GameObject Popup<T>() where T : MonoBehaviour
+    {
+        var popup = new GameObject(typeof(T).Name);
+        popup.AddComponent<Text>();
+        popup.AddComponent<Image>();
+        popup.AddComponent<T>();
+        return popup;
+    }
+
+    // Job 24, pickups: ammo and weapons go to the inventory with their pop-up, money to the purse;
+    // each pickup flies into the player and is gone.
+    [Fact]
+    public void PickupsGiveAmmoWeaponsAndMoney()
+    {
+        Scene.World();
+        var purse = Make<PlayerPurse>();
+        var arm = Scene.Player();
+        var inventory = arm.GetComponent<PlayerWeaponInventory>();
+        var ammoPopup = Popup<AmmoPickupPopup>();
+        ammoPopup.GetComponent<AmmoPickupPopup>().amountText = ammoPopup.GetComponent<Text>();
+        ammoPopup.GetComponent<AmmoPickupPopup>().lifeTime = 100f;
+        inventory.ammoPickupPopupPrefab = ammoPopup;
+        var weaponPopup = Popup<WeaponPickupPopup>();
+        weaponPopup.GetComponent<WeaponPickupPopup>().nameText = weaponPopup.GetComponent<Text>();
+        inventory.weaponPickupPopupPrefab = weaponPopup;
+        Engine.Step();
+
+        var ammo = Pickup<AmmoPickup>("AmmoBoxCollider");
+        ammo.ammoType = WeaponType.rifle;
+        ammo.ammoAmount = 5;
+        inventory.OnTriggerEnter(ammo.gameObject.AddComponent<BoxCollider>());
+        var gun = Pickup<WeaponPickup>("GunPickupCollider");
+        gun.weaponType = WeaponType.rifle;
+        gun.ammoToStart = 3;
+        inventory.OnTriggerEnter(gun.gameObject.AddComponent<BoxCollider>());
+        var cash = Pickup<MoneyPickup>("MoneyPickupCollider");
+        cash.amountOfMoneyToAdd = 250;
+        arm.GetComponent<PlayerReactions>().SendMessage("OnTriggerEnter", cash.gameObject.AddComponent<BoxCollider>());
+        Engine.RunFor(1f);
+
+        Assert.Equal(8, inventory.rifleAmmo);
+        Assert.True(inventory.checkIfWeaponExists(Scene.rifle));
+        Assert.Equal(250, purse.playerMoney);
+        Assert.False(ammo.transform.parent.gameObject.activeSelf);
+        Assert.False(cash.transform.parent.gameObject.activeSelf);
+        Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "+5");
+    }
+
+    /// <summary>The wheel's scene: the wrapper shows the canvas; nine segments share the centre's details.</summary>
+    static WeaponWheelCanvas Wheel()
+    {
+        var wrapper = new GameObject("WeaponWheelWrapper");
+        var canvasGo = Scene.Child(wrapper, "WeaponWheelCanvas");
+        wrapper.AddComponent<ChildCanvasEnabler>().childTransform = canvasGo.transform;
+        canvasGo.AddComponent<Animator>();
+        foreach (string a in new[] { "WeaponCycleAnimator/WeaponNumberText", "WeaponDetailsAnimator/WeaponNameText", "WeaponDetailsAnimator/JustTextGroup/WeaponDescriptionText" })
+            Scene.Child(canvasGo, "CentralDetailsGroup/" + a).AddComponent<Text>();
+        Scene.Child(canvasGo, "CentralDetailsGroup/WeaponCycleAnimator").AddComponent<Animator>();
+        Scene.Child(canvasGo, "CentralDetailsGroup/WeaponDetailsAnimator").AddComponent<Animator>();
+        foreach (string a in new[] { "FireRateSlider", "BulletSpeedSlider", "LoudnessSlider" })
+            Scene.Child(canvasGo, "CentralDetailsGroup/WeaponDetailsAnimator/FullDetailsGroup/" + a).AddComponent<Slider>();
+        System.Func<string, WeaponWheelSegment> segment = name =>
+        {
+            var seg = Scene.Child(canvasGo, "Segments/" + name);
+            seg.AddComponent<Animator>();
+            Scene.Child(seg, "AmmoDisplay/AmmoDisplayAnimator").AddComponent<Animator>();
+            Scene.Child(seg, "AmmoDisplay/AmmoDisplayAnimator/Ammo").AddComponent<Text>();
+            Scene.Child(seg, "WeaponDisplay/WeaponDisplayAnimator").AddComponent<Animator>();
+            Scene.Child(seg, "WeaponDisplay/WeaponDisplayAnimator/WeaponImage").AddComponent<Image>();
+            return seg.AddComponent<WeaponWheelSegment>();
+        };
+        var segments = new[] { "Unarmed", "Melee", "Pistol", "Rifle", "Sniper", "Special", "Grenade", "Clothing", "Pet" }.Select(segment).ToArray();
+        canvasGo.SetActive(false);
+        var canvas = canvasGo.AddComponent<WeaponWheelCanvas>();
+        canvas.highlightAnim = canvasGo.GetComponent<Animator>();
+        canvas.unarmed = segments[0]; canvas.melee = segments[1]; canvas.pistol = segments[2];
+        canvas.rifle = segments[3]; canvas.sniper = segments[4]; canvas.special = segments[5];
+        canvas.grenade = segments[6]; canvas.clothing = segments[7]; canvas.pet = segments[8];
+        new GameObject("Wheel").AddComponent<WeaponWheelController>();
+        return canvas;
+    }
+
+    // Job 25: the wheel key opens the wheel; the mouse up and right of centre highlights the rifle;
+    // releasing fire confirms it and closes the wheel, and at the end of the exit animation the
+    // rifle is the holstered weapon and the changed grenade is equipped.
+    [Fact]
+    public void TheWheelOpensHighlightsConfirmsAndApplies()
+    {
+        Scene.World();
+        var inventory = Scene.Player().GetComponent<PlayerWeaponInventory>();
+        var wheel = Wheel();
+        Engine.Step();
+        inventory.addWeaponToBelt(Scene.pistol, false);
+        inventory.addWeaponToBelt(Scene.rifle, false);
+        inventory.addGrenadeToInventory(Scene.banana, false);
+        PlayerWeaponSwitch.current.changeToWeaponType(WeaponType.pistol);
+
+        KeyCode wheelKey = GameSaveManager.Instance.GetPCKeyBindings().getKeyCodeForAction(VELVELOR_KeyAction.eWeaponWheel);
+        Input.SetKey(wheelKey, true);
+        Engine.Run(2);
+        Input.SetKey(wheelKey, false);
+        Assert.True(WeaponWheelCanvas.isShowing);
+
+        Input.mousePosition = new Vector3(Screen.width / 2 + 50, Screen.height / 2 + 100, 0);
+        Engine.Step();
+        Assert.True(wheel.rifle.highlighted);
+        Assert.False(wheel.pistol.highlighted);
+
+        inventory.selectedGrenade = Scene.banana;
+        WeaponWheelController.controller.grenadeChanged = true;
+        Input.SetMouseButton(0, true);
+        Engine.Step();
+        Input.SetMouseButton(0, false);
+        Engine.Run(2);
+        Assert.Same(Scene.rifle, WeaponWheelController.controller.weaponToChangeTo);
+
+        WeaponWheelController.controller.hidingFinished();
+        Engine.Step();
+        Assert.Equal(WeaponType.rifle, inventory.holsteredWeaponType);
+        Assert.Same(Scene.banana, PlayerWeaponSwitch.current.equippedGrenade);
+        Assert.False(WeaponWheelCanvas.isShowing);
     }
 }
