@@ -1,0 +1,294 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Multiplayer matches (jobs 54-59): setup, royale, scoreboard, game over, audio settings and the arena modes.</summary>
+public class MatchTests : EngineTest
+{
+    static GameObject At(GameObject root, string path)
+    {
+        Transform t = root.transform;
+        foreach (string name in path.Split('/'))
+        {
+            Transform c = t.Find(name);
+            if (c == null)
+            {
+                c = new GameObject(name).transform;
+                c.SetParent(t, false);
+            }
+            t = c;
+        }
+        return t.gameObject;
+    }
+
+    static string Text(GameObject go, string path) { return go.transform.Find(path).GetComponent<Text>().text; }
+
+    void NoExceptions() { Assert.Null(log.FirstOrDefault(l => l.Contains("Exception"))); }
+
+    static GameObject TagPrefab()
+    {
+        var tag = new GameObject("PlayerTag");
+        foreach (string t in new[] { "PlayerNameText", "KillCountText", "DeathCountText" }) At(tag, t).AddComponent<Text>();
+        tag.AddComponent<PlayerTagListener>();
+        return tag;
+    }
+
+    ScoreBoard board;
+    MultiplayerGameOverCanvas gameOver;
+
+    /// <summary>A hosted match's scene: the scoreboard and its canvases, and the game over screen.</summary>
+    void MakeMatch()
+    {
+        Make<PL_UpdateFirst>();
+        Make<PL_LocalisationManager>();
+        Make<PLManager>();
+        Make<LocalizableStrings>();
+        Make<GameControls>();
+        new GameObject("NetworkManager").AddComponent<NetworkManager_Custom>().StartHost();
+
+        At(new GameObject("MultiplayerCanvas"), "TagBlueWrapper").transform.parent.gameObject.AddComponent<Canvas>();
+        new GameObject("KillCanvasGroup").AddComponent<Animator>();
+        new GameObject("KillText").AddComponent<Text>();
+        new GameObject("EventsText").AddComponent<Text>();
+        var boardObject = new GameObject("Level");
+        boardObject.AddComponent<NetworkIdentity>();
+        board = boardObject.AddComponent<ScoreBoard>();
+        board.playerTagPrefab = TagPrefab();
+        NetworkServer.Spawn(boardObject);
+
+        var enabler = new GameObject("GameOverParent").AddComponent<ChildCanvasEnabler>();
+        GameObject canvas = At(enabler.gameObject, "GameOverCanvas");
+        At(canvas, "GameOverCanvasGroup").AddComponent<Animator>();
+        At(canvas, "GameOverCanvasGroup/Details_Panel/Content/Text_Winner").AddComponent<Text>();
+        gameOver = canvas.AddComponent<MultiplayerGameOverCanvas>();
+        gameOver.playerTagParent = At(canvas, "Tags").transform;
+        gameOver.playerTagPrefab = TagPrefab();
+        enabler.childTransform = canvas.transform;
+        Engine.Run(2);
+    }
+
+    NetworkInstanceId Player(string name)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<NetworkIdentity>();
+        CharacterDetails details = go.AddComponent<CharacterDetails>();
+        details.agentType = AgentType.Player;
+        details.charName = name;
+        NetworkServer.Spawn(go);
+        board.addPlayer(name, go.GetComponent<NetworkIdentity>().netId, string.Empty);
+        return go.GetComponent<NetworkIdentity>().netId;
+    }
+
+    /// <summary>name kills/deaths, as each tag under the scoreboard's canvas shows it.</summary>
+    List<string> Tags()
+    {
+        return board.playerTagList.Select(t => Text(t, "PlayerNameText") + " " + Text(t, "KillCountText") + "/" + Text(t, "DeathCountText")).ToList();
+    }
+
+    // ---- 56. Scoreboard ----
+
+    [Fact]
+    public void Job56_PlayersKillsAndDeathsReachEveryTag()
+    {
+        MakeMatch();
+        NetworkInstanceId ann = Player("Ann"), bob = Player("Bob");
+        board.playerGotKillWithId(ann);
+        board.playerDiedFromPlayerWithId(bob, ann, 3f, "shot");
+        board.playerGotKillWithId(bob);
+        board.playerGotNetworkWeaponSuicideWithId(bob);
+        Engine.Step();
+
+        Assert.Equal(new[] { "Ann 1/0", "Bob 0/1" }, Tags());
+        Assert.Contains("Bob", GameObject.Find("EventsText").GetComponent<Text>().text);
+
+        board.removePlayer(bob);
+        Engine.Run(2);
+        Assert.Equal(new[] { "Ann 1/0" }, Tags());
+        NoExceptions();
+    }
+
+    // ---- 57. Game over ----
+
+    [Fact]
+    public void Job57_TheWinnerShowsFirstAndTheOthersByKills_BackStopsTheHost()
+    {
+        MakeMatch();
+        NetworkInstanceId ann = Player("Ann"), bob = Player("Bob"), cat = Player("Cat");
+        board.playerGotKillWithId(bob);
+        board.playerGotKillWithId(cat);
+        board.playerGotKillWithId(cat);
+        board.playerWonRoyale(ann);
+        Engine.Run(2);
+
+        Assert.True(gameOver.gameObject.activeInHierarchy);
+        Assert.Equal("Ann", Text(gameOver.gameObject, "GameOverCanvasGroup/Details_Panel/Content/Text_Winner"));
+        Assert.Equal(new[] { "Ann", "Cat", "Bob" }, gameOver.playerTagParent.Cast<Transform>().Select(t => Text(t.gameObject, "PlayerNameText")));
+
+        gameOver.backToMenuPressed();
+        Assert.False(NetworkServer.active);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void Deathmatch_ReachingTheKillLimitEndsTheMatch()
+    {
+        MakeMatch();
+        ApplicationModel.currentLoadoutProfile = new MultiplayerMapDetails(MultiplayerGameType.deathMatch, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, new Weapon[0], new Grenade[0], new Weapon[0], new Grenade[0]);
+        ApplicationModel.multiplayerKillLimit = 2;
+        NetworkInstanceId ann = Player("Ann"), bob = Player("Bob");
+        board.playerGotKillWithId(bob);
+        Engine.Run(2);
+        Assert.False(gameOver.showing);
+
+        board.playerGotKillWithId(bob);
+        Engine.Run(2);
+        Assert.Equal("Bob", Text(gameOver.gameObject, "GameOverCanvasGroup/Details_Panel/Content/Text_Winner"));
+        NoExceptions();
+    }
+
+    // ---- 58. Multiplayer audio settings ----
+
+    [Fact]
+    public void Job58_AudioSettingsLoadAndAreSavedWhenChanged()
+    {
+        GameSaveManager.CreateInstance();
+        GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
+        GameSaveManager.Instance.GetGameAudioSettings().musicVolume = -10f;
+        var go = new GameObject("Audio");
+        go.SetActive(false);
+        MultiplayerAudioController audio = go.AddComponent<MultiplayerAudioController>();
+        audio.mainMixer = new AudioMixer();
+        audio.crowdMixer = new AudioMixer();
+        audio.musicSlider = At(go, "Music").AddComponent<Slider>();
+        audio.sfxSlider = At(go, "SFX").AddComponent<Slider>();
+        audio.masterSlider = At(go, "Master").AddComponent<Slider>();
+        audio.crowdSlider = At(go, "Crowd").AddComponent<Slider>();
+        foreach (Slider s in new[] { audio.musicSlider, audio.sfxSlider, audio.masterSlider, audio.crowdSlider }) s.minValue = -80;
+        audio.audioMutedButton = At(go, "Mute").AddComponent<Toggle>();
+        go.SetActive(true);
+        Engine.Step();
+        Assert.Equal(-10f, audio.musicSlider.value);
+
+        audio.musicSlider.value = -40f;
+        audio.SetMusicVolume(-40f);
+        float music;
+        audio.mainMixer.GetFloat("MusicVolume", out music);
+        Assert.Equal(-80f, music);
+        Assert.True(audio.checkIfChangedAndSave());
+        Assert.Equal(-40f, GameSaveManager.Instance.GetGameAudioSettings().musicVolume);
+        Assert.False(audio.checkIfChangedAndSave());
+    }
+
+    // ---- 54. Match setup ----
+
+    [Fact]
+    public void Job54_LoadoutAmmoReachesThePads_SpawnPointsAreFound_TheTimerRunsOut()
+    {
+        ApplicationModel.gameType = GameType.server;
+        ApplicationModel.multiplayerGameLength = 5;
+        ApplicationModel.currentLoadoutProfile = new MultiplayerMapDetails(MultiplayerGameType.deathMatch, 30, 25, 10, 3, 7, 0, 0, 0, 0, 0, new Weapon[0], new Grenade[0], new Weapon[0], new Grenade[0]);
+        var pads = new List<AmmoSpawnPad>();
+        foreach (WeaponType type in new[] { WeaponType.pistol, WeaponType.sniper, WeaponType.melee })
+        {
+            AmmoSpawnPad pad = Make<AmmoSpawnPad>("Pad");
+            pad.tag = "AmmoSpawnPad";
+            pad.weaponTypeToSpawn = type;
+            pad.ammoAmountToSpawn = 1;
+            pads.Add(pad);
+        }
+        for (int i = 0; i < 2; i++) new GameObject("Spawn").tag = "PlayerSpawner";
+        var go = new GameObject("Level");
+        go.SetActive(false);
+        MultiplayerLevel level = go.AddComponent<MultiplayerLevel>();
+        level.shouldAutoStartMusic = false;
+        go.SetActive(true);
+        Engine.Step();
+
+        Assert.Equal(new[] { 30, 10, 1 }, pads.Select(p => p.ammoAmountToSpawn));
+        Assert.Equal(2, level.spawnPoints.Length);
+        Assert.Equal(5, level.timeRemaining);
+
+        level.BeginTimer();
+        level.BeginTimer();
+        Engine.RunFor(3.05f);
+        Assert.Equal(2, level.timeRemaining);
+        Engine.RunFor(3f);
+        Assert.Equal(0, level.timeRemaining);
+        Assert.False(level.isCountingDown);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AmmoPad_ThePickedUpBoxComesBack()
+    {
+        AmmoSpawnPad pad = Make<AmmoSpawnPad>();
+        pad.ammoBox = At(pad.gameObject, "AmmoBox");
+        pad.respawnTime = 2f;
+        pad.ammoPickedUp();
+        Engine.RunFor(1f);
+        Assert.False(pad.ammoBox.activeSelf);
+        Engine.RunFor(1.1f);
+        Assert.True(pad.ammoBox.activeSelf);
+    }
+
+    // ---- 55. Royale ----
+
+    PlayerMovement RoyalePlayer(string name)
+    {
+        NetworkInstanceId id = Player(name);
+        GameObject armature = At(NetworkServer.FindLocalObject(id), "Armature");
+        armature.SetActive(false);
+        PlayerMovement movement = armature.AddComponent<PlayerMovement>();
+        movement.enabled = false;
+        armature.SetActive(true);
+        RoyaleCanvas.shared.tryToAddPlayer(movement);
+        return movement;
+    }
+
+    [Fact]
+    public void Job55_TheRingClosesInStages_OutsideItACountdownRuns_TheLastPlayerWins()
+    {
+        MakeMatch();
+        ApplicationModel.gameType = GameType.server;
+        var circle = new GameObject("DeathCircle");
+        circle.SetActive(false);
+        circle.AddComponent<Animator>();
+        At(circle, "CooliderWrapper/RingOfDeath_Collider");
+        DeathCircleAnimator ring = circle.AddComponent<DeathCircleAnimator>();
+        ring.stages = new[] { new DeathCircleStage { timeInStage = 2f, speedForStage = 1f }, new DeathCircleStage { timeInStage = 2f, speedForStage = 3f } };
+        circle.SetActive(true);
+        var royaleObject = new GameObject("RoyaleCanvas");
+        royaleObject.AddComponent<Animator>();
+        Text countdown = At(royaleObject, "OutOfCircleGroup/OutOfCircle_Timer").AddComponent<Text>();
+        Text ringSize = At(royaleObject, "T42RoyaleInfoCanvasGroup/MatchProgressGroup/MatchProgress_Number").AddComponent<Text>();
+        RoyaleCanvas royale = royaleObject.AddComponent<RoyaleCanvas>();
+        royale.timeBeforeKilled = 3f;
+
+        ring.startCircle();
+        Assert.Equal(1f, circle.GetComponent<Animator>().GetFloat("ringSpeed"));
+        Engine.RunFor(2.1f);
+        Assert.Equal(3f, circle.GetComponent<Animator>().GetFloat("ringSpeed"));
+        Engine.RunFor(1f);
+        Assert.Equal("100.00%", ringSize.text);
+
+        royale.setInZone(false);
+        Engine.RunFor(1f);
+        Assert.True(royaleObject.GetComponent<Animator>().GetBool("outOfCircle"));
+        Assert.True(float.Parse(countdown.text) < 3f);
+        Engine.RunFor(2.5f);
+        Assert.Equal("00:00", countdown.text);
+
+        PlayerMovement ann = RoyalePlayer("Ann"), bob = RoyalePlayer("Bob"), cat = RoyalePlayer("Cat");
+        royale.playerDied(ann);
+        Engine.Run(2);
+        Assert.False(gameOver.showing);
+        royale.playerDied(cat);
+        Engine.Run(2);
+        Assert.Equal("Bob", Text(gameOver.gameObject, "GameOverCanvasGroup/Details_Panel/Content/Text_Winner"));
+        NoExceptions();
+    }
+}
