@@ -32,21 +32,6 @@ public class MissionTests : EngineTest
         return component;
     }
 
-    static void NewSave()
-    {
-        GameSaveManager.CreateInstance();
-        GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
-    }
-
-    static void StringTable()
-    {
-        Make<PL_UpdateFirst>();
-        Make<PLManager>();
-        Make<PL_LocalisationManager>();
-        Make<LocalizableStrings>();
-        Engine.Step();
-    }
-
     static GameObject MarkerPrefab()
     {
         GameObject prefab = new GameObject("MarkerPrefab");
@@ -100,7 +85,7 @@ public class MissionTests : EngineTest
         mission.missionId = 14;
         Assert.Equal("FAIL-LOCALE-MN_14", mission.getLocalisedMissionName());
 
-        StringTable();
+        ScreenTests.StringTable();
         Assert.Equal("Complete missions 11, 12 and 13 first.", mission.getLocalisedMissionPrerequisites());
         Assert.Equal("VELVELOR_MISSIONDESC_14", mission.getLocalisedMissionDesc());
         mission.missionType = MissionType.parkourGeneric;
@@ -114,7 +99,7 @@ public class MissionTests : EngineTest
     [Fact]
     public void ObjectivesCompleteFromTheWorld()
     {
-        NewSave();
+        ScreenTests.NewSave();
         OnScreenMarkerManager markers = Scene<OnScreenMarkerManager>("Markers", m =>
         {
             m.genericGuiMarker = MarkerPrefab();
@@ -185,7 +170,6 @@ public class MissionTests : EngineTest
     public void StoryMissionSkipsWhenSpottedAndCompletesWithItsDebrief()
     {
         ScreenTests.StringTable();
-        NewSave();
         WireChatCanvas chat = ScreenTests.WireChat();
         PlayerPurse purse = Make<PlayerPurse>();
         RestrictedArea area = Make<RestrictedArea>();
@@ -236,7 +220,7 @@ public class MissionTests : EngineTest
     [Fact]
     public void LevelPlacesThePlayerAtTheStoredSpawnElseTheLevelSpawn()
     {
-        NewSave();
+        ScreenTests.NewSave();
         GameObject spawn = new GameObject("PlayerSpawn");
         spawn.transform.position = new Vector3(1f, 2f, 3f);
         SinglePlayerLevel level = Scene<SinglePlayerLevel>("Level", l =>

@@ -28,8 +28,15 @@ public class ScreenTests : EngineTest
         Make<PL_LocalisationManager>();
         Make<VELVELOR_GameSpecific>();
         Make<LocalizableStrings>();
+        NewSave();
         Make<GameControls>();
         Engine.Step();
+    }
+
+    internal static void NewSave()
+    {
+        GameSaveManager.CreateInstance();
+        GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
     }
 
     /// <summary>The wire chat panel as the scene holds it, inside its wrapper, with its sounds.</summary>
@@ -129,6 +136,112 @@ public class ScreenTests : EngineTest
         Engine.Run(2);
         Assert.False(WireChatCanvas.isShowing);
         Assert.Equal(1, followUps);
+    }
+
+    static MissionDetails TerminalMission(int id, int reputation)
+    {
+        MissionDetails mission = Make<MissionDetails>("Mission_" + id);
+        mission.missionId = id;
+        mission.terminalId = 1;
+        mission.reputationRequirement = reputation;
+        mission.missionPrefab = new GameObject("M_" + id);
+        mission.missionPrefab.AddComponent<MissionActions>();
+        mission.primaryObjectives = new MissionObjective[] { new MissionObjective() };
+        mission.optionalObjectives = new MissionObjective[0];
+        return mission;
+    }
+
+    /// <summary>The mission terminal as the scene holds it: its groups, texts and list prefabs.</summary>
+    static TerminalCanvas Terminal()
+    {
+        GameObject wrapper = new GameObject("TerminalWrapper");
+        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
+        GameObject canvas = new GameObject("TerminalCanvas");
+        canvas.transform.SetParent(wrapper.transform);
+        enabler.childTransform = canvas.transform;
+        canvas.AddComponent<Animator>();
+        Child<CanvasGroup>(canvas.transform, "InterfaceGroup").interactable = true;
+        Child<ScrollRect>(canvas.transform, "InterfaceGroup/MissionDetailsHolder/ScrollArea");
+        Child<ScrollRect>(canvas.transform, "InterfaceGroup/MissionsHolder/ScrollArea");
+        Transform list = Child<Transform>(canvas.transform, "InterfaceGroup/MissionsHolder/ScrollArea/List");
+        Child<Animator>(canvas.transform, "LoginGroup").gameObject.AddComponent<CanvasGroup>();
+        Child<Animator>(canvas.transform, "WarningGroup");
+        Transform details = Child<Transform>(canvas.transform, "InterfaceGroup/MissionDetailsHolder/Details");
+        Child<Image>(details, "MissionImage");
+        foreach (string text in new[] { "MissionMainTexts/MissionNameText", "MissionMainTexts/MissionDescriptionText", "AwardsGroup/AwardsLayout/YenNumber", "AwardsGroup/AwardsLayout/RPNumber" })
+        {
+            Child<Text>(details, text);
+        }
+        foreach (string item in new[] { "AwardsGroup/Item_Ninja", "AwardsGroup/Item_Ronin", "AwardsGroup/Item_Roninja" })
+        {
+            Child<Animator>(details, item);
+        }
+        Child<Transform>(details, "MainObjectives");
+        Child<Transform>(details, "OptionalObjectives");
+        GameObject row = new GameObject("MissionListItem");
+        Child<Animator>(row.transform, "MissionListDetails");
+        foreach (string text in new[] { "TextMissionName", "TextReward", "TextID", "TextRPReward" })
+        {
+            Child<Text>(row.transform, "MissionListDetails/" + text);
+        }
+        foreach (string image in new[] { "RoninjaRonin", "RoninjaNinja", "RoninjaRoninja" })
+        {
+            Child<Image>(row.transform, "MissionListDetails/" + image);
+        }
+        Child<Button>(row.transform, "MissionListButton");
+        GameObject objective = new GameObject("Objective");
+        objective.AddComponent<Animator>();
+        Child<Animator>(objective.transform, "IconWrapper");
+        Child<Text>(objective.transform, "IconWrapper/ObjectiveText");
+        canvas.SetActive(false);
+        TerminalCanvas terminal = canvas.AddComponent<TerminalCanvas>();
+        terminal.MissionListItemPrefab = row;
+        terminal.mainObjectivePrefab = objective;
+        terminal.MissionListItemParent = list;
+        terminal.MissionDetailsParent = details;
+        canvas.SetActive(true);
+        Engine.Step();
+        return terminal;
+    }
+
+    // Job 52: the terminal lists the missions the reputation allows first and clickable; accepting
+    // one activates it and closes the terminal; accepting with a mission active warns instead.
+    [Fact]
+    public void TerminalListsMissionsByReputationAndAcceptsOne()
+    {
+        StringTable();
+        Make<PLUI_ButtonHelpBar>();
+        Make<UnityEngine.EventSystems.EventSystem>();
+        Make<PlayerPurse>().playerReputation = 10;
+        MissionDetails locked = TerminalMission(5, 50);
+        MissionDetails open = TerminalMission(6, 0);
+        GameObject managerObj = new GameObject("MissionManager");
+        managerObj.SetActive(false);
+        managerObj.AddComponent<MissionManager>().availableMissionDetails = new[] { locked, open };
+        managerObj.SetActive(true);
+        TerminalCanvas terminal = Terminal();
+
+        terminal.showTerminal(1f, false);
+        Engine.Step();
+        Assert.True(TerminalCanvas.isShowing);
+        Transform list = terminal.MissionListItemParent;
+        Assert.Equal(2, list.childCount);
+        Assert.Equal("6", list.GetChild(0).Find("MissionListDetails/TextID").GetComponent<Text>().text);
+        Assert.True(list.GetChild(0).Find("MissionListButton").GetComponent<Button>().interactable);
+        Assert.False(list.GetChild(1).Find("MissionListButton").GetComponent<Button>().interactable);
+        Assert.Equal(6, terminal.currentlyDisplayedMissionId);
+
+        terminal.acceptMissionPressed();
+        Engine.Step();
+        Assert.False(TerminalCanvas.isShowing);
+        Assert.Same(open, MissionManager.activeMissionDetails);
+
+        terminal.showTerminal(1f, false);
+        Engine.Step();
+        terminal.acceptMissionPressed();
+        Assert.True(terminal.warningUp);
+        Assert.True(terminal.transform.Find("WarningGroup").GetComponent<Animator>().GetBool("showWarning"));
+        Assert.Same(open, MissionManager.activeMissionDetails);
     }
 
     // The fades that missions and conversations chain: the action of each fade runs once, when
