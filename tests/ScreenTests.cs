@@ -244,6 +244,111 @@ public class ScreenTests : EngineTest
         Assert.Same(open, MissionManager.activeMissionDetails);
     }
 
+    /// <summary>The map screen with its top groups, inside the wrapper the map camera shows.</summary>
+    static MapCanvas Map()
+    {
+        GameObject wrapper = new GameObject("MapWrapper");
+        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
+        GameObject canvas = new GameObject("MapCanvas");
+        canvas.transform.SetParent(wrapper.transform);
+        enabler.childTransform = canvas.transform;
+        canvas.AddComponent<Animator>();
+        Child<Animator>(canvas.transform, "WarningGroup");
+        Child<Animator>(canvas.transform, "RestartWarningGroup");
+        Child<Transform>(canvas.transform, "MapGroup/MissionDetailsSideBar");
+        Child<Text>(canvas.transform, "MapGroup/TeleporterMarkersGroup/InactiveSign/Text");
+        Transform left = Child<Transform>(canvas.transform, "TopLeftGroup");
+        Child<Text>(left, "TopTopLeftWhiteBG/\u00a5_Group/\u00a5_Ammount");
+        Child<Text>(left, "TopTopLeftWhiteBG/RP_Group/RP_Ammount");
+        left.gameObject.AddComponent<MapScreenTopLeftGroup>();
+        Transform right = Child<Animator>(canvas.transform, "TopRightGroup").transform;
+        foreach (string text in new[] { "MissionNameText", "MissionDescriptionText", "LockedDescriptionText", "SideStoriesHeader/SideStoryNumber", "TerminalMissionHeader/TerminalMissionNumber" })
+        {
+            Child<Text>(right, "VerticalLayoutGroup/" + text);
+        }
+        right.gameObject.AddComponent<MapScreenTopRightGroup>();
+        MapCanvas map = canvas.AddComponent<MapCanvas>();
+        Make<MapCameraController>().mapCanvasEnabler = enabler;
+        Make<MainCameraController>();
+        Engine.Step();
+        return map;
+    }
+
+    /// <summary>The player (its root with the sync, the Armature body) and the wanted system.</summary>
+    static GameObject PlayerAndWantedSystem()
+    {
+        Transform wantedGroup = Child<Animator>(new GameObject("00_BasicFunctionality").transform, "CanvasSinglePlayer/SystemScaler/WantedSystemCanvasGroup").transform;
+        Child<Text>(wantedGroup, "ScoreGroup/CurrentScoreText");
+        Child<Text>(wantedGroup, "ScoreGroup/AddedScoreGroup/AddedScoreText");
+        Child<Transform>(wantedGroup, "WantedStarsLayout");
+        Child<Text>(new GameObject("TrackacatCanvasGroup").transform, "CopDropGroup/LvlText_Wrapper/Lvl_Text");
+        Make<WantedSystem>();
+        Make<PlayerAggroManager>();
+        GameObject player = new GameObject("Player");
+        player.SetActive(false);
+        Transform armature = Child<Transform>(player.transform, "Armature");
+        armature.gameObject.AddComponent<PlayerReactions>();
+        armature.gameObject.AddComponent<PlayerRotation>().cameraPivot = new GameObject("Pivot");
+        player.AddComponent<PlayerSyncOverflow>();
+        player.SetActive(true);
+        ScoreBoard.ownPlayer = player;
+        Engine.Step();
+        return player;
+    }
+
+    // Job 53: the map shows money, reputation and the story mission with why it is locked;
+    // teleporters are off while the player is wanted or restricted, with the reason; a spawn
+    // point's button moves the player there and closes the map.
+    [Fact]
+    public void MapShowsPurseStoryAndTeleporterStateAndTravelsToASpawnPoint()
+    {
+        StringTable();
+        PlayerPurse purse = Make<PlayerPurse>();
+        MissionDetails story = TerminalMission(14, 0);
+        story.isStory = true;
+        story.missionPrefab.AddComponent<M_14_MissionPrerequisites>().mission = story;
+        GameObject managerObj = new GameObject("MissionManager");
+        managerObj.SetActive(false);
+        managerObj.AddComponent<MissionManager>().availableMissionDetails = new[] { story };
+        managerObj.SetActive(true);
+        GameObject player = PlayerAndWantedSystem();
+        Make<DeathScreenController>();
+        MapCanvas map = Map();
+        purse.playerMoney = 1200;
+        purse.playerReputation = 30;
+        WantedSystem.shared.isWanted = true;
+
+        MapCameraController.controller.toggleMapScreen();
+        Engine.Step();
+        Assert.Equal("1200", map.transform.Find("TopLeftGroup/TopTopLeftWhiteBG/\u00a5_Group/\u00a5_Ammount").GetComponent<Text>().text);
+        Assert.Equal("30", map.transform.Find("TopLeftGroup/TopTopLeftWhiteBG/RP_Group/RP_Ammount").GetComponent<Text>().text);
+        Transform right = map.transform.Find("TopRightGroup/VerticalLayoutGroup");
+        Assert.Equal("VELVELOR_MISSIONNAME_14", right.Find("MissionNameText").GetComponent<Text>().text);
+        Assert.Equal("Complete missions 11, 12 and 13 first.", right.Find("LockedDescriptionText").GetComponent<Text>().text);
+        Text inactive = map.transform.Find("MapGroup/TeleporterMarkersGroup/InactiveSign/Text").GetComponent<Text>();
+        Assert.False(map.GetComponent<Animator>().GetBool("teleportersActive"));
+        Assert.Equal("Teleporters are off while you are wanted", inactive.text);
+
+        MapCameraController.controller.toggleMapScreen();
+        Engine.Step();
+        WantedSystem.shared.isWanted = false;
+        PlayerReactions.current.isInRestrictedArea = true;
+        MapCameraController.controller.toggleMapScreen();
+        Engine.Step();
+        Assert.Equal("Teleporters are off in a restricted area", inactive.text);
+
+        SpawnPoint point = Make<SpawnPoint>("Shrine");
+        point.transform.position = new Vector3(50f, 0f, 20f);
+        SpawnPointMapButton button = Make<SpawnPointMapButton>();
+        button.spawnPoint = point;
+        button.playerTeleportSource = button.gameObject.AddComponent<AudioSource>();
+        button.teleportButtonPressed();
+        Engine.Step();
+        Assert.Equal(point.worldPosition, player.transform.Find("Armature").position);
+        Assert.False(MapCameraController.controller.mapShown);
+        Assert.False(map.gameObject.activeSelf);
+    }
+
     // The fades that missions and conversations chain: the action of each fade runs once, when
     // the screen is fully black (fadeIn) or fully revealed again (fadeOut).
     [Fact]
