@@ -23,6 +23,7 @@ public class ScreenTests : EngineTest
 
     internal static void StringTable()
     {
+        ApplicationModel.gameType = GameType.singlePlayer;
         Make<PL_UpdateFirst>();
         Make<PLManager>();
         Make<PL_LocalisationManager>();
