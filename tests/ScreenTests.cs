@@ -139,6 +139,77 @@ public class ScreenTests : EngineTest
         Assert.Equal(1, followUps);
     }
 
+    /// <summary>The in-world conversation canvas: two stages, two bubbles and the skip buttons.</summary>
+    static InWorldConversationCanvas WorldChat()
+    {
+        GameObject wrapper = new GameObject("ConversationWrapper");
+        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
+        GameObject canvas = new GameObject("InWorldConversationCanvas");
+        canvas.transform.SetParent(wrapper.transform);
+        enabler.childTransform = canvas.transform;
+        canvas.AddComponent<RectTransform>();
+        canvas.AddComponent<Animator>();
+        foreach (string part in new[] { "Speaker1_Wrapper/Speaker_1Container", "Speaker2_Wrapper/Speaker_2Container", "Chat_BubblesContainer/Bubble1", "Chat_BubblesContainer/Bubble2" })
+        {
+            Child<RectTransform>(canvas.transform, part).gameObject.AddComponent<CanvasGroup>();
+        }
+        foreach (string bubble in new[] { "Bubble1", "Bubble2" })
+        {
+            Child<Text>(canvas.transform, "Chat_BubblesContainer/" + bubble + "/BubbleWrapper/Bubble_Text");
+            Child<Text>(canvas.transform, "Chat_BubblesContainer/" + bubble + "/BubbleWrapper/Bubble_CharName");
+        }
+        Child<Button>(canvas.transform, "ButtonChat_Skip");
+        Child<Button>(canvas.transform, "ButtonChat_SkipFullScreen");
+        InWorldConversationCanvas chat = canvas.AddComponent<InWorldConversationCanvas>();
+        Engine.Step();
+        return chat;
+    }
+
+    // Job 51 (in the world): both speakers enter, the right one's line shows on its side and waits
+    // for skip, the in-chat action runs, and the follow-up runs once the chat has closed.
+    [Fact]
+    public void InWorldConversationPlaysBothSidesThenTheFollowUp()
+    {
+        StringTable();
+        Speakers(1, 2);
+        InWorldConversationCanvas chat = WorldChat();
+        ConversationEvent enter = Event(ConversationEventType.TwoSpeakersEnter, 1);
+        enter.rightSpeakerId = 2;
+        ConversationEvent speak = Event(ConversationEventType.SpeakerTwoSpeaks);
+        speak.rightTextId = 3;
+        ConversationEvent action = Event(ConversationEventType.CallUnityEvent);
+        action.unityEventId = 0;
+        action.shouldWaitForInput = false;
+        int actions = 0, followUps = 0;
+
+        chat.showConvoWithPartiesAndActions(Convo(enter, speak, action, Event(ConversationEventType.EndConversation)),
+            null, null, new UnityEngine.Events.UnityAction[] { delegate { actions++; } }, delegate { followUps++; }, Vector3.zero, false);
+        Engine.RunFor(0.6f);
+        Assert.True(InWorldConversationCanvas.isShowing);
+        Assert.Equal(1, chat.transform.Find("Speaker1_Wrapper/Speaker_1Container").childCount);
+        Assert.Equal(1, chat.transform.Find("Speaker2_Wrapper/Speaker_2Container").childCount);
+
+        chat.callback_EntryExit();      // the animation's events, in their order
+        Engine.Step();
+        Assert.Equal(ConversationEventType.SpeakerTwoSpeaks, chat.currentEvent.eventType);
+        chat.callback_speakerTwoReady();
+        chat.textShown();
+        Transform bubble = chat.transform.Find("Chat_BubblesContainer/Bubble2/BubbleWrapper");
+        Assert.Equal("VELVELOR_CONVO_2_3", bubble.Find("Bubble_Text").GetComponent<Text>().text);
+        Assert.Equal("SPEAKER_2", bubble.Find("Bubble_CharName").GetComponent<Text>().text);
+        Engine.RunFor(1f);
+        Assert.True(chat.waitingForUser);
+
+        chat.skipButtonPressed();
+        Engine.Run(2);
+        Assert.Equal(1, actions);
+        Assert.Equal(ConversationEventType.EndConversation, chat.currentEvent.eventType);
+        chat.callback_endConvo();
+        Engine.Run(2);
+        Assert.False(InWorldConversationCanvas.isShowing);
+        Assert.Equal(1, followUps);
+    }
+
     static MissionDetails TerminalMission(int id, int reputation)
     {
         MissionDetails mission = Make<MissionDetails>("Mission_" + id);
