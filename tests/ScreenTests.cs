@@ -223,6 +223,33 @@ public class ScreenTests : EngineTest
         return mission;
     }
 
+    /// <summary>The mission details panel that the terminal and NuBaba fill.</summary>
+    static Transform MissionDetailsPanel(Transform canvas, string path)
+    {
+        Transform details = Child<Transform>(canvas, path);
+        Child<Image>(details, "MissionImage");
+        foreach (string text in new[] { "MissionMainTexts/MissionNameText", "MissionMainTexts/MissionDescriptionText", "AwardsGroup/AwardsLayout/YenNumber", "AwardsGroup/AwardsLayout/RPNumber" })
+        {
+            Child<Text>(details, text);
+        }
+        foreach (string item in new[] { "AwardsGroup/Item_Ninja", "AwardsGroup/Item_Ronin", "AwardsGroup/Item_Roninja" })
+        {
+            Child<Animator>(details, item);
+        }
+        Child<Transform>(details, "MainObjectives");
+        Child<Transform>(details, "OptionalObjectives");
+        return details;
+    }
+
+    static GameObject ObjectiveRow()
+    {
+        GameObject objective = new GameObject("Objective");
+        objective.AddComponent<Animator>();
+        Child<Animator>(objective.transform, "IconWrapper");
+        Child<Text>(objective.transform, "IconWrapper/ObjectiveText");
+        return objective;
+    }
+
     /// <summary>The mission terminal as the scene holds it: its groups, texts and list prefabs.</summary>
     static TerminalCanvas Terminal()
     {
@@ -238,18 +265,7 @@ public class ScreenTests : EngineTest
         Transform list = Child<Transform>(canvas.transform, "InterfaceGroup/MissionsHolder/ScrollArea/List");
         Child<Animator>(canvas.transform, "LoginGroup").gameObject.AddComponent<CanvasGroup>();
         Child<Animator>(canvas.transform, "WarningGroup");
-        Transform details = Child<Transform>(canvas.transform, "InterfaceGroup/MissionDetailsHolder/Details");
-        Child<Image>(details, "MissionImage");
-        foreach (string text in new[] { "MissionMainTexts/MissionNameText", "MissionMainTexts/MissionDescriptionText", "AwardsGroup/AwardsLayout/YenNumber", "AwardsGroup/AwardsLayout/RPNumber" })
-        {
-            Child<Text>(details, text);
-        }
-        foreach (string item in new[] { "AwardsGroup/Item_Ninja", "AwardsGroup/Item_Ronin", "AwardsGroup/Item_Roninja" })
-        {
-            Child<Animator>(details, item);
-        }
-        Child<Transform>(details, "MainObjectives");
-        Child<Transform>(details, "OptionalObjectives");
+        Transform details = MissionDetailsPanel(canvas.transform, "InterfaceGroup/MissionDetailsHolder/Details");
         GameObject row = new GameObject("MissionListItem");
         Child<Animator>(row.transform, "MissionListDetails");
         foreach (string text in new[] { "TextMissionName", "TextReward", "TextID", "TextRPReward" })
@@ -261,14 +277,10 @@ public class ScreenTests : EngineTest
             Child<Image>(row.transform, "MissionListDetails/" + image);
         }
         Child<Button>(row.transform, "MissionListButton");
-        GameObject objective = new GameObject("Objective");
-        objective.AddComponent<Animator>();
-        Child<Animator>(objective.transform, "IconWrapper");
-        Child<Text>(objective.transform, "IconWrapper/ObjectiveText");
         canvas.SetActive(false);
         TerminalCanvas terminal = canvas.AddComponent<TerminalCanvas>();
         terminal.MissionListItemPrefab = row;
-        terminal.mainObjectivePrefab = objective;
+        terminal.mainObjectivePrefab = ObjectiveRow();
         terminal.MissionListItemParent = list;
         terminal.MissionDetailsParent = details;
         canvas.SetActive(true);
@@ -419,6 +431,58 @@ public class ScreenTests : EngineTest
         Assert.Equal(point.worldPosition, player.transform.Find("Armature").position);
         Assert.False(MapCameraController.controller.mapShown);
         Assert.False(map.gameObject.activeSelf);
+    }
+
+    // Job 52 (NuBaba): NuBaba shows the mission and a greeting; the first opening plays the
+    // opening chat before the intro; accepting activates the mission and closes the screen.
+    [Fact]
+    public void NuBabaShowsItsMissionAndGreetingAndAcceptsIt()
+    {
+        StringTable();
+        Speakers(1);
+        WireChatCanvas wire = WireChat();
+        Make<StoryEventController>();
+        MissionDetails mission = TerminalMission(40, 0);
+        mission.missionType = MissionType.nuBabaClear;
+        mission.reward = 300;
+        GameObject managerObj = new GameObject("MissionManager");
+        managerObj.SetActive(false);
+        managerObj.AddComponent<MissionManager>().availableMissionDetails = new[] { mission };
+        managerObj.SetActive(true);
+        GameObject wrapper = new GameObject("NuBabaWrapper");
+        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
+        GameObject canvas = new GameObject("NuBabaAgentCanvas");
+        canvas.transform.SetParent(wrapper.transform);
+        enabler.childTransform = canvas.transform;
+        canvas.AddComponent<Animator>();
+        Child<ScrollRect>(canvas.transform, "DetailsGroup/MissionDetailsHolder/ScrollArea");
+        Text greeting = Child<Text>(canvas.transform, "FaceGroup/Mask/Bubble1/BubbleWrapper/Bubble_Text");
+        Transform details = MissionDetailsPanel(canvas.transform, "DetailsGroup/MissionDetailsHolder/Details");
+        canvas.SetActive(false);
+        NuBabaAgentCanvas nuBaba = canvas.AddComponent<NuBabaAgentCanvas>();
+        nuBaba.MissionDetailsParent = details;
+        nuBaba.mainObjectivePrefab = ObjectiveRow();
+        nuBaba.greetingCodes = new[] { "VELVELOR_NUBABA_GREETING" };
+        nuBaba.openingConvo = Convo(Event(ConversationEventType.EndConversation));
+        canvas.SetActive(true);
+        Engine.Step();
+
+        nuBaba.showMission(40);
+        Engine.Step();
+        Assert.True(NuBabaAgentCanvas.isShowing);
+        Assert.Equal("VELVELOR_MISSIONNAME_NUBABA", details.Find("MissionMainTexts/MissionNameText").GetComponent<Text>().text);
+        Assert.Equal("300", details.Find("AwardsGroup/AwardsLayout/YenNumber").GetComponent<Text>().text);
+        Assert.Equal("VELVELOR_NUBABA_GREETING", greeting.text);
+        Assert.Same(nuBaba.openingConvo, wire.convo);
+        Engine.RunFor(0.6f);
+        wire.callback_endConvo();
+        Engine.Run(2);
+        Assert.True(StoryEventController.controller.nuBabaMissionsOpened);
+
+        nuBaba.acceptMissionPressed();
+        Engine.Step();
+        Assert.Same(mission, MissionManager.activeMissionDetails);
+        Assert.False(NuBabaAgentCanvas.isShowing);
     }
 
     // The fades that missions and conversations chain: the action of each fade runs once, when
