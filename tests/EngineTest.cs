@@ -16,6 +16,7 @@ public abstract class EngineTest : IDisposable
         UnityEngine.Networking.NetworkHost.Reset();
         Steamworks.SteamHost.Reset();
         ClearSingletons();
+        ApplicationModel.gameType = default(GameType);
         Application.logMessageReceived += OnLog;
     }
 

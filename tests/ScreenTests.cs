@@ -23,7 +23,6 @@ public class ScreenTests : EngineTest
 
     internal static void StringTable()
     {
-        ApplicationModel.gameType = GameType.singlePlayer;
         Make<PL_UpdateFirst>();
         Make<PLManager>();
         Make<PL_LocalisationManager>();
