@@ -163,6 +163,30 @@ public class MissionTests : EngineTest
         Assert.False(actions.tryToCompleteObjective(0));
     }
 
+    // The mission's agents are tracked: their alive state and positions are saved into the
+    // mission, and the ronin rating needs all of them down.
+    [Fact]
+    public void TrackedAgentsAreSavedIntoTheMission()
+    {
+        MissionAgentTracker tracker = Scene<MissionAgentTracker>("Agents", t =>
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                AgentEnforcerPathing agent = Child<AgentEnforcerPathing>(t.transform, "Guard" + i + "/Armature");
+                agent.transform.position = new Vector3(i * 10f, 0f, 5f);
+            }
+        });
+        MissionDetails mission = Make<MissionDetails>();
+        tracker.agents[1].isRagdolling = true;
+
+        tracker.saveAgentStateToMission(mission);
+        Assert.Equal(new[] { true, false }, mission.agentsAliveState);
+        Assert.Equal(new Vector3(10f, 0f, 5f), mission.agentsPositions[1]);
+        Assert.False(tracker.checkIfAllAgentsAreDead());
+        tracker.agents[0].isRagdolling = true;
+        Assert.True(tracker.checkIfAllAgentsAreDead());
+    }
+
     // Job 35: M_18 started through MissionManager: being spotted in the restricted area skips the
     // stealth objective, the last objective completes the mission with its debrief, and the
     // completion and rewards are recorded.
