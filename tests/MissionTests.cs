@@ -220,6 +220,63 @@ public class MissionTests : EngineTest
         Assert.Equal(20, GameSaveManager.Instance.GetPurseContent().reputation);
     }
 
+    // Job 35 (M_21): clicking the lost cat completes the first objective, shows the cat's marker
+    // and sends it after the player; bringing it back completes the mission only after the
+    // returned-cat chat, which gives the player the cat and its HUD toggle.
+    [Fact]
+    public void FoundCatFollowsThePlayerAndIsGivenAfterTheDebrief()
+    {
+        PlayerTests.Scene.World();
+        GameObject playerBody = PlayerTests.Scene.Player();
+        Make<VELVELOR_GameSpecific>();
+        ScreenTests.NewSave();
+        WireChatCanvas chat = ScreenTests.WireChat();
+        Scene<OnScreenMarkerManager>("Markers", m => m.catEmotionGuiMarkerPrefab = MarkerPrefab());
+        TrackaAnimal tracka = new TrackaAnimal();
+        tracka.id = 3;
+        TrackaRegistry.registry.trackaArray = new[] { tracka };
+        Toggle catToggle = Make<Toggle>("CatToggle");
+        catToggle.interactable = false;
+        Scene<TrackaCatButton>("CatButton", b => b.catToggle = catToggle);
+        GameObject cat = new GameObject("Cat");
+        cat.AddComponent<NavMeshAgent>();
+        cat.AddComponent<TrackaCat>();
+        cat.AddComponent<TrackaCatEmotions>().shouldHideEmotionMarker = true;
+        cat.AddComponent<CatAudio>();
+        M_21_CatClickedScript clicked = cat.AddComponent<M_21_CatClickedScript>();
+        cat.transform.position = playerBody.transform.position + new Vector3(20f, 0f, 0f);
+        Conversation returned = ScreenTests.Convo(ScreenTests.Event(ConversationEventType.EndConversation));
+        ShopItem catItem = new ShopItem();
+        catItem.trackaId = 3;
+        MissionObjective find = Objective(0, ObjectiveType.custom);
+        MissionObjective bringBack = Objective(1, ObjectiveType.custom);
+        Mission<M_21_MissionActions>(21, a =>
+        {
+            a.returnedCatConvo = returned;
+            a.catItem = catItem;
+        }, find, bringBack);
+        Engine.Step();
+
+        MissionManager.manager.setMissionWithIdAsActive(21);
+        MissionActions actions = MissionManager.activeMissionObject.GetComponent<MissionActions>();
+        clicked.mission = actions;
+        clicked.agentWasClicked();
+        Assert.Equal(ObjectiveState.complete, find.objectiveState);
+        Assert.True(cat.GetComponent<TrackaCatEmotions>().guiMarker.markerActive);
+        Engine.RunFor(8f);
+        Assert.True(Vector3.Distance(cat.transform.position, playerBody.transform.position) <= 2f);
+
+        actions.tryToCompleteObjective(1);
+        Assert.Same(returned, chat.convo);
+        Assert.False(MissionManager.manager.checkIfMissionIsCompleted(21));
+        Engine.RunFor(0.6f);
+        chat.callback_endConvo();
+        Engine.Run(2);
+        Assert.True(MissionManager.manager.checkIfMissionIsCompleted(21));
+        Assert.True(PlayerTrackaInventory.current.checkIfTrackaIsOwned(tracka));
+        Assert.True(catToggle.interactable);
+    }
+
     // M_14 may start only once missions 11, 12 and 13 are all completed.
     [Fact]
     public void Mission14NeedsMissions11To13()
