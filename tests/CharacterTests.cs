@@ -424,4 +424,107 @@ public class CharacterTests : EngineTest
         Assert.True((swarm.transform.position - player.transform.position).magnitude < 6f);
         Assert.Empty(log);
     }
+
+    // Job 41: an emotion change fires its trigger on the agent's marker and on his screen marker,
+    // which shows while he is not calm.
+    [Fact]
+    public void EmotionChangesFireTheMarkers()
+    {
+        Scene();
+        var guard = Guard<BodyGuardPathing>("Guard", Boss(Vector3.zero), Vector3.right);
+        Engine.Step();
+        EmotionalController emotions = guard.emotions;
+        Animator marker = guard.transform.Find("EmotionalMarker").GetComponent<Animator>();
+        Assert.False(emotions.guiMarker.markerActive);
+
+        emotions.setAggro();
+        Assert.True(marker.GetBool("Aggro") && emotions.guiMarker.anim.GetBool("Aggro"));
+        Assert.True(emotions.guiMarker.markerActive);
+        emotions.setChill();
+        Assert.True(marker.GetBool("Chill"));
+        Assert.False(emotions.guiMarker.markerActive);
+        Assert.Equal(EmotionState.chill, emotions.state);
+        Assert.Empty(log);
+    }
+
+    /// <summary>A civilian prefab's parts on its Armature.</summary>
+    static AgentPathing Civilian(string name, Vector3 position, Transform prefabs = null)
+    {
+        var root = new GameObject(name);
+        root.SetActive(false);
+        root.transform.SetParent(prefabs);
+        GameObject arm = Child(root.transform, "Armature").gameObject;
+        arm.transform.position = position;
+        Child(arm.transform, "RootJoint");
+        arm.AddComponent<NavMeshAgent>();
+        arm.AddComponent<Rigidbody>();
+        arm.AddComponent<CapsuleCollider>();
+        arm.AddComponent<Animator>();
+        arm.AddComponent<AgentAnimationController>();
+        arm.AddComponent<FactionDetails>();
+        arm.AddComponent<AgentReactions>().bloodSpray = new GameObject("Blood").transform;
+        arm.AddComponent<CivilianBoundingSphere>();
+        var civilian = arm.AddComponent<AgentPathing>();
+        root.SetActive(true);
+        return civilian;
+    }
+
+    static GameObject Point(string name, Vector3 position)
+    {
+        var point = new GameObject(name);
+        point.transform.position = position;
+        point.AddComponent<SphereCollider>();
+        return point;
+    }
+
+    // Job 38: a patrolling civilian walks his points in order and wraps; at an activity area he
+    // takes up its pose, waits, and walks on; a standing crowd spawns its civilians around it.
+    [Fact]
+    public void PatrolsWalkTheirPointsAndCrowdsSpawn()
+    {
+        GameObject a = Point("A", new Vector3(0f, 0f, 5f)), b = Point("B", new Vector3(5f, 0f, 5f)), c = Point("C", new Vector3(5f, 0f, 0f));
+        b.SetActive(false);
+        var area = b.AddComponent<ActivityArea>();
+        area.manuallyAssigned = true;
+        area.timeToWaitAtActivity = 2f;
+        area.activities = new[] { new CivilianActivity { activityLocationObject = b,
+            control = new AnimatorCustomControlObject { type = AnimatorControlType.floatType, animatorFloatName = "idle", floatToUse = 3f } } };
+        b.SetActive(true);
+        AgentPathing civilian = Civilian("Walker", Vector3.zero);
+        var patrol = civilian.gameObject.AddComponent<AgentPatrolScript>();
+        patrol.patrolPoints = new[] { a, b, c };
+        Engine.Step();
+
+        Engine.RunFor(4f);
+        Assert.True((civilian.transform.position - a.transform.position).magnitude < 0.1f);
+        patrol.OnTriggerEnter(a.GetComponent<Collider>());
+        Assert.Equal(1, patrol.patrolPointIndex);
+        Engine.RunFor(4f);
+        patrol.OnTriggerEnter(b.GetComponent<Collider>());
+        Assert.True(civilian.busyWithActivity);
+        Assert.Equal(civilian.gameObject, area.activities[0].agentCurrentlyUsing);
+        civilian.OnTriggerEnter(b.GetComponent<Collider>());
+        Assert.Equal(3f, civilian.GetComponent<Animator>().GetFloat("idle"));
+        Engine.RunFor(2.5f);
+        Assert.Equal(2, patrol.patrolPointIndex);
+        Assert.Null(area.activities[0].agentCurrentlyUsing);
+        patrol.OnTriggerEnter(c.GetComponent<Collider>());
+        Assert.Equal(0, patrol.patrolPointIndex);
+
+        Transform prefabs = Prefabs();
+        var crowd = new GameObject("Crowd");
+        crowd.SetActive(false);
+        var spawner = crowd.AddComponent<StandingCrowdSpawner>();
+        spawner.numberOfCivsToSpawn = 4;
+        spawner.radiusToSpawnIn = 3f;
+        spawner.civsShouldBeFearless = true;
+        spawner.customControls = new AnimatorCustomControlObject[0];
+        spawner.materialSuffixes = new string[0];
+        spawner.civPrefab = Civilian("CrowdMember", Vector3.zero, prefabs).transform.parent.gameObject;
+        crowd.SetActive(true);
+        Engine.Step();
+        Assert.Equal(4, spawner.spawnedCivs.Count);
+        Assert.All(spawner.spawnedCivs, civ => Assert.True(civ.GetComponent<AgentPathing>().fearless));
+        Assert.Empty(log);
+    }
 }
