@@ -210,13 +210,8 @@ public class CharacterTests : EngineTest
     /// <summary>The single-player scene's parts the wanted system talks to: its canvas, the music, the player.</summary>
     static WantedSystem WantedScene()
     {
-        Transform canvas = Child(new GameObject("00_BasicFunctionality").transform, "CanvasSinglePlayer/SystemScaler/WantedSystemCanvasGroup");
-        canvas.gameObject.AddComponent<Animator>();
-        Child(canvas, "ScoreGroup/CurrentScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
-        Child(canvas, "ScoreGroup/AddedScoreGroup/AddedScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
-        Child(canvas, "WantedStarsLayout");
-        Child(new GameObject("TrackacatCanvasGroup").transform, "CopDropGroup/LvlText_Wrapper/Lvl_Text").gameObject.AddComponent<UnityEngine.UI.Text>();
-        Make<Animator>("TrackaCatCanvas").gameObject.AddComponent<TrackaCatCanvasController>();
+        ApplicationModel.gameType = GameType.singlePlayer;
+        WantedCanvas();
         var musicObj = new GameObject("Music");
         musicObj.SetActive(false);
         var music = musicObj.AddComponent<SoundLoopController>();
@@ -232,6 +227,19 @@ public class CharacterTests : EngineTest
         var wanted = Make<WantedSystem>();
         wanted.copDropStarPrefab = new GameObject("Star");
         return wanted;
+    }
+
+    /// <summary>The wanted system's canvas in the single-player HUD.</summary>
+    static void WantedCanvas()
+    {
+        GameObject hud = GameObject.Find("00_BasicFunctionality") ?? new GameObject("00_BasicFunctionality");
+        Transform canvas = Child(hud.transform, "CanvasSinglePlayer/SystemScaler/WantedSystemCanvasGroup");
+        canvas.gameObject.AddComponent<Animator>();
+        Child(canvas, "ScoreGroup/CurrentScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
+        Child(canvas, "ScoreGroup/AddedScoreGroup/AddedScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
+        Child(canvas, "WantedStarsLayout");
+        Child(new GameObject("TrackacatCanvasGroup").transform, "CopDropGroup/LvlText_Wrapper/Lvl_Text").gameObject.AddComponent<UnityEngine.UI.Text>();
+        Make<Animator>("TrackaCatCanvas").gameObject.AddComponent<TrackaCatCanvasController>();
     }
 
     // Job 43: wanted points raise the level through its bands in single player, each band adding a
@@ -525,6 +533,45 @@ public class CharacterTests : EngineTest
         Engine.Step();
         Assert.Equal(4, spawner.spawnedCivs.Count);
         Assert.All(spawner.spawnedCivs, civ => Assert.True(civ.GetComponent<AgentPathing>().fearless));
+        Assert.Empty(log);
+    }
+
+    // Job 39: a hit turns a civilian into a ragdoll that gets up later, and the local player's kill
+    // raises his wanted level; the player's panic bubble, or a restricted area his faction may not
+    // be in, starts a civilian's panic.
+    [Fact]
+    public void HitCiviliansFallAndPanicSpreads()
+    {
+        PlayerTests.Scene.World();
+        GameObject player = PlayerTests.Scene.Player();
+        WantedCanvas();
+        WantedSystem wanted = Make<WantedSystem>();
+        AgentPathing victim = Civilian("Victim", new Vector3(4f, 0f, 0f));
+        AgentPathing bystander = Civilian("Bystander", new Vector3(-4f, 0f, 0f));
+        AgentPathing punk = Civilian("Punk", new Vector3(0f, 0f, -4f));
+        punk.faction.faction = Faction.Punks;
+        Engine.Step();
+
+        victim.reactions.hitByMelee(victim.transform.position, Vector3.right, player.transform.parent.GetComponent<NetworkIdentity>().netId);
+        Assert.True(victim.isRagdolling);
+        Assert.False(victim.agent.enabled || victim.GetComponent<Animator>().enabled);
+        Assert.Equal(10, wanted.wantedLevel);
+        Engine.RunFor(23f);
+        Assert.False(victim.isRagdolling);
+        Assert.True(victim.agent.enabled && victim.GetComponent<Animator>().enabled);
+
+        var bubble = new GameObject("PlayerPassivePanicBubble").AddComponent<SphereCollider>();
+        bystander.reactions.OnTriggerEnter(bubble);
+        Assert.True(bystander.isPanicked);
+        Assert.Equal(LayerMask.NameToLayer("PanicAgent"), bystander.gameObject.layer);
+
+        var restricted = Make<BoxCollider>("Courtyard");
+        restricted.gameObject.tag = "RestrictedArea";
+        restricted.gameObject.AddComponent<RestrictedArea>().allowedFactions = new[] { Faction.Civilian };
+        victim.reactions.OnTriggerEnter(restricted);
+        Assert.False(victim.isPanicked);
+        punk.reactions.OnTriggerEnter(restricted);
+        Assert.True(punk.isPanicked);
         Assert.Empty(log);
     }
 }
