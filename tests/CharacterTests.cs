@@ -574,4 +574,59 @@ public class CharacterTests : EngineTest
         Assert.True(punk.isPanicked);
         Assert.Empty(log);
     }
+
+    // Job 38: the civilian register builds its pool of bodies, gives them to the placeholder slots
+    // the camera sees, takes them back when the slots leave the view, and reuses them.
+    [Fact]
+    public void CivilianRegisterPoolsBodiesByVisibility()
+    {
+        int maxOnScreen = ApplicationModel.maximumOnScreenCivilians, slots = ApplicationModel.multiplayerCivilianCount;
+        ApplicationModel.maximumOnScreenCivilians = 3;
+        ApplicationModel.multiplayerCivilianCount = 4;
+        try
+        {
+            var camera = Make<Camera>("Main Camera");
+            camera.gameObject.tag = "MainCamera";
+            var music = new GameObject("Music");
+            music.SetActive(false);
+            var loops = music.AddComponent<SoundLoopController>();
+            loops.cityZoneSoundScapes = new CityZoneSoundScape[0];
+            loops.crowdPanicPlayer = music.AddComponent<AudioSource>();
+            music.SetActive(true);
+            GameObject waypoint = Point("Waypoint", new Vector3(0f, 0f, 10f));
+            waypoint.tag = "CivilianWaypoint";
+            waypoint.AddComponent<CivilianWaypoint>();
+            GameObject spawn = Point("Spawner", new Vector3(0f, 0f, 30f));
+            spawn.tag = "AgentSpawner";
+            spawn.AddComponent<FactionDetails>();
+            spawn.AddComponent<CivilianSpawner>();
+            Make<WayPointRegistry>();
+            Child(new GameObject("01_Characters").transform, "Agents/Agents_People");
+            var register = Make<CivilianRegister>();
+            register.civilianPrefab = Civilian("Civilian", Vector3.zero, Prefabs()).transform.parent.gameObject;
+            Engine.Run(10);
+            Assert.Equal(3, register.civilianArray.Count);
+
+            Engine.Run(10);
+            Assert.Equal(4, register.numberOfVisibleCivs);
+            Assert.Empty(register.reuseableCivs);
+            Assert.All(register.civilianArray, civ => Assert.True((civ.transform.position - waypoint.transform.position).magnitude < 12f));
+
+            camera.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+            Engine.Run(10);
+            Assert.Equal(0, register.numberOfVisibleCivs);
+            Assert.Equal(3, register.reuseableCivs.Count);
+
+            camera.transform.rotation = Quaternion.identity;
+            Engine.Run(10);
+            Assert.Empty(register.reuseableCivs);
+            Assert.Equal(3, register.civilianArray.Count);
+            Assert.Empty(log);
+        }
+        finally
+        {
+            ApplicationModel.maximumOnScreenCivilians = maxOnScreen;
+            ApplicationModel.multiplayerCivilianCount = slots;
+        }
+    }
 }
