@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
@@ -628,5 +629,34 @@ public class CharacterTests : EngineTest
             ApplicationModel.maximumOnScreenCivilians = maxOnScreen;
             ApplicationModel.multiplayerCivilianCount = slots;
         }
+    }
+
+    // Job 42 (rules): the scaling spawner spawns the gang of the last level the player's reputation
+    // has reached, and nothing below the first level.
+    [Fact]
+    public void ScalingSpawnerPicksTheGangByReputation()
+    {
+        Scene();
+        var spawner = Make<ScalingGangSpawner>();
+        spawner.gameObject.tag = "GangSpawner";
+        spawner.gangPrefab = GangPrefab(Prefabs());
+        spawner.spawnPoint = new GameObject("GangSpawn");
+        spawner.patrolSetParent = new GameObject("Patrol").transform;
+        spawner.gangLevels = new[] { 10, 50, 200 }.Select((rp, i) => new GangSpawnProfile { rpToStartAt = rp, gangSize = 1 + 2 * i, weaponList = new[] { "pistol" } }).ToArray();
+        Make<GangSpawnerManager>();
+        var purse = Make<PlayerPurse>();
+        Engine.Step();
+
+        purse.playerReputation = 5;
+        spawner.checkRPAndSpawnApproriate();
+        Assert.Null(spawner.gangGroupObject);
+        purse.playerReputation = 120;
+        spawner.checkRPAndSpawnApproriate();
+        Engine.Run(2);
+        TargetPathing leader = spawner.activeGangGroup.gangLeader.GetComponent<TargetPathing>();
+        Assert.Equal(2, leader.numberOfBodyGuards);
+        Assert.Equal(3, leader.guardScripts.Count);
+        Assert.True(leader.GetComponent<BodyGuardReactions>().shouldAggroOnlyWhenTargeted);
+        Assert.Empty(log);
     }
 }
