@@ -260,4 +260,38 @@ public class WorldTests : EngineTest
         tutorial.SetTutorialMusicVolume(-39.5f);
         Assert.Equal(-80f, PlayerPrefs.GetFloat("MusicVolume"));
     }
+
+    // Job 45 (frustum culling): an animator tagged for culling and an activity area run only while
+    // their spheres are in the main camera's view.
+    [Fact]
+    public void FrustumCullingSwitchesAnimatorsAndActivityAreas()
+    {
+        var camera = Make<Camera>("Main Camera");
+        camera.gameObject.tag = "MainCamera";
+        var statue = Make<Animator>("Statue");
+        statue.transform.position = new Vector3(0f, 0f, 10f);
+        statue.gameObject.tag = "AnimCustomCull";
+        statue.gameObject.AddComponent<AnimatorToCull>();
+        var bench = new GameObject("Bench");
+        bench.SetActive(false);
+        bench.tag = "ActivityArea";
+        bench.transform.position = new Vector3(0f, 0f, 12f);
+        var area = bench.AddComponent<ActivityArea>();
+        area.activities = new[] { new CivilianActivity { activityLocationObject = bench, control = new AnimatorCustomControlObject() } };
+        bench.SetActive(true);
+        Make<AnimatorFrustumCulling>();
+        Make<ActivityAreaFrustumCuller>();
+        Engine.Run(4);
+        Assert.True(statue.enabled);
+        Assert.True(area.IsInvoking("searchForAgentNearbyToUseActivity"));
+
+        camera.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        Engine.Step();
+        Assert.False(statue.enabled);
+        Assert.False(area.IsInvoking("searchForAgentNearbyToUseActivity"));
+        camera.transform.rotation = Quaternion.identity;
+        Engine.Step();
+        Assert.True(statue.enabled);
+        Assert.Empty(log);
+    }
 }
