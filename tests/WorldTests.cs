@@ -31,12 +31,18 @@ public class WorldTests : EngineTest
         GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
     }
 
-    static SoundLoopController Music()
+    static SoundLoopController Music(params CityZoneSoundScape[] scapes)
     {
-        var music = Make<SoundLoopController>();
+        var go = new GameObject("Music");
+        go.SetActive(false);
+        var music = go.AddComponent<SoundLoopController>();
         foreach (var field in typeof(SoundLoopController).GetFields())
             if (field.FieldType == typeof(AudioSource))
-                field.SetValue(music, music.gameObject.AddComponent<AudioSource>());
+                field.SetValue(music, go.AddComponent<AudioSource>());
+        music.cityZoneSoundScapes = scapes;
+        music.mainMixer = new UnityEngine.Audio.AudioMixer();
+        music.crowdMixer = new UnityEngine.Audio.AudioMixer();
+        go.SetActive(true);
         return music;
     }
 
@@ -218,16 +224,7 @@ public class WorldTests : EngineTest
     [Fact]
     public void MusicFollowsZoneAndActionAndTheCrowd()
     {
-        var go = new GameObject("Music");
-        go.SetActive(false);
-        var music = go.AddComponent<SoundLoopController>();
-        foreach (var field in typeof(SoundLoopController).GetFields())
-            if (field.FieldType == typeof(AudioSource))
-                field.SetValue(music, go.AddComponent<AudioSource>());
-        music.cityZoneSoundScapes = new[] { Scape(CityZone.apartment), Scape(CityZone.market) };
-        music.mainMixer = new UnityEngine.Audio.AudioMixer();
-        music.crowdMixer = new UnityEngine.Audio.AudioMixer();
-        go.SetActive(true);
+        var music = Music(Scape(CityZone.apartment), Scape(CityZone.market));
 
         music.startAmbient();
         Assert.Equal("apartmentAmbient", music.mainLoopPlayer.clip.name);
@@ -293,5 +290,54 @@ public class WorldTests : EngineTest
         Engine.Step();
         Assert.True(statue.enabled);
         Assert.Empty(log);
+    }
+
+    // Job 47 (rules): buttons of a door without order open it once all are hit; a wrong button
+    // of a resetting sequence resets it; a door saved as open opens at load; the last door opened
+    // plays the pizza door cutscene and awards the achievement.
+    [Fact]
+    public void SecretDoorCountsResetsLoadsAndOpensThePizzaDoor()
+    {
+        PlayerTests.Scene.World();
+        PlayerTests.Scene.Player();
+        Make<GameProgressHandler>();
+        Make<CanvasGroup>("ScreenBlock").gameObject.AddComponent<ScreenBlock>();
+        Make<PlayerRotation>();
+        var pizza = Make<Animator>("PizzaDoor").gameObject.AddComponent<PizzaDoorController>();
+        Music();
+        var saved = new SecretDoorOpenStatus { openedDoorIds = new[] { 9 } };
+        GameSaveManager.Instance.SetSecretDoorsStatus(saved);
+        var doors = Make<SecretDoorController>();
+        SecretDoorButton left = Button("Left"), right = Button("Right"), first = Button("First"), second = Button("Second");
+        SecretDoor anyOrder = Door(1, right, left);
+        SecretDoor sequence = Door(2, first, second);
+        sequence.sequenceLock = true;
+        sequence.resetOnWrongSequence = true;
+        SecretDoor loaded = Door(9);
+        Engine.Run(3);
+        Assert.True(loaded.GetComponent<Animator>().GetBool("complete"));
+
+        left.activateSwitch();
+        Assert.False(anyOrder.GetComponent<Animator>().GetBool("complete"));
+        right.activateSwitch();
+        Assert.True(anyOrder.GetComponent<Animator>().GetBool("complete"));
+
+        first.activateSwitch();
+        first.resetIfNecessary();
+        first.activateSwitch();
+        Assert.False(first.activated);
+        Assert.Equal(new[] { 9, 1 }, doors.openedDoorIds);
+        Assert.False(Steamworks.SteamHost.IsAchieved("MountSillyad"));
+
+        second.activateSwitch();
+        Assert.False(second.activated);
+        first.activateSwitch();
+        second.activateSwitch();
+        Assert.True(Steamworks.SteamHost.IsAchieved("MountSillyad"));
+        Assert.True(PlayerMovement.current.frozenInAnim);
+        Engine.RunFor(8f);
+        Assert.True(pizza.GetComponent<Animator>().GetBool("complete"));
+        Assert.False(PlayerMovement.current.frozenInAnim);
+        Assert.DoesNotContain(log, line => line.Contains("Exception"));
     }
 }
