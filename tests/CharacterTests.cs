@@ -659,4 +659,46 @@ public class CharacterTests : EngineTest
         Assert.True(leader.GetComponent<BodyGuardReactions>().shouldAggroOnlyWhenTargeted);
         Assert.Empty(log);
     }
+
+    // Job 40 (rules): a patrolling guard walks his points and wraps until threatened; a standing
+    // guard returns to his post and its facing; the target ignores his allies; once the threat is
+    // down the danger passes and the guards calm down.
+    [Fact]
+    public void GuardsPatrolStandAndCalmDown()
+    {
+        Scene();
+        GameObject boss = Boss(Vector3.zero);
+        GameObject a = Point("A", new Vector3(0f, 0f, 6f)), b = Point("B", new Vector3(6f, 0f, 6f));
+        var patrol = Guard<BodyGuardPathingPatrol>("Patrol", boss, new Vector3(-3f, 0f, 0f));
+        patrol.patrolPoints = new[] { a, b };
+        var stand = Guard<BodyGuardPathingStanding>("Stand", boss, new Vector3(3f, 0f, 0f));
+        stand.facingRotation = Quaternion.identity;
+        Engine.Run(2);
+        stand.transform.position = new Vector3(3f, 0f, 3f);
+        stand.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        Engine.RunFor(6f);
+        Assert.True(Flat(patrol.transform.position, a.transform.position) < 0.1f);
+        Assert.True(Flat(stand.transform.position, new Vector3(3f, 0f, 0f)) < 0.6f);
+        Assert.Equal(Quaternion.identity, stand.transform.rotation);
+        patrol.OnTriggerEnter(a.GetComponent<Collider>());
+        patrol.OnTriggerEnter(b.GetComponent<Collider>());
+        Assert.Equal(0, patrol.patrolPointIndex);
+
+        TargetPathing target = boss.GetComponent<TargetPathing>();
+        target.armaturesToTreatAsAllies.Add(Point("Friend", Vector3.one));
+        target.protectFromDanger(target.armaturesToTreatAsAllies[0], true);
+        Assert.False(patrol.threatDetected);
+
+        GameObject player = Player(new Vector3(0f, 0f, 10f));
+        target.protectFromDanger(player, false);
+        Assert.True(patrol.threatDetected && stand.threatDetected);
+        patrol.OnTriggerEnter(a.GetComponent<Collider>());
+        Assert.Equal(0, patrol.patrolPointIndex);
+        PlayerMovement.current.isRagdolling = true;
+        Engine.RunFor(1.5f);
+        Assert.False(patrol.threatDetected || stand.threatDetected);
+        Assert.Equal(GuardBehaviourState.passive, patrol.behavior.currentState);
+        Assert.Null(patrol.bodyBallistics.target);
+        Assert.Empty(log);
+    }
 }
