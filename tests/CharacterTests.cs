@@ -701,4 +701,61 @@ public class CharacterTests : EngineTest
         Assert.Null(patrol.bodyBallistics.target);
         Assert.Empty(log);
     }
+
+    // Job 43 (rules): wanted points count only in single player and not while the system is
+    // overridden; the level is capped above the last band; evading the cops clears level and stars.
+    [Fact]
+    public void WantedPointsCountOnlyInSinglePlayerAndAreCapped()
+    {
+        WantedSystem wanted = WantedScene();
+        wanted.responseTeamExists = true;
+        Engine.Step();
+        ApplicationModel.gameType = GameType.server;
+        wanted.addWantedPoints(30);
+        ApplicationModel.gameType = GameType.singlePlayer;
+        wanted.overrideWantedSystemDisabled = true;
+        wanted.addWantedPoints(30);
+        Assert.Equal(0, wanted.wantedLevel);
+
+        wanted.overrideWantedSystemDisabled = false;
+        wanted.addWantedPoints(1000);
+        Assert.Equal(355, wanted.wantedLevel);
+        wanted.setWantedLevelToZero();
+        Assert.Equal(0, wanted.wantedLevel);
+        Assert.False(wanted.isWanted);
+        Assert.Empty(log);
+    }
+
+    // Job 44 (rules): a bullet dies after its life time or on a hit and goes back to the pool,
+    // which hands it out again.
+    [Fact]
+    public void BulletsDieAndReturnToThePool()
+    {
+        Scene();
+        Weapon gun = WeaponRegistry.registry.weaponArray[0];
+        var bullet = new GameObject("Bullet");
+        bullet.transform.SetParent(Prefabs());
+        bullet.AddComponent<Rigidbody>();
+        bullet.AddComponent<SphereCollider>();
+        bullet.AddComponent<ProjectileDetails>().lifeTime = 1f;
+        gun.projectile.projectilePrefab = bullet;
+        var pool = Make<ProjectilesInSceneController>();
+
+        ProjectileDetails shot = pool.bulletForWeaponAtPosition(gun, Vector3.zero);
+        shot.setOwnerNetworkViewId(new NetworkInstanceId(7));
+        shot.startCountDownToKill();
+        Engine.RunFor(0.5f);
+        Assert.True(shot.gameObject.activeSelf);
+        Engine.RunFor(0.6f);
+        Assert.False(shot.gameObject.activeSelf);
+        Assert.Same(shot, pool.bulletForWeaponAtPosition(gun, Vector3.one));
+
+        shot.startCountDownToKill();
+        shot.killBullet(true);
+        Assert.False(shot.gameObject.activeSelf);
+        Assert.Same(shot, pool.bulletForWeaponAtPosition(gun, Vector3.one));
+        Engine.RunFor(1.5f);
+        Assert.True(shot.gameObject.activeSelf);
+        Assert.Empty(log);
+    }
 }
