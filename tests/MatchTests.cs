@@ -291,4 +291,65 @@ public class MatchTests : EngineTest
         Assert.Equal("Bob", Text(gameOver.gameObject, "GameOverCanvasGroup/Details_Panel/Content/Text_Winner"));
         NoExceptions();
     }
+
+    // ---- 59. Arena modes ----
+
+    [Fact]
+    public void Job59_WaveModeCountsDownAndSendsTheFirstWave_AFinishedWaveStartsTheNext()
+    {
+        Make<GameControls>();
+        new GameObject("ScreenBlock").AddComponent<CanvasGroup>().gameObject.AddComponent<ScreenBlock>();
+        var timerObject = new GameObject("CountDown");
+        timerObject.SetActive(false);
+        CountDownTimer timer = timerObject.AddComponent<CountDownTimer>();
+        timer.countDownText = At(timerObject, "Group/Text").AddComponent<Text>();
+        timer.timerGroup = At(timerObject, "Group");
+        timerObject.SetActive(true);
+        ArenaHeadsController heads = Make<ArenaHeadsController>();
+        heads.heads = new[] { new GameObject("Head") };
+        var player = new GameObject("Player");
+        player.SetActive(false);
+        player.AddComponent<NetworkIdentity>();
+        player.AddComponent<PlayerSyncOverflow>().enabled = false;
+        GameObject armature = At(player, "Armature");
+        armature.AddComponent<Rigidbody>();
+        armature.AddComponent<Animator>();
+        foreach (string sound in new[] { "WalkingFeet", "RunningFeet", "JumpUp", "JumpLand" }) At(armature, "PlayerSounds/" + sound).AddComponent<AudioSource>();
+        armature.AddComponent<PlayerAudio>().enabled = false;
+        armature.AddComponent<PlayerAnimationController>().enabled = false;
+        PlayerMovement.current = armature.AddComponent<PlayerMovement>();
+        PlayerMovement.current.enabled = false;
+        player.SetActive(true);
+
+        var arenaObject = new GameObject("Arena");
+        arenaObject.SetActive(false);
+        MissionDetails mission = arenaObject.AddComponent<MissionDetails>();
+        mission.primaryObjectives = new[] { new MissionObjective { objectiveId = 0, objectiveState = ObjectiveState.inProgress }, new MissionObjective { objectiveId = 1 } };
+        mission.optionalObjectives = new MissionObjective[0];
+        ArenaWaveMode arena = arenaObject.AddComponent<ArenaWaveMode>();
+        arena.mission = mission;
+        arena.waves = new[] { new GameObject("Wave1"), new GameObject("Wave2") };
+        foreach (GameObject wave in arena.waves) wave.SetActive(false);
+        arena.playerSpawn = new GameObject("ArenaSpawn");
+        arena.playerSpawn.transform.position = new Vector3(5, 0, 5);
+        arenaObject.SetActive(true);
+
+        arena.startMission();
+        Assert.False(heads.heads[0].activeSelf);
+        Engine.RunFor(1f);
+        Assert.Equal(new Vector3(5, 0, 5), armature.transform.position);
+        Assert.Equal("3", timer.countDownText.text);
+        Assert.False(arena.waves[0].activeSelf);
+        Engine.RunFor(3.5f);
+        Assert.True(arena.waves[0].activeSelf);
+        Assert.False(timer.timerGroup.activeSelf);
+
+        Assert.True(arena.tryToCompleteObjective(0));
+        Assert.True(arena.waves[1].activeSelf);
+        Assert.False(arena.tryToCompleteObjective(0));
+
+        arena.clearBeforeDeletion();
+        Assert.True(heads.heads[0].activeSelf);
+        NoExceptions();
+    }
 }
