@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,20 +17,43 @@ public abstract class EngineTest : IDisposable
         Engine.Reset();
         UnityEngine.Networking.NetworkHost.Reset();
         Steamworks.SteamHost.Reset();
-        ClearSingletons();
+        RestoreStatics();
         Application.logMessageReceived += OnLog;
     }
 
-    /// <summary>A new process starts with empty singleton slots; tests share one process.</summary>
-    static void ClearSingletons()
+    /// <summary>A new process starts with the game's static fields at their first values and empty
+    /// singleton slots; tests share one process.</summary>
+    static readonly List<KeyValuePair<FieldInfo, object>> s_firstStatics = CaptureStatics();
+
+    static List<KeyValuePair<FieldInfo, object>> CaptureStatics()
     {
+        var found = new List<KeyValuePair<FieldInfo, object>>();
+        foreach (Type t in typeof(PL_DefaultBooter).Assembly.GetTypes())
+            if (!t.ContainsGenericParameters)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral) found.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
+        return found;
+    }
+
+    static object Copy(object value)
+    {
+        if (value is Array array) return array.Clone();
+        if ((value is IList || value is IDictionary) && value.GetType().IsGenericType) return Activator.CreateInstance(value.GetType(), value);
+        return value;
+    }
+
+    static void RestoreStatics()
+    {
+        foreach (var first in s_firstStatics)
+        {
+            if (!first.Key.IsInitOnly) { first.Key.SetValue(null, Copy(first.Value)); continue; }
+            object now = first.Key.GetValue(null);
+            if (now is IList list && !(now is Array)) { list.Clear(); foreach (object item in (IList)first.Value) list.Add(item); }
+            else if (now is IDictionary map) { map.Clear(); foreach (DictionaryEntry e in (IDictionary)first.Value) map.Add(e.Key, e.Value); }
+        }
         foreach (Type t in typeof(PL_DefaultBooter).Assembly.GetTypes())
             if (t.IsClass && !t.ContainsGenericParameters)
                 typeof(PlatformLayer.Singleton<>).MakeGenericType(t).GetMethod("DestroyBySettingToNull").Invoke(null, null);
-        // The platform layer's frame events are static too: a new process starts with no handlers.
-        foreach (Type t in new[] { typeof(PL_UpdateFirst), typeof(PL_UpdateLast) })
-            foreach (var f in t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
-                if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
     }
 
     void OnLog(string message, string stack, LogType type) { log.Add(message); }
