@@ -97,7 +97,9 @@ public class PlayerTests : EngineTest
             var movement = arm.AddComponent<PlayerMovement>();
             movement.playerCapsule = arm.AddComponent<CapsuleCollider>();
             movement.airCollider = arm.AddComponent<BoxCollider>();
-            arm.AddComponent<PlayerAudio>();
+            var steps = arm.AddComponent<PlayerAudio>();
+            steps.walkSteps = new[] { new AudioClip() };
+            steps.runSteps = new[] { new AudioClip() };
             arm.AddComponent<PlayerAnimationController>();
             arm.AddComponent<PlayerWeaponInventory>().possibleWeaponNames = new string[0];
             arm.AddComponent<PlayerWeaponSwitch>();
@@ -278,5 +280,72 @@ public class PlayerTests : EngineTest
         Assert.Equal(WeaponType.rifle, inventory.holsteredWeaponType);
         Assert.Same(Scene.banana, PlayerWeaponSwitch.current.equippedGrenade);
         Assert.False(WeaponWheelCanvas.isShowing);
+    }
+
+    static KeyCode Key(VELVELOR_KeyAction action)
+    {
+        return GameSaveManager.Instance.GetPCKeyBindings().getKeyCodeForAction(action);
+    }
+
+    static void Press(VELVELOR_KeyAction action)
+    {
+        Input.SetKey(Key(action), true);
+        Engine.Step();
+        Input.SetKey(Key(action), false);
+    }
+
+    // Job 22: the up key walks the player along the camera's forward (camera position 1: +x+z) at
+    // walk speed, and sprints with run held; the camera key turns the cameras one step; crouch
+    // shrinks the capsule; jump leaves the ground.
+    [Fact]
+    public void ControlsMoveAndTurnThePlayerRelativeToTheCamera()
+    {
+        Scene.World();
+        var cameras = new GameObject("Cameras");
+        cameras.AddComponent<MainCameraController>();
+        cameras.AddComponent<MapCameraController>();
+        var movement = Scene.Player().GetComponent<PlayerMovement>();
+        Engine.Step();
+
+        Input.SetKey(Key(VELVELOR_KeyAction.eUp), true);
+        Engine.Step();
+        Assert.Equal(3.5f * new Vector3(1, 0, 1).normalized, movement.translatingVelocity);
+        Input.SetKey(Key(VELVELOR_KeyAction.eRun), true);
+        Engine.Step();
+        Assert.Equal(7.5f, movement.translatingVelocity.magnitude, 3);
+        Input.SetKey(Key(VELVELOR_KeyAction.eUp), false);
+        Input.SetKey(Key(VELVELOR_KeyAction.eRun), false);
+
+        Press(VELVELOR_KeyAction.eCSpin);
+        Assert.Equal(2, MainCameraController.controller.cameraInteger);
+        Press(VELVELOR_KeyAction.eCrouch);
+        Assert.True(movement.crouching);
+        Assert.Equal(PlayerMovement.crouchHeight, movement.playerCapsule.height);
+        Press(VELVELOR_KeyAction.eCrouch);
+        Press(VELVELOR_KeyAction.eJump);
+        Assert.True(movement.jumping);
+    }
+
+    // Job 23: a new value goes to the animator (through the sync) and starts the footsteps; the
+    // same value again sends nothing; stopping stops the steps.
+    [Fact]
+    public void OnlyChangedAnimationValuesGoToTheSyncAndTheFootsteps()
+    {
+        Scene.World();
+        var arm = Scene.Player();
+        Engine.Step();
+        var anim = arm.GetComponent<PlayerAnimationController>();
+        var animator = arm.GetComponent<Animator>();
+        var walking = arm.transform.Find("PlayerSounds/WalkingFeet").GetComponent<AudioSource>();
+
+        anim.setIsMoving(true);
+        Assert.True(animator.GetBool("isMoving"));
+        Assert.True(walking.isPlaying);
+        animator.SetBool("isMoving", false);
+        anim.setIsMoving(true);
+        Assert.False(animator.GetBool("isMoving"));
+
+        anim.setIsMoving(false);
+        Assert.False(arm.GetComponent<PlayerAudio>().isMoving);
     }
 }
