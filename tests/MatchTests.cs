@@ -297,7 +297,40 @@ public class MatchTests : EngineTest
     [Fact]
     public void Job59_WaveModeCountsDownAndSendsTheFirstWave_AFinishedWaveStartsTheNext()
     {
+        GameObject armature = ArenaScene();
+        ArenaWaveMode arena = Arena<ArenaWaveMode>(a =>
+        {
+            a.waves = new[] { new GameObject("Wave1"), new GameObject("Wave2") };
+            foreach (GameObject wave in a.waves) wave.SetActive(false);
+            a.playerSpawn = new GameObject("ArenaSpawn");
+            a.playerSpawn.transform.position = new Vector3(5, 0, 5);
+        });
+        GameObject head = ArenaHeadsController.shared.heads[0];
+
+        arena.startMission();
+        Assert.False(head.activeSelf);
+        Engine.RunFor(1f);
+        Assert.Equal(new Vector3(5, 0, 5), armature.transform.position);
+        Assert.Equal("3", CountDownTimer.shared.countDownText.text);
+        Assert.False(arena.waves[0].activeSelf);
+        Engine.RunFor(3.5f);
+        Assert.True(arena.waves[0].activeSelf);
+        Assert.False(CountDownTimer.shared.timerGroup.activeSelf);
+
+        Assert.True(arena.tryToCompleteObjective(0));
+        Assert.True(arena.waves[1].activeSelf);
+        Assert.False(arena.tryToCompleteObjective(0));
+
+        arena.clearBeforeDeletion();
+        Assert.True(head.activeSelf);
+        NoExceptions();
+    }
+
+    /// <summary>The arena's scene: fades, countdown, heads, and the local player's armature.</summary>
+    static GameObject ArenaScene()
+    {
         Make<GameControls>();
+        Make<PlayerAggroManager>();
         new GameObject("ScreenBlock").AddComponent<CanvasGroup>().gameObject.AddComponent<ScreenBlock>();
         var timerObject = new GameObject("CountDown");
         timerObject.SetActive(false);
@@ -305,8 +338,7 @@ public class MatchTests : EngineTest
         timer.countDownText = At(timerObject, "Group/Text").AddComponent<Text>();
         timer.timerGroup = At(timerObject, "Group");
         timerObject.SetActive(true);
-        ArenaHeadsController heads = Make<ArenaHeadsController>();
-        heads.heads = new[] { new GameObject("Head") };
+        Make<ArenaHeadsController>().heads = new[] { new GameObject("Head") };
         var player = new GameObject("Player");
         player.SetActive(false);
         player.AddComponent<NetworkIdentity>();
@@ -320,36 +352,85 @@ public class MatchTests : EngineTest
         PlayerMovement.current = armature.AddComponent<PlayerMovement>();
         PlayerMovement.current.enabled = false;
         player.SetActive(true);
+        return armature;
+    }
 
+    static T Arena<T>(System.Action<T> setFields) where T : MissionActions
+    {
         var arenaObject = new GameObject("Arena");
         arenaObject.SetActive(false);
         MissionDetails mission = arenaObject.AddComponent<MissionDetails>();
         mission.primaryObjectives = new[] { new MissionObjective { objectiveId = 0, objectiveState = ObjectiveState.inProgress }, new MissionObjective { objectiveId = 1 } };
         mission.optionalObjectives = new MissionObjective[0];
-        ArenaWaveMode arena = arenaObject.AddComponent<ArenaWaveMode>();
+        T arena = arenaObject.AddComponent<T>();
         arena.mission = mission;
-        arena.waves = new[] { new GameObject("Wave1"), new GameObject("Wave2") };
-        foreach (GameObject wave in arena.waves) wave.SetActive(false);
-        arena.playerSpawn = new GameObject("ArenaSpawn");
-        arena.playerSpawn.transform.position = new Vector3(5, 0, 5);
+        setFields(arena);
         arenaObject.SetActive(true);
+        return arena;
+    }
+
+    /// <summary>An armed guard prefab (the parts its scripts look for) guarding a boss, held under an inactive holder.</summary>
+    static GameObject GuardPrefab()
+    {
+        NetworkServer.Listen(7777);
+        Make<WeaponRegistry>().weaponArray = new[] { new Weapon { weaponName = "pistol", weaponClass = WeaponType.pistol, projectile = new WeaponProjectile() } };
+        var marker = new GameObject("EmotionMarker");
+        marker.AddComponent<Animator>();
+        marker.AddComponent<GuiMarker>();
+        OnScreenMarkerManager markers = Make<OnScreenMarkerManager>();
+        markers.emotionGuiMarkerPrefab = marker;
+        markers.bottomMarkerParent = new GameObject("Markers").transform;
+
+        var holder = new GameObject("Prefabs");
+        holder.SetActive(false);
+        var root = new GameObject("Guard");
+        root.transform.SetParent(holder.transform);
+        root.AddComponent<NetworkIdentity>();
+        root.AddComponent<AgentEnforcerSync>();
+        GameObject arm = At(root, "Armature");
+        foreach (System.Type t in new[] { typeof(NavMeshAgent), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(AgentEnforcerAnimationController), typeof(FactionDetails) })
+            arm.AddComponent(t);
+        arm.AddComponent<WeaponInventory>().possibleWeaponNames = new[] { "pistol" };
+        foreach (System.Type t in new[] { typeof(AgentEnforcerWeaponSwitch), typeof(BodyGuardBehaviour), typeof(CoverScript), typeof(BodyGuardBallistics), typeof(BodyGuardReactions) })
+            arm.AddComponent(t);
+        At(arm, "EmotionalMarker").AddComponent<Animator>();
+        At(arm, "RootJoint/RD_SpineVert/RD_SpineTop/RD_Head/HeadNub");
+        arm.AddComponent<EmotionalController>();
+        GameObject boss = At(new GameObject("Boss"), "Armature");
+        foreach (System.Type t in new[] { typeof(NavMeshAgent), typeof(CoverScript), typeof(TargetPathing) })
+            boss.AddComponent(t);
+        arm.AddComponent<BodyGuardPathing>().target = boss;
+        return root;
+    }
+
+    [Fact]
+    public void Deathmatch_SpawnsItsAisRoundTheSpawnPoints_CountsDownAndSetsEveryoneHunting()
+    {
+        GameObject player = ArenaScene();
+        GameObject prefab = GuardPrefab();
+        var points = new[] { new GameObject("Ai0").transform, new GameObject("Ai1").transform };
+        points[1].position = new Vector3(10, 0, 0);
+        ArenaDeathMatch arena = Arena<ArenaDeathMatch>(a =>
+        {
+            a.numberOfAis = 3;
+            a.possibleWeapons = new[] { "pistol" };
+            a.possibleFactions = new Faction[0];
+            a.aiSpawnPoints = points;
+            a.aiPrefab = prefab;
+            a.playerSpawnPoints = new[] { new GameObject("PlayerSpawn").transform };
+        });
 
         arena.startMission();
-        Assert.False(heads.heads[0].activeSelf);
         Engine.RunFor(1f);
-        Assert.Equal(new Vector3(5, 0, 5), armature.transform.position);
-        Assert.Equal("3", timer.countDownText.text);
-        Assert.False(arena.waves[0].activeSelf);
+        Assert.Equal(new[] { 0f, 10f, 0f }, arena.agentsInDeathmatch.Select(bg => bg.transform.parent.position.x));
+        Assert.All(arena.agentsInDeathmatch, bg => Assert.False(bg.ballistics.isHunting));
         Engine.RunFor(3.5f);
-        Assert.True(arena.waves[0].activeSelf);
-        Assert.False(timer.timerGroup.activeSelf);
-
-        Assert.True(arena.tryToCompleteObjective(0));
-        Assert.True(arena.waves[1].activeSelf);
-        Assert.False(arena.tryToCompleteObjective(0));
-
-        arena.clearBeforeDeletion();
-        Assert.True(heads.heads[0].activeSelf);
+        Assert.All(arena.agentsInDeathmatch, bg =>
+        {
+            Assert.True(bg.ballistics.isHunting);
+            Assert.Equal(arena.agentsInDeathmatch.Where(other => other != bg).Select(other => other.gameObject).Concat(new[] { PlayerMovement.current.gameObject }).OrderBy(g => g.GetInstanceID()),
+                bg.ballistics.enemies.Distinct().OrderBy(g => g.GetInstanceID()));
+        });
         NoExceptions();
     }
 }
