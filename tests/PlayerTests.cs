@@ -87,7 +87,11 @@ public class PlayerTests : EngineTest
             root.AddComponent<NetworkIdentity>();
             root.AddComponent<PlayerSyncOverflow>();
             var arm = Child(root, "Armature");
-            Child(arm, "RootJoint");
+            foreach (string bones in new[] { "L_Thigh/L_LowerLeg", "R_Thigh/R_LowerLeg",
+                "Spine_Top/spineVerticalController/spineHorizontalControlle/Spine_Chest/Neck/Head",
+                "Spine_Top/spineVerticalController/spineHorizontalControlle/Spine_Chest/Neck/L_Clavicle/L_UpperArm/L_Forearm",
+                "Spine_Top/spineVerticalController/spineHorizontalControlle/Spine_Chest/Neck/R_Clavicle/R_UpperArm/R_Forearm" })
+                Child(arm, "RootJoint/Pelvis/Spine_Bot/" + bones);
             Child(arm, "Locator").AddComponent<Animator>();
             foreach (string s in new[] { "WalkingFeet", "RunningFeet", "JumpUp", "JumpLand" })
                 Child(arm, "PlayerSounds/" + s).AddComponent<AudioSource>();
@@ -347,5 +351,54 @@ public class PlayerTests : EngineTest
 
         anim.setIsMoving(false);
         Assert.False(arm.GetComponent<PlayerAudio>().isMoving);
+    }
+
+    /// <summary>The single player level's death and respawn parts: score board, death screen, prompt, and one coffee machine that was saved at.</summary>
+    static CoffeeMachine DeathAndRespawn()
+    {
+        Scene.Child(null, "KillCanvasGroup").AddComponent<Animator>();
+        Scene.Child(null, "KillText").AddComponent<Text>();
+        var level = new GameObject("Level");
+        level.AddComponent<NetworkIdentity>();
+        level.AddComponent<ScoreBoard>();
+        level.AddComponent<DeathScreenController>().timeToRespawn = 2f;
+        level.AddComponent<InteractPromptController>();
+        level.AddComponent<CoffeeMachineController>();
+        var machine = Make<CoffeeMachine>("CoffeeMachine");
+        machine.spawnLocation = Scene.Child(machine.gameObject, "Spawn").transform;
+        machine.spawnLocation.position = new Vector3(40, 0, 12);
+        CoffeeMachineController.controller.currentSaveMachine = machine;
+        return machine;
+    }
+
+    // Job 26: a bullet ragdolls the player and reports the death; after the respawn time the player
+    // gets up at the coffee machine. In god mode a hit does nothing.
+    [Fact]
+    public void AHitRagdollsThePlayerWhoRespawnsAtTheCoffeeMachine()
+    {
+        Scene.World();
+        var machine = DeathAndRespawn();
+        var arm = Scene.Player();
+        var reactions = arm.GetComponent<PlayerReactions>();
+        var movement = arm.GetComponent<PlayerMovement>();
+        reactions.bloodSpray = new GameObject("Blood").transform;
+        Engine.Step();
+
+        reactions.godMode = true;
+        reactions.hitByBullet(Vector3.zero, Vector3.forward, 1f, NetworkInstanceId.Invalid, WeaponType.pistol, 0, false);
+        Assert.False(movement.isRagdolling);
+
+        reactions.godMode = false;
+        reactions.hitByBullet(Vector3.zero, Vector3.forward, 1f, NetworkInstanceId.Invalid, WeaponType.pistol, 0, false);
+        Assert.True(movement.isRagdolling);
+        Assert.True(DeathScreenController.controller.isVisible);
+        Assert.False(arm.GetComponent<Animator>().enabled);
+
+        Engine.RunFor(2.5f);
+        Assert.False(movement.isRagdolling);
+        Assert.False(DeathScreenController.controller.isVisible);
+        Assert.Null(arm.transform.Find("RootJoint").GetComponent<PlayerRagdollReactions>());
+        Assert.Equal(machine.spawnLocation.position, arm.transform.position);
+        Assert.Equal(CoffeeMachineState.saved, machine.state);
     }
 }
