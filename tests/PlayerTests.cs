@@ -401,4 +401,65 @@ public class PlayerTests : EngineTest
         Assert.Equal(machine.spawnLocation.position, arm.transform.position);
         Assert.Equal(CoffeeMachineState.saved, machine.state);
     }
+
+    static GameObject Effect<T>(string name) where T : MonoBehaviour
+    {
+        var effect = new GameObject(name);
+        effect.AddComponent<Animation>();
+        effect.AddComponent<AudioSource>();
+        effect.AddComponent<T>();
+        effect.SetActive(false);
+        return effect;
+    }
+
+    // Job 27: aiming and firing the pistol spends a round and sends a pooled bullet; a shield
+    // reflects it and it flies on; a turret takes the hit and the bullet goes back to the pool,
+    // so the next shot reuses it; the ricochet effect returns to its pool after its time.
+    [Fact]
+    public void BulletsHitReflectAndReturnToTheirPools()
+    {
+        Scene.World();
+        var bulletPrefab = new GameObject("Bullet");
+        bulletPrefab.AddComponent<Rigidbody>();
+        bulletPrefab.AddComponent<SphereCollider>();
+        bulletPrefab.AddComponent<ProjectileDetails>();
+        bulletPrefab.AddComponent<BasicBulletTrigger>();
+        bulletPrefab.SetActive(false);
+        Scene.pistol.projectile.projectilePrefab = bulletPrefab;
+        Scene.pistol.projectile.muzzleAnimation = Effect<BulletBurstTimedReset>("Burst");
+        Make<ProjectilesInSceneController>().ricochetPrefab = Effect<RicochetTimedReset>("Ricochet");
+        var inventory = Scene.Player().GetComponent<PlayerWeaponInventory>();
+        Engine.Step();
+        inventory.addWeaponToBelt(Scene.pistol, false);
+        inventory.addAmmoForWeaponType(5, WeaponType.pistol);
+        PlayerWeaponSwitch.current.changeToWeaponType(WeaponType.pistol);
+
+        Input.SetMouseButton(1, true);
+        Input.SetMouseButton(0, true);
+        Engine.Step();
+        Input.SetMouseButton(0, false);
+        Assert.Equal(4, inventory.pistolAmmo);
+        var bullet = Object.FindObjectsOfType<ProjectileDetails>().Single();
+        Assert.True(bullet.gameObject.activeSelf);
+
+        var shield = new GameObject("Shield");
+        shield.tag = "Shield";
+        bullet.bulletBody.velocity = new Vector3(0, 0, 10);
+        bullet.bulletTrigger.evalCollisionWithObject(shield, false, new Vector3(0, 0, 10));
+        Assert.True(bullet.gameObject.activeSelf);
+        Assert.Equal(new Vector3(0, 0, -10), bullet.bulletBody.velocity);
+
+        var turret = Make<TurretAgent>();
+        bullet.bulletTrigger.evalCollisionWithObject(turret.gameObject, false, Vector3.zero);
+        Assert.False(bullet.gameObject.activeSelf);
+        var ricochets = Object.FindObjectsOfType<RicochetTimedReset>();
+        Assert.NotEmpty(ricochets);
+        Engine.RunFor(1.5f);
+        Assert.All(ricochets, r => Assert.False(r.gameObject.activeSelf));
+
+        Input.SetMouseButton(0, true);
+        Engine.Step();
+        Assert.Same(bullet, Object.FindObjectsOfType<ProjectileDetails>().Single());
+        Assert.True(bullet.gameObject.activeSelf);
+    }
 }
