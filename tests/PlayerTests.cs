@@ -462,4 +462,65 @@ public class PlayerTests : EngineTest
         Assert.Same(bullet, Object.FindObjectsOfType<ProjectileDetails>().Single());
         Assert.True(bullet.gameObject.activeSelf);
     }
+
+    // Job 28: a scroll up eases the zoom from 7 toward 5, a step smaller each frame, and lands on 5.
+    [Fact]
+    public void ZoomEasesToItsLevel()
+    {
+        Scene.World();
+        Make<PL_IdentityManager>();
+        Make<PLID_ControllerManager>();
+        Make<PLID_UserManager>();
+        Make<PLI_ControllerInputDefinitionManager>();
+        Make<PL_InputManager>();
+        Make<ControllerZoom>();
+        Engine.Step();
+
+        Input.SetAxis("Mouse ScrollWheel", 1f);
+        Engine.Step();
+        Input.SetAxis("Mouse ScrollWheel", 0f);
+        Engine.Step();
+        float first = 7f - GameControls.controls.zoomLevel;
+        Engine.Step();
+        float second = 7f - first - GameControls.controls.zoomLevel;
+        Assert.True(first > second && second > 0f);
+        Engine.RunFor(3f);
+        Assert.Equal(ControllerZoom.zoomedInDefault, GameControls.controls.zoomLevel);
+    }
+
+    // Job 28: on the pad the player takes the backpack; holding jump boosts and burns juice until
+    // none is left; switched off, the backpack is back on its pad.
+    [Fact]
+    public void TheJetpackBurnsJuice()
+    {
+        Scene.World();
+        var arm = Scene.Player();
+        var backpack = new GameObject("Backpack");
+        backpack.SetActive(false);
+        Scene.Child(backpack, "Asset42_particle").AddComponent<ParticleSystem>();
+        Scene.Child(backpack, "Asset42LightSound");
+        Scene.Child(backpack, "Asset42_OnObject");
+        arm.SetActive(false);
+        arm.AddComponent<PlayerAsset42>().assetObject = backpack;
+        arm.SetActive(true);
+        var pad = Make<Asset42SpawnPad>();
+        pad.padAsset = Scene.Child(pad.gameObject, "Backpack");
+        Engine.Step();
+        PlayerJuice.current.updateJuiceBarAmount(1f);
+
+        pad.SendMessage("OnTriggerEnter", arm.GetComponent<Collider>());
+        Assert.True(PlayerAsset42.current.isActive);
+        Assert.False(pad.padAsset.activeSelf);
+
+        Input.SetKey(Key(VELVELOR_KeyAction.eJump), true);
+        Engine.Step();
+        Assert.True(PlayerAsset42.current.isBoosting);
+        Assert.Equal(0.6f, PlayerJuice.current.currentJuice, 3);
+        Engine.Run(3);
+        Assert.False(PlayerAsset42.current.isBoosting);
+        Assert.Equal(0.2f, PlayerJuice.current.currentJuice, 3);
+
+        PlayerAsset42.current.setActive(false);
+        Assert.True(pad.padAsset.activeSelf);
+    }
 }
