@@ -87,7 +87,11 @@ public class PlayerTests : EngineTest
             root.AddComponent<NetworkIdentity>();
             root.AddComponent<PlayerSyncOverflow>();
             var arm = Child(root, "Armature");
-            Child(arm, "RootJoint");
+            foreach (string bones in new[] { "L_Thigh/L_LowerLeg", "R_Thigh/R_LowerLeg",
+                "Spine_Top/spineVerticalController/spineHorizontalControlle/Spine_Chest/Neck/Head",
+                "Spine_Top/spineVerticalController/spineHorizontalControlle/Spine_Chest/Neck/L_Clavicle/L_UpperArm/L_Forearm",
+                "Spine_Top/spineVerticalController/spineHorizontalControlle/Spine_Chest/Neck/R_Clavicle/R_UpperArm/R_Forearm" })
+                Child(arm, "RootJoint/Pelvis/Spine_Bot/" + bones);
             Child(arm, "Locator").AddComponent<Animator>();
             foreach (string s in new[] { "WalkingFeet", "RunningFeet", "JumpUp", "JumpLand" })
                 Child(arm, "PlayerSounds/" + s).AddComponent<AudioSource>();
@@ -347,5 +351,176 @@ public class PlayerTests : EngineTest
 
         anim.setIsMoving(false);
         Assert.False(arm.GetComponent<PlayerAudio>().isMoving);
+    }
+
+    /// <summary>The single player level's death and respawn parts: score board, death screen, prompt, and one coffee machine that was saved at.</summary>
+    static CoffeeMachine DeathAndRespawn()
+    {
+        Scene.Child(null, "KillCanvasGroup").AddComponent<Animator>();
+        Scene.Child(null, "KillText").AddComponent<Text>();
+        var level = new GameObject("Level");
+        level.AddComponent<NetworkIdentity>();
+        level.AddComponent<ScoreBoard>();
+        level.AddComponent<DeathScreenController>().timeToRespawn = 2f;
+        level.AddComponent<InteractPromptController>();
+        level.AddComponent<CoffeeMachineController>();
+        var machine = Make<CoffeeMachine>("CoffeeMachine");
+        machine.spawnLocation = Scene.Child(machine.gameObject, "Spawn").transform;
+        machine.spawnLocation.position = new Vector3(40, 0, 12);
+        CoffeeMachineController.controller.currentSaveMachine = machine;
+        return machine;
+    }
+
+    // Job 26: a bullet ragdolls the player and reports the death; after the respawn time the player
+    // gets up at the coffee machine. In god mode a hit does nothing.
+    [Fact]
+    public void AHitRagdollsThePlayerWhoRespawnsAtTheCoffeeMachine()
+    {
+        Scene.World();
+        var machine = DeathAndRespawn();
+        var arm = Scene.Player();
+        var reactions = arm.GetComponent<PlayerReactions>();
+        var movement = arm.GetComponent<PlayerMovement>();
+        reactions.bloodSpray = new GameObject("Blood").transform;
+        Engine.Step();
+
+        reactions.godMode = true;
+        reactions.hitByBullet(Vector3.zero, Vector3.forward, 1f, NetworkInstanceId.Invalid, WeaponType.pistol, 0, false);
+        Assert.False(movement.isRagdolling);
+
+        reactions.godMode = false;
+        reactions.hitByBullet(Vector3.zero, Vector3.forward, 1f, NetworkInstanceId.Invalid, WeaponType.pistol, 0, false);
+        Assert.True(movement.isRagdolling);
+        Assert.True(DeathScreenController.controller.isVisible);
+        Assert.False(arm.GetComponent<Animator>().enabled);
+
+        Engine.RunFor(2.5f);
+        Assert.False(movement.isRagdolling);
+        Assert.False(DeathScreenController.controller.isVisible);
+        Assert.Null(arm.transform.Find("RootJoint").GetComponent<PlayerRagdollReactions>());
+        Assert.Equal(machine.spawnLocation.position, arm.transform.position);
+        Assert.Equal(CoffeeMachineState.saved, machine.state);
+    }
+
+    static GameObject Effect<T>(string name) where T : MonoBehaviour
+    {
+        var effect = new GameObject(name);
+        effect.AddComponent<Animation>();
+        effect.AddComponent<AudioSource>();
+        effect.AddComponent<T>();
+        effect.SetActive(false);
+        return effect;
+    }
+
+    // Job 27: aiming and firing the pistol spends a round and sends a pooled bullet; a shield
+    // reflects it and it flies on; a turret takes the hit and the bullet goes back to the pool,
+    // so the next shot reuses it; the ricochet effect returns to its pool after its time.
+    [Fact]
+    public void BulletsHitReflectAndReturnToTheirPools()
+    {
+        Scene.World();
+        var bulletPrefab = new GameObject("Bullet");
+        bulletPrefab.AddComponent<Rigidbody>();
+        bulletPrefab.AddComponent<SphereCollider>();
+        bulletPrefab.AddComponent<ProjectileDetails>();
+        bulletPrefab.AddComponent<BasicBulletTrigger>();
+        bulletPrefab.SetActive(false);
+        Scene.pistol.projectile.projectilePrefab = bulletPrefab;
+        Scene.pistol.projectile.muzzleAnimation = Effect<BulletBurstTimedReset>("Burst");
+        Make<ProjectilesInSceneController>().ricochetPrefab = Effect<RicochetTimedReset>("Ricochet");
+        var inventory = Scene.Player().GetComponent<PlayerWeaponInventory>();
+        Engine.Step();
+        inventory.addWeaponToBelt(Scene.pistol, false);
+        inventory.addAmmoForWeaponType(5, WeaponType.pistol);
+        PlayerWeaponSwitch.current.changeToWeaponType(WeaponType.pistol);
+
+        Input.SetMouseButton(1, true);
+        Input.SetMouseButton(0, true);
+        Engine.Step();
+        Input.SetMouseButton(0, false);
+        Assert.Equal(4, inventory.pistolAmmo);
+        var bullet = Object.FindObjectsOfType<ProjectileDetails>().Single();
+        Assert.True(bullet.gameObject.activeSelf);
+
+        var shield = new GameObject("Shield");
+        shield.tag = "Shield";
+        bullet.bulletBody.velocity = new Vector3(0, 0, 10);
+        bullet.bulletTrigger.evalCollisionWithObject(shield, false, new Vector3(0, 0, 10));
+        Assert.True(bullet.gameObject.activeSelf);
+        Assert.Equal(new Vector3(0, 0, -10), bullet.bulletBody.velocity);
+
+        var turret = Make<TurretAgent>();
+        bullet.bulletTrigger.evalCollisionWithObject(turret.gameObject, false, Vector3.zero);
+        Assert.False(bullet.gameObject.activeSelf);
+        var ricochets = Object.FindObjectsOfType<RicochetTimedReset>();
+        Assert.NotEmpty(ricochets);
+        Engine.RunFor(1.5f);
+        Assert.All(ricochets, r => Assert.False(r.gameObject.activeSelf));
+
+        Input.SetMouseButton(0, true);
+        Engine.Step();
+        Assert.Same(bullet, Object.FindObjectsOfType<ProjectileDetails>().Single());
+        Assert.True(bullet.gameObject.activeSelf);
+    }
+
+    // Job 28: a scroll up eases the zoom from 7 toward 5, a step smaller each frame, and lands on 5.
+    [Fact]
+    public void ZoomEasesToItsLevel()
+    {
+        Scene.World();
+        Make<PL_IdentityManager>();
+        Make<PLID_ControllerManager>();
+        Make<PLID_UserManager>();
+        Make<PLI_ControllerInputDefinitionManager>();
+        Make<PL_InputManager>();
+        Make<ControllerZoom>();
+        Engine.Step();
+
+        Input.SetAxis("Mouse ScrollWheel", 1f);
+        Engine.Step();
+        Input.SetAxis("Mouse ScrollWheel", 0f);
+        Engine.Step();
+        float first = 7f - GameControls.controls.zoomLevel;
+        Engine.Step();
+        float second = 7f - first - GameControls.controls.zoomLevel;
+        Assert.True(first > second && second > 0f);
+        Engine.RunFor(3f);
+        Assert.Equal(ControllerZoom.zoomedInDefault, GameControls.controls.zoomLevel);
+    }
+
+    // Job 28: on the pad the player takes the backpack; holding jump boosts and burns juice until
+    // none is left; switched off, the backpack is back on its pad.
+    [Fact]
+    public void TheJetpackBurnsJuice()
+    {
+        Scene.World();
+        var arm = Scene.Player();
+        var backpack = new GameObject("Backpack");
+        backpack.SetActive(false);
+        Scene.Child(backpack, "Asset42_particle").AddComponent<ParticleSystem>();
+        Scene.Child(backpack, "Asset42LightSound");
+        Scene.Child(backpack, "Asset42_OnObject");
+        arm.SetActive(false);
+        arm.AddComponent<PlayerAsset42>().assetObject = backpack;
+        arm.SetActive(true);
+        var pad = Make<Asset42SpawnPad>();
+        pad.padAsset = Scene.Child(pad.gameObject, "Backpack");
+        Engine.Step();
+        PlayerJuice.current.updateJuiceBarAmount(1f);
+
+        pad.SendMessage("OnTriggerEnter", arm.GetComponent<Collider>());
+        Assert.True(PlayerAsset42.current.isActive);
+        Assert.False(pad.padAsset.activeSelf);
+
+        Input.SetKey(Key(VELVELOR_KeyAction.eJump), true);
+        Engine.Step();
+        Assert.True(PlayerAsset42.current.isBoosting);
+        Assert.Equal(0.6f, PlayerJuice.current.currentJuice, 3);
+        Engine.Run(3);
+        Assert.False(PlayerAsset42.current.isBoosting);
+        Assert.Equal(0.2f, PlayerJuice.current.currentJuice, 3);
+
+        PlayerAsset42.current.setActive(false);
+        Assert.True(pad.padAsset.activeSelf);
     }
 }
