@@ -187,6 +187,13 @@ public class FrontendTests : EngineTest
 
     static Text Label(Transform menu, string path) { return Child<Text>(menu, path); }
 
+    /// <summary>The progress screen's count labels, in the order that AchievementsMenu finds them.</summary>
+    static readonly string[] k_counts = { "Missions/MainMissions/Text_Number_MainMissions", "Missions/SideMissions/Text_Number_Sidemissions",
+        "Missions/Guardposts/Text_Number_Guardposts", "Roninja/Text_Number_Ninja", "Roninja/Text_Number_Ronin", "Roninja/Text_Number_Roninja",
+        "Collectables/Cats/Text_Number_Cats", "Collectables/Coats/Text_Number_Coats", "Collectables/GunSkins/Text_Number_GunSkins",
+        "Collectables/Weapons/Text_Number_Weapons", "Collectables/Cashdrops/Text_Number_Cashdrops", "Collectables/Portals/Text_Number_Portals",
+        "Collectables/WheresThat/Text_Number_WheresThat" };
+
     // Job 19: the progress screen fills its counts and its mission and tourism lists.
     [Fact]
     public void ProgressScreenFillsTheCountsAndTheLists()
@@ -215,12 +222,7 @@ public class FrontendTests : EngineTest
         Transform missionList = Child<Transform>(lists[0].transform, "LayoutGroup"), tourismList = Child<Transform>(lists[1].transform, "LayoutGroup");
         var menuObject = new GameObject("AchievementsMenu");
         menuObject.transform.SetParent(screen);
-        string[] counts = { "Missions/MainMissions/Text_Number_MainMissions", "Missions/SideMissions/Text_Number_Sidemissions",
-            "Missions/Guardposts/Text_Number_Guardposts", "Roninja/Text_Number_Ninja", "Roninja/Text_Number_Ronin", "Roninja/Text_Number_Roninja",
-            "Collectables/Cats/Text_Number_Cats", "Collectables/Coats/Text_Number_Coats", "Collectables/GunSkins/Text_Number_GunSkins",
-            "Collectables/Weapons/Text_Number_Weapons", "Collectables/Cashdrops/Text_Number_Cashdrops", "Collectables/Portals/Text_Number_Portals",
-            "Collectables/WheresThat/Text_Number_WheresThat" };
-        foreach (string path in counts) Label(menuObject.transform, path);
+        foreach (string path in k_counts) Label(menuObject.transform, path);
         var row = new GameObject("RoninjaRow");
         Child<Animator>(row.transform, "RoninjaDetails");
         Label(row.transform, "RoninjaDetails/TextMissionName");
@@ -236,11 +238,11 @@ public class FrontendTests : EngineTest
         menu.tourismListItemPrefab = tourismRow;
         Engine.Run(12);
 
-        Assert.Equal("1/1", Label(menuObject.transform, counts[0]).text);
-        Assert.Equal("0/2", Label(menuObject.transform, counts[1]).text);
-        Assert.Equal("1/2", Label(menuObject.transform, counts[3]).text);
-        Assert.Equal("0/1", Label(menuObject.transform, counts[5]).text);
-        Assert.Equal("1/2", Label(menuObject.transform, counts[12]).text);
+        Assert.Equal("1/1", Label(menuObject.transform, k_counts[0]).text);
+        Assert.Equal("0/2", Label(menuObject.transform, k_counts[1]).text);
+        Assert.Equal("1/2", Label(menuObject.transform, k_counts[3]).text);
+        Assert.Equal("0/1", Label(menuObject.transform, k_counts[5]).text);
+        Assert.Equal("1/2", Label(menuObject.transform, k_counts[12]).text);
         Assert.Equal(2, missionList.childCount);
         Transform sideRow = missionList.GetChild(1);
         Assert.False(sideRow.FindChild("RoninjaDetails/Image_Ronin").gameObject.activeSelf);
@@ -259,12 +261,7 @@ public class FrontendTests : EngineTest
         Child<Transform>(screen, "Where'sThatGroup/ListHolder/ScrollArea/LayoutGroup");
         var menuObject = new GameObject("AchievementsMenu");
         menuObject.transform.SetParent(screen);
-        foreach (string path in new[] { "Missions/MainMissions/Text_Number_MainMissions", "Missions/SideMissions/Text_Number_Sidemissions",
-            "Missions/Guardposts/Text_Number_Guardposts", "Roninja/Text_Number_Ninja", "Roninja/Text_Number_Ronin", "Roninja/Text_Number_Roninja",
-            "Collectables/Cats/Text_Number_Cats", "Collectables/Coats/Text_Number_Coats", "Collectables/GunSkins/Text_Number_GunSkins",
-            "Collectables/Weapons/Text_Number_Weapons", "Collectables/Cashdrops/Text_Number_Cashdrops", "Collectables/Portals/Text_Number_Portals",
-            "Collectables/WheresThat/Text_Number_WheresThat" })
-            Label(menuObject.transform, path);
+        foreach (string path in k_counts) Label(menuObject.transform, path);
 
         menuObject.AddComponent<AchievementsMenu>();
 
