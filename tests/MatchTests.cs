@@ -40,14 +40,19 @@ public class MatchTests : EngineTest
     ScoreBoard board;
     MultiplayerGameOverCanvas gameOver;
 
-    /// <summary>A hosted match's scene: the scoreboard and its canvases, and the game over screen.</summary>
-    void MakeMatch()
+    /// <summary>A hosted match's scene: the scoreboard and its canvases, the death and game over screens (and the platform's
+    /// objects, unless the player's world already holds them).</summary>
+    void MakeMatch(bool makePlatform = true)
     {
-        Make<PL_UpdateFirst>();
-        Make<PL_LocalisationManager>();
-        Make<PLManager>();
-        Make<LocalizableStrings>();
-        Make<GameControls>();
+        if (makePlatform)
+        {
+            Make<PL_UpdateFirst>();
+            Make<PL_LocalisationManager>();
+            Make<PLManager>();
+            Make<LocalizableStrings>();
+            Make<GameControls>();
+        }
+        Make<DeathScreenController>();
         new GameObject("NetworkManager").AddComponent<NetworkManager_Custom>().StartHost();
 
         At(new GameObject("MultiplayerCanvas"), "TagBlueWrapper").transform.parent.gameObject.AddComponent<Canvas>();
@@ -219,6 +224,36 @@ public class MatchTests : EngineTest
         Engine.RunFor(3f);
         Assert.Equal(0, level.timeRemaining);
         Assert.False(level.isCountingDown);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void MatchSetup_ThePlayerSpawnsWithTheLoadoutsWeaponsAndAmmo()
+    {
+        PlayerTests.Scene.World();
+        ApplicationModel.gameType = GameType.server;
+        ApplicationModel.currentLoadoutProfile = new MultiplayerMapDetails(MultiplayerGameType.deathMatch, 0, 0, 0, 0, 0, 60, 0, 0, 0, 4,
+            new[] { PlayerTests.Scene.pistol }, new[] { PlayerTests.Scene.frag }, new Weapon[0], new Grenade[0]);
+        var spawns = new GameObject("SpawnPoints");
+        At(spawns, "Spawn").AddComponent<SpawnPoint>().transform.position = new Vector3(7, 0, 7);
+        spawns.AddComponent<SpawnPointController>();
+        var go = new GameObject("Level");
+        go.SetActive(false);
+        MultiplayerLevel level = go.AddComponent<MultiplayerLevel>();
+        level.shouldAutoStartMusic = false;
+        go.SetActive(true);
+        GameObject armature = PlayerTests.Scene.Player();
+        Engine.Step();
+
+        level.initPlayer(armature.transform.parent.gameObject);
+        Engine.Step();
+        PlayerWeaponInventory inventory = armature.GetComponent<PlayerWeaponInventory>();
+        Assert.Equal(new Vector3(7, 0, 7), armature.transform.position);
+        Assert.False(inventory.addWeaponToBelt(PlayerTests.Scene.pistol, false));
+        Assert.False(inventory.addGrenadeToInventory(PlayerTests.Scene.frag, false));
+        Assert.Equal(60, inventory.pistolAmmo);
+        Assert.Equal(4, inventory.grenadeAmmo);
+        Assert.True(armature.GetComponent<PlayerClothing>().randomiseAppreanceOnDeath);
         NoExceptions();
     }
 
@@ -432,5 +467,37 @@ public class MatchTests : EngineTest
                 bg.ballistics.enemies.Distinct().OrderBy(g => g.GetInstanceID()));
         });
         NoExceptions();
+    }
+
+    static RoyaleCanvas Royale(float timeBeforeKilled)
+    {
+        var royaleObject = new GameObject("RoyaleCanvas");
+        royaleObject.AddComponent<Animator>();
+        At(royaleObject, "OutOfCircleGroup/OutOfCircle_Timer").AddComponent<Text>();
+        At(royaleObject, "T42RoyaleInfoCanvasGroup/MatchProgressGroup/MatchProgress_Number").AddComponent<Text>();
+        RoyaleCanvas royale = royaleObject.AddComponent<RoyaleCanvas>();
+        royale.timeBeforeKilled = timeBeforeKilled;
+        return royale;
+    }
+
+    [Fact]
+    public void Royale_OutsideTheRingTheCountdownEndsInAFatalHit_BackInsideItStops()
+    {
+        PlayerTests.Scene.World();
+        MakeMatch(false);
+        GameObject armature = PlayerTests.Scene.Player();
+        RoyaleCanvas royale = Royale(2f);
+        Engine.Step();
+
+        royale.setInZone(false);
+        Engine.RunFor(1f);
+        royale.setInZone(true);
+        Engine.RunFor(2f);
+        Assert.False(DeathScreenController.controller.isVisible);
+
+        royale.setInZone(false);
+        Engine.RunFor(2.5f);
+        // The player dies (the test's armature has no skeleton, so its ragdoll is not built).
+        Assert.True(DeathScreenController.controller.isVisible);
     }
 }
