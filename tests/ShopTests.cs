@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 
@@ -101,5 +102,104 @@ public class ShopTests : EngineTest
         Assert.False(new ShopItem { type = ShopItemType.skin, skinType = SkinType.weapon, skinId = 1 }.checkIfItemIsOwnedByPlayer());
         Assert.True(new ShopItem { type = ShopItemType.skin, skinType = SkinType.cat, skinId = 0 }.checkIfItemIsOwnedByPlayer());
         Assert.True(new ShopItem { type = ShopItemType.ammo, weaponId = WeaponType.sniper }.checkIfItemIsOwnedByPlayer());
+    }
+
+    static SkinSelectButton Carousel(SkinType type)
+    {
+        var button = new GameObject("SkinCarousel" + type);
+        button.SetActive(false);
+        PlayerTests.Scene.Child(button, "Skin_Image_Wrapper").AddComponent<Animator>();
+        PlayerTests.Scene.Child(button, "Skin_Image_Wrapper/Skin_Image").AddComponent<Image>();
+        PlayerTests.Scene.Child(button, "TextButton").AddComponent<Text>();
+        var carousel = button.AddComponent<SkinSelectButton>();
+        carousel.typeCarousel = type;
+        return carousel;
+    }
+
+    // Job 31: the weapon skin carousel steps through the owned skins and wraps, selecting each on
+    // the inventory; the clothing key toggles the outfit on and off; an NPC's clothing takes its
+    // material from the registry.
+    [Fact]
+    public void SkinsWrapClothingTogglesAndNpcsAreDressed()
+    {
+        PlayerTests.Scene.World();
+        var arm = PlayerTests.Scene.Player();
+        Engine.Step();
+        var inventory = PlayerWeaponInventory.current;
+        inventory.addSkinToInventory(SkinRegistry.registry.weaponSkins[1], false);
+        var carousel = Carousel(SkinType.weapon);
+        carousel.gameObject.SetActive(true);
+        Engine.Step();
+        carousel.switchImages();
+        Assert.Equal(1, inventory.selectedSkin.id);
+        carousel.switchImages();
+        Assert.Equal(0, inventory.selectedSkin.id);
+        Assert.Equal(0, inventory.selectedSkinIndex);
+
+        PlayerClothing.current.addOutfitToWardrobe(OutfitRegistry.registry.getOutfitWithId(1), false);
+        var clothing = new GameObject("ClothingButton");
+        PlayerTests.Scene.Child(clothing, "ButtonImage/ClothingImage").AddComponent<Animator>();
+        PlayerTests.Scene.Child(clothing, "ButtonImage/Rotate_MaskImage").AddComponent<Animator>();
+        var button = clothing.AddComponent<ClothingButton>();
+        clothing.AddComponent<Toggle>().onValueChanged.AddListener(button.changeClothingToIdSet);
+        Engine.Step();
+        KeyCode key = GameSaveManager.Instance.GetPCKeyBindings().getKeyCodeForAction(VELVELOR_KeyAction.eClothing);
+        Input.SetKey(key, true);
+        Engine.Step();
+        Input.SetKey(key, false);
+        Engine.Step();
+        Assert.Equal(1, PlayerClothing.current.currentOutfitId);
+        Input.SetKey(key, true);
+        Engine.Step();
+        Assert.Equal(0, PlayerClothing.current.currentOutfitId);
+
+        var material = new Material();
+        OutfitRegistry.registry.allMaterials = new[] { material };
+        var npc = new GameObject("Armature");
+        PlayerTests.Scene.Child(npc, "Skin").AddComponent<SkinnedMeshRenderer>();
+        npc.AddComponent<ClothingInventory>().reInitClothing();
+        Assert.Same(material, npc.transform.Find("Skin").GetComponent<SkinnedMeshRenderer>().sharedMaterial);
+    }
+
+    // Job 32: a tracka and a cat skin join once and are saved; the last cat skin awards the
+    // achievement; the cat toggle spawns the cat wearing the selected skin.
+    [Fact]
+    public void TrackasAndCatSkinsAreKeptAndTheCatWearsTheSkin()
+    {
+        PlayerTests.Scene.World();
+        Make<SteamManager>();
+        var tracka = new TrackaAnimal { id = 4 };
+        TrackaRegistry.registry.trackaArray = new[] { tracka };
+        var catPrefab = new GameObject("TrackaCat");
+        catPrefab.AddComponent<NetworkIdentity>();
+        var catArmature = PlayerTests.Scene.Child(catPrefab, "CatTech_Armature");
+        catArmature.AddComponent<TrackaCat>().catMesh = catArmature.AddComponent<MeshRenderer>();
+        var catButton = new GameObject("CatButton");
+        catButton.SetActive(false);
+        catButton.AddComponent<TrackaCatButton>().TrackaCatPrefab = catPrefab;
+        TrackaCatButton buttonScript = catButton.GetComponent<TrackaCatButton>();
+        buttonScript.catToggle = catButton.AddComponent<Toggle>();
+        catButton.SetActive(true);
+        PlayerTests.Scene.Player();
+        Engine.Step();
+        var trackas = PlayerTrackaInventory.current;
+
+        Assert.True(trackas.addTrackaToInventory(tracka, true));
+        Assert.False(trackas.addTrackaToInventory(tracka, true));
+        Skin spotted = SkinRegistry.registry.catSkins[1];
+        spotted.skinMaterial = new Material();
+        Assert.False(Steamworks.SteamHost.IsAchieved("CatPerson"));
+        Assert.True(trackas.addCatSkinToInventory(spotted, true));
+        Assert.False(trackas.addCatSkinToInventory(spotted, true));
+        Assert.True(Steamworks.SteamHost.IsAchieved("CatPerson"));
+        var saved = GameSaveManager.Instance.GetTrackaInventoryStatus();
+        Assert.Equal(new[] { 4 }, saved.ownedTrackaIds);
+        Assert.Equal(new[] { 0, 1 }, saved.ownedCatSkinIds);
+
+        trackas.setSelectedCatSkin(spotted);
+        buttonScript.catToggle.isOn = true;
+        Engine.Step();
+        Assert.NotNull(TrackaCat.currentCat);
+        Assert.Same(spotted.skinMaterial, TrackaCat.currentCat.catMesh.material);
     }
 }
