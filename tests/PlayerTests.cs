@@ -523,4 +523,65 @@ public class PlayerTests : EngineTest
         PlayerAsset42.current.setActive(false);
         Assert.True(pad.padAsset.activeSelf);
     }
+
+    // Rules of the belt: a class without a slot gets one holding the weapon as current; another
+    // weapon of the class joins that slot; the belt, ammo and grenade choice saved come back on
+    // the next player's load.
+    [Fact]
+    public void HolsterSlotsAreKeptPerClassAndComeBackFromTheSave()
+    {
+        Scene.World();
+        var pistol2 = new Weapon { weaponName = "Pistol2", weaponClass = WeaponType.pistol, weaponSubId = 1, ammoType = WeaponType.pistol, projectile = new WeaponProjectile() };
+        WeaponRegistry.registry.weaponArray = new[] { Scene.pistol, pistol2, Scene.rifle };
+        var arm = Scene.Player();
+        var inventory = arm.GetComponent<PlayerWeaponInventory>();
+        Engine.Step();
+        inventory.addWeaponToBelt(Scene.pistol, false);
+        inventory.addWeaponToBelt(pistol2, false);
+        inventory.addWeaponToBelt(Scene.rifle, false);
+        Assert.Equal(2, inventory.holsterSlots.Count);
+        WeaponHolsterSlot pistols = inventory.getHolsterSlotForType(WeaponType.pistol);
+        Assert.Equal(new[] { Scene.pistol, pistol2 }, pistols.weapons);
+        Assert.Same(Scene.pistol, pistols.current);
+
+        inventory.addAmmoForWeaponType(7, WeaponType.sniper);
+        inventory.addGrenadeToInventory(Scene.banana, false);
+        PlayerWeaponSwitch.current.changeToWeaponType(WeaponType.rifle);
+        inventory.saveInventoryStatus();
+        Object.DestroyImmediate(arm.transform.parent.gameObject);
+
+        var loaded = Scene.Player().GetComponent<PlayerWeaponInventory>();
+        Engine.Step();
+        Assert.Equal(5, loaded.getNumberOfOwnedWeaponsAndGrenades());
+        Assert.Equal(WeaponType.rifle, loaded.holsteredWeaponType);
+        Assert.Equal(7, loaded.sniperAmmo);
+        Assert.True(loaded.checkAmmoForWeaponType(WeaponType.sniper, 7));
+        Assert.False(loaded.checkAmmoForWeaponType(WeaponType.sniper, 8));
+        Assert.False(loaded.checkAmmoForWeaponType(WeaponType.melee, 0));
+    }
+
+    // The wheel's sectors: nine of 40 degrees clockwise from straight up (rifle first); the angle
+    // is truncated, so 39.9 is still the rifle's.
+    [Fact]
+    public void TheWheelsSectorsRunClockwiseFromTheTop()
+    {
+        Scene.World();
+        Scene.Player();
+        var wheel = Wheel();
+        Engine.Step();
+        WeaponWheelController.controller.showWeaponWheel();
+        Engine.Step();
+        System.Func<float, WeaponWheelSegment> at = degrees =>
+        {
+            float r = degrees * Mathf.Deg2Rad;
+            Input.mousePosition = new Vector3(Screen.width / 2 + 100 * Mathf.Sin(r), Screen.height / 2 + 100 * Mathf.Cos(r), 0);
+            Engine.Step();
+            return new[] { wheel.rifle, wheel.sniper, wheel.special, wheel.grenade, wheel.clothing, wheel.pet, wheel.unarmed, wheel.melee, wheel.pistol }.Single(seg => seg.highlighted);
+        };
+        Assert.Same(wheel.rifle, at(39.9f));
+        Assert.Same(wheel.sniper, at(40.5f));
+        Assert.Same(wheel.grenade, at(140f));
+        Assert.Same(wheel.unarmed, at(270f));
+        Assert.Same(wheel.pistol, at(359f));
+    }
 }
