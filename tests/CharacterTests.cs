@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
@@ -210,13 +211,8 @@ public class CharacterTests : EngineTest
     /// <summary>The single-player scene's parts the wanted system talks to: its canvas, the music, the player.</summary>
     static WantedSystem WantedScene()
     {
-        Transform canvas = Child(new GameObject("00_BasicFunctionality").transform, "CanvasSinglePlayer/SystemScaler/WantedSystemCanvasGroup");
-        canvas.gameObject.AddComponent<Animator>();
-        Child(canvas, "ScoreGroup/CurrentScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
-        Child(canvas, "ScoreGroup/AddedScoreGroup/AddedScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
-        Child(canvas, "WantedStarsLayout");
-        Child(new GameObject("TrackacatCanvasGroup").transform, "CopDropGroup/LvlText_Wrapper/Lvl_Text").gameObject.AddComponent<UnityEngine.UI.Text>();
-        Make<Animator>("TrackaCatCanvas").gameObject.AddComponent<TrackaCatCanvasController>();
+        ApplicationModel.gameType = GameType.singlePlayer;
+        WantedCanvas();
         var musicObj = new GameObject("Music");
         musicObj.SetActive(false);
         var music = musicObj.AddComponent<SoundLoopController>();
@@ -232,6 +228,19 @@ public class CharacterTests : EngineTest
         var wanted = Make<WantedSystem>();
         wanted.copDropStarPrefab = new GameObject("Star");
         return wanted;
+    }
+
+    /// <summary>The wanted system's canvas in the single-player HUD.</summary>
+    static void WantedCanvas()
+    {
+        GameObject hud = GameObject.Find("00_BasicFunctionality") ?? new GameObject("00_BasicFunctionality");
+        Transform canvas = Child(hud.transform, "CanvasSinglePlayer/SystemScaler/WantedSystemCanvasGroup");
+        canvas.gameObject.AddComponent<Animator>();
+        Child(canvas, "ScoreGroup/CurrentScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
+        Child(canvas, "ScoreGroup/AddedScoreGroup/AddedScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
+        Child(canvas, "WantedStarsLayout");
+        Child(new GameObject("TrackacatCanvasGroup").transform, "CopDropGroup/LvlText_Wrapper/Lvl_Text").gameObject.AddComponent<UnityEngine.UI.Text>();
+        Make<Animator>("TrackaCatCanvas").gameObject.AddComponent<TrackaCatCanvasController>();
     }
 
     // Job 43: wanted points raise the level through its bands in single player, each band adding a
@@ -422,6 +431,331 @@ public class CharacterTests : EngineTest
         Assert.False(trigger.gameObject.activeSelf);
         Engine.RunFor(3f);
         Assert.True((swarm.transform.position - player.transform.position).magnitude < 6f);
+        Assert.Empty(log);
+    }
+
+    // Job 41: an emotion change fires its trigger on the agent's marker and on his screen marker,
+    // which shows while he is not calm.
+    [Fact]
+    public void EmotionChangesFireTheMarkers()
+    {
+        Scene();
+        var guard = Guard<BodyGuardPathing>("Guard", Boss(Vector3.zero), Vector3.right);
+        Engine.Step();
+        EmotionalController emotions = guard.emotions;
+        Animator marker = guard.transform.Find("EmotionalMarker").GetComponent<Animator>();
+        Assert.False(emotions.guiMarker.markerActive);
+
+        emotions.setAggro();
+        Assert.True(marker.GetBool("Aggro") && emotions.guiMarker.anim.GetBool("Aggro"));
+        Assert.True(emotions.guiMarker.markerActive);
+        emotions.setChill();
+        Assert.True(marker.GetBool("Chill"));
+        Assert.False(emotions.guiMarker.markerActive);
+        Assert.Equal(EmotionState.chill, emotions.state);
+        Assert.Empty(log);
+    }
+
+    /// <summary>A civilian prefab's parts on its Armature.</summary>
+    static AgentPathing Civilian(string name, Vector3 position, Transform prefabs = null)
+    {
+        var root = new GameObject(name);
+        root.SetActive(false);
+        root.transform.SetParent(prefabs);
+        GameObject arm = Child(root.transform, "Armature").gameObject;
+        arm.transform.position = position;
+        Child(arm.transform, "RootJoint");
+        arm.AddComponent<NavMeshAgent>();
+        arm.AddComponent<Rigidbody>();
+        arm.AddComponent<CapsuleCollider>();
+        arm.AddComponent<Animator>();
+        arm.AddComponent<AgentAnimationController>();
+        arm.AddComponent<FactionDetails>();
+        arm.AddComponent<AgentReactions>().bloodSpray = new GameObject("Blood").transform;
+        arm.AddComponent<CivilianBoundingSphere>();
+        var civilian = arm.AddComponent<AgentPathing>();
+        root.SetActive(true);
+        return civilian;
+    }
+
+    static GameObject Point(string name, Vector3 position)
+    {
+        var point = new GameObject(name);
+        point.transform.position = position;
+        point.AddComponent<SphereCollider>();
+        return point;
+    }
+
+    // Job 38: a patrolling civilian walks his points in order and wraps; at an activity area he
+    // takes up its pose, waits, and walks on; a standing crowd spawns its civilians around it.
+    [Fact]
+    public void PatrolsWalkTheirPointsAndCrowdsSpawn()
+    {
+        GameObject a = Point("A", new Vector3(0f, 0f, 5f)), b = Point("B", new Vector3(5f, 0f, 5f)), c = Point("C", new Vector3(5f, 0f, 0f));
+        b.SetActive(false);
+        var area = b.AddComponent<ActivityArea>();
+        area.manuallyAssigned = true;
+        area.timeToWaitAtActivity = 2f;
+        area.activities = new[] { new CivilianActivity { activityLocationObject = b,
+            control = new AnimatorCustomControlObject { type = AnimatorControlType.floatType, animatorFloatName = "idle", floatToUse = 3f } } };
+        b.SetActive(true);
+        AgentPathing civilian = Civilian("Walker", Vector3.zero);
+        var patrol = civilian.gameObject.AddComponent<AgentPatrolScript>();
+        patrol.patrolPoints = new[] { a, b, c };
+        Engine.Step();
+
+        Engine.RunFor(4f);
+        Assert.True((civilian.transform.position - a.transform.position).magnitude < 0.1f);
+        patrol.OnTriggerEnter(a.GetComponent<Collider>());
+        Assert.Equal(1, patrol.patrolPointIndex);
+        Engine.RunFor(4f);
+        patrol.OnTriggerEnter(b.GetComponent<Collider>());
+        Assert.True(civilian.busyWithActivity);
+        Assert.Equal(civilian.gameObject, area.activities[0].agentCurrentlyUsing);
+        civilian.OnTriggerEnter(b.GetComponent<Collider>());
+        Assert.Equal(3f, civilian.GetComponent<Animator>().GetFloat("idle"));
+        Engine.RunFor(2.5f);
+        Assert.Equal(2, patrol.patrolPointIndex);
+        Assert.Null(area.activities[0].agentCurrentlyUsing);
+        patrol.OnTriggerEnter(c.GetComponent<Collider>());
+        Assert.Equal(0, patrol.patrolPointIndex);
+
+        Transform prefabs = Prefabs();
+        var crowd = new GameObject("Crowd");
+        crowd.SetActive(false);
+        var spawner = crowd.AddComponent<StandingCrowdSpawner>();
+        spawner.numberOfCivsToSpawn = 4;
+        spawner.radiusToSpawnIn = 3f;
+        spawner.civsShouldBeFearless = true;
+        spawner.customControls = new AnimatorCustomControlObject[0];
+        spawner.materialSuffixes = new string[0];
+        spawner.civPrefab = Civilian("CrowdMember", Vector3.zero, prefabs).transform.parent.gameObject;
+        crowd.SetActive(true);
+        Engine.Step();
+        Assert.Equal(4, spawner.spawnedCivs.Count);
+        Assert.All(spawner.spawnedCivs, civ => Assert.True(civ.GetComponent<AgentPathing>().fearless));
+        Assert.Empty(log);
+    }
+
+    // Job 39: a hit turns a civilian into a ragdoll that gets up later, and the local player's kill
+    // raises his wanted level; the player's panic bubble, or a restricted area his faction may not
+    // be in, starts a civilian's panic.
+    [Fact]
+    public void HitCiviliansFallAndPanicSpreads()
+    {
+        PlayerTests.Scene.World();
+        GameObject player = PlayerTests.Scene.Player();
+        WantedCanvas();
+        WantedSystem wanted = Make<WantedSystem>();
+        AgentPathing victim = Civilian("Victim", new Vector3(4f, 0f, 0f));
+        AgentPathing bystander = Civilian("Bystander", new Vector3(-4f, 0f, 0f));
+        AgentPathing punk = Civilian("Punk", new Vector3(0f, 0f, -4f));
+        punk.faction.faction = Faction.Punks;
+        Engine.Step();
+
+        victim.reactions.hitByMelee(victim.transform.position, Vector3.right, player.transform.parent.GetComponent<NetworkIdentity>().netId);
+        Assert.True(victim.isRagdolling);
+        Assert.False(victim.agent.enabled || victim.GetComponent<Animator>().enabled);
+        Assert.Equal(10, wanted.wantedLevel);
+        Engine.RunFor(23f);
+        Assert.False(victim.isRagdolling);
+        Assert.True(victim.agent.enabled && victim.GetComponent<Animator>().enabled);
+
+        var bubble = new GameObject("PlayerPassivePanicBubble").AddComponent<SphereCollider>();
+        bystander.reactions.OnTriggerEnter(bubble);
+        Assert.True(bystander.isPanicked);
+        Assert.Equal(LayerMask.NameToLayer("PanicAgent"), bystander.gameObject.layer);
+
+        var restricted = Make<BoxCollider>("Courtyard");
+        restricted.gameObject.tag = "RestrictedArea";
+        restricted.gameObject.AddComponent<RestrictedArea>().allowedFactions = new[] { Faction.Civilian };
+        victim.reactions.OnTriggerEnter(restricted);
+        Assert.False(victim.isPanicked);
+        punk.reactions.OnTriggerEnter(restricted);
+        Assert.True(punk.isPanicked);
+        Assert.Empty(log);
+    }
+
+    // Job 38: the civilian register builds its pool of bodies, gives them to the placeholder slots
+    // the camera sees, takes them back when the slots leave the view, and reuses them.
+    [Fact]
+    public void CivilianRegisterPoolsBodiesByVisibility()
+    {
+        int maxOnScreen = ApplicationModel.maximumOnScreenCivilians, slots = ApplicationModel.multiplayerCivilianCount;
+        ApplicationModel.maximumOnScreenCivilians = 3;
+        ApplicationModel.multiplayerCivilianCount = 4;
+        try
+        {
+            var camera = Make<Camera>("Main Camera");
+            camera.gameObject.tag = "MainCamera";
+            var music = new GameObject("Music");
+            music.SetActive(false);
+            var loops = music.AddComponent<SoundLoopController>();
+            loops.cityZoneSoundScapes = new CityZoneSoundScape[0];
+            loops.crowdPanicPlayer = music.AddComponent<AudioSource>();
+            music.SetActive(true);
+            GameObject waypoint = Point("Waypoint", new Vector3(0f, 0f, 10f));
+            waypoint.tag = "CivilianWaypoint";
+            waypoint.AddComponent<CivilianWaypoint>();
+            GameObject spawn = Point("Spawner", new Vector3(0f, 0f, 30f));
+            spawn.tag = "AgentSpawner";
+            spawn.AddComponent<FactionDetails>();
+            spawn.AddComponent<CivilianSpawner>();
+            Make<WayPointRegistry>();
+            Child(new GameObject("01_Characters").transform, "Agents/Agents_People");
+            var register = Make<CivilianRegister>();
+            register.civilianPrefab = Civilian("Civilian", Vector3.zero, Prefabs()).transform.parent.gameObject;
+            Engine.Run(10);
+            Assert.Equal(3, register.civilianArray.Count);
+
+            Engine.Run(10);
+            Assert.Equal(4, register.numberOfVisibleCivs);
+            Assert.Empty(register.reuseableCivs);
+            Assert.All(register.civilianArray, civ => Assert.True((civ.transform.position - waypoint.transform.position).magnitude < 12f));
+
+            camera.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+            Engine.Run(10);
+            Assert.Equal(0, register.numberOfVisibleCivs);
+            Assert.Equal(3, register.reuseableCivs.Count);
+
+            camera.transform.rotation = Quaternion.identity;
+            Engine.Run(10);
+            Assert.Empty(register.reuseableCivs);
+            Assert.Equal(3, register.civilianArray.Count);
+            Assert.Empty(log);
+        }
+        finally
+        {
+            ApplicationModel.maximumOnScreenCivilians = maxOnScreen;
+            ApplicationModel.multiplayerCivilianCount = slots;
+        }
+    }
+
+    // Job 42 (rules): the scaling spawner spawns the gang of the last level the player's reputation
+    // has reached, and nothing below the first level.
+    [Fact]
+    public void ScalingSpawnerPicksTheGangByReputation()
+    {
+        Scene();
+        var spawner = Make<ScalingGangSpawner>();
+        spawner.gameObject.tag = "GangSpawner";
+        spawner.gangPrefab = GangPrefab(Prefabs());
+        spawner.spawnPoint = new GameObject("GangSpawn");
+        spawner.patrolSetParent = new GameObject("Patrol").transform;
+        spawner.gangLevels = new[] { 10, 50, 200 }.Select((rp, i) => new GangSpawnProfile { rpToStartAt = rp, gangSize = 1 + 2 * i, weaponList = new[] { "pistol" } }).ToArray();
+        Make<GangSpawnerManager>();
+        var purse = Make<PlayerPurse>();
+        Engine.Step();
+
+        purse.playerReputation = 5;
+        spawner.checkRPAndSpawnApproriate();
+        Assert.Null(spawner.gangGroupObject);
+        purse.playerReputation = 120;
+        spawner.checkRPAndSpawnApproriate();
+        Engine.Run(2);
+        TargetPathing leader = spawner.activeGangGroup.gangLeader.GetComponent<TargetPathing>();
+        Assert.Equal(2, leader.numberOfBodyGuards);
+        Assert.Equal(3, leader.guardScripts.Count);
+        Assert.True(leader.GetComponent<BodyGuardReactions>().shouldAggroOnlyWhenTargeted);
+        Assert.Empty(log);
+    }
+
+    // Job 40 (rules): a patrolling guard walks his points and wraps until threatened; a standing
+    // guard returns to his post and its facing; the target ignores his allies; once the threat is
+    // down the danger passes and the guards calm down.
+    [Fact]
+    public void GuardsPatrolStandAndCalmDown()
+    {
+        Scene();
+        GameObject boss = Boss(Vector3.zero);
+        GameObject a = Point("A", new Vector3(0f, 0f, 6f)), b = Point("B", new Vector3(6f, 0f, 6f));
+        var patrol = Guard<BodyGuardPathingPatrol>("Patrol", boss, new Vector3(-3f, 0f, 0f));
+        patrol.patrolPoints = new[] { a, b };
+        var stand = Guard<BodyGuardPathingStanding>("Stand", boss, new Vector3(3f, 0f, 0f));
+        stand.facingRotation = Quaternion.identity;
+        Engine.Run(2);
+        stand.transform.position = new Vector3(3f, 0f, 3f);
+        stand.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        Engine.RunFor(6f);
+        Assert.True(Flat(patrol.transform.position, a.transform.position) < 0.1f);
+        Assert.True(Flat(stand.transform.position, new Vector3(3f, 0f, 0f)) < 0.6f);
+        Assert.Equal(Quaternion.identity, stand.transform.rotation);
+        patrol.OnTriggerEnter(a.GetComponent<Collider>());
+        patrol.OnTriggerEnter(b.GetComponent<Collider>());
+        Assert.Equal(0, patrol.patrolPointIndex);
+
+        TargetPathing target = boss.GetComponent<TargetPathing>();
+        target.armaturesToTreatAsAllies.Add(Point("Friend", Vector3.one));
+        target.protectFromDanger(target.armaturesToTreatAsAllies[0], true);
+        Assert.False(patrol.threatDetected);
+
+        GameObject player = Player(new Vector3(0f, 0f, 10f));
+        target.protectFromDanger(player, false);
+        Assert.True(patrol.threatDetected && stand.threatDetected);
+        patrol.OnTriggerEnter(a.GetComponent<Collider>());
+        Assert.Equal(0, patrol.patrolPointIndex);
+        PlayerMovement.current.isRagdolling = true;
+        Engine.RunFor(1.5f);
+        Assert.False(patrol.threatDetected || stand.threatDetected);
+        Assert.Equal(GuardBehaviourState.passive, patrol.behavior.currentState);
+        Assert.Null(patrol.bodyBallistics.target);
+        Assert.Empty(log);
+    }
+
+    // Job 43 (rules): wanted points count only in single player and not while the system is
+    // overridden; the level is capped above the last band; evading the cops clears level and stars.
+    [Fact]
+    public void WantedPointsCountOnlyInSinglePlayerAndAreCapped()
+    {
+        WantedSystem wanted = WantedScene();
+        wanted.responseTeamExists = true;
+        Engine.Step();
+        ApplicationModel.gameType = GameType.server;
+        wanted.addWantedPoints(30);
+        ApplicationModel.gameType = GameType.singlePlayer;
+        wanted.overrideWantedSystemDisabled = true;
+        wanted.addWantedPoints(30);
+        Assert.Equal(0, wanted.wantedLevel);
+
+        wanted.overrideWantedSystemDisabled = false;
+        wanted.addWantedPoints(1000);
+        Assert.Equal(355, wanted.wantedLevel);
+        wanted.setWantedLevelToZero();
+        Assert.Equal(0, wanted.wantedLevel);
+        Assert.False(wanted.isWanted);
+        Assert.Empty(log);
+    }
+
+    // Job 44 (rules): a bullet dies after its life time or on a hit and goes back to the pool,
+    // which hands it out again.
+    [Fact]
+    public void BulletsDieAndReturnToThePool()
+    {
+        Scene();
+        Weapon gun = WeaponRegistry.registry.weaponArray[0];
+        var bullet = new GameObject("Bullet");
+        bullet.transform.SetParent(Prefabs());
+        bullet.AddComponent<Rigidbody>();
+        bullet.AddComponent<SphereCollider>();
+        bullet.AddComponent<ProjectileDetails>().lifeTime = 1f;
+        gun.projectile.projectilePrefab = bullet;
+        var pool = Make<ProjectilesInSceneController>();
+
+        ProjectileDetails shot = pool.bulletForWeaponAtPosition(gun, Vector3.zero);
+        shot.setOwnerNetworkViewId(new NetworkInstanceId(7));
+        shot.startCountDownToKill();
+        Engine.RunFor(0.5f);
+        Assert.True(shot.gameObject.activeSelf);
+        Engine.RunFor(0.6f);
+        Assert.False(shot.gameObject.activeSelf);
+        Assert.Same(shot, pool.bulletForWeaponAtPosition(gun, Vector3.one));
+
+        shot.startCountDownToKill();
+        shot.killBullet(true);
+        Assert.False(shot.gameObject.activeSelf);
+        Assert.Same(shot, pool.bulletForWeaponAtPosition(gun, Vector3.one));
+        Engine.RunFor(1.5f);
+        Assert.True(shot.gameObject.activeSelf);
         Assert.Empty(log);
     }
 }

@@ -40,14 +40,19 @@ public class MatchTests : EngineTest
     ScoreBoard board;
     MultiplayerGameOverCanvas gameOver;
 
-    /// <summary>A hosted match's scene: the scoreboard and its canvases, and the game over screen.</summary>
-    void MakeMatch()
+    /// <summary>A hosted match's scene: the scoreboard and its canvases, the death and game over screens (and the platform's
+    /// objects, unless the player's world already holds them).</summary>
+    void MakeMatch(bool makePlatform = true)
     {
-        Make<PL_UpdateFirst>();
-        Make<PL_LocalisationManager>();
-        Make<PLManager>();
-        Make<LocalizableStrings>();
-        Make<GameControls>();
+        if (makePlatform)
+        {
+            Make<PL_UpdateFirst>();
+            Make<PL_LocalisationManager>();
+            Make<PLManager>();
+            Make<LocalizableStrings>();
+            Make<GameControls>();
+        }
+        Make<DeathScreenController>();
         new GameObject("NetworkManager").AddComponent<NetworkManager_Custom>().StartHost();
 
         At(new GameObject("MultiplayerCanvas"), "TagBlueWrapper").transform.parent.gameObject.AddComponent<Canvas>();
@@ -223,6 +228,36 @@ public class MatchTests : EngineTest
     }
 
     [Fact]
+    public void MatchSetup_ThePlayerSpawnsWithTheLoadoutsWeaponsAndAmmo()
+    {
+        PlayerTests.Scene.World();
+        ApplicationModel.gameType = GameType.server;
+        ApplicationModel.currentLoadoutProfile = new MultiplayerMapDetails(MultiplayerGameType.deathMatch, 0, 0, 0, 0, 0, 60, 0, 0, 0, 4,
+            new[] { PlayerTests.Scene.pistol }, new[] { PlayerTests.Scene.frag }, new Weapon[0], new Grenade[0]);
+        var spawns = new GameObject("SpawnPoints");
+        At(spawns, "Spawn").AddComponent<SpawnPoint>().transform.position = new Vector3(7, 0, 7);
+        spawns.AddComponent<SpawnPointController>();
+        var go = new GameObject("Level");
+        go.SetActive(false);
+        MultiplayerLevel level = go.AddComponent<MultiplayerLevel>();
+        level.shouldAutoStartMusic = false;
+        go.SetActive(true);
+        GameObject armature = PlayerTests.Scene.Player();
+        Engine.Step();
+
+        level.initPlayer(armature.transform.parent.gameObject);
+        Engine.Step();
+        PlayerWeaponInventory inventory = armature.GetComponent<PlayerWeaponInventory>();
+        Assert.Equal(new Vector3(7, 0, 7), armature.transform.position);
+        Assert.False(inventory.addWeaponToBelt(PlayerTests.Scene.pistol, false));
+        Assert.False(inventory.addGrenadeToInventory(PlayerTests.Scene.frag, false));
+        Assert.Equal(60, inventory.pistolAmmo);
+        Assert.Equal(4, inventory.grenadeAmmo);
+        Assert.True(armature.GetComponent<PlayerClothing>().randomiseAppreanceOnDeath);
+        NoExceptions();
+    }
+
+    [Fact]
     public void AmmoPad_ThePickedUpBoxComesBack()
     {
         AmmoSpawnPad pad = Make<AmmoSpawnPad>();
@@ -290,5 +325,179 @@ public class MatchTests : EngineTest
         Engine.Run(2);
         Assert.Equal("Bob", Text(gameOver.gameObject, "GameOverCanvasGroup/Details_Panel/Content/Text_Winner"));
         NoExceptions();
+    }
+
+    // ---- 59. Arena modes ----
+
+    [Fact]
+    public void Job59_WaveModeCountsDownAndSendsTheFirstWave_AFinishedWaveStartsTheNext()
+    {
+        GameObject armature = ArenaScene();
+        ArenaWaveMode arena = Arena<ArenaWaveMode>(a =>
+        {
+            a.waves = new[] { new GameObject("Wave1"), new GameObject("Wave2") };
+            foreach (GameObject wave in a.waves) wave.SetActive(false);
+            a.playerSpawn = new GameObject("ArenaSpawn");
+            a.playerSpawn.transform.position = new Vector3(5, 0, 5);
+        });
+        GameObject head = ArenaHeadsController.shared.heads[0];
+
+        arena.startMission();
+        Assert.False(head.activeSelf);
+        Engine.RunFor(1f);
+        Assert.Equal(new Vector3(5, 0, 5), armature.transform.position);
+        Assert.Equal("3", CountDownTimer.shared.countDownText.text);
+        Assert.False(arena.waves[0].activeSelf);
+        Engine.RunFor(3.5f);
+        Assert.True(arena.waves[0].activeSelf);
+        Assert.False(CountDownTimer.shared.timerGroup.activeSelf);
+
+        Assert.True(arena.tryToCompleteObjective(0));
+        Assert.True(arena.waves[1].activeSelf);
+        Assert.False(arena.tryToCompleteObjective(0));
+
+        arena.clearBeforeDeletion();
+        Assert.True(head.activeSelf);
+        NoExceptions();
+    }
+
+    /// <summary>The arena's scene: fades, countdown, heads, and the local player's armature.</summary>
+    static GameObject ArenaScene()
+    {
+        Make<GameControls>();
+        Make<PlayerAggroManager>();
+        new GameObject("ScreenBlock").AddComponent<CanvasGroup>().gameObject.AddComponent<ScreenBlock>();
+        var timerObject = new GameObject("CountDown");
+        timerObject.SetActive(false);
+        CountDownTimer timer = timerObject.AddComponent<CountDownTimer>();
+        timer.countDownText = At(timerObject, "Group/Text").AddComponent<Text>();
+        timer.timerGroup = At(timerObject, "Group");
+        timerObject.SetActive(true);
+        Make<ArenaHeadsController>().heads = new[] { new GameObject("Head") };
+        var player = new GameObject("Player");
+        player.SetActive(false);
+        player.AddComponent<NetworkIdentity>();
+        player.AddComponent<PlayerSyncOverflow>().enabled = false;
+        GameObject armature = At(player, "Armature");
+        armature.AddComponent<Rigidbody>();
+        armature.AddComponent<Animator>();
+        foreach (string sound in new[] { "WalkingFeet", "RunningFeet", "JumpUp", "JumpLand" }) At(armature, "PlayerSounds/" + sound).AddComponent<AudioSource>();
+        armature.AddComponent<PlayerAudio>().enabled = false;
+        armature.AddComponent<PlayerAnimationController>().enabled = false;
+        PlayerMovement.current = armature.AddComponent<PlayerMovement>();
+        PlayerMovement.current.enabled = false;
+        player.SetActive(true);
+        return armature;
+    }
+
+    static T Arena<T>(System.Action<T> setFields) where T : MissionActions
+    {
+        var arenaObject = new GameObject("Arena");
+        arenaObject.SetActive(false);
+        MissionDetails mission = arenaObject.AddComponent<MissionDetails>();
+        mission.primaryObjectives = new[] { new MissionObjective { objectiveId = 0, objectiveState = ObjectiveState.inProgress }, new MissionObjective { objectiveId = 1 } };
+        mission.optionalObjectives = new MissionObjective[0];
+        T arena = arenaObject.AddComponent<T>();
+        arena.mission = mission;
+        setFields(arena);
+        arenaObject.SetActive(true);
+        return arena;
+    }
+
+    /// <summary>An armed guard prefab (the parts its scripts look for) guarding a boss, held under an inactive holder.</summary>
+    static GameObject GuardPrefab()
+    {
+        NetworkServer.Listen(7777);
+        Make<WeaponRegistry>().weaponArray = new[] { new Weapon { weaponName = "pistol", weaponClass = WeaponType.pistol, projectile = new WeaponProjectile() } };
+        var marker = new GameObject("EmotionMarker");
+        marker.AddComponent<Animator>();
+        marker.AddComponent<GuiMarker>();
+        OnScreenMarkerManager markers = Make<OnScreenMarkerManager>();
+        markers.emotionGuiMarkerPrefab = marker;
+        markers.bottomMarkerParent = new GameObject("Markers").transform;
+
+        var holder = new GameObject("Prefabs");
+        holder.SetActive(false);
+        var root = new GameObject("Guard");
+        root.transform.SetParent(holder.transform);
+        root.AddComponent<NetworkIdentity>();
+        root.AddComponent<AgentEnforcerSync>();
+        GameObject arm = At(root, "Armature");
+        foreach (System.Type t in new[] { typeof(NavMeshAgent), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(AgentEnforcerAnimationController), typeof(FactionDetails) })
+            arm.AddComponent(t);
+        arm.AddComponent<WeaponInventory>().possibleWeaponNames = new[] { "pistol" };
+        foreach (System.Type t in new[] { typeof(AgentEnforcerWeaponSwitch), typeof(BodyGuardBehaviour), typeof(CoverScript), typeof(BodyGuardBallistics), typeof(BodyGuardReactions) })
+            arm.AddComponent(t);
+        At(arm, "EmotionalMarker").AddComponent<Animator>();
+        At(arm, "RootJoint/RD_SpineVert/RD_SpineTop/RD_Head/HeadNub");
+        arm.AddComponent<EmotionalController>();
+        GameObject boss = At(new GameObject("Boss"), "Armature");
+        foreach (System.Type t in new[] { typeof(NavMeshAgent), typeof(CoverScript), typeof(TargetPathing) })
+            boss.AddComponent(t);
+        arm.AddComponent<BodyGuardPathing>().target = boss;
+        return root;
+    }
+
+    [Fact]
+    public void Deathmatch_SpawnsItsAisRoundTheSpawnPoints_CountsDownAndSetsEveryoneHunting()
+    {
+        GameObject player = ArenaScene();
+        GameObject prefab = GuardPrefab();
+        var points = new[] { new GameObject("Ai0").transform, new GameObject("Ai1").transform };
+        points[1].position = new Vector3(10, 0, 0);
+        ArenaDeathMatch arena = Arena<ArenaDeathMatch>(a =>
+        {
+            a.numberOfAis = 3;
+            a.possibleWeapons = new[] { "pistol" };
+            a.possibleFactions = new Faction[0];
+            a.aiSpawnPoints = points;
+            a.aiPrefab = prefab;
+            a.playerSpawnPoints = new[] { new GameObject("PlayerSpawn").transform };
+        });
+
+        arena.startMission();
+        Engine.RunFor(1f);
+        Assert.Equal(new[] { 0f, 10f, 0f }, arena.agentsInDeathmatch.Select(bg => bg.transform.parent.position.x));
+        Assert.All(arena.agentsInDeathmatch, bg => Assert.False(bg.ballistics.isHunting));
+        Engine.RunFor(3.5f);
+        Assert.All(arena.agentsInDeathmatch, bg =>
+        {
+            Assert.True(bg.ballistics.isHunting);
+            Assert.Equal(arena.agentsInDeathmatch.Where(other => other != bg).Select(other => other.gameObject).Concat(new[] { PlayerMovement.current.gameObject }).OrderBy(g => g.GetInstanceID()),
+                bg.ballistics.enemies.Distinct().OrderBy(g => g.GetInstanceID()));
+        });
+        NoExceptions();
+    }
+
+    static RoyaleCanvas Royale(float timeBeforeKilled)
+    {
+        var royaleObject = new GameObject("RoyaleCanvas");
+        royaleObject.AddComponent<Animator>();
+        At(royaleObject, "OutOfCircleGroup/OutOfCircle_Timer").AddComponent<Text>();
+        At(royaleObject, "T42RoyaleInfoCanvasGroup/MatchProgressGroup/MatchProgress_Number").AddComponent<Text>();
+        RoyaleCanvas royale = royaleObject.AddComponent<RoyaleCanvas>();
+        royale.timeBeforeKilled = timeBeforeKilled;
+        return royale;
+    }
+
+    [Fact]
+    public void Royale_OutsideTheRingTheCountdownEndsInAFatalHit_BackInsideItStops()
+    {
+        PlayerTests.Scene.World();
+        MakeMatch(false);
+        GameObject armature = PlayerTests.Scene.Player();
+        RoyaleCanvas royale = Royale(2f);
+        Engine.Step();
+
+        royale.setInZone(false);
+        Engine.RunFor(1f);
+        royale.setInZone(true);
+        Engine.RunFor(2f);
+        Assert.False(DeathScreenController.controller.isVisible);
+
+        royale.setInZone(false);
+        Engine.RunFor(2.5f);
+        // The player dies (the test's armature has no skeleton, so its ragdoll is not built).
+        Assert.True(DeathScreenController.controller.isVisible);
     }
 }

@@ -87,7 +87,11 @@ public class PlayerTests : EngineTest
             root.AddComponent<NetworkIdentity>();
             root.AddComponent<PlayerSyncOverflow>();
             var arm = Child(root, "Armature");
-            Child(arm, "RootJoint");
+            foreach (string bones in new[] { "L_Thigh/L_LowerLeg", "R_Thigh/R_LowerLeg",
+                "Spine_Top/spineVerticalController/spineHorizontalControlle/Spine_Chest/Neck/Head",
+                "Spine_Top/spineVerticalController/spineHorizontalControlle/Spine_Chest/Neck/L_Clavicle/L_UpperArm/L_Forearm",
+                "Spine_Top/spineVerticalController/spineHorizontalControlle/Spine_Chest/Neck/R_Clavicle/R_UpperArm/R_Forearm" })
+                Child(arm, "RootJoint/Pelvis/Spine_Bot/" + bones);
             Child(arm, "Locator").AddComponent<Animator>();
             foreach (string s in new[] { "WalkingFeet", "RunningFeet", "JumpUp", "JumpLand" })
                 Child(arm, "PlayerSounds/" + s).AddComponent<AudioSource>();
@@ -97,7 +101,9 @@ public class PlayerTests : EngineTest
             var movement = arm.AddComponent<PlayerMovement>();
             movement.playerCapsule = arm.AddComponent<CapsuleCollider>();
             movement.airCollider = arm.AddComponent<BoxCollider>();
-            arm.AddComponent<PlayerAudio>();
+            var steps = arm.AddComponent<PlayerAudio>();
+            steps.walkSteps = new[] { new AudioClip() };
+            steps.runSteps = new[] { new AudioClip() };
             arm.AddComponent<PlayerAnimationController>();
             arm.AddComponent<PlayerWeaponInventory>().possibleWeaponNames = new string[0];
             arm.AddComponent<PlayerWeaponSwitch>();
@@ -278,5 +284,304 @@ public class PlayerTests : EngineTest
         Assert.Equal(WeaponType.rifle, inventory.holsteredWeaponType);
         Assert.Same(Scene.banana, PlayerWeaponSwitch.current.equippedGrenade);
         Assert.False(WeaponWheelCanvas.isShowing);
+    }
+
+    static KeyCode Key(VELVELOR_KeyAction action)
+    {
+        return GameSaveManager.Instance.GetPCKeyBindings().getKeyCodeForAction(action);
+    }
+
+    static void Press(VELVELOR_KeyAction action)
+    {
+        Input.SetKey(Key(action), true);
+        Engine.Step();
+        Input.SetKey(Key(action), false);
+    }
+
+    // Job 22: the up key walks the player along the camera's forward (camera position 1: +x+z) at
+    // walk speed, and sprints with run held; the camera key turns the cameras one step; crouch
+    // shrinks the capsule; jump leaves the ground.
+    [Fact]
+    public void ControlsMoveAndTurnThePlayerRelativeToTheCamera()
+    {
+        Scene.World();
+        var cameras = new GameObject("Cameras");
+        cameras.AddComponent<MainCameraController>();
+        cameras.AddComponent<MapCameraController>();
+        var movement = Scene.Player().GetComponent<PlayerMovement>();
+        Engine.Step();
+
+        Input.SetKey(Key(VELVELOR_KeyAction.eUp), true);
+        Engine.Step();
+        Assert.Equal(3.5f * new Vector3(1, 0, 1).normalized, movement.translatingVelocity);
+        Input.SetKey(Key(VELVELOR_KeyAction.eRun), true);
+        Engine.Step();
+        Assert.Equal(7.5f, movement.translatingVelocity.magnitude, 3);
+        Input.SetKey(Key(VELVELOR_KeyAction.eUp), false);
+        Input.SetKey(Key(VELVELOR_KeyAction.eRun), false);
+
+        Press(VELVELOR_KeyAction.eCSpin);
+        Assert.Equal(2, MainCameraController.controller.cameraInteger);
+        Press(VELVELOR_KeyAction.eCrouch);
+        Assert.True(movement.crouching);
+        Assert.Equal(PlayerMovement.crouchHeight, movement.playerCapsule.height);
+        Press(VELVELOR_KeyAction.eCrouch);
+        Press(VELVELOR_KeyAction.eJump);
+        Assert.True(movement.jumping);
+    }
+
+    // Job 23: a new value goes to the animator (through the sync) and starts the footsteps; the
+    // same value again sends nothing; stopping stops the steps.
+    [Fact]
+    public void OnlyChangedAnimationValuesGoToTheSyncAndTheFootsteps()
+    {
+        Scene.World();
+        var arm = Scene.Player();
+        Engine.Step();
+        var anim = arm.GetComponent<PlayerAnimationController>();
+        var animator = arm.GetComponent<Animator>();
+        var walking = arm.transform.Find("PlayerSounds/WalkingFeet").GetComponent<AudioSource>();
+
+        anim.setIsMoving(true);
+        Assert.True(animator.GetBool("isMoving"));
+        Assert.True(walking.isPlaying);
+        animator.SetBool("isMoving", false);
+        anim.setIsMoving(true);
+        Assert.False(animator.GetBool("isMoving"));
+
+        anim.setIsMoving(false);
+        Assert.False(arm.GetComponent<PlayerAudio>().isMoving);
+    }
+
+    /// <summary>The single player level's death and respawn parts: score board, death screen, prompt, and one coffee machine that was saved at.</summary>
+    static CoffeeMachine DeathAndRespawn()
+    {
+        Scene.Child(null, "KillCanvasGroup").AddComponent<Animator>();
+        Scene.Child(null, "KillText").AddComponent<Text>();
+        var level = new GameObject("Level");
+        level.AddComponent<NetworkIdentity>();
+        level.AddComponent<ScoreBoard>();
+        level.AddComponent<DeathScreenController>().timeToRespawn = 2f;
+        level.AddComponent<InteractPromptController>();
+        level.AddComponent<CoffeeMachineController>();
+        var machine = Make<CoffeeMachine>("CoffeeMachine");
+        machine.spawnLocation = Scene.Child(machine.gameObject, "Spawn").transform;
+        machine.spawnLocation.position = new Vector3(40, 0, 12);
+        CoffeeMachineController.controller.currentSaveMachine = machine;
+        return machine;
+    }
+
+    // Job 26: a bullet ragdolls the player and reports the death; after the respawn time the player
+    // gets up at the coffee machine. In god mode a hit does nothing.
+    [Fact]
+    public void AHitRagdollsThePlayerWhoRespawnsAtTheCoffeeMachine()
+    {
+        Scene.World();
+        var machine = DeathAndRespawn();
+        var arm = Scene.Player();
+        var reactions = arm.GetComponent<PlayerReactions>();
+        var movement = arm.GetComponent<PlayerMovement>();
+        reactions.bloodSpray = new GameObject("Blood").transform;
+        Engine.Step();
+
+        reactions.godMode = true;
+        reactions.hitByBullet(Vector3.zero, Vector3.forward, 1f, NetworkInstanceId.Invalid, WeaponType.pistol, 0, false);
+        Assert.False(movement.isRagdolling);
+
+        reactions.godMode = false;
+        reactions.hitByBullet(Vector3.zero, Vector3.forward, 1f, NetworkInstanceId.Invalid, WeaponType.pistol, 0, false);
+        Assert.True(movement.isRagdolling);
+        Assert.True(DeathScreenController.controller.isVisible);
+        Assert.False(arm.GetComponent<Animator>().enabled);
+
+        Engine.RunFor(2.5f);
+        Assert.False(movement.isRagdolling);
+        Assert.False(DeathScreenController.controller.isVisible);
+        Assert.Null(arm.transform.Find("RootJoint").GetComponent<PlayerRagdollReactions>());
+        Assert.Equal(machine.spawnLocation.position, arm.transform.position);
+        Assert.Equal(CoffeeMachineState.saved, machine.state);
+    }
+
+    static GameObject Effect<T>(string name) where T : MonoBehaviour
+    {
+        var effect = new GameObject(name);
+        effect.AddComponent<Animation>();
+        effect.AddComponent<AudioSource>();
+        effect.AddComponent<T>();
+        effect.SetActive(false);
+        return effect;
+    }
+
+    // Job 27: aiming and firing the pistol spends a round and sends a pooled bullet; a shield
+    // reflects it and it flies on; a turret takes the hit and the bullet goes back to the pool,
+    // so the next shot reuses it; the ricochet effect returns to its pool after its time.
+    [Fact]
+    public void BulletsHitReflectAndReturnToTheirPools()
+    {
+        Scene.World();
+        var bulletPrefab = new GameObject("Bullet");
+        bulletPrefab.AddComponent<Rigidbody>();
+        bulletPrefab.AddComponent<SphereCollider>();
+        bulletPrefab.AddComponent<ProjectileDetails>();
+        bulletPrefab.AddComponent<BasicBulletTrigger>();
+        bulletPrefab.SetActive(false);
+        Scene.pistol.projectile.projectilePrefab = bulletPrefab;
+        Scene.pistol.projectile.muzzleAnimation = Effect<BulletBurstTimedReset>("Burst");
+        Make<ProjectilesInSceneController>().ricochetPrefab = Effect<RicochetTimedReset>("Ricochet");
+        var inventory = Scene.Player().GetComponent<PlayerWeaponInventory>();
+        Engine.Step();
+        inventory.addWeaponToBelt(Scene.pistol, false);
+        inventory.addAmmoForWeaponType(5, WeaponType.pistol);
+        PlayerWeaponSwitch.current.changeToWeaponType(WeaponType.pistol);
+
+        Input.SetMouseButton(1, true);
+        Input.SetMouseButton(0, true);
+        Engine.Step();
+        Input.SetMouseButton(0, false);
+        Assert.Equal(4, inventory.pistolAmmo);
+        var bullet = Object.FindObjectsOfType<ProjectileDetails>().Single();
+        Assert.True(bullet.gameObject.activeSelf);
+
+        var shield = new GameObject("Shield");
+        shield.tag = "Shield";
+        bullet.bulletBody.velocity = new Vector3(0, 0, 10);
+        bullet.bulletTrigger.evalCollisionWithObject(shield, false, new Vector3(0, 0, 10));
+        Assert.True(bullet.gameObject.activeSelf);
+        Assert.Equal(new Vector3(0, 0, -10), bullet.bulletBody.velocity);
+
+        var turret = Make<TurretAgent>();
+        bullet.bulletTrigger.evalCollisionWithObject(turret.gameObject, false, Vector3.zero);
+        Assert.False(bullet.gameObject.activeSelf);
+        var ricochets = Object.FindObjectsOfType<RicochetTimedReset>();
+        Assert.NotEmpty(ricochets);
+        Engine.RunFor(1.5f);
+        Assert.All(ricochets, r => Assert.False(r.gameObject.activeSelf));
+
+        Input.SetMouseButton(0, true);
+        Engine.Step();
+        Assert.Same(bullet, Object.FindObjectsOfType<ProjectileDetails>().Single());
+        Assert.True(bullet.gameObject.activeSelf);
+    }
+
+    // Job 28: a scroll up eases the zoom from 7 toward 5, a step smaller each frame, and lands on 5.
+    [Fact]
+    public void ZoomEasesToItsLevel()
+    {
+        Scene.World();
+        Make<PL_IdentityManager>();
+        Make<PLID_ControllerManager>();
+        Make<PLID_UserManager>();
+        Make<PLI_ControllerInputDefinitionManager>();
+        Make<PL_InputManager>();
+        Make<ControllerZoom>();
+        Engine.Step();
+
+        Input.SetAxis("Mouse ScrollWheel", 1f);
+        Engine.Step();
+        Input.SetAxis("Mouse ScrollWheel", 0f);
+        Engine.Step();
+        float first = 7f - GameControls.controls.zoomLevel;
+        Engine.Step();
+        float second = 7f - first - GameControls.controls.zoomLevel;
+        Assert.True(first > second && second > 0f);
+        Engine.RunFor(3f);
+        Assert.Equal(ControllerZoom.zoomedInDefault, GameControls.controls.zoomLevel);
+    }
+
+    // Job 28: on the pad the player takes the backpack; holding jump boosts and burns juice until
+    // none is left; switched off, the backpack is back on its pad.
+    [Fact]
+    public void TheJetpackBurnsJuice()
+    {
+        Scene.World();
+        var arm = Scene.Player();
+        var backpack = new GameObject("Backpack");
+        backpack.SetActive(false);
+        Scene.Child(backpack, "Asset42_particle").AddComponent<ParticleSystem>();
+        Scene.Child(backpack, "Asset42LightSound");
+        Scene.Child(backpack, "Asset42_OnObject");
+        arm.SetActive(false);
+        arm.AddComponent<PlayerAsset42>().assetObject = backpack;
+        arm.SetActive(true);
+        var pad = Make<Asset42SpawnPad>();
+        pad.padAsset = Scene.Child(pad.gameObject, "Backpack");
+        Engine.Step();
+        PlayerJuice.current.updateJuiceBarAmount(1f);
+
+        pad.SendMessage("OnTriggerEnter", arm.GetComponent<Collider>());
+        Assert.True(PlayerAsset42.current.isActive);
+        Assert.False(pad.padAsset.activeSelf);
+
+        Input.SetKey(Key(VELVELOR_KeyAction.eJump), true);
+        Engine.Step();
+        Assert.True(PlayerAsset42.current.isBoosting);
+        Assert.Equal(0.6f, PlayerJuice.current.currentJuice, 3);
+        Engine.Run(3);
+        Assert.False(PlayerAsset42.current.isBoosting);
+        Assert.Equal(0.2f, PlayerJuice.current.currentJuice, 3);
+
+        PlayerAsset42.current.setActive(false);
+        Assert.True(pad.padAsset.activeSelf);
+    }
+
+    // Rules of the belt: a class without a slot gets one holding the weapon as current; another
+    // weapon of the class joins that slot; the belt, ammo and grenade choice saved come back on
+    // the next player's load.
+    [Fact]
+    public void HolsterSlotsAreKeptPerClassAndComeBackFromTheSave()
+    {
+        Scene.World();
+        var pistol2 = new Weapon { weaponName = "Pistol2", weaponClass = WeaponType.pistol, weaponSubId = 1, ammoType = WeaponType.pistol, projectile = new WeaponProjectile() };
+        WeaponRegistry.registry.weaponArray = new[] { Scene.pistol, pistol2, Scene.rifle };
+        var arm = Scene.Player();
+        var inventory = arm.GetComponent<PlayerWeaponInventory>();
+        Engine.Step();
+        inventory.addWeaponToBelt(Scene.pistol, false);
+        inventory.addWeaponToBelt(pistol2, false);
+        inventory.addWeaponToBelt(Scene.rifle, false);
+        Assert.Equal(2, inventory.holsterSlots.Count);
+        WeaponHolsterSlot pistols = inventory.getHolsterSlotForType(WeaponType.pistol);
+        Assert.Equal(new[] { Scene.pistol, pistol2 }, pistols.weapons);
+        Assert.Same(Scene.pistol, pistols.current);
+
+        inventory.addAmmoForWeaponType(7, WeaponType.sniper);
+        inventory.addGrenadeToInventory(Scene.banana, false);
+        PlayerWeaponSwitch.current.changeToWeaponType(WeaponType.rifle);
+        inventory.saveInventoryStatus();
+        Object.DestroyImmediate(arm.transform.parent.gameObject);
+
+        var loaded = Scene.Player().GetComponent<PlayerWeaponInventory>();
+        Engine.Step();
+        Assert.Equal(5, loaded.getNumberOfOwnedWeaponsAndGrenades());
+        Assert.Equal(WeaponType.rifle, loaded.holsteredWeaponType);
+        Assert.Equal(7, loaded.sniperAmmo);
+        Assert.True(loaded.checkAmmoForWeaponType(WeaponType.sniper, 7));
+        Assert.False(loaded.checkAmmoForWeaponType(WeaponType.sniper, 8));
+        Assert.False(loaded.checkAmmoForWeaponType(WeaponType.melee, 0));
+    }
+
+    // The wheel's sectors: nine of 40 degrees clockwise from straight up (rifle first); the angle
+    // is truncated, so 39.9 is still the rifle's.
+    [Fact]
+    public void TheWheelsSectorsRunClockwiseFromTheTop()
+    {
+        Scene.World();
+        Scene.Player();
+        var wheel = Wheel();
+        Engine.Step();
+        WeaponWheelController.controller.showWeaponWheel();
+        Engine.Step();
+        System.Func<float, WeaponWheelSegment> at = degrees =>
+        {
+            float r = degrees * Mathf.Deg2Rad;
+            Input.mousePosition = new Vector3(Screen.width / 2 + 100 * Mathf.Sin(r), Screen.height / 2 + 100 * Mathf.Cos(r), 0);
+            Engine.Step();
+            return new[] { wheel.rifle, wheel.sniper, wheel.special, wheel.grenade, wheel.clothing, wheel.pet, wheel.unarmed, wheel.melee, wheel.pistol }.Single(seg => seg.highlighted);
+        };
+        Assert.Same(wheel.rifle, at(39.9f));
+        Assert.Same(wheel.sniper, at(40.5f));
+        Assert.Same(wheel.grenade, at(140f));
+        Assert.Same(wheel.unarmed, at(270f));
+        Assert.Same(wheel.pistol, at(359f));
     }
 }
