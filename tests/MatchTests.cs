@@ -500,4 +500,35 @@ public class MatchTests : EngineTest
         // The player dies (the test's armature has no skeleton, so its ragdoll is not built).
         Assert.True(DeathScreenController.controller.isVisible);
     }
+
+    [Fact]
+    public void TeamDeathmatch_TheTeamsSpawn_ThePlayersTeamFightsBesideThePlayer()
+    {
+        GameObject player = ArenaScene();
+        GameObject prefab = GuardPrefab();
+        var ours = new DeathMatchTeam { teamSize = 2, faction = Faction.Punks, possibleWeapons = new[] { "pistol" }, spawnPoints = new[] { new GameObject("Ours").transform } };
+        var theirs = new DeathMatchTeam { teamSize = 2, faction = Faction.Bikers, possibleWeapons = new[] { "pistol" }, spawnPoints = new[] { new GameObject("Theirs").transform } };
+        ours.spawnPoints[0].position = new Vector3(-20, 0, 0);
+        TeamDeathMatch arena = Arena<TeamDeathMatch>(a =>
+        {
+            a.playerTeam = ours;
+            a.enemyTeams = new[] { theirs };
+            a.aiPrefab = prefab;
+        });
+
+        arena.startMission();
+        Engine.RunFor(1f);
+        Assert.Equal(2, ours.agentsInTeam.Count);
+        Assert.Equal(2, theirs.agentsInTeam.Count);
+        Assert.Equal(new Vector3(-20, 0, 0), player.transform.position);
+        Engine.RunFor(3.5f);
+        Assert.All(ours.agentsInTeam, bg =>
+        {
+            Assert.True(bg.ballistics.isHunting);
+            Assert.DoesNotContain(player, bg.ballistics.enemies);
+            Assert.Contains(theirs.agentsInTeam[0].gameObject, bg.ballistics.enemies);
+        });
+        Assert.All(theirs.agentsInTeam, bg => Assert.Contains(player, bg.ballistics.enemies));
+        NoExceptions();
+    }
 }
