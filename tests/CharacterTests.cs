@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
@@ -210,13 +211,8 @@ public class CharacterTests : EngineTest
     /// <summary>The single-player scene's parts the wanted system talks to: its canvas, the music, the player.</summary>
     static WantedSystem WantedScene()
     {
-        Transform canvas = Child(new GameObject("00_BasicFunctionality").transform, "CanvasSinglePlayer/SystemScaler/WantedSystemCanvasGroup");
-        canvas.gameObject.AddComponent<Animator>();
-        Child(canvas, "ScoreGroup/CurrentScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
-        Child(canvas, "ScoreGroup/AddedScoreGroup/AddedScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
-        Child(canvas, "WantedStarsLayout");
-        Child(new GameObject("TrackacatCanvasGroup").transform, "CopDropGroup/LvlText_Wrapper/Lvl_Text").gameObject.AddComponent<UnityEngine.UI.Text>();
-        Make<Animator>("TrackaCatCanvas").gameObject.AddComponent<TrackaCatCanvasController>();
+        ApplicationModel.gameType = GameType.singlePlayer;
+        WantedCanvas();
         var musicObj = new GameObject("Music");
         musicObj.SetActive(false);
         var music = musicObj.AddComponent<SoundLoopController>();
@@ -232,6 +228,19 @@ public class CharacterTests : EngineTest
         var wanted = Make<WantedSystem>();
         wanted.copDropStarPrefab = new GameObject("Star");
         return wanted;
+    }
+
+    /// <summary>The wanted system's canvas in the single-player HUD.</summary>
+    static void WantedCanvas()
+    {
+        GameObject hud = GameObject.Find("00_BasicFunctionality") ?? new GameObject("00_BasicFunctionality");
+        Transform canvas = Child(hud.transform, "CanvasSinglePlayer/SystemScaler/WantedSystemCanvasGroup");
+        canvas.gameObject.AddComponent<Animator>();
+        Child(canvas, "ScoreGroup/CurrentScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
+        Child(canvas, "ScoreGroup/AddedScoreGroup/AddedScoreText").gameObject.AddComponent<UnityEngine.UI.Text>();
+        Child(canvas, "WantedStarsLayout");
+        Child(new GameObject("TrackacatCanvasGroup").transform, "CopDropGroup/LvlText_Wrapper/Lvl_Text").gameObject.AddComponent<UnityEngine.UI.Text>();
+        Make<Animator>("TrackaCatCanvas").gameObject.AddComponent<TrackaCatCanvasController>();
     }
 
     // Job 43: wanted points raise the level through its bands in single player, each band adding a
@@ -525,6 +534,129 @@ public class CharacterTests : EngineTest
         Engine.Step();
         Assert.Equal(4, spawner.spawnedCivs.Count);
         Assert.All(spawner.spawnedCivs, civ => Assert.True(civ.GetComponent<AgentPathing>().fearless));
+        Assert.Empty(log);
+    }
+
+    // Job 39: a hit turns a civilian into a ragdoll that gets up later, and the local player's kill
+    // raises his wanted level; the player's panic bubble, or a restricted area his faction may not
+    // be in, starts a civilian's panic.
+    [Fact]
+    public void HitCiviliansFallAndPanicSpreads()
+    {
+        PlayerTests.Scene.World();
+        GameObject player = PlayerTests.Scene.Player();
+        WantedCanvas();
+        WantedSystem wanted = Make<WantedSystem>();
+        AgentPathing victim = Civilian("Victim", new Vector3(4f, 0f, 0f));
+        AgentPathing bystander = Civilian("Bystander", new Vector3(-4f, 0f, 0f));
+        AgentPathing punk = Civilian("Punk", new Vector3(0f, 0f, -4f));
+        punk.faction.faction = Faction.Punks;
+        Engine.Step();
+
+        victim.reactions.hitByMelee(victim.transform.position, Vector3.right, player.transform.parent.GetComponent<NetworkIdentity>().netId);
+        Assert.True(victim.isRagdolling);
+        Assert.False(victim.agent.enabled || victim.GetComponent<Animator>().enabled);
+        Assert.Equal(10, wanted.wantedLevel);
+        Engine.RunFor(23f);
+        Assert.False(victim.isRagdolling);
+        Assert.True(victim.agent.enabled && victim.GetComponent<Animator>().enabled);
+
+        var bubble = new GameObject("PlayerPassivePanicBubble").AddComponent<SphereCollider>();
+        bystander.reactions.OnTriggerEnter(bubble);
+        Assert.True(bystander.isPanicked);
+        Assert.Equal(LayerMask.NameToLayer("PanicAgent"), bystander.gameObject.layer);
+
+        var restricted = Make<BoxCollider>("Courtyard");
+        restricted.gameObject.tag = "RestrictedArea";
+        restricted.gameObject.AddComponent<RestrictedArea>().allowedFactions = new[] { Faction.Civilian };
+        victim.reactions.OnTriggerEnter(restricted);
+        Assert.False(victim.isPanicked);
+        punk.reactions.OnTriggerEnter(restricted);
+        Assert.True(punk.isPanicked);
+        Assert.Empty(log);
+    }
+
+    // Job 38: the civilian register builds its pool of bodies, gives them to the placeholder slots
+    // the camera sees, takes them back when the slots leave the view, and reuses them.
+    [Fact]
+    public void CivilianRegisterPoolsBodiesByVisibility()
+    {
+        int maxOnScreen = ApplicationModel.maximumOnScreenCivilians, slots = ApplicationModel.multiplayerCivilianCount;
+        ApplicationModel.maximumOnScreenCivilians = 3;
+        ApplicationModel.multiplayerCivilianCount = 4;
+        try
+        {
+            var camera = Make<Camera>("Main Camera");
+            camera.gameObject.tag = "MainCamera";
+            var music = new GameObject("Music");
+            music.SetActive(false);
+            var loops = music.AddComponent<SoundLoopController>();
+            loops.cityZoneSoundScapes = new CityZoneSoundScape[0];
+            loops.crowdPanicPlayer = music.AddComponent<AudioSource>();
+            music.SetActive(true);
+            GameObject waypoint = Point("Waypoint", new Vector3(0f, 0f, 10f));
+            waypoint.tag = "CivilianWaypoint";
+            waypoint.AddComponent<CivilianWaypoint>();
+            GameObject spawn = Point("Spawner", new Vector3(0f, 0f, 30f));
+            spawn.tag = "AgentSpawner";
+            spawn.AddComponent<FactionDetails>();
+            spawn.AddComponent<CivilianSpawner>();
+            Make<WayPointRegistry>();
+            Child(new GameObject("01_Characters").transform, "Agents/Agents_People");
+            var register = Make<CivilianRegister>();
+            register.civilianPrefab = Civilian("Civilian", Vector3.zero, Prefabs()).transform.parent.gameObject;
+            Engine.Run(10);
+            Assert.Equal(3, register.civilianArray.Count);
+
+            Engine.Run(10);
+            Assert.Equal(4, register.numberOfVisibleCivs);
+            Assert.Empty(register.reuseableCivs);
+            Assert.All(register.civilianArray, civ => Assert.True((civ.transform.position - waypoint.transform.position).magnitude < 12f));
+
+            camera.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+            Engine.Run(10);
+            Assert.Equal(0, register.numberOfVisibleCivs);
+            Assert.Equal(3, register.reuseableCivs.Count);
+
+            camera.transform.rotation = Quaternion.identity;
+            Engine.Run(10);
+            Assert.Empty(register.reuseableCivs);
+            Assert.Equal(3, register.civilianArray.Count);
+            Assert.Empty(log);
+        }
+        finally
+        {
+            ApplicationModel.maximumOnScreenCivilians = maxOnScreen;
+            ApplicationModel.multiplayerCivilianCount = slots;
+        }
+    }
+
+    // Job 42 (rules): the scaling spawner spawns the gang of the last level the player's reputation
+    // has reached, and nothing below the first level.
+    [Fact]
+    public void ScalingSpawnerPicksTheGangByReputation()
+    {
+        Scene();
+        var spawner = Make<ScalingGangSpawner>();
+        spawner.gameObject.tag = "GangSpawner";
+        spawner.gangPrefab = GangPrefab(Prefabs());
+        spawner.spawnPoint = new GameObject("GangSpawn");
+        spawner.patrolSetParent = new GameObject("Patrol").transform;
+        spawner.gangLevels = new[] { 10, 50, 200 }.Select((rp, i) => new GangSpawnProfile { rpToStartAt = rp, gangSize = 1 + 2 * i, weaponList = new[] { "pistol" } }).ToArray();
+        Make<GangSpawnerManager>();
+        var purse = Make<PlayerPurse>();
+        Engine.Step();
+
+        purse.playerReputation = 5;
+        spawner.checkRPAndSpawnApproriate();
+        Assert.Null(spawner.gangGroupObject);
+        purse.playerReputation = 120;
+        spawner.checkRPAndSpawnApproriate();
+        Engine.Run(2);
+        TargetPathing leader = spawner.activeGangGroup.gangLeader.GetComponent<TargetPathing>();
+        Assert.Equal(2, leader.numberOfBodyGuards);
+        Assert.Equal(3, leader.guardScripts.Count);
+        Assert.True(leader.GetComponent<BodyGuardReactions>().shouldAggroOnlyWhenTargeted);
         Assert.Empty(log);
     }
 }

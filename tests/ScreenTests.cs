@@ -23,13 +23,21 @@ public class ScreenTests : EngineTest
 
     internal static void StringTable()
     {
+        ApplicationModel.gameType = GameType.singlePlayer;
         Make<PL_UpdateFirst>();
         Make<PLManager>();
         Make<PL_LocalisationManager>();
         Make<VELVELOR_GameSpecific>();
         Make<LocalizableStrings>();
+        NewSave();
         Make<GameControls>();
         Engine.Step();
+    }
+
+    internal static void NewSave()
+    {
+        GameSaveManager.CreateInstance();
+        GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
     }
 
     /// <summary>The wire chat panel as the scene holds it, inside its wrapper, with its sounds.</summary>
@@ -129,6 +137,217 @@ public class ScreenTests : EngineTest
         Engine.Run(2);
         Assert.False(WireChatCanvas.isShowing);
         Assert.Equal(1, followUps);
+    }
+
+    static MissionDetails TerminalMission(int id, int reputation)
+    {
+        MissionDetails mission = Make<MissionDetails>("Mission_" + id);
+        mission.missionId = id;
+        mission.terminalId = 1;
+        mission.reputationRequirement = reputation;
+        mission.missionPrefab = new GameObject("M_" + id);
+        mission.missionPrefab.AddComponent<MissionActions>();
+        mission.primaryObjectives = new MissionObjective[] { new MissionObjective() };
+        mission.optionalObjectives = new MissionObjective[0];
+        return mission;
+    }
+
+    /// <summary>The mission terminal as the scene holds it: its groups, texts and list prefabs.</summary>
+    static TerminalCanvas Terminal()
+    {
+        GameObject wrapper = new GameObject("TerminalWrapper");
+        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
+        GameObject canvas = new GameObject("TerminalCanvas");
+        canvas.transform.SetParent(wrapper.transform);
+        enabler.childTransform = canvas.transform;
+        canvas.AddComponent<Animator>();
+        Child<CanvasGroup>(canvas.transform, "InterfaceGroup").interactable = true;
+        Child<ScrollRect>(canvas.transform, "InterfaceGroup/MissionDetailsHolder/ScrollArea");
+        Child<ScrollRect>(canvas.transform, "InterfaceGroup/MissionsHolder/ScrollArea");
+        Transform list = Child<Transform>(canvas.transform, "InterfaceGroup/MissionsHolder/ScrollArea/List");
+        Child<Animator>(canvas.transform, "LoginGroup").gameObject.AddComponent<CanvasGroup>();
+        Child<Animator>(canvas.transform, "WarningGroup");
+        Transform details = Child<Transform>(canvas.transform, "InterfaceGroup/MissionDetailsHolder/Details");
+        Child<Image>(details, "MissionImage");
+        foreach (string text in new[] { "MissionMainTexts/MissionNameText", "MissionMainTexts/MissionDescriptionText", "AwardsGroup/AwardsLayout/YenNumber", "AwardsGroup/AwardsLayout/RPNumber" })
+        {
+            Child<Text>(details, text);
+        }
+        foreach (string item in new[] { "AwardsGroup/Item_Ninja", "AwardsGroup/Item_Ronin", "AwardsGroup/Item_Roninja" })
+        {
+            Child<Animator>(details, item);
+        }
+        Child<Transform>(details, "MainObjectives");
+        Child<Transform>(details, "OptionalObjectives");
+        GameObject row = new GameObject("MissionListItem");
+        Child<Animator>(row.transform, "MissionListDetails");
+        foreach (string text in new[] { "TextMissionName", "TextReward", "TextID", "TextRPReward" })
+        {
+            Child<Text>(row.transform, "MissionListDetails/" + text);
+        }
+        foreach (string image in new[] { "RoninjaRonin", "RoninjaNinja", "RoninjaRoninja" })
+        {
+            Child<Image>(row.transform, "MissionListDetails/" + image);
+        }
+        Child<Button>(row.transform, "MissionListButton");
+        GameObject objective = new GameObject("Objective");
+        objective.AddComponent<Animator>();
+        Child<Animator>(objective.transform, "IconWrapper");
+        Child<Text>(objective.transform, "IconWrapper/ObjectiveText");
+        canvas.SetActive(false);
+        TerminalCanvas terminal = canvas.AddComponent<TerminalCanvas>();
+        terminal.MissionListItemPrefab = row;
+        terminal.mainObjectivePrefab = objective;
+        terminal.MissionListItemParent = list;
+        terminal.MissionDetailsParent = details;
+        canvas.SetActive(true);
+        Engine.Step();
+        return terminal;
+    }
+
+    // Job 52: the terminal lists the missions the reputation allows first and clickable; accepting
+    // one activates it and closes the terminal; accepting with a mission active warns instead.
+    [Fact]
+    public void TerminalListsMissionsByReputationAndAcceptsOne()
+    {
+        StringTable();
+        Make<PLUI_ButtonHelpBar>();
+        Make<UnityEngine.EventSystems.EventSystem>();
+        Make<PlayerPurse>().playerReputation = 10;
+        MissionDetails locked = TerminalMission(5, 50);
+        MissionDetails open = TerminalMission(6, 0);
+        GameObject managerObj = new GameObject("MissionManager");
+        managerObj.SetActive(false);
+        managerObj.AddComponent<MissionManager>().availableMissionDetails = new[] { locked, open };
+        managerObj.SetActive(true);
+        TerminalCanvas terminal = Terminal();
+
+        terminal.showTerminal(1f, false);
+        Engine.Step();
+        Assert.True(TerminalCanvas.isShowing);
+        Transform list = terminal.MissionListItemParent;
+        Assert.Equal(2, list.childCount);
+        Assert.Equal("6", list.GetChild(0).Find("MissionListDetails/TextID").GetComponent<Text>().text);
+        Assert.True(list.GetChild(0).Find("MissionListButton").GetComponent<Button>().interactable);
+        Assert.False(list.GetChild(1).Find("MissionListButton").GetComponent<Button>().interactable);
+        Assert.Equal(6, terminal.currentlyDisplayedMissionId);
+
+        terminal.acceptMissionPressed();
+        Engine.Step();
+        Assert.False(TerminalCanvas.isShowing);
+        Assert.Same(open, MissionManager.activeMissionDetails);
+
+        terminal.showTerminal(1f, false);
+        Engine.Step();
+        terminal.acceptMissionPressed();
+        Assert.True(terminal.warningUp);
+        Assert.True(terminal.transform.Find("WarningGroup").GetComponent<Animator>().GetBool("showWarning"));
+        Assert.Same(open, MissionManager.activeMissionDetails);
+    }
+
+    /// <summary>The map screen with its top groups, inside the wrapper the map camera shows.</summary>
+    static MapCanvas Map()
+    {
+        GameObject wrapper = new GameObject("MapWrapper");
+        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
+        GameObject canvas = new GameObject("MapCanvas");
+        canvas.transform.SetParent(wrapper.transform);
+        enabler.childTransform = canvas.transform;
+        canvas.AddComponent<Animator>();
+        Child<Animator>(canvas.transform, "WarningGroup");
+        Child<Animator>(canvas.transform, "RestartWarningGroup");
+        Child<Transform>(canvas.transform, "MapGroup/MissionDetailsSideBar");
+        Child<Text>(canvas.transform, "MapGroup/TeleporterMarkersGroup/InactiveSign/Text");
+        Transform left = Child<Transform>(canvas.transform, "TopLeftGroup");
+        Child<Text>(left, "TopTopLeftWhiteBG/\u00a5_Group/\u00a5_Ammount");
+        Child<Text>(left, "TopTopLeftWhiteBG/RP_Group/RP_Ammount");
+        left.gameObject.AddComponent<MapScreenTopLeftGroup>();
+        Transform right = Child<Animator>(canvas.transform, "TopRightGroup").transform;
+        foreach (string text in new[] { "MissionNameText", "MissionDescriptionText", "LockedDescriptionText", "SideStoriesHeader/SideStoryNumber", "TerminalMissionHeader/TerminalMissionNumber" })
+        {
+            Child<Text>(right, "VerticalLayoutGroup/" + text);
+        }
+        right.gameObject.AddComponent<MapScreenTopRightGroup>();
+        MapCanvas map = canvas.AddComponent<MapCanvas>();
+        Make<MapCameraController>().mapCanvasEnabler = enabler;
+        Make<MainCameraController>();
+        Engine.Step();
+        return map;
+    }
+
+    /// <summary>The player (its root with the sync, the Armature body) and the wanted system.</summary>
+    static GameObject PlayerAndWantedSystem()
+    {
+        Transform wantedGroup = Child<Animator>(new GameObject("00_BasicFunctionality").transform, "CanvasSinglePlayer/SystemScaler/WantedSystemCanvasGroup").transform;
+        Child<Text>(wantedGroup, "ScoreGroup/CurrentScoreText");
+        Child<Text>(wantedGroup, "ScoreGroup/AddedScoreGroup/AddedScoreText");
+        Child<Transform>(wantedGroup, "WantedStarsLayout");
+        Child<Text>(new GameObject("TrackacatCanvasGroup").transform, "CopDropGroup/LvlText_Wrapper/Lvl_Text");
+        Make<WantedSystem>();
+        Make<PlayerAggroManager>();
+        GameObject player = new GameObject("Player");
+        player.SetActive(false);
+        Transform armature = Child<Transform>(player.transform, "Armature");
+        armature.gameObject.AddComponent<PlayerReactions>();
+        armature.gameObject.AddComponent<PlayerRotation>().cameraPivot = new GameObject("Pivot");
+        player.AddComponent<PlayerSyncOverflow>();
+        player.SetActive(true);
+        ScoreBoard.ownPlayer = player;
+        Engine.Step();
+        return player;
+    }
+
+    // Job 53: the map shows money, reputation and the story mission with why it is locked;
+    // teleporters are off while the player is wanted or restricted, with the reason; a spawn
+    // point's button moves the player there and closes the map.
+    [Fact]
+    public void MapShowsPurseStoryAndTeleporterStateAndTravelsToASpawnPoint()
+    {
+        StringTable();
+        PlayerPurse purse = Make<PlayerPurse>();
+        MissionDetails story = TerminalMission(14, 0);
+        story.isStory = true;
+        story.missionPrefab.AddComponent<M_14_MissionPrerequisites>().mission = story;
+        GameObject managerObj = new GameObject("MissionManager");
+        managerObj.SetActive(false);
+        managerObj.AddComponent<MissionManager>().availableMissionDetails = new[] { story };
+        managerObj.SetActive(true);
+        GameObject player = PlayerAndWantedSystem();
+        Make<DeathScreenController>();
+        MapCanvas map = Map();
+        purse.playerMoney = 1200;
+        purse.playerReputation = 30;
+        WantedSystem.shared.isWanted = true;
+
+        MapCameraController.controller.toggleMapScreen();
+        Engine.Step();
+        Assert.Equal("1200", map.transform.Find("TopLeftGroup/TopTopLeftWhiteBG/\u00a5_Group/\u00a5_Ammount").GetComponent<Text>().text);
+        Assert.Equal("30", map.transform.Find("TopLeftGroup/TopTopLeftWhiteBG/RP_Group/RP_Ammount").GetComponent<Text>().text);
+        Transform right = map.transform.Find("TopRightGroup/VerticalLayoutGroup");
+        Assert.Equal("VELVELOR_MISSIONNAME_14", right.Find("MissionNameText").GetComponent<Text>().text);
+        Assert.Equal("Complete missions 11, 12 and 13 first.", right.Find("LockedDescriptionText").GetComponent<Text>().text);
+        Text inactive = map.transform.Find("MapGroup/TeleporterMarkersGroup/InactiveSign/Text").GetComponent<Text>();
+        Assert.False(map.GetComponent<Animator>().GetBool("teleportersActive"));
+        Assert.Equal("Teleporters are off while you are wanted", inactive.text);
+
+        MapCameraController.controller.toggleMapScreen();
+        Engine.Step();
+        WantedSystem.shared.isWanted = false;
+        PlayerReactions.current.isInRestrictedArea = true;
+        MapCameraController.controller.toggleMapScreen();
+        Engine.Step();
+        Assert.Equal("Teleporters are off in a restricted area", inactive.text);
+
+        SpawnPoint point = Make<SpawnPoint>("Shrine");
+        point.transform.position = new Vector3(50f, 0f, 20f);
+        SpawnPointMapButton button = Make<SpawnPointMapButton>();
+        button.spawnPoint = point;
+        button.playerTeleportSource = button.gameObject.AddComponent<AudioSource>();
+        button.teleportButtonPressed();
+        Engine.Step();
+        Assert.Equal(point.worldPosition, player.transform.Find("Armature").position);
+        Assert.False(MapCameraController.controller.mapShown);
+        Assert.False(map.gameObject.activeSelf);
     }
 
     // The fades that missions and conversations chain: the action of each fade runs once, when
