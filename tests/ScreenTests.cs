@@ -23,7 +23,6 @@ public class ScreenTests : EngineTest
 
     internal static void StringTable()
     {
-        ApplicationModel.gameType = GameType.singlePlayer;
         Make<PL_UpdateFirst>();
         Make<PLManager>();
         Make<PL_LocalisationManager>();
@@ -139,6 +138,77 @@ public class ScreenTests : EngineTest
         Assert.Equal(1, followUps);
     }
 
+    /// <summary>The in-world conversation canvas: two stages, two bubbles and the skip buttons.</summary>
+    static InWorldConversationCanvas WorldChat()
+    {
+        GameObject wrapper = new GameObject("ConversationWrapper");
+        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
+        GameObject canvas = new GameObject("InWorldConversationCanvas");
+        canvas.transform.SetParent(wrapper.transform);
+        enabler.childTransform = canvas.transform;
+        canvas.AddComponent<RectTransform>();
+        canvas.AddComponent<Animator>();
+        foreach (string part in new[] { "Speaker1_Wrapper/Speaker_1Container", "Speaker2_Wrapper/Speaker_2Container", "Chat_BubblesContainer/Bubble1", "Chat_BubblesContainer/Bubble2" })
+        {
+            Child<RectTransform>(canvas.transform, part).gameObject.AddComponent<CanvasGroup>();
+        }
+        foreach (string bubble in new[] { "Bubble1", "Bubble2" })
+        {
+            Child<Text>(canvas.transform, "Chat_BubblesContainer/" + bubble + "/BubbleWrapper/Bubble_Text");
+            Child<Text>(canvas.transform, "Chat_BubblesContainer/" + bubble + "/BubbleWrapper/Bubble_CharName");
+        }
+        Child<Button>(canvas.transform, "ButtonChat_Skip");
+        Child<Button>(canvas.transform, "ButtonChat_SkipFullScreen");
+        InWorldConversationCanvas chat = canvas.AddComponent<InWorldConversationCanvas>();
+        Engine.Step();
+        return chat;
+    }
+
+    // Job 51 (in the world): both speakers enter, the right one's line shows on its side and waits
+    // for skip, the in-chat action runs, and the follow-up runs once the chat has closed.
+    [Fact]
+    public void InWorldConversationPlaysBothSidesThenTheFollowUp()
+    {
+        StringTable();
+        Speakers(1, 2);
+        InWorldConversationCanvas chat = WorldChat();
+        ConversationEvent enter = Event(ConversationEventType.TwoSpeakersEnter, 1);
+        enter.rightSpeakerId = 2;
+        ConversationEvent speak = Event(ConversationEventType.SpeakerTwoSpeaks);
+        speak.rightTextId = 3;
+        ConversationEvent action = Event(ConversationEventType.CallUnityEvent);
+        action.unityEventId = 0;
+        action.shouldWaitForInput = false;
+        int actions = 0, followUps = 0;
+
+        chat.showConvoWithPartiesAndActions(Convo(enter, speak, action, Event(ConversationEventType.EndConversation)),
+            null, null, new UnityEngine.Events.UnityAction[] { delegate { actions++; } }, delegate { followUps++; }, Vector3.zero, false);
+        Engine.RunFor(0.6f);
+        Assert.True(InWorldConversationCanvas.isShowing);
+        Assert.Equal(1, chat.transform.Find("Speaker1_Wrapper/Speaker_1Container").childCount);
+        Assert.Equal(1, chat.transform.Find("Speaker2_Wrapper/Speaker_2Container").childCount);
+
+        chat.callback_EntryExit();      // the animation's events, in their order
+        Engine.Step();
+        Assert.Equal(ConversationEventType.SpeakerTwoSpeaks, chat.currentEvent.eventType);
+        chat.callback_speakerTwoReady();
+        chat.textShown();
+        Transform bubble = chat.transform.Find("Chat_BubblesContainer/Bubble2/BubbleWrapper");
+        Assert.Equal("VELVELOR_CONVO_2_3", bubble.Find("Bubble_Text").GetComponent<Text>().text);
+        Assert.Equal("SPEAKER_2", bubble.Find("Bubble_CharName").GetComponent<Text>().text);
+        Engine.RunFor(1f);
+        Assert.True(chat.waitingForUser);
+
+        chat.skipButtonPressed();
+        Engine.Run(2);
+        Assert.Equal(1, actions);
+        Assert.Equal(ConversationEventType.EndConversation, chat.currentEvent.eventType);
+        chat.callback_endConvo();
+        Engine.Run(2);
+        Assert.False(InWorldConversationCanvas.isShowing);
+        Assert.Equal(1, followUps);
+    }
+
     static MissionDetails TerminalMission(int id, int reputation)
     {
         MissionDetails mission = Make<MissionDetails>("Mission_" + id);
@@ -150,6 +220,33 @@ public class ScreenTests : EngineTest
         mission.primaryObjectives = new MissionObjective[] { new MissionObjective() };
         mission.optionalObjectives = new MissionObjective[0];
         return mission;
+    }
+
+    /// <summary>The mission details panel that the terminal and NuBaba fill.</summary>
+    static Transform MissionDetailsPanel(Transform canvas, string path)
+    {
+        Transform details = Child<Transform>(canvas, path);
+        Child<Image>(details, "MissionImage");
+        foreach (string text in new[] { "MissionMainTexts/MissionNameText", "MissionMainTexts/MissionDescriptionText", "AwardsGroup/AwardsLayout/YenNumber", "AwardsGroup/AwardsLayout/RPNumber" })
+        {
+            Child<Text>(details, text);
+        }
+        foreach (string item in new[] { "AwardsGroup/Item_Ninja", "AwardsGroup/Item_Ronin", "AwardsGroup/Item_Roninja" })
+        {
+            Child<Animator>(details, item);
+        }
+        Child<Transform>(details, "MainObjectives");
+        Child<Transform>(details, "OptionalObjectives");
+        return details;
+    }
+
+    static GameObject ObjectiveRow()
+    {
+        GameObject objective = new GameObject("Objective");
+        objective.AddComponent<Animator>();
+        Child<Animator>(objective.transform, "IconWrapper");
+        Child<Text>(objective.transform, "IconWrapper/ObjectiveText");
+        return objective;
     }
 
     /// <summary>The mission terminal as the scene holds it: its groups, texts and list prefabs.</summary>
@@ -167,18 +264,7 @@ public class ScreenTests : EngineTest
         Transform list = Child<Transform>(canvas.transform, "InterfaceGroup/MissionsHolder/ScrollArea/List");
         Child<Animator>(canvas.transform, "LoginGroup").gameObject.AddComponent<CanvasGroup>();
         Child<Animator>(canvas.transform, "WarningGroup");
-        Transform details = Child<Transform>(canvas.transform, "InterfaceGroup/MissionDetailsHolder/Details");
-        Child<Image>(details, "MissionImage");
-        foreach (string text in new[] { "MissionMainTexts/MissionNameText", "MissionMainTexts/MissionDescriptionText", "AwardsGroup/AwardsLayout/YenNumber", "AwardsGroup/AwardsLayout/RPNumber" })
-        {
-            Child<Text>(details, text);
-        }
-        foreach (string item in new[] { "AwardsGroup/Item_Ninja", "AwardsGroup/Item_Ronin", "AwardsGroup/Item_Roninja" })
-        {
-            Child<Animator>(details, item);
-        }
-        Child<Transform>(details, "MainObjectives");
-        Child<Transform>(details, "OptionalObjectives");
+        Transform details = MissionDetailsPanel(canvas.transform, "InterfaceGroup/MissionDetailsHolder/Details");
         GameObject row = new GameObject("MissionListItem");
         Child<Animator>(row.transform, "MissionListDetails");
         foreach (string text in new[] { "TextMissionName", "TextReward", "TextID", "TextRPReward" })
@@ -190,14 +276,10 @@ public class ScreenTests : EngineTest
             Child<Image>(row.transform, "MissionListDetails/" + image);
         }
         Child<Button>(row.transform, "MissionListButton");
-        GameObject objective = new GameObject("Objective");
-        objective.AddComponent<Animator>();
-        Child<Animator>(objective.transform, "IconWrapper");
-        Child<Text>(objective.transform, "IconWrapper/ObjectiveText");
         canvas.SetActive(false);
         TerminalCanvas terminal = canvas.AddComponent<TerminalCanvas>();
         terminal.MissionListItemPrefab = row;
-        terminal.mainObjectivePrefab = objective;
+        terminal.mainObjectivePrefab = ObjectiveRow();
         terminal.MissionListItemParent = list;
         terminal.MissionDetailsParent = details;
         canvas.SetActive(true);
@@ -348,6 +430,58 @@ public class ScreenTests : EngineTest
         Assert.Equal(point.worldPosition, player.transform.Find("Armature").position);
         Assert.False(MapCameraController.controller.mapShown);
         Assert.False(map.gameObject.activeSelf);
+    }
+
+    // Job 52 (NuBaba): NuBaba shows the mission and a greeting; the first opening plays the
+    // opening chat before the intro; accepting activates the mission and closes the screen.
+    [Fact]
+    public void NuBabaShowsItsMissionAndGreetingAndAcceptsIt()
+    {
+        StringTable();
+        Speakers(1);
+        WireChatCanvas wire = WireChat();
+        Make<StoryEventController>();
+        MissionDetails mission = TerminalMission(40, 0);
+        mission.missionType = MissionType.nuBabaClear;
+        mission.reward = 300;
+        GameObject managerObj = new GameObject("MissionManager");
+        managerObj.SetActive(false);
+        managerObj.AddComponent<MissionManager>().availableMissionDetails = new[] { mission };
+        managerObj.SetActive(true);
+        GameObject wrapper = new GameObject("NuBabaWrapper");
+        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
+        GameObject canvas = new GameObject("NuBabaAgentCanvas");
+        canvas.transform.SetParent(wrapper.transform);
+        enabler.childTransform = canvas.transform;
+        canvas.AddComponent<Animator>();
+        Child<ScrollRect>(canvas.transform, "DetailsGroup/MissionDetailsHolder/ScrollArea");
+        Text greeting = Child<Text>(canvas.transform, "FaceGroup/Mask/Bubble1/BubbleWrapper/Bubble_Text");
+        Transform details = MissionDetailsPanel(canvas.transform, "DetailsGroup/MissionDetailsHolder/Details");
+        canvas.SetActive(false);
+        NuBabaAgentCanvas nuBaba = canvas.AddComponent<NuBabaAgentCanvas>();
+        nuBaba.MissionDetailsParent = details;
+        nuBaba.mainObjectivePrefab = ObjectiveRow();
+        nuBaba.greetingCodes = new[] { "VELVELOR_NUBABA_GREETING" };
+        nuBaba.openingConvo = Convo(Event(ConversationEventType.EndConversation));
+        canvas.SetActive(true);
+        Engine.Step();
+
+        nuBaba.showMission(40);
+        Engine.Step();
+        Assert.True(NuBabaAgentCanvas.isShowing);
+        Assert.Equal("VELVELOR_MISSIONNAME_NUBABA", details.Find("MissionMainTexts/MissionNameText").GetComponent<Text>().text);
+        Assert.Equal("300", details.Find("AwardsGroup/AwardsLayout/YenNumber").GetComponent<Text>().text);
+        Assert.Equal("VELVELOR_NUBABA_GREETING", greeting.text);
+        Assert.Same(nuBaba.openingConvo, wire.convo);
+        Engine.RunFor(0.6f);
+        wire.callback_endConvo();
+        Engine.Run(2);
+        Assert.True(StoryEventController.controller.nuBabaMissionsOpened);
+
+        nuBaba.acceptMissionPressed();
+        Engine.Step();
+        Assert.Same(mission, MissionManager.activeMissionDetails);
+        Assert.False(NuBabaAgentCanvas.isShowing);
     }
 
     // The fades that missions and conversations chain: the action of each fade runs once, when
