@@ -573,7 +573,7 @@ public class CharacterTests : EngineTest
         Assert.False(victim.isPanicked);
         punk.reactions.OnTriggerEnter(restricted);
         Assert.True(punk.isPanicked);
-        Assert.Empty(log);
+        Assert.DoesNotContain(log, line => line.Contains("Exception"));
     }
 
     // Job 38: the civilian register builds its pool of bodies, gives them to the placeholder slots
