@@ -277,6 +277,32 @@ public class MissionTests : EngineTest
         Assert.True(catToggle.interactable);
     }
 
+    // A fail condition: the courier reaching its drop fails the mission with its reason; the
+    // objective in progress fails, and once the notice has shown the mission ends without credit.
+    [Fact]
+    public void CourierReachingItsDropFailsTheMission()
+    {
+        ScreenTests.StringTable();
+        MissionUpdate update = Make<MissionUpdate>();
+        update.noticeText = Make<Text>("NoticeText");
+        MissionObjective stop = Objective(0, ObjectiveType.custom);
+        Mission<MissionActions>(13, a => { }, stop);
+        MissionManager.manager.setMissionWithIdAsActive(13);
+        Collider courier = Make<CapsuleCollider>("Armature");
+        M_13_CourierTargetTrigger drop = Make<M_13_CourierTargetTrigger>();
+        drop.armatureToCompare = courier.gameObject;
+
+        drop.SendMessage("OnTriggerEnter", Make<CapsuleCollider>("Bystander"));
+        Assert.Equal(ObjectiveState.inProgress, stop.objectiveState);
+        drop.SendMessage("OnTriggerEnter", courier);
+        Assert.Equal(ObjectiveState.failed, stop.objectiveState);
+        Assert.Equal("VELVELOR_MISSIONFAILED_RUNNER_0", update.noticeText.text);
+        Assert.NotNull(MissionManager.activeMissionObject);
+        Engine.RunFor(3.5f);
+        Assert.Null(MissionManager.activeMissionObject);
+        Assert.False(MissionManager.manager.checkIfMissionIsCompleted(13));
+    }
+
     // M_14 may start only once missions 11, 12 and 13 are all completed.
     [Fact]
     public void Mission14NeedsMissions11To13()
