@@ -303,6 +303,57 @@ public class MissionTests : EngineTest
         Assert.False(MissionManager.manager.checkIfMissionIsCompleted(13));
     }
 
+    // The tracka cat in M_33: the HUD toggle spawns the cat beside the player through the
+    // player's sync; it becomes the current cat in the selected skin, goes to locate the target
+    // that the mission set and spots it; the spawn action runs once; switching off sends it away.
+    [Fact]
+    public void CatToggleSpawnsTheCatWhichLocatesTheMissionTarget()
+    {
+        PlayerTests.Scene.World();
+        GameObject playerBody = PlayerTests.Scene.Player();
+        Material skin = new Material();
+        SkinRegistry.registry.catSkins[0].skinMaterial = skin;
+        GameObject prefab = new GameObject("TrackaCat");
+        prefab.AddComponent<UnityEngine.Networking.NetworkIdentity>();
+        GameObject catArmature = Child<NavMeshAgent>(prefab.transform, "CatTech_Armature").gameObject;
+        catArmature.AddComponent<TrackaCat>().catMesh = catArmature.AddComponent<SkinnedMeshRenderer>();
+        catArmature.AddComponent<TrackaCatEmotions>().shouldHideEmotionMarker = true;
+        Toggle toggle = Make<Toggle>("CatToggle");
+        Scene<TrackaCatButton>("CatButton", b =>
+        {
+            b.TrackaCatPrefab = prefab;
+            b.catToggle = toggle;
+        });
+        GameObject wallace = new GameObject("Wallace");
+        GameObject hideout = new GameObject("Hideout");
+        hideout.transform.position = playerBody.transform.position + new Vector3(0f, 0f, 25f);
+        Mission<M_33_MissionActions>(33, a =>
+        {
+            a.wallaceArm = wallace;
+            a.wallaceSpawnOptions = new[] { hideout };
+        }, Objective(0, ObjectiveType.locate));
+        Engine.Step();
+        MissionManager.manager.setMissionWithIdAsActive(33);
+        int spawned = 0;
+        TrackaCatButton.shared.catSpawnedAction = delegate { spawned++; };
+
+        toggle.isOn = true;
+        TrackaCat cat = TrackaCat.currentCat;
+        Assert.NotNull(cat);
+        Assert.NotSame(prefab, cat.transform.parent.gameObject);
+        Assert.Same(skin, cat.catMesh.material);
+        Assert.Equal(TrackaCatState.locating, cat.state);
+        Assert.Equal(1, spawned);
+        Engine.RunFor(10f);
+        Assert.True(Vector3.Distance(cat.transform.position, wallace.transform.position) <= cat.followDistance);
+        Assert.Equal(TrackaCatEmotionState.spotting, cat.GetComponent<TrackaCatEmotions>().state);
+
+        toggle.isOn = false;
+        Engine.Step();
+        Assert.Null(TrackaCat.currentCat);
+        Assert.Equal(1, spawned);
+    }
+
     // M_14 may start only once missions 11, 12 and 13 are all completed.
     [Fact]
     public void Mission14NeedsMissions11To13()
