@@ -354,6 +354,47 @@ public class MissionTests : EngineTest
         Assert.Equal(1, spawned);
     }
 
+    // The race bike (M_36 spawns it through BikeSpawnManager): frozen, it ignores interact; ridden,
+    // the controls drive it; interact in its zone gets off, which runs the mission's get-off action
+    // (M_36 fails the race with it) and takes the bike away.
+    [Fact]
+    public void RiddenBikeDrivesAndGettingOffRunsTheMissionsAction()
+    {
+        PlayerTests.Scene.World();
+        GameObject prefab = new GameObject("Bike");
+        prefab.SetActive(false);
+        BikeMovement movement = prefab.AddComponent<BikeMovement>();
+        movement.bikeBody = Child<Rigidbody>(prefab.transform, "BikeBasic_body");
+        movement.interactTrigger = Child<BikeInteractTrigger>(prefab.transform, "InteractZone");
+        movement.interactTrigger.bike = movement;
+        prefab.SetActive(true);
+        Make<BikeSpawnManager>().bikePrefab = prefab;
+        Engine.Step();
+
+        BikeMovement bike = BikeSpawnManager.shared.spawnBikeAtPosition(Vector3.zero, Quaternion.identity);
+        Assert.Same(bike, BikeMovement.playerBike);
+        bike.useBike(true);
+        bike.freezeBike();
+        bike.interactTrigger.playerInZone = true;
+        int gotOff = 0;
+        bike.getOffBikeAction = delegate { gotOff++; };
+        Input.SetKey(KeyCode.F, true);
+        Engine.Step();
+        Input.SetKey(KeyCode.F, false);
+        Assert.True(bike.bikeActive);
+
+        bike.unFreezeBike();
+        Input.SetKey(KeyCode.W, true);
+        Engine.Step();
+        Input.SetKey(KeyCode.W, false);
+        Assert.Equal(bike.maxSpeed, bike.bikeBody.velocity.z, 3);
+
+        Input.SetKey(KeyCode.F, true);
+        Engine.Run(2);
+        Assert.Equal(1, gotOff);
+        Assert.Null(BikeMovement.playerBike);
+    }
+
     // M_14 may start only once missions 11, 12 and 13 are all completed.
     [Fact]
     public void Mission14NeedsMissions11To13()
