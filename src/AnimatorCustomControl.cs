@@ -11,7 +11,6 @@ public class AnimatorCustomControl : MonoBehaviour
 
     private Animator anim;
     private CivilianLegacyAnimation legacyAnim;
-    private string playingLegacyAnimation;
 
     void Awake()
     {
@@ -32,11 +31,9 @@ public class AnimatorCustomControl : MonoBehaviour
                 anim.SetInteger(customControl.animatorIntegerName, customControl.intToUse);
             }
         }
-        else if (legacyAnim && !string.IsNullOrEmpty(customControl.legacyAnimationName) && customControl.legacyAnimationName != playingLegacyAnimation)
+        else if (legacyAnim && !string.IsNullOrEmpty(customControl.legacyAnimationName))
         {
-            // The legacy idle restarts its clip, so it is only set when the name changes.
-            playingLegacyAnimation = customControl.legacyAnimationName;
-            legacyAnim.setIdle(playingLegacyAnimation);
+            legacyAnim.setIdle(customControl.legacyAnimationName);
         }
     }
 }

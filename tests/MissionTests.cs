@@ -395,6 +395,44 @@ public class MissionTests : EngineTest
         Assert.Null(BikeMovement.playerBike);
     }
 
+    static Animator PosedAgent(string name, float pose)
+    {
+        Animator anim = Child<Animator>(new GameObject(name).transform, "Armature");
+        AnimatorCustomControl control = anim.gameObject.AddComponent<AnimatorCustomControl>();
+        control.customControl.type = AnimatorControlType.floatType;
+        control.customControl.animatorFloatName = "pose";
+        control.customControl.floatToUse = pose;
+        return anim;
+    }
+
+    // M_11's first objective starts the get-up sequence instead of completing: the camera goes to
+    // the downed target, and the target and the yoga civilians are forced to the idle pose.
+    [Fact]
+    public void Mission11StartsTheGetUpSequence()
+    {
+        PlayerRotation rotation = Make<PlayerRotation>();
+        Animator target = PosedAgent("Target", 3f);
+        GameObject rootJoint = Child<Transform>(target.transform, "RootJoint").gameObject;
+        Animator yogi = PosedAgent("Yogi", 2f);
+        MissionObjective stand = Objective(0, ObjectiveType.custom);
+        Mission<M_11_MissionActions>(11, a =>
+        {
+            a.targetRootJoint = rootJoint;
+            a.yogaCivilians = new[] { yogi.transform.parent.gameObject };
+        }, stand);
+        MissionManager.manager.setMissionWithIdAsActive(11);
+        Engine.Step();
+        Assert.Equal(2f, yogi.GetFloat("pose"));
+
+        Assert.True(MissionManager.activeMissionObject.GetComponent<MissionActions>().tryToCompleteObjective(0));
+        Engine.Step();
+        Assert.True(rotation.cinematicCameraActive);
+        Assert.Same(rootJoint, rotation.cinematicCameraObject);
+        Assert.Equal(0f, target.GetFloat("pose"));
+        Assert.Equal(0f, yogi.GetFloat("pose"));
+        Assert.Equal(ObjectiveState.inProgress, stand.objectiveState);
+    }
+
     // M_14 may start only once missions 11, 12 and 13 are all completed.
     [Fact]
     public void Mission14NeedsMissions11To13()
