@@ -484,6 +484,7 @@ public class MatchTests : EngineTest
     public void Royale_OutsideTheRingTheCountdownEndsInAFatalHit_BackInsideItStops()
     {
         PlayerTests.Scene.World();
+        PlayerTests.Scene.Strings();
         MakeMatch(false);
         GameObject armature = PlayerTests.Scene.Player();
         RoyaleCanvas royale = Royale(2f);

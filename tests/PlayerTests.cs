@@ -43,10 +43,6 @@ public class PlayerTests : EngineTest
             frag = new Grenade { id = 0, grenadeName = "Frag" };
             banana = new Grenade { id = 1, grenadeName = "Banana" };
             var registries = new GameObject("Registries");
-            registries.AddComponent<PL_UpdateFirst>();
-            registries.AddComponent<PL_LocalisationManager>();
-            registries.AddComponent<PLManager>();
-            registries.AddComponent<LocalizableStrings>();
             registries.AddComponent<WeaponRegistry>().weaponArray = new[] { pistol, rifle };
             registries.AddComponent<GrenadeRegistry>().grenadeArray = new[] { frag, banana };
             var skins = registries.AddComponent<SkinRegistry>();
@@ -77,6 +73,16 @@ public class PlayerTests : EngineTest
             Counter(hud, "MainWeaponCanvasGroup");
             Counter(hud, "GrenadeCanvasGroup");
             Child(hud, "Pivot/Pivot");
+        }
+
+        /// <summary>The game's string table, for the screens that show localised names.</summary>
+        internal static void Strings()
+        {
+            var strings = new GameObject("Strings");
+            strings.AddComponent<PL_UpdateFirst>();
+            strings.AddComponent<PL_LocalisationManager>();
+            strings.AddComponent<PLManager>();
+            strings.AddComponent<LocalizableStrings>();
         }
 
         /// <summary>The player prefab: the synced root and its Armature with the player's scripts; the local player.</summary>
@@ -214,6 +220,7 @@ public class PlayerTests : EngineTest
     /// <summary>The wheel's scene: the wrapper shows the canvas; nine segments share the centre's details.</summary>
     static WeaponWheelCanvas Wheel()
     {
+        Scene.Strings();
         var wrapper = new GameObject("WeaponWheelWrapper");
         var canvasGo = Scene.Child(wrapper, "WeaponWheelCanvas");
         wrapper.AddComponent<ChildCanvasEnabler>().childTransform = canvasGo.transform;
@@ -356,6 +363,7 @@ public class PlayerTests : EngineTest
     /// <summary>The single player level's death and respawn parts: score board, death screen, prompt, and one coffee machine that was saved at.</summary>
     static CoffeeMachine DeathAndRespawn()
     {
+        Scene.Strings();
         Scene.Child(null, "KillCanvasGroup").AddComponent<Animator>();
         Scene.Child(null, "KillText").AddComponent<Text>();
         var level = new GameObject("Level");
@@ -468,6 +476,7 @@ public class PlayerTests : EngineTest
     public void ZoomEasesToItsLevel()
     {
         Scene.World();
+        Scene.Strings();
         Make<PL_IdentityManager>();
         Make<PLID_ControllerManager>();
         Make<PLID_UserManager>();
