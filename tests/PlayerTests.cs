@@ -178,7 +178,8 @@ public class PlayerTests : EngineTest
         return popup;
     }
 
-    // Job 24, pickups: ammo and weapons go to the inventory with their pop-up, money to the purse;
+    // Job 24, pickups: ammo and weapons go to the inventory with their pop-up (a weapon already
+    // owned gives its rounds, shown as ammo), money to the purse and the cash collectibles' count;
     // each pickup flies into the player and is gone.
     [Fact]
     public void PickupsGiveAmmoWeaponsAndMoney()
@@ -204,12 +205,20 @@ public class PlayerTests : EngineTest
         gun.weaponType = WeaponType.rifle;
         gun.ammoToStart = 3;
         inventory.OnTriggerEnter(gun.gameObject.AddComponent<BoxCollider>());
+        var again = Pickup<WeaponPickup>("GunPickupCollider");
+        again.weaponType = WeaponType.rifle;
+        again.ammoToStart = 2;
+        inventory.OnTriggerEnter(again.gameObject.AddComponent<BoxCollider>());
         var cash = Pickup<MoneyPickup>("MoneyPickupCollider");
         cash.amountOfMoneyToAdd = 250;
+        Make<CollectibleRegistry>().cashCollectibles.Add(cash);
+        Engine.Step();
         arm.GetComponent<PlayerReactions>().SendMessage("OnTriggerEnter", cash.gameObject.AddComponent<BoxCollider>());
         Engine.RunFor(1f);
 
-        Assert.Equal(8, inventory.rifleAmmo);
+        Assert.Equal(10, inventory.rifleAmmo);
+        Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "+2");
+        Assert.Equal("1/1", CollectibleRegistry.shared.getCashCollectiblesText());
         Assert.True(inventory.checkIfWeaponExists(Scene.rifle));
         Assert.Equal(250, purse.playerMoney);
         Assert.False(ammo.transform.parent.gameObject.activeSelf);
@@ -592,5 +601,32 @@ public class PlayerTests : EngineTest
         Assert.Same(wheel.grenade, at(140f));
         Assert.Same(wheel.unarmed, at(270f));
         Assert.Same(wheel.pistol, at(359f));
+    }
+
+    // Job 26, the other respawn: a frozen player is not hit; with no coffee machine saved at, the
+    // player gets up at the spawn point closest to where he fell.
+    [Fact]
+    public void WithoutASaveMachineThePlayerRespawnsAtTheClosestSpawnPoint()
+    {
+        Scene.World();
+        DeathAndRespawn();
+        CoffeeMachineController.controller.currentSaveMachine = null;
+        var points = new GameObject("SpawnPoints");
+        var near = Scene.Child(points, "Near").AddComponent<SpawnPoint>();
+        near.transform.position = new Vector3(5, 0, 0);
+        Scene.Child(points, "Far").AddComponent<SpawnPoint>().transform.position = new Vector3(50, 0, 0);
+        points.AddComponent<SpawnPointController>();
+        var arm = Scene.Player();
+        var reactions = arm.GetComponent<PlayerReactions>();
+        reactions.bloodSpray = new GameObject("Blood").transform;
+        Engine.Step();
+
+        arm.GetComponent<PlayerMovement>().setFrozenInAnim(true, false);
+        reactions.hitByBullet(Vector3.zero, Vector3.forward, 1f, NetworkInstanceId.Invalid, WeaponType.pistol, 0, false);
+        Assert.False(DeathScreenController.controller.isVisible);
+        arm.GetComponent<PlayerMovement>().setFrozenInAnim(false, false);
+        reactions.hitByBullet(Vector3.zero, Vector3.forward, 1f, NetworkInstanceId.Invalid, WeaponType.pistol, 0, false);
+        Engine.RunFor(2.5f);
+        Assert.Equal(near.worldPosition, arm.transform.position);
     }
 }
