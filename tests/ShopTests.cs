@@ -157,7 +157,8 @@ public class ShopTests : EngineTest
         OutfitRegistry.registry.allMaterials = new[] { material };
         var npc = new GameObject("Armature");
         PlayerTests.Scene.Child(npc, "Skin").AddComponent<SkinnedMeshRenderer>();
-        npc.AddComponent<ClothingInventory>().reInitClothing();
+        npc.AddComponent<ClothingInventory>();
+        Engine.Step();
         Assert.Same(material, npc.transform.Find("Skin").GetComponent<SkinnedMeshRenderer>().sharedMaterial);
     }
 
