@@ -160,13 +160,10 @@ public class OnlineTests : EngineTest
 
     void MakeMenus()
     {
-        Make<PL_UpdateFirst>();
-        Make<PL_LocalisationManager>();
-        Make<PLManager>();
-        Make<PL_IdentityManager>();
-        Make<PLID_ControllerManager>();
-        Make<PLID_UserManager>();
-        Object.DontDestroyOnLoad(Make<PLUI_ButtonHelpBar>().gameObject);
+        // The platform scenes stay loaded when the game changes scene.
+        foreach (System.Type t in new[] { typeof(PL_UpdateFirst), typeof(PL_LocalisationManager), typeof(PLManager), typeof(PL_IdentityManager),
+            typeof(PLID_ControllerManager), typeof(PLID_UserManager), typeof(PLUI_ButtonHelpBar) })
+            Object.DontDestroyOnLoad(new GameObject(t.Name).AddComponent(t).gameObject);
         GameSaveManager.CreateInstance();
         GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
         Make<WeaponRegistry>().weaponArray = new[] { new Weapon { weaponName = "Pistol", weaponClass = WeaponType.pistol } };
@@ -447,7 +444,7 @@ public class OnlineTests : EngineTest
     }
 
     [Fact]
-    public void LobbyMember_JoinsTheMatchTheHostPublishes()
+    public void LobbyMember_JoinsTheMatchTheHostPublishes_LosingTheHostLeavesTheLobby()
     {
         MakeMenus();
         CSteamID annsLobby = FriendLobby("Ann", MultiplayerGameType.deathMatch, LobbyGameStatus.inLobby);
@@ -466,6 +463,11 @@ public class OnlineTests : EngineTest
         Assert.Equal(GameType.client, ApplicationModel.gameType);
         Assert.Equal(match, NetworkManager_Custom.netManager.matchInfo.networkId);
         Assert.Equal("LEVEL01", SceneManager.GetActiveScene().name);
+
+        NetworkHost.DropClient();
+        Engine.Run(3);
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, SteamMatchmaking.GetNumLobbyMembers(annsLobby));
         NoExceptions();
     }
 
