@@ -43,6 +43,7 @@ public class PlayerTests : EngineTest
             frag = new Grenade { id = 0, grenadeName = "Frag" };
             banana = new Grenade { id = 1, grenadeName = "Banana" };
             var registries = new GameObject("Registries");
+            registries.AddComponent<PLManager>();
             registries.AddComponent<WeaponRegistry>().weaponArray = new[] { pistol, rifle };
             registries.AddComponent<GrenadeRegistry>().grenadeArray = new[] { frag, banana };
             var skins = registries.AddComponent<SkinRegistry>();
@@ -81,7 +82,6 @@ public class PlayerTests : EngineTest
             var strings = new GameObject("Strings");
             strings.AddComponent<PL_UpdateFirst>();
             strings.AddComponent<PL_LocalisationManager>();
-            strings.AddComponent<PLManager>();
             strings.AddComponent<LocalizableStrings>();
         }
 
