@@ -179,10 +179,11 @@ public class PlayerTests : EngineTest
     }
 
     // Job 24, pickups: ammo and weapons go to the inventory with their pop-up (a weapon already
-    // owned gives its rounds, shown as ammo), money to the purse and the cash collectibles' count;
+    // owned gives its rounds, shown as ammo), a skin to its inventory, money to the purse and the
+    // cash collectibles' count;
     // each pickup flies into the player and is gone.
     [Fact]
-    public void PickupsGiveAmmoWeaponsAndMoney()
+    public void PickupsGiveAmmoWeaponsSkinsAndMoney()
     {
         Scene.World();
         var purse = Make<PlayerPurse>();
@@ -195,6 +196,10 @@ public class PlayerTests : EngineTest
         var weaponPopup = Popup<WeaponPickupPopup>();
         weaponPopup.GetComponent<WeaponPickupPopup>().nameText = weaponPopup.GetComponent<Text>();
         inventory.weaponPickupPopupPrefab = weaponPopup;
+        var titlePopup = Popup<GenericPickupPopup>();
+        titlePopup.GetComponent<GenericPickupPopup>().titleText = titlePopup.GetComponent<Text>();
+        arm.GetComponent<PlayerReactions>().genericPickupPopupPrefab = titlePopup;
+        Scene.Strings();
         Engine.Step();
 
         var ammo = Pickup<AmmoPickup>("AmmoBoxCollider");
@@ -214,11 +219,17 @@ public class PlayerTests : EngineTest
         Make<CollectibleRegistry>().cashCollectibles.Add(cash);
         Engine.Step();
         arm.GetComponent<PlayerReactions>().SendMessage("OnTriggerEnter", cash.gameObject.AddComponent<BoxCollider>());
+        var skin = Pickup<SkinPickup>("SkinPickupCollider");
+        skin.skinType = SkinType.weapon;
+        skin.skinId = 1;
+        arm.GetComponent<PlayerReactions>().SendMessage("OnTriggerEnter", skin.gameObject.AddComponent<BoxCollider>());
         Engine.RunFor(1f);
 
         Assert.Equal(10, inventory.rifleAmmo);
         Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "+2");
         Assert.Equal("1/1", CollectibleRegistry.shared.getCashCollectiblesText());
+        Assert.True(inventory.checkIfSkinIsOwned(SkinRegistry.registry.weaponSkins[1]));
+        Assert.False(skin.transform.parent.gameObject.activeSelf);
         Assert.True(inventory.checkIfWeaponExists(Scene.rifle));
         Assert.Equal(250, purse.playerMoney);
         Assert.False(ammo.transform.parent.gameObject.activeSelf);
