@@ -850,7 +850,7 @@ public class PlayerWeaponInventory : WeaponInventory
 
    	bool checkRespawnGrenade = false;
 		foreach (int grenadeId in inv.grenadeIds) {
-			if (previousStateGrenadeIndex == grenadeId) {
+			if (onRespawn && previousStateGrenadeIndex == grenadeId) {
 				checkRespawnGrenade = true;
 			}
 	    this.addGrenadeToInventory(GrenadeRegistry.registry.getGrenadeWithId(grenadeId), false);

@@ -575,6 +575,7 @@ public class PlayerTests : EngineTest
 
         inventory.addAmmoForWeaponType(7, WeaponType.sniper);
         inventory.addGrenadeToInventory(Scene.banana, false);
+        inventory.setSelectedGrenadeIndex(1);
         PlayerWeaponSwitch.current.changeToWeaponType(WeaponType.rifle);
         inventory.saveInventoryStatus();
         Object.DestroyImmediate(arm.transform.parent.gameObject);
@@ -584,6 +585,7 @@ public class PlayerTests : EngineTest
         Assert.Equal(5, loaded.getNumberOfOwnedWeaponsAndGrenades());
         Assert.Equal(WeaponType.rifle, loaded.holsteredWeaponType);
         Assert.Equal(7, loaded.sniperAmmo);
+        Assert.Same(Scene.banana, loaded.selectedGrenade);
         Assert.True(loaded.checkAmmoForWeaponType(WeaponType.sniper, 7));
         Assert.False(loaded.checkAmmoForWeaponType(WeaponType.sniper, 8));
         Assert.False(loaded.checkAmmoForWeaponType(WeaponType.melee, 0));
