@@ -113,11 +113,6 @@ namespace Steamworks
 
     public static class SteamUserStats
     {
-        public static bool RequestCurrentStats()
-        {
-            SteamAPI.Post(new UserStatsReceived_t { m_eResult = EResult.k_EResultOK, m_steamIDUser = SteamService.Local });
-            return true;
-        }
         public static bool StoreStats()
         {
             SteamAPI.Post(new UserStatsStored_t { m_eResult = EResult.k_EResultOK });
@@ -129,11 +124,6 @@ namespace Steamworks
             return true;
         }
         public static bool SetAchievement(string pchName) { SteamService.achievements[pchName] = true; return true; }
-        public static bool ClearAchievement(string pchName) { SteamService.achievements[pchName] = false; return true; }
-        public static bool GetStat(string pchName, out int pData) { float f; SteamService.stats.TryGetValue(pchName, out f); pData = (int)f; return true; }
-        public static bool GetStat(string pchName, out float pData) { SteamService.stats.TryGetValue(pchName, out pData); return true; }
-        public static bool SetStat(string pchName, int nData) { SteamService.stats[pchName] = nData; return true; }
-        public static bool SetStat(string pchName, float fData) { SteamService.stats[pchName] = fData; return true; }
     }
 
     public static class SteamMatchmaking

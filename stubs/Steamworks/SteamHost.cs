@@ -18,8 +18,6 @@ namespace Steamworks
             return id;
         }
 
-        public static void SetOnline(CSteamID user, bool online) { SteamService.users[user.m_SteamID].online = online; }
-
         /// <summary>A lobby created by another user, who is its owner and first member.</summary>
         public static CSteamID CreateLobby(CSteamID owner, ELobbyType type, int maxMembers)
         {
@@ -28,8 +26,6 @@ namespace Steamworks
 
         /// <summary>Sets data in any lobby as its owner would.</summary>
         public static void SetLobbyData(CSteamID lobby, string key, string value) { SteamService.SetData(SteamService.Find(lobby), key, value); }
-
-        public static void SetLobbyJoinable(CSteamID lobby, bool joinable) { SteamService.Find(lobby).joinable = joinable; }
 
         /// <summary>Another user enters a lobby; a local member hears of it (LobbyChatUpdate_t).</summary>
         public static void Join(CSteamID lobby, CSteamID user)
@@ -44,12 +40,6 @@ namespace Steamworks
         public static void Leave(CSteamID lobby, CSteamID user)
         {
             SteamService.RemoveMember(SteamService.Find(lobby), user, EChatMemberStateChange.k_EChatMemberStateChangeLeft);
-        }
-
-        /// <summary>The local user accepts another user's invitation to a lobby (GameLobbyJoinRequested_t).</summary>
-        public static void AcceptInvite(CSteamID lobby, CSteamID friend)
-        {
-            SteamAPI.Post(new GameLobbyJoinRequested_t { m_steamIDLobby = lobby, m_steamIDFriend = friend });
         }
 
         public static CSteamID GetLobbyOwner(CSteamID lobby) { return SteamService.Find(lobby).owner; }

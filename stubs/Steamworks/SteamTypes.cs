@@ -41,12 +41,11 @@ namespace Steamworks
     public enum EPersonaState { k_EPersonaStateOffline = 0, k_EPersonaStateOnline = 1 }
 
     public struct LobbyCreated_t { public EResult m_eResult; public ulong m_ulSteamIDLobby; }
-    public struct LobbyEnter_t { public ulong m_ulSteamIDLobby; public uint m_rgfChatPermissions; public bool m_bLocked; public uint m_EChatRoomEnterResponse; }
+    public struct LobbyEnter_t { public ulong m_ulSteamIDLobby; public uint m_EChatRoomEnterResponse; }
     public struct LobbyMatchList_t { public uint m_nLobbiesMatching; }
     public struct LobbyDataUpdate_t { public ulong m_ulSteamIDLobby; public ulong m_ulSteamIDMember; public byte m_bSuccess; }
     public struct LobbyChatUpdate_t { public ulong m_ulSteamIDLobby; public ulong m_ulSteamIDUserChanged; public ulong m_ulSteamIDMakingChange; public uint m_rgfChatMemberStateChange; }
-    public struct LobbyInvite_t { public ulong m_ulSteamIDUser; public ulong m_ulSteamIDLobby; public ulong m_ulGameID; }
-    public struct GameLobbyJoinRequested_t { public CSteamID m_steamIDLobby; public CSteamID m_steamIDFriend; }
-    public struct UserStatsReceived_t { public ulong m_nGameID; public EResult m_eResult; public CSteamID m_steamIDUser; }
-    public struct UserStatsStored_t { public ulong m_nGameID; public EResult m_eResult; }
+    public struct LobbyInvite_t { }
+    public struct GameLobbyJoinRequested_t { public CSteamID m_steamIDLobby; }
+    public struct UserStatsStored_t { public EResult m_eResult; }
 }

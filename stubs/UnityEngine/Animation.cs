@@ -61,7 +61,6 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     /// <summary>A curve through its keys, linear between them and flat beyond the ends.</summary>

@@ -10,7 +10,6 @@ namespace UnityEngine
 
         /// <summary>Whether Quit was called. Not a Unity member: the host reads it.</summary>
         public static bool hasQuit { get; private set; }
-        public static bool isPlaying { get { return true; } }
 
         public static void Quit() { hasQuit = true; }
 

@@ -15,31 +15,13 @@ namespace UnityEngine
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
         public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; } }
         public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
-
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-        public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
-        public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-        public void GetComponents<T>(List<T> results) { m_gameObject.GetComponents(results); }
-        public Component GetComponentInChildren(Type t) { return m_gameObject.GetComponentInChildren(t); }
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type t) { return m_gameObject.GetComponentsInChildren(t); }
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return m_gameObject.GetComponentsInChildren(t, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { m_gameObject.GetComponentsInChildren(includeInactive, result); }
-        public Component GetComponentInParent(Type t) { return m_gameObject.GetComponentInParent(t); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-
-        public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName) { m_gameObject.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { m_gameObject.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
     }
 
     public class Behaviour : Component
@@ -73,24 +55,10 @@ namespace UnityEngine
         internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
         internal bool m_awoken, m_started;
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var routine = Engine.CallByName(this, methodName, value) as IEnumerator;
-            return routine == null ? null : StartCoroutine(routine);
-        }
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (Coroutine c in m_coroutines.ToArray()) if (c.m_routine == routine) Engine.StopCoroutine(c);
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutine(routine); }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in m_coroutines.ToArray())
-                if (c.m_routine.GetType().Name.Contains("<" + methodName + ">")) Engine.StopCoroutine(c);
         }
         public void StopAllCoroutines() { foreach (Coroutine c in m_coroutines.ToArray()) Engine.StopCoroutine(c); }
 
@@ -99,8 +67,5 @@ namespace UnityEngine
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
         public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -204,13 +204,6 @@ namespace UnityEngine
             return true;
         }
 
-        internal static object CallByName(MonoBehaviour mb, string name, object arg)
-        {
-            MethodInfo m = (arg != null ? FindMethod(mb.GetType(), name, 1) : null) ?? FindMethod(mb.GetType(), name, 0);
-            if (m == null) { Debug.LogError("Method " + name + " not found on " + mb.GetType().Name); return null; }
-            return Invoke(mb, m, m.GetParameters().Length == 1 ? new[] { arg } : new object[0]);
-        }
-
         static object Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
         {
             try { return m.Invoke(mb, args); }

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         internal List<Delegate> m_listeners = new List<Delegate>();
 
         protected void Add(Delegate call) { m_listeners.Add(call); }
-        protected void Remove(Delegate call) { m_listeners.Remove(call); }
         public void RemoveAllListeners() { m_listeners.Clear(); }
         /// <summary>The listeners as they were when the call began, so a listener may remove itself.</summary>
         protected Delegate[] Calls() { return m_listeners.ToArray(); }
@@ -24,7 +23,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
         public void Invoke() { foreach (Delegate d in Calls()) ((UnityAction)d)(); }
     }
 
@@ -32,7 +30,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0); }
     }
 }

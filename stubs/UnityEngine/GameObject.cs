@@ -30,10 +30,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public string tag { get { return m_tag; } set { m_tag = value; } }
         public int layer { get; set; }
-        public bool isStatic { get; set; }
-        public SceneManagement.Scene scene { get { return new SceneManagement.Scene(transform.root.gameObject.m_scene); } }
         public bool activeSelf { get { return m_activeSelf; } }
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public bool activeInHierarchy
         {
             get
@@ -75,15 +72,11 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return m_components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.m_destroyed); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(string type) { return m_components.FirstOrDefault(c => c.GetType().Name == type && !c.m_destroyed); }
         public Component[] GetComponents(Type type) { return m_components.Where(c => type.IsInstanceOfType(c) && !c.m_destroyed).ToArray(); }
         public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive) { return GetComponentsInChildren(type, includeInactive).FirstOrDefault(); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             var found = new List<Component>();
@@ -98,7 +91,6 @@ namespace UnityEngine
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
         public Component GetComponentInParent(Type type)
         {
             for (Transform t = transform; t != null; t = t.parent)
@@ -110,10 +102,7 @@ namespace UnityEngine
             return null;
         }
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
@@ -121,15 +110,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && !c.m_destroyed) received |= Engine.CallMessage(mb, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            if (!activeInHierarchy) return;
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in transform.m_children.ToArray()) child.gameObject.BroadcastMessage(methodName, parameter, options);
         }
 
         /// <summary>Finds an active object by name, or by a path of names from a root ("/A/B").</summary>

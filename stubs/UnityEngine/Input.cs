@@ -74,8 +74,8 @@ namespace UnityEngine
     /// <summary>IMGUI's current event. The frame loop runs no OnGUI; the host may set the flags.</summary>
     public sealed class Event
     {
-        public static Event current { get; set; } = new Event();
-        public bool isKey { get; set; }
-        public bool isMouse { get; set; }
+        public static Event current { get; } = new Event();
+        public bool isKey { get; }
+        public bool isMouse { get; }
     }
 }

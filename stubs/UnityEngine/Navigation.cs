@@ -95,7 +95,6 @@ namespace UnityEngine
                 if (m_hasPath) NavMesh.CalculatePath(transform.position, m_destination, areaMask, p);
                 return p;
             }
-            set { SetPath(value); }
         }
 
         public bool SetDestination(Vector3 target)

@@ -8,7 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 
     public class Object
     {
@@ -18,7 +17,6 @@ namespace UnityEngine
         internal bool m_destroyed;
 
         public virtual string name { get { return m_name; } set { m_name = value; } }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() { return m_id; }
         public override int GetHashCode() { return m_id; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && m_destroyed; }
@@ -40,8 +38,6 @@ namespace UnityEngine
             if (t > 0f) Engine.DestroyAt(obj, Time.time + t);
             else Engine.DestroyAtEndOfFrame(obj);
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -61,7 +57,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Engine.Clone(original, parent, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
@@ -80,7 +75,5 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
-
-        internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
     }
 }

@@ -15,44 +15,12 @@ namespace UnityEngine
 
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-        }
-
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
-
-        public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
 
         public Vector3 eulerAngles
         {
             get => ToEulerDegrees(this);
-            set => this = Euler(value);
         }
-
-        public Quaternion normalized => Normalize(this);
-        public void Normalize() { this = Normalize(this); }
 
         public static Quaternion Normalize(Quaternion q)
         {
@@ -114,25 +82,6 @@ namespace UnityEngine
             return f >= 360f ? 0f : f;
         }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            float mag = axis.magnitude;
-            if (mag < 1e-9f) return identity;
-            axis /= mag;
-            double half = angle * Math.PI / 360.0;
-            float s = (float)Math.Sin(half);
-            return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
-        }
-
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            if (q.w < 0f) q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-            angle = 2f * (float)Math.Acos(Math.Min(1f, q.w)) * Mathf.Rad2Deg;
-            float s = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
-            axis = s > 0.0001f ? new Vector3(q.x / s, q.y / s, q.z / s) : Vector3.right;
-        }
-
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -177,9 +126,6 @@ namespace UnityEngine
             return Normalize(new Quaternion((float)qx, (float)qy, (float)qz, (float)qw));
         }
 
-        public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-        public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
-
         public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
         {
             Vector3 a = fromDirection.normalized, b = toDirection.normalized;
@@ -197,31 +143,6 @@ namespace UnityEngine
             return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
         }
 
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            double dot = Dot(a, b);
-            if (dot < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); dot = -dot; }
-            double wa, wb;
-            if (dot > 0.9995)
-            {
-                wa = 1 - t; wb = t;
-            }
-            else
-            {
-                double theta = Math.Acos(Math.Min(1.0, dot));
-                double sinTheta = Math.Sin(theta);
-                wa = Math.Sin((1 - t) * theta) / sinTheta;
-                wb = Math.Sin(t * theta) / sinTheta;
-            }
-            return Normalize(new Quaternion(
-                (float)(wa * a.x + wb * b.x), (float)(wa * a.y + wb * b.y),
-                (float)(wa * a.z + wb * b.z), (float)(wa * a.w + wb * b.w)));
-        }
-
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
         public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
@@ -229,19 +150,6 @@ namespace UnityEngine
             if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
             return Normalize(new Quaternion(
                 a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-        }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f) return to;
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-        }
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return dot > 1f - kEpsilon ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
         }
 
         public static Quaternion operator *(Quaternion l, Quaternion r) => new Quaternion(

@@ -25,19 +25,6 @@ namespace UnityEngine
             s.s3 = s.s2 * 1812433253u + 1u;
         }
 
-        [Obsolete("Deprecated. Use InitState() function or Random.state property instead.")]
-        public static int seed
-        {
-            get => currentSeed;
-            set => InitState(value);
-        }
-
-        public static State state
-        {
-            get => s;
-            set => s = value;
-        }
-
         // xorshift128
         static uint NextUInt()
         {
@@ -79,45 +66,6 @@ namespace UnityEngine
                 float r = (float)Math.Sqrt(Math.Max(0f, 1f - z * z));
                 return new Vector3(r * (float)Math.Cos(phi), r * (float)Math.Sin(phi), z);
             }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, 2f * Mathf.PI);
-                float radius = (float)Math.Sqrt(value);
-                return new Vector2(radius * (float)Math.Cos(angle), radius * (float)Math.Sin(angle));
-            }
-        }
-
-        public static Quaternion rotation => rotationUniform;
-
-        public static Quaternion rotationUniform
-        {
-            get
-            {
-                double u1 = value, u2 = value * 2.0 * Math.PI, u3 = value * 2.0 * Math.PI;
-                double a = Math.Sqrt(1.0 - u1), b = Math.Sqrt(u1);
-                return new Quaternion((float)(a * Math.Sin(u2)), (float)(a * Math.Cos(u2)), (float)(b * Math.Sin(u3)), (float)(b * Math.Cos(u3)));
-            }
-        }
-
-        public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-        public static Color ColorHSV(float hueMin, float hueMax) => ColorHSV(hueMin, hueMax, 0f, 1f, 0f, 1f, 1f, 1f);
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax) =>
-            ColorHSV(hueMin, hueMax, saturationMin, saturationMax, 0f, 1f, 1f, 1f);
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax) =>
-            ColorHSV(hueMin, hueMax, saturationMin, saturationMax, valueMin, valueMax, 1f, 1f);
-
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
-        {
-            float h = Mathf.Lerp(hueMin, hueMax, value);
-            float sat = Mathf.Lerp(saturationMin, saturationMax, value);
-            float val = Mathf.Lerp(valueMin, valueMax, value);
-            Color c = Color.HSVToRGB(h, sat, val, true);
-            c.a = Mathf.Lerp(alphaMin, alphaMax, value);
-            return c;
         }
     }
 }

@@ -10,10 +10,10 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
-        public bool orthographic { get; set; }
+        public float fieldOfView { get; } = 60f;
+        public bool orthographic { get; }
         public float orthographicSize { get; set; } = 5f;
-        public float nearClipPlane { get; set; } = 0.3f;
+        public float nearClipPlane { get; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public DepthTextureMode depthTextureMode { get; set; }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
         public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { m_bytes = bytes; }
         public string text { get { return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return m_bytes; } }
         public override string ToString() { return text; }
     }
 
@@ -22,8 +21,6 @@ namespace UnityEngine
     {
         /// <summary>The folder that holds the resources. Not a Unity member: the host may point it elsewhere.</summary>
         public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
-
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type systemTypeInstance)
         {

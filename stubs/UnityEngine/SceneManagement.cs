@@ -16,9 +16,7 @@ namespace UnityEngine.SceneManagement
         internal int handle { get { return m_handle; } }
         SceneManager.SceneData Data { get { int h = m_handle; return SceneManager.s_scenes.FirstOrDefault(s => s.handle == h); } }
         public string name { get { return m_handle == DontDestroyOnLoadHandle ? "DontDestroyOnLoad" : Data?.name; } }
-        public int buildIndex { get { return Data != null ? Data.buildIndex : -1; } }
         public bool isLoaded { get { return Data != null; } }
-        public bool IsValid() { return Data != null || m_handle == DontDestroyOnLoadHandle; }
         public GameObject[] GetRootGameObjects()
         {
             int h = m_handle;
@@ -57,7 +55,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount { get { return s_scenes.Count; } }
-        public static int sceneCountInBuildSettings { get { return buildScenes.Count; } }
         public static Scene GetActiveScene() { return new Scene(s_active); }
         public static bool SetActiveScene(Scene scene)
         {
@@ -76,19 +73,13 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadSceneAsync(sceneName, mode); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex)); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(NameOf(sceneBuildIndex), mode); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { return LoadSceneAsync(NameOf(sceneBuildIndex), mode); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var p = new Pending { name = sceneName, mode = mode, op = new AsyncOperation() };
             s_pending.Add(p);
             return p.op;
         }
-        static string NameOf(int index) { return index >= 0 && index < buildScenes.Count ? buildScenes[index] : "Scene" + index; }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             var op = new AsyncOperation();

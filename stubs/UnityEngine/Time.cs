@@ -12,13 +12,10 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         internal static float levelLoadTime;
-        public static float fixedTime { get { return time; } }
         public static int frameCount { get; private set; }
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : s_deltaTime; } }
         public static float unscaledDeltaTime { get { return s_unscaledDeltaTime; } }
-        public static float smoothDeltaTime { get { return s_deltaTime; } }
 
         internal static void BeginFrame(float dt)
         {

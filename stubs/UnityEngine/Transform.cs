@@ -22,17 +22,13 @@ namespace UnityEngine
         public int childCount { get { return m_children.Count; } }
         public Transform GetChild(int index) { return m_children[index]; }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
-        public int GetSiblingIndex() { return m_parent != null ? m_parent.m_children.IndexOf(this) : 0; }
         public void SetSiblingIndex(int index)
         {
             if (m_parent == null) return;
             m_parent.m_children.Remove(this);
             m_parent.m_children.Insert(Mathf.Clamp(index, 0, m_parent.m_children.Count), this);
         }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { if (m_parent != null) SetSiblingIndex(m_parent.m_children.Count); }
         public bool IsChildOf(Transform parent) { for (Transform t = this; t != null; t = t.m_parent) if (t == parent) return true; return false; }
-        public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.SetParent(null); }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -83,7 +79,6 @@ namespace UnityEngine
         public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; hasChanged = true; } }
         public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; hasChanged = true; } }
         public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale
         {
             get
@@ -104,17 +99,13 @@ namespace UnityEngine
             set { localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
-        public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
 
         public Matrix4x4 localToWorldMatrix
         {
@@ -125,41 +116,11 @@ namespace UnityEngine
             }
         }
         public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
         public void Translate(Vector3 translation, Space relativeTo)
         {
             position += relativeTo == Space.World ? translation : TransformDirection(translation);
         }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
-        }
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = m_localRotation * q;
-            else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, relativeTo == Space.Self ? TransformDirection(axis) : axis);
-            rotation = q * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {

@@ -14,71 +14,12 @@ namespace UnityEngine
 
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-                }
-            }
-        }
-
         public static Vector2 zero => new Vector2(0f, 0f);
-        public static Vector2 one => new Vector2(1f, 1f);
-        public static Vector2 up => new Vector2(0f, 1f);
-        public static Vector2 down => new Vector2(0f, -1f);
-        public static Vector2 left => new Vector2(-1f, 0f);
-        public static Vector2 right => new Vector2(1f, 0f);
-        public static Vector2 positiveInfinity => new Vector2(float.PositiveInfinity, float.PositiveInfinity);
-        public static Vector2 negativeInfinity => new Vector2(float.NegativeInfinity, float.NegativeInfinity);
 
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
         public float sqrMagnitude => x * x + y * y;
-        public Vector2 normalized { get { Vector2 v = this; v.Normalize(); return v; } }
-
-        public void Set(float newX, float newY) { x = newX; y = newY; }
-        public void Scale(Vector2 scale) { x *= scale.x; y *= scale.y; }
-
-        public void Normalize()
-        {
-            float mag = magnitude;
-            if (mag > kEpsilon) this = this / mag;
-            else this = zero;
-        }
 
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-        public static float SqrMagnitude(Vector2 a) => a.x * a.x + a.y * a.y;
-        public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-        public static Vector2 Min(Vector2 a, Vector2 b) => new Vector2(Math.Min(a.x, b.x), Math.Min(a.y, b.y));
-        public static Vector2 Max(Vector2 a, Vector2 b) => new Vector2(Math.Max(a.x, b.x), Math.Max(a.y, b.y));
-        public static Vector2 Perpendicular(Vector2 inDirection) => new Vector2(-inDirection.y, inDirection.x);
-        public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal) => -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
-
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-        public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-        {
-            Vector2 to = target - current;
-            float sqDist = to.sqrMagnitude;
-            if (sqDist == 0f || (maxDistanceDelta >= 0f && sqDist <= maxDistanceDelta * maxDistanceDelta)) return target;
-            float dist = (float)Math.Sqrt(sqDist);
-            return current + to / dist * maxDistanceDelta;
-        }
 
         public static float Angle(Vector2 from, Vector2 to)
         {
@@ -87,53 +28,8 @@ namespace UnityEngine
             float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
             return (float)Math.Acos(dot) * Mathf.Rad2Deg;
         }
-
-        public static float SignedAngle(Vector2 from, Vector2 to) =>
-            Angle(from, to) * Math.Sign(from.x * to.y - from.y * to.x);
-
-        public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
-        {
-            float sq = vector.sqrMagnitude;
-            if (sq > maxLength * maxLength) return vector / (float)Math.Sqrt(sq) * maxLength;
-            return vector;
-        }
-
-        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime) =>
-            SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed) =>
-            SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-
-        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            Vector2 change = current - target;
-            Vector2 originalTo = target;
-            float maxChange = maxSpeed * smoothTime;
-            float sqrMag = change.sqrMagnitude;
-            if (sqrMag > maxChange * maxChange)
-                change = change / (float)Math.Sqrt(sqrMag) * maxChange;
-            target = current - change;
-            Vector2 temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            Vector2 output = target + (change + temp) * exp;
-            if (Dot(originalTo - current, output - originalTo) > 0f)
-            {
-                output = originalTo;
-                currentVelocity = (output - originalTo) / deltaTime;
-            }
-            return output;
-        }
-
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-        public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.x / b.x, a.y / b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 
         public static bool operator ==(Vector2 lhs, Vector2 rhs)

@@ -16,47 +16,17 @@ namespace UnityEngine
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
-        }
-
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
-        public static Vector3 back => new Vector3(0f, 0f, -1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
         public static Vector3 down => new Vector3(0f, -1f, 0f);
         public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
-        public static Vector3 positiveInfinity => new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
-        public static Vector3 negativeInfinity => new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
 
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         public float sqrMagnitude => x * x + y * y + z * z;
         public Vector3 normalized => Normalize(this);
-
-        public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
-        public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
         public void Normalize() { this = Normalize(this); }
 
         public static Vector3 Normalize(Vector3 value)
@@ -66,7 +36,6 @@ namespace UnityEngine
         }
 
         public static float Magnitude(Vector3 v) => (float)Math.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
-        public static float SqrMagnitude(Vector3 v) => v.x * v.x + v.y * v.y + v.z * v.z;
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -79,33 +48,6 @@ namespace UnityEngine
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) =>
             new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
-        {
-            float magA = a.magnitude, magB = b.magnitude;
-            if (magA < kEpsilon || magB < kEpsilon) return LerpUnclamped(a, b, t);
-            Vector3 dir = RotateDirection(a / magA, b / magB, t, false);
-            return dir * (magA + (magB - magA) * t);
-        }
-
-        // Rotates unit vector 'from' towards unit vector 'to'; 'amount' is a fraction of the angle or, if isRadians, an angle.
-        static Vector3 RotateDirection(Vector3 from, Vector3 to, float amount, bool isRadians)
-        {
-            float dot = Mathf.Clamp(Dot(from, to), -1f, 1f);
-            float angle = (float)Math.Acos(dot);
-            float theta = isRadians ? Math.Min(amount, angle) : angle * amount;
-            Vector3 perp = to - from * dot;
-            if (perp.sqrMagnitude < 1e-12f)
-            {
-                if (dot > 0f) return isRadians ? to : from;
-                perp = Cross(from, Vector3.right);
-                if (perp.sqrMagnitude < 1e-6f) perp = Cross(from, Vector3.up);
-            }
-            perp = Normalize(perp);
-            return from * (float)Math.Cos(theta) + perp * (float)Math.Sin(theta);
-        }
-
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             Vector3 to = target - current;
@@ -113,44 +55,6 @@ namespace UnityEngine
             if (sqDist == 0f || (maxDistanceDelta >= 0f && sqDist <= maxDistanceDelta * maxDistanceDelta)) return target;
             float dist = (float)Math.Sqrt(sqDist);
             return current + to / dist * maxDistanceDelta;
-        }
-
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-        {
-            float magC = current.magnitude, magT = target.magnitude;
-            if (magC < kEpsilon || magT < kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
-            Vector3 dir = RotateDirection(current / magC, target / magT, maxRadiansDelta, true);
-            return dir * Mathf.MoveTowards(magC, magT, maxMagnitudeDelta);
-        }
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime) =>
-            SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed) =>
-            SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            Vector3 change = current - target;
-            Vector3 originalTo = target;
-            float maxChange = maxSpeed * smoothTime;
-            float maxChangeSq = maxChange * maxChange;
-            float sqrMag = change.sqrMagnitude;
-            if (sqrMag > maxChangeSq)
-                change = change / (float)Math.Sqrt(sqrMag) * maxChange;
-            target = current - change;
-            Vector3 temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            Vector3 output = target + (change + temp) * exp;
-            if (Dot(originalTo - current, output - originalTo) > 0f)
-            {
-                output = originalTo;
-                currentVelocity = (output - originalTo) / deltaTime;
-            }
-            return output;
         }
 
         public static float Angle(Vector3 from, Vector3 to)
@@ -161,20 +65,6 @@ namespace UnityEngine
             return (float)Math.Acos(dot) * Mathf.Rad2Deg;
         }
 
-        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-        {
-            float unsigned = Angle(from, to);
-            float sign = Math.Sign(Dot(axis, Cross(from, to)));
-            return unsigned * sign;
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            float sq = vector.sqrMagnitude;
-            if (sq > maxLength * maxLength) return vector / (float)Math.Sqrt(sq) * maxLength;
-            return vector;
-        }
-
         public static Vector3 Project(Vector3 vector, Vector3 onNormal)
         {
             float sqrMag = Dot(onNormal, onNormal);
@@ -182,36 +72,8 @@ namespace UnityEngine
             return onNormal * (Dot(vector, onNormal) / sqrMag);
         }
 
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-        {
-            float sqrMag = Dot(planeNormal, planeNormal);
-            if (sqrMag < Mathf.Epsilon) return vector;
-            return vector - planeNormal * (Dot(vector, planeNormal) / sqrMag);
-        }
-
         public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) =>
             -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
-
-        public static void OrthoNormalize(ref Vector3 normal, ref Vector3 tangent)
-        {
-            normal = Normalize(normal);
-            tangent = Normalize(ProjectOnPlane(tangent, normal));
-            if (tangent.sqrMagnitude < 0.5f) tangent = AnyPerpendicular(normal);
-        }
-
-        public static void OrthoNormalize(ref Vector3 normal, ref Vector3 tangent, ref Vector3 binormal)
-        {
-            OrthoNormalize(ref normal, ref tangent);
-            binormal = Normalize(binormal - Project(binormal, normal) - Project(binormal, tangent));
-            if (binormal.sqrMagnitude < 0.5f) binormal = Cross(normal, tangent);
-        }
-
-        static Vector3 AnyPerpendicular(Vector3 n)
-        {
-            Vector3 p = Cross(n, Vector3.right);
-            if (p.sqrMagnitude < 1e-6f) p = Cross(n, Vector3.up);
-            return Normalize(p);
-        }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);

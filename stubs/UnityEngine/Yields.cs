@@ -14,7 +14,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -41,26 +40,11 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting { get { return !m_predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting { get { return m_predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1f : allowSceneActivation ? 0f : 0.9f; } }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
+        public bool allowSceneActivation { get; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }

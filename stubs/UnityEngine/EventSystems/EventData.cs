@@ -12,9 +12,7 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem) { m_eventSystem = eventSystem; }
 
         public bool used { get; private set; }
-        public void Use() { used = true; }
         public void Reset() { used = false; }
-        public BaseInputModule currentInputModule { get { return m_eventSystem.currentInputModule; } }
         public GameObject selectedObject
         {
             get { return m_eventSystem.currentSelectedGameObject; }
@@ -34,7 +32,6 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public bool isValid { get { return gameObject != null; } }
     }
 
     public class PointerEventData : BaseEventData

@@ -17,17 +17,15 @@ namespace UnityEngine.EventSystems
         public static EventSystem current
         {
             get { return s_systems.Count > 0 ? s_systems[0] : null; }
-            set { if (s_systems.Remove(value)) s_systems.Insert(0, value); }
         }
 
         public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
-        public bool sendNavigationEvents { get { return m_sendNavigationEvents; } set { m_sendNavigationEvents = value; } }
+        public bool sendNavigationEvents { get { return m_sendNavigationEvents; } }
         public GameObject currentSelectedGameObject { get { return m_selected; } }
         public BaseInputModule currentInputModule { get { return m_module; } }
-        public bool alreadySelecting { get { return m_selecting; } }
         /// <summary>Host-only: the object under the pointer. Nothing is rendered to ray-cast against,
         /// so the host names it.</summary>
-        public GameObject pointerTarget { get; set; }
+        public GameObject pointerTarget { get; }
 
         protected override void OnEnable() { base.OnEnable(); s_systems.Add(this); }
         protected override void OnDisable()

@@ -30,13 +30,9 @@ namespace UnityEngine.Networking
         }
 
         public bool isServer { get { NetworkIdentity v = myView; return v != null && v.isServer; } }
-        public bool isClient { get { NetworkIdentity v = myView; return v != null && v.isClient; } }
         public bool isLocalPlayer { get { NetworkIdentity v = myView; return v != null && v.isLocalPlayer; } }
         public bool hasAuthority { get { NetworkIdentity v = myView; return v != null && v.hasAuthority; } }
-        public bool localPlayerAuthority { get { NetworkIdentity v = myView; return v != null && v.localPlayerAuthority; } }
         public NetworkInstanceId netId { get { NetworkIdentity v = myView; return v != null ? v.netId : NetworkInstanceId.Zero; } }
-        public short playerControllerId { get { NetworkIdentity v = myView; return v != null ? v.playerControllerId : (short)-1; } }
-        public NetworkConnection connectionToServer { get { NetworkIdentity v = myView; return v != null ? v.connectionToServer : null; } }
         public NetworkConnection connectionToClient { get { NetworkIdentity v = myView; return v != null ? v.connectionToClient : null; } }
 
         public virtual void OnStartServer() { }
@@ -48,7 +44,6 @@ namespace UnityEngine.Networking
 
         protected uint syncVarDirtyBits { get { return m_SyncVarDirtyBits; } }
         public void SetDirtyBit(uint dirtyBit) { m_SyncVarDirtyBits |= dirtyBit; }
-        public void ClearAllDirtyBits() { m_SyncVarDirtyBits = 0; }
 
         protected void SetSyncVar<T>(T value, ref T fieldValue, uint dirtyBit)
         {

@@ -17,10 +17,7 @@ namespace UnityEngine.Networking
         public NetworkClient() { s_Clients.Add(this); }
 
         public void RegisterHandler(short msgType, NetworkMessageDelegate handler) { m_Handlers[msgType] = handler; }
-
-        public void Connect(string serverIp, int serverPort) { Open(); RaiseConnect(); }
         public void Connect(Match.MatchInfo matchInfo) { Open(); RaiseConnect(); }
-        public void Connect(EndPoint secureTunnelEndPoint) { Open(); RaiseConnect(); }
 
         /// <summary>Makes the connection (the server side hears of it first); RaiseConnect tells this client.</summary>
         internal void Open()
@@ -33,23 +30,12 @@ namespace UnityEngine.Networking
 
         internal void RaiseConnect() { NetworkServer.Deliver(m_Handlers, MsgType.Connect, connection, null); }
 
-        public bool Send(short msgType, MessageBase msg) { return connection != null && connection.Send(msgType, msg); }
-
         public void Disconnect()
         {
             if (connection == null) return;
             connection.isConnected = false;
             if (connection.m_Peer != null) NetworkServer.RemoveConnection(connection.m_Peer);
             connection = null;
-        }
-
-        /// <summary>The server end went away: the client's disconnect handler runs.</summary>
-        internal void Lost()
-        {
-            NetworkConnection conn = connection;
-            if (conn == null) return;
-            conn.isConnected = false;
-            NetworkServer.Deliver(m_Handlers, MsgType.Disconnect, conn, null);
         }
 
         public void Shutdown()

@@ -32,12 +32,7 @@ namespace UnityEngine.Networking
         float m_NextSend;
         readonly Queue<KeyValuePair<string, string>> m_Inbox = new Queue<KeyValuePair<string, string>>();
         Dictionary<string, NetworkBroadcastResult> m_BroadcastsReceived;
-
-        public int hostId { get { return m_HostId; } }
         public bool running { get { return m_Running; } }
-        public bool isServer { get { return m_IsServer; } }
-        public bool isClient { get { return m_IsClient; } }
-        public Dictionary<string, NetworkBroadcastResult> broadcastsReceived { get { return m_BroadcastsReceived; } }
 
         public bool Initialize()
         {

@@ -23,11 +23,5 @@ namespace UnityEngine.Networking
         {
             return NetworkMatch.Create(name, size, listed, password, domain).networkId;
         }
-
-        /// <summary>The server that the NetworkManager's client is connected to goes away: its disconnect handler runs.</summary>
-        public static void DropClient()
-        {
-            if (NetworkManager.singleton != null && NetworkManager.singleton.client != null) NetworkManager.singleton.client.Lost();
-        }
     }
 }

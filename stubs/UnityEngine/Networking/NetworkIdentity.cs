@@ -20,16 +20,11 @@ namespace UnityEngine.Networking
 
         public NetworkInstanceId netId { get { return m_NetId; } }
         public bool isServer { get { return m_IsServer && NetworkServer.active; } }
-        public bool isClient { get { return m_IsClient; } }
         public bool isLocalPlayer { get { return m_IsLocalPlayer; } }
         /// <summary>The local player and objects given to a client own themselves; the server owns the rest.</summary>
         public bool hasAuthority { get { return m_IsLocalPlayer || m_ClientAuthorityOwner != null || (isServer && !m_LocalPlayerAuthority); } }
-        public bool serverOnly { get { return m_ServerOnly; } set { m_ServerOnly = value; } }
-        public bool localPlayerAuthority { get { return m_LocalPlayerAuthority; } set { m_LocalPlayerAuthority = value; } }
-        public short playerControllerId { get { return m_PlayerControllerId; } }
+        public bool serverOnly { get { return m_ServerOnly; } }
         public NetworkConnection connectionToClient { get { return m_ConnectionToClient; } }
-        public NetworkConnection connectionToServer { get { return m_ConnectionToServer; } }
-        public NetworkConnection clientAuthorityOwner { get { return m_ClientAuthorityOwner; } }
         /// <summary>The connections that see this object: null until it is spawned on the server.</summary>
         public ReadOnlyCollection<NetworkConnection> observers { get { return m_Observers == null ? null : m_Observers.AsReadOnly(); } }
 

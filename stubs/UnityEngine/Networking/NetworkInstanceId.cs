@@ -6,7 +6,6 @@ namespace UnityEngine.Networking
         readonly uint m_Value;
         public NetworkInstanceId(uint value) { m_Value = value; }
         public uint Value { get { return m_Value; } }
-        public bool IsEmpty() { return m_Value == 0; }
         public static NetworkInstanceId Invalid = new NetworkInstanceId(uint.MaxValue);
         internal static NetworkInstanceId Zero = new NetworkInstanceId(0);
         public static bool operator ==(NetworkInstanceId a, NetworkInstanceId b) { return a.m_Value == b.m_Value; }

@@ -28,11 +28,8 @@ namespace UnityEngine.Networking
         public NetworkClient client;
         public NetworkMatch matchMaker;
         public MatchInfo matchInfo;
-        public List<MatchInfoSnapshot> matches;
         public EndPoint secureTunnelEndpoint;
         public bool isNetworkActive;
-
-        public int numPlayers { get { return NetworkServer.connections.Sum(c => c.playerControllers.Count(p => p.IsValid)); } }
 
         void Awake() { InitializeSingleton(); }
 
@@ -144,12 +141,6 @@ namespace UnityEngine.Networking
 
         public void StartMatchMaker() { matchMaker = gameObject.AddComponent<NetworkMatch>(); }
 
-        public void StopMatchMaker()
-        {
-            if (matchMaker != null) Destroy(matchMaker);
-            matchMaker = null;
-        }
-
         // ---- scenes ----
         public virtual void ServerChangeScene(string newSceneName)
         {
@@ -228,21 +219,5 @@ namespace UnityEngine.Networking
         public virtual void OnStopServer() { }
         public virtual void OnStopClient() { }
         public virtual void OnStopHost() { }
-
-        public virtual void OnMatchCreate(bool success, string extendedInfo, MatchInfo matchInfo)
-        {
-            if (!success) return;
-            Utility.SetAccessTokenForNetwork(matchInfo.networkId, matchInfo.accessToken);
-            StartHost(matchInfo);
-        }
-
-        public virtual void OnMatchList(bool success, string extendedInfo, List<MatchInfoSnapshot> matchList) { matches = matchList; }
-
-        public virtual void OnMatchJoined(bool success, string extendedInfo, MatchInfo matchInfo)
-        {
-            if (!success) return;
-            Utility.SetAccessTokenForNetwork(matchInfo.networkId, matchInfo.accessToken);
-            StartClient(matchInfo);
-        }
     }
 }

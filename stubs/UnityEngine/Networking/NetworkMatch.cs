@@ -47,18 +47,6 @@ namespace UnityEngine.Networking.Match
 
     public class MatchInfoSnapshot
     {
-        public NetworkID networkId { get; private set; }
-        public NodeID hostNodeId { get; private set; }
-        public string name { get; private set; }
-        public int maxSize { get; private set; }
-        public int currentSize { get; private set; }
-        public bool isPrivate { get; private set; }
-
-        internal MatchInfoSnapshot(NetworkMatch.Match m)
-        {
-            networkId = m.id; hostNodeId = m.nodes[0]; name = m.name;
-            maxSize = (int)m.size; currentSize = m.nodes.Count; isPrivate = m.password != string.Empty;
-        }
     }
 
     public class NetworkMatch : MonoBehaviour
@@ -105,15 +93,6 @@ namespace UnityEngine.Networking.Match
             return Reply(() => { if (callback != null) callback(true, string.Empty, info); });
         }
 
-        /// <summary>The listed matches of the domain whose name contains the filter, a page at a time.</summary>
-        public Coroutine ListMatches(int startPageNumber, int resultPageSize, string matchNameFilter, bool filterOutPrivateMatchesFromResults, int eloScoreTarget, int requestDomain, DataResponseDelegate<List<MatchInfoSnapshot>> callback)
-        {
-            List<MatchInfoSnapshot> found = s_Matches.Values
-                .Where(m => m.listed && m.domain == requestDomain && m.name.Contains(matchNameFilter ?? string.Empty) && !(filterOutPrivateMatchesFromResults && m.password != string.Empty))
-                .Skip(startPageNumber * resultPageSize).Take(resultPageSize).Select(m => new MatchInfoSnapshot(m)).ToList();
-            return Reply(() => { if (callback != null) callback(true, string.Empty, found); });
-        }
-
         public Coroutine JoinMatch(NetworkID netId, string matchPassword, string publicClientAddress, string privateClientAddress, int eloScoreForClient, int requestDomain, DataResponseDelegate<MatchInfo> callback)
         {
             Match m;
@@ -137,14 +116,6 @@ namespace UnityEngine.Networking.Match
             bool found = s_Matches.TryGetValue(netId, out m) && m.nodes.Remove(dropNodeId);
             if (found && m.nodes.Count == 0) s_Matches.Remove(netId);
             return Reply(() => { if (callback != null) callback(found, found ? string.Empty : "Connection not found"); });
-        }
-
-        public Coroutine SetMatchAttributes(NetworkID networkId, bool isListed, int requestDomain, BasicResponseDelegate callback)
-        {
-            Match m;
-            bool found = s_Matches.TryGetValue(networkId, out m);
-            if (found) m.listed = isListed;
-            return Reply(() => { if (callback != null) callback(found, found ? string.Empty : "Match not found"); });
         }
     }
 }

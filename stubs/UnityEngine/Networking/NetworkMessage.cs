@@ -14,7 +14,6 @@ namespace UnityEngine.Networking
         public short msgType;
         public NetworkConnection conn;
         public NetworkReader reader;
-        public int channelId;
 
         public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new()
         {

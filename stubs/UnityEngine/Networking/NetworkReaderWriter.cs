@@ -12,22 +12,14 @@ namespace UnityEngine.Networking
 
         public NetworkWriter() { m_Out = new BinaryWriter(m_Stream); }
         public byte[] ToArray() { m_Out.Flush(); return m_Stream.ToArray(); }
-
-        public void Write(byte value) { m_Out.Write(value); }
         public void Write(short value) { m_Out.Write(value); }
-        public void Write(ushort value) { m_Out.Write(value); }
-        public void Write(int value) { m_Out.Write(value); }
-        public void Write(uint value) { m_Out.Write(value); }
         public void Write(float value) { m_Out.Write(value); }
-        public void Write(bool value) { m_Out.Write(value); }
         public void Write(string value)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(value ?? string.Empty);
             m_Out.Write((ushort)bytes.Length);
             m_Out.Write(bytes);
         }
-        public void Write(Vector3 value) { Write(value.x); Write(value.y); Write(value.z); }
-        public void Write(Quaternion value) { Write(value.x); Write(value.y); Write(value.z); Write(value.w); }
         public void Write(NetworkInstanceId value) { WritePackedUInt32(value.Value); }
         public void WritePackedUInt32(uint value) { WritePackedUInt64(value); }
         void WritePackedUInt64(ulong value)
@@ -47,17 +39,9 @@ namespace UnityEngine.Networking
 
         public NetworkReader(byte[] buffer) { m_In = new BinaryReader(new MemoryStream(buffer)); }
         public NetworkReader(NetworkWriter writer) : this(writer.ToArray()) { }
-
-        public byte ReadByte() { return m_In.ReadByte(); }
         public short ReadInt16() { return m_In.ReadInt16(); }
-        public ushort ReadUInt16() { return m_In.ReadUInt16(); }
-        public int ReadInt32() { return m_In.ReadInt32(); }
-        public uint ReadUInt32() { return m_In.ReadUInt32(); }
         public float ReadSingle() { return m_In.ReadSingle(); }
-        public bool ReadBoolean() { return m_In.ReadBoolean(); }
         public string ReadString() { return Encoding.UTF8.GetString(m_In.ReadBytes(m_In.ReadUInt16())); }
-        public Vector3 ReadVector3() { return new Vector3(ReadSingle(), ReadSingle(), ReadSingle()); }
-        public Quaternion ReadQuaternion() { return new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle()); }
         public NetworkInstanceId ReadNetworkId() { return new NetworkInstanceId(ReadPackedUInt32()); }
         public uint ReadPackedUInt32() { return (uint)ReadPackedUInt64(); }
         ulong ReadPackedUInt64()

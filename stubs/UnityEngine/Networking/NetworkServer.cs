@@ -15,7 +15,6 @@ namespace UnityEngine.Networking
         static int s_NextConnectionId;
 
         public static bool active { get; private set; }
-        public static ReadOnlyCollection<NetworkConnection> connections { get { return s_Connections.AsReadOnly(); } }
 
         public static bool Listen(int serverPort) { active = true; return true; }
         public static bool Listen(Match.MatchInfo matchInfo, int listenPort) { active = true; return true; }
@@ -33,13 +32,6 @@ namespace UnityEngine.Networking
         internal static void Reset() { Shutdown(); s_NextNetId = 1; s_NextConnectionId = 0; }
 
         public static void RegisterHandler(short msgType, NetworkMessageDelegate handler) { s_Handlers[msgType] = handler; }
-
-        public static bool SendToAll(short msgType, MessageBase msg)
-        {
-            bool sent = true;
-            foreach (NetworkConnection conn in s_Connections.ToArray()) sent &= conn.Send(msgType, msg);
-            return sent;
-        }
 
         internal static NetworkConnection AddConnection(NetworkConnection toServer, Dictionary<short, NetworkMessageDelegate> clientHandlers)
         {
@@ -155,13 +147,6 @@ namespace UnityEngine.Networking
             else Spawn(player);
             return true;
         }
-
-        public static bool ReplacePlayerForConnection(NetworkConnection conn, GameObject player, short playerControllerId)
-        {
-            foreach (PlayerController old in conn.playerControllers.Where(p => p.playerControllerId == playerControllerId))
-                if (old.unetView != null) old.unetView.m_IsLocalPlayer = false;
-            return AddPlayerForConnection(conn, player, playerControllerId);
-        }
     }
 
     public static class ClientScene
@@ -194,7 +179,6 @@ namespace UnityEngine.Networking
         public short playerControllerId = -1;
         public NetworkIdentity unetView;
         public GameObject gameObject;
-        public bool IsValid { get { return playerControllerId != -1; } }
     }
 
     public class NetworkConnection
@@ -217,8 +201,6 @@ namespace UnityEngine.Networking
             if (m_Peer != null) NetworkServer.Deliver(m_Receiver, msgType, m_Peer, new NetworkReader(writer));
             return true;
         }
-
-        public void Disconnect() { isConnected = false; }
 
         public override string ToString() { return "hostId: " + hostId + " connectionId: " + connectionId + " isReady: " + isReady; }
     }

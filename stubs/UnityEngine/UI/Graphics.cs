@@ -7,8 +7,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] Color m_Color = Color.white;
-
-        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
     }
 
     public abstract class MaskableGraphic : Graphic { }
@@ -28,6 +26,4 @@ namespace UnityEngine.UI
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
-
-    public class Mask : UIBehaviour { }
 }

@@ -3,7 +3,4 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public abstract class LayoutGroup : UIBehaviour { }
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 }

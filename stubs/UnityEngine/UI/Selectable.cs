@@ -14,11 +14,11 @@ namespace UnityEngine.UI
         [SerializeField] Mode m_Mode;
         [SerializeField] Selectable m_SelectOnUp, m_SelectOnDown, m_SelectOnLeft, m_SelectOnRight;
 
-        public Mode mode { get { return m_Mode; } set { m_Mode = value; } }
-        public Selectable selectOnUp { get { return m_SelectOnUp; } set { m_SelectOnUp = value; } }
-        public Selectable selectOnDown { get { return m_SelectOnDown; } set { m_SelectOnDown = value; } }
-        public Selectable selectOnLeft { get { return m_SelectOnLeft; } set { m_SelectOnLeft = value; } }
-        public Selectable selectOnRight { get { return m_SelectOnRight; } set { m_SelectOnRight = value; } }
+        public Mode mode { get { return m_Mode; } }
+        public Selectable selectOnUp { get { return m_SelectOnUp; } }
+        public Selectable selectOnDown { get { return m_SelectOnDown; } }
+        public Selectable selectOnLeft { get { return m_SelectOnLeft; } }
+        public Selectable selectOnRight { get { return m_SelectOnRight; } }
         public static Navigation defaultNavigation { get { return new Navigation { m_Mode = Mode.Automatic }; } }
     }
 
@@ -34,7 +34,7 @@ namespace UnityEngine.UI
         protected SelectionState currentSelectionState { get; private set; }
         protected virtual void DoStateTransition(SelectionState state, bool instant) { currentSelectionState = state; }
 
-        public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
+        public Navigation navigation { get { return m_Navigation; } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
         protected override void OnEnable() { base.OnEnable(); s_active.Add(this); }
@@ -47,13 +47,6 @@ namespace UnityEngine.UI
             for (Transform t = transform; t != null; t = t.parent)
                 foreach (CanvasGroup g in t.GetComponents<CanvasGroup>()) if (!g.interactable) return false;
             return true;
-        }
-
-        public virtual void Select()
-        {
-            EventSystem system = EventSystem.current;
-            if (system == null || system.alreadySelecting) return;
-            system.SetSelectedGameObject(gameObject);
         }
 
         public virtual void OnSelect(BaseEventData eventData) { }

@@ -16,10 +16,9 @@ namespace UnityEngine.UI
         [SerializeField] float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } }
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, false); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, false); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, false); } }
         public float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value, true); } }
 
         void Set(float input, bool sendCallback)
