@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Color and Color32 types, written for this project.
+// Stand-in for the Unity engine's Color type, written for this project.
 using System;
 using System.Globalization;
 

@@ -8,7 +8,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-
         public static void Log(object message) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
         public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }

@@ -1,10 +1,9 @@
-// Stand-in for the Unity engine's Rect, Bounds, Ray, Ray2D, Plane and Matrix4x4 types, written for this project.
+// Stand-in for the Unity engine's Bounds and Matrix4x4 types, written for this project.
 using System;
 using System.Globalization;
 
 namespace UnityEngine
 {
-
     public struct Bounds : IEquatable<Bounds>
     {
         Vector3 m_Center;

@@ -71,7 +71,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>IMGUI's current event. The frame loop runs no OnGUI; the host may set the flags.</summary>
+    /// <summary>IMGUI's current event. The frame loop runs no OnGUI, so no flag is ever set.</summary>
     public sealed class Event
     {
         public static Event current { get; } = new Event();

@@ -8,7 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-
     public class Object
     {
         static int s_nextId = 1;

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public struct Vector4 : IEquatable<Vector4>
     {
-        public const float kEpsilon = 0.00001f;
-
         public float x;
         public float y;
         public float z;

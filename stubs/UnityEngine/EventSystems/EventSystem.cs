@@ -24,7 +24,7 @@ namespace UnityEngine.EventSystems
         public GameObject currentSelectedGameObject { get { return m_selected; } }
         public BaseInputModule currentInputModule { get { return m_module; } }
         /// <summary>Host-only: the object under the pointer. Nothing is rendered to ray-cast against,
-        /// so the host names it.</summary>
+        /// so a host would name it; none does yet, so it has no setter and stays null.</summary>
         public GameObject pointerTarget { get; }
 
         protected override void OnEnable() { base.OnEnable(); s_systems.Add(this); }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's UI graphics: Graphic, MaskableGraphic, Image, Text and Mask keep
+// Stand-in for the Unity engine's UI graphics: Graphic, MaskableGraphic, Image and Text keep
 // what is set on them; nothing is drawn.
 using UnityEngine.EventSystems;
 
