@@ -15,12 +15,14 @@ namespace UnityEngine
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
         public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; } }
         public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
+
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
+
         public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
     }
 

@@ -102,6 +102,7 @@ namespace UnityEngine
             return null;
         }
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
+
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {

@@ -21,6 +21,7 @@ namespace UnityEngine
     {
         /// <summary>The folder that holds the resources. Not a Unity member: the host may point it elsewhere.</summary>
         public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type systemTypeInstance)
         {

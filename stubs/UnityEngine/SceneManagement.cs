@@ -80,6 +80,7 @@ namespace UnityEngine.SceneManagement
             s_pending.Add(p);
             return p.op;
         }
+
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             var op = new AsyncOperation();

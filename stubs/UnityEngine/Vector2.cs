@@ -28,6 +28,7 @@ namespace UnityEngine
             float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
             return (float)Math.Acos(dot) * Mathf.Rad2Deg;
         }
+
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);

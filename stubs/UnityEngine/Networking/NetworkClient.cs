@@ -17,6 +17,7 @@ namespace UnityEngine.Networking
         public NetworkClient() { s_Clients.Add(this); }
 
         public void RegisterHandler(short msgType, NetworkMessageDelegate handler) { m_Handlers[msgType] = handler; }
+
         public void Connect(Match.MatchInfo matchInfo) { Open(); RaiseConnect(); }
 
         /// <summary>Makes the connection (the server side hears of it first); RaiseConnect tells this client.</summary>

@@ -32,6 +32,7 @@ namespace UnityEngine.Networking
         float m_NextSend;
         readonly Queue<KeyValuePair<string, string>> m_Inbox = new Queue<KeyValuePair<string, string>>();
         Dictionary<string, NetworkBroadcastResult> m_BroadcastsReceived;
+
         public bool running { get { return m_Running; } }
 
         public bool Initialize()

@@ -1,5 +1,5 @@
 // Host-only helpers for the in-process UNet (not UNet API): the test or the example resets it
-// between runs, makes matches as other players would, and drops the client's server.
+// between runs and makes matches as other players would.
 using UnityEngine.Networking.Match;
 using UnityEngine.Networking.Types;
 

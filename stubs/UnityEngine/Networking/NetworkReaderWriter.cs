@@ -12,6 +12,7 @@ namespace UnityEngine.Networking
 
         public NetworkWriter() { m_Out = new BinaryWriter(m_Stream); }
         public byte[] ToArray() { m_Out.Flush(); return m_Stream.ToArray(); }
+
         public void Write(short value) { m_Out.Write(value); }
         public void Write(float value) { m_Out.Write(value); }
         public void Write(string value)
@@ -39,6 +40,7 @@ namespace UnityEngine.Networking
 
         public NetworkReader(byte[] buffer) { m_In = new BinaryReader(new MemoryStream(buffer)); }
         public NetworkReader(NetworkWriter writer) : this(writer.ToArray()) { }
+
         public short ReadInt16() { return m_In.ReadInt16(); }
         public float ReadSingle() { return m_In.ReadSingle(); }
         public string ReadString() { return Encoding.UTF8.GetString(m_In.ReadBytes(m_In.ReadUInt16())); }
