@@ -37,6 +37,7 @@ namespace UnityEngine
             if (t > 0f) Engine.DestroyAt(obj, Time.time + t);
             else Engine.DestroyAtEndOfFrame(obj);
         }
+        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;

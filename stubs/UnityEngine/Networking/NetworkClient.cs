@@ -39,6 +39,14 @@ namespace UnityEngine.Networking
             connection = null;
         }
 
+        internal void Lost()
+        {
+            NetworkConnection conn = connection;
+            if (conn == null) return;
+            conn.isConnected = false;
+            NetworkServer.Deliver(m_Handlers, MsgType.Disconnect, conn, null);
+        }
+
         public void Shutdown()
         {
             Disconnect();

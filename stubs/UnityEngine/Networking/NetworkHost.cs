@@ -1,5 +1,5 @@
 // Host-only helpers for the in-process UNet (not UNet API): the test or the example resets it
-// between runs and makes matches as other players would.
+// between runs, makes matches as other players would and drops the client's host.
 using UnityEngine.Networking.Match;
 using UnityEngine.Networking.Types;
 
@@ -22,6 +22,12 @@ namespace UnityEngine.Networking
         public static NetworkID CreateMatch(string name, uint size, bool listed = true, string password = "", int domain = 0)
         {
             return NetworkMatch.Create(name, size, listed, password, domain).networkId;
+        }
+
+        /// <summary>The server that the NetworkManager's client is connected to goes away: its disconnect handler runs.</summary>
+        public static void DropClient()
+        {
+            if (NetworkManager.singleton != null && NetworkManager.singleton.client != null) NetworkManager.singleton.client.Lost();
         }
     }
 }
