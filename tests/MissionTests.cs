@@ -187,6 +187,30 @@ public class MissionTests : EngineTest
         Assert.True(tracker.checkIfAllAgentsAreDead());
     }
 
+    // A kill objective counts only for its kind of kill made by the local player: a bullet kill
+    // or another player's melee kill leaves it in progress.
+    [Fact]
+    public void KillObjectiveNeedsItsKindOfKillByTheLocalPlayer()
+    {
+        PlayerTests.Scene.World();
+        GameObject playerBody = PlayerTests.Scene.Player();
+        GameObject other = new GameObject("OtherPlayer");
+        UnityEngine.Networking.NetworkIdentity otherId = other.AddComponent<UnityEngine.Networking.NetworkIdentity>();
+        UnityEngine.Networking.NetworkServer.Spawn(other);
+        MissionObjective kill = Objective(0, ObjectiveType.kill);
+        kill.killType = KillObjectiveType.meleeKill;
+        Mission<MissionActions>(9, a => { }, kill);
+        MissionManager.manager.setMissionWithIdAsActive(9);
+        MissionActions actions = MissionManager.activeMissionObject.GetComponent<MissionActions>();
+        UnityEngine.Networking.NetworkInstanceId local = playerBody.transform.parent.GetComponent<UnityEngine.Networking.NetworkIdentity>().netId;
+
+        Assert.False(actions.tryToCompleteKillObjective(0, KillObjectiveType.bulletKill, local));
+        Assert.False(actions.tryToCompleteKillObjective(0, KillObjectiveType.meleeKill, otherId.netId));
+        Assert.Equal(ObjectiveState.inProgress, kill.objectiveState);
+        Assert.True(actions.tryToCompleteKillObjective(0, KillObjectiveType.meleeKill, local));
+        Assert.True(MissionManager.manager.checkIfMissionIsCompleted(9));
+    }
+
     // Job 35: M_18 started through MissionManager: being spotted in the restricted area skips the
     // stealth objective, the last objective completes the mission with its debrief, and the
     // completion and rewards are recorded.
