@@ -18,14 +18,12 @@ public class PLO_OnlineGameFinder : MonoBehaviour
     {
         Idle,
         Fetching,
-        Success,
-        Error
+        Success
     }
 
     public enum EUpdateReturn
     {
-        Success,
-        Error
+        Success
     }
 
     public delegate void CBOnGamesUpdated( PLO_OnlineGameFinder cGameList, EUpdateReturn eUpdateReturned, string strErrorMessage );

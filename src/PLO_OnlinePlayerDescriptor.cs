@@ -3,10 +3,7 @@
 /// </summary>
 public class PLO_OnlinePlayerDescriptor
 {
-    public string DisplayName { get; private set; }
-
     public PLO_OnlinePlayerDescriptor( string strDisplayName )
     {
-        DisplayName = strDisplayName;
     }
 }

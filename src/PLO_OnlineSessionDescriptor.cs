@@ -3,10 +3,7 @@
 /// </summary>
 public class PLO_OnlineSessionDescriptor
 {
-    public string SessionID { get; private set; }
-
     public PLO_OnlineSessionDescriptor( string strSessionID )
     {
-        SessionID = strSessionID;
     }
 }

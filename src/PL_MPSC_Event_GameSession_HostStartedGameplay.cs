@@ -1,9 +1,6 @@
 public class PL_MPSC_Event_GameSession_HostStartedGameplay : PL_MPServiceChangedEvent
 {
-    public PlatformLayer.SPLO_EndPointDescriptor HostEndPoint { get; private set; }
-
     public PL_MPSC_Event_GameSession_HostStartedGameplay( PlatformLayer.SPLO_EndPointDescriptor sHostEndPoint ) : base( EType.GameSession_HostStartedGameplay )
     {
-        HostEndPoint = sHostEndPoint;
     }
 }

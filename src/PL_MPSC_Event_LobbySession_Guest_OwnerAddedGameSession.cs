@@ -1,9 +1,6 @@
 public class PL_MPSC_Event_LobbySession_Guest_OwnerAddedGameSession : PL_MPServiceChangedEvent
 {
-    public PLO_OnlineSessionDescriptor GameSession { get; private set; }
-
     public PL_MPSC_Event_LobbySession_Guest_OwnerAddedGameSession( PLO_OnlineSessionDescriptor cGameSession ) : base( EType.LobbySession_Guest_OwnerAddedGameSession )
     {
-        GameSession = cGameSession;
     }
 }

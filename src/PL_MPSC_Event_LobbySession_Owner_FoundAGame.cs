@@ -1,9 +1,6 @@
 public class PL_MPSC_Event_LobbySession_Owner_FoundAGame : PL_MPServiceChangedEvent
 {
-    public PLO_OnlineSessionDescriptor GameSession { get; private set; }
-
     public PL_MPSC_Event_LobbySession_Owner_FoundAGame( PLO_OnlineSessionDescriptor cGameSession ) : base( EType.LobbySession_Owner_FoundAGame )
     {
-        GameSession = cGameSession;
     }
 }

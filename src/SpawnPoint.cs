@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class SpawnPoint : MonoBehaviour
 {
-    public string spawnPointId;
     public bool shouldRotateCamera;
     public int cameraRotationInt = 1;
 

@@ -48,8 +48,6 @@ public class VELVELOR_GameSpecific : MonoBehaviour
     [Tooltip("Folder the saves go to; empty means VELVELOR under the user's local application data")]
     public string m_SaveFolder = string.Empty;
 
-    public EGamePresence CurrentPresence { get; private set; }
-
     bool m_bIsSafelyExitingAGameMode;
 
     #region Presence, achievements, multiplayer
@@ -62,13 +60,12 @@ public class VELVELOR_GameSpecific : MonoBehaviour
         Debug.Log("Achievement requested for the active user: " + eAchievement);
     }
 
+    /// <summary>
+    /// On PC the platform layer has no presence to set; it only logs the request.
+    /// </summary>
     public static void RequestSetPresenceForActiveUser(EGamePresence ePresence)
     {
-        VELVELOR_GameSpecific cThis = Singleton<VELVELOR_GameSpecific>.Instance;
-        if (null != cThis)
-        {
-            cThis.CurrentPresence = ePresence;
-        }
+        Debug.Log("Presence requested for the active user: " + ePresence);
     }
 
     /// <summary>

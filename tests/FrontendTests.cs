@@ -63,7 +63,13 @@ public class FrontendTests : EngineTest
         return menu;
     }
 
-    static VELVELOR_GameSpecific.EGamePresence Presence() { return PLManager.Get().GameSpecific.CurrentPresence; }
+    /// <summary>The presence last requested, as the platform layer logs it.</summary>
+    string Presence()
+    {
+        const string prefix = "Presence requested for the active user: ";
+        string last = log.FindLast(line => line.StartsWith(prefix));
+        return last == null ? null : last.Substring(prefix.Length);
+    }
 
     // Job 17: start-up, multiplayer, exit, and single player through a save slot into the hosted starting area.
     [Fact]
@@ -74,12 +80,12 @@ public class FrontendTests : EngineTest
         GameSaveManager.Instance.GetStatusTracker().currentStoryBlurb = "Day one\\nTokyo";
         Engine.Run(2);
         Assert.NotNull(NetworkManager_Custom.netManager.secureTunnelEndpoint);
-        Assert.Equal(VELVELOR_GameSpecific.EGamePresence.VELVELOR_PRES_MENU, Presence());
+        Assert.Equal("VELVELOR_PRES_MENU", Presence());
         Assert.True(PLManager.Get().UIButtonHelpBar.RequestersButtonsAreCurrentlyVisible(menu));
 
         menu.multiplayerButtonPressed();
         Assert.True(menu.mainCanvasAnimator.GetBool("multiplayerSelected"));
-        Assert.Equal(VELVELOR_GameSpecific.EGamePresence.VELVELOR_PRES_MENU_MP, Presence());
+        Assert.Equal("VELVELOR_PRES_MENU_MP", Presence());
         menu.exitGameButtonPressed();
         Assert.True(Application.hasQuit);
 
@@ -91,7 +97,7 @@ public class FrontendTests : EngineTest
         Assert.Equal(GameType.singlePlayer, ApplicationModel.gameType);
         Assert.Equal("Day one\nTokyo", loading.loadInText.text);
         Assert.True(loading.anim.GetBool("fadeToBlack"));
-        Assert.Equal(VELVELOR_GameSpecific.EGamePresence.VELVELOR_PRES_SP_CITY, Presence());
+        Assert.Equal("VELVELOR_PRES_SP_CITY", Presence());
         Assert.True(PLManager.Get().IsLoading());
 
         loading.finishedFade();
