@@ -1,11 +1,8 @@
 using UnityEngine;
 
-/// <summary>What a guard is doing (passive, searching, fighting from cover or in the open, dead).</summary>
+/// <summary>Told what a guard is doing (passive, searching, fighting from cover or in the open, dead); nothing reads it back.</summary>
 public class BodyGuardBehaviour : MonoBehaviour {
 
-	public GuardBehaviourState currentState;
-
 	public void setBehaviourState(GuardBehaviourState newState){
-		currentState = newState;
 	}
 }

@@ -20,8 +20,6 @@ public class MapCameraController : MonoBehaviour
     public GameObject objToSelect;
     [HideInInspector]
     public int cameraInteger = 1;
-    [HideInInspector]
-    public bool cameraIsAntiClockwise;
 
     void Awake()
     {
@@ -71,7 +69,6 @@ public class MapCameraController : MonoBehaviour
 
     public void setCameraClockWise(bool isAntiClockwise)
     {
-        cameraIsAntiClockwise = isAntiClockwise;
     }
 
     public void autoSwivelToCorrectRotation(int camInt)

@@ -12,7 +12,6 @@ public class NemesisRagdollReactions : MonoBehaviour {
 	public float panicRadius = 15f;
 	[HideInInspector] public bool shouldSkipScore;
 	[HideInInspector] public bool shouldStayDown;
-	[HideInInspector] public NetworkInstanceId killerNetworkViewId = NetworkInstanceId.Invalid;
 
 	private NemesisPathing pathing;
 	private NemesisReactions reactions;
@@ -42,7 +41,6 @@ public class NemesisRagdollReactions : MonoBehaviour {
 	}
 
 	public void setKillerNetworkViewId(NetworkInstanceId killerId){
-		killerNetworkViewId = killerId;
 	}
 
 	void stayDownTimeOver(){

@@ -20,8 +20,6 @@ public class RestrictedArea : MonoBehaviour
     [HideInInspector]
     public UnityAction playerSpottedAction;
 
-    [HideInInspector]
-    public bool playerInArea;
 
     public bool checkIfFactionIsAllowed(Faction faction)
     {
@@ -65,7 +63,6 @@ public class RestrictedArea : MonoBehaviour
     {
         if (other.gameObject.tag == "Player")
         {
-            playerInArea = true;
             if (PlayerReactions.current != null)
             {
                 PlayerReactions.current.isInRestrictedArea = true;
@@ -77,7 +74,6 @@ public class RestrictedArea : MonoBehaviour
     {
         if (other.gameObject.tag == "Player")
         {
-            playerInArea = false;
             if (PlayerReactions.current != null)
             {
                 PlayerReactions.current.isInRestrictedArea = false;
