@@ -25,6 +25,7 @@ public class AgentEnforcerBallistics : MonoBehaviour {
 	[HideInInspector] public bool isDisabled;
 	[HideInInspector] public bool ignoreFactions;
 	[HideInInspector] public float accuracyOffset;
+	[HideInInspector] public int grenadeAmmo;
 
 	protected AgentEnforcerPathing enforcerPathing;
 	private WeaponInventory inventory;

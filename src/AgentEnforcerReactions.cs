@@ -11,6 +11,7 @@ public class AgentEnforcerReactions : MonoBehaviour {
 	public LayerMask worldColliderAndLowWallLayerMask;
 
 	[HideInInspector] public bool markedForRagdoll;
+	[HideInInspector] public NetworkInstanceId killerNetworkViewId = NetworkInstanceId.Invalid;
 	[HideInInspector] public AgentEnforcerPathing pathing;
 	[HideInInspector] public AgentEnforcerBallistics ballistics;
 	[HideInInspector] public AgentEnforcerSync sync;
@@ -45,11 +46,12 @@ public class AgentEnforcerReactions : MonoBehaviour {
 		ragdollAgent (collisionPoint, forceVec, meleeOwnerId);
 	}
 
-	/// <summary>The first hit takes the agent off its feet; later hits only push the body.</summary>
+	/// <summary>The first hit takes the agent off its feet and keeps the killer; later hits only push the body.</summary>
 	void ragdollAgent(Vector3 collisionPoint, Vector3 forceVec, NetworkInstanceId ownerId){
 		Transform rootj = transform.Find ("RootJoint");
 		if (!markedForRagdoll) {
 			markedForRagdoll = true;
+			killerNetworkViewId = ownerId;
 			if (pathing) {
 				pathing.isRagdolling = true;
 				if (pathing.agent) {

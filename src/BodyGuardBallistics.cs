@@ -6,6 +6,7 @@ public class BodyGuardBallistics : AgentEnforcerBallistics {
 	[HideInInspector] public BodyGuardPathing bodyPathing;
 	[HideInInspector] public TargetPathing bodyGBossTargetPathing;
 	[HideInInspector] public bool hasBeenToldToSearchByTarget;
+	[HideInInspector] public Vector3 searchPosition;
 
 	public override void Awake(){
 		base.Awake ();
@@ -16,6 +17,7 @@ public class BodyGuardBallistics : AgentEnforcerBallistics {
 	public void searchAtPosition(Vector3 position){
 		hasBeenToldToSearchByTarget = true;
 		isSearching = true;
+		searchPosition = position;
 		if (bodyPathing && bodyPathing.agent && bodyPathing.agent.enabled && bodyPathing.agent.isOnNavMesh) {
 			bodyPathing.agent.SetDestination (position);
 		}

@@ -1,8 +1,11 @@
 using UnityEngine;
 
-/// <summary>Told what a guard is doing (passive, searching, fighting from cover or in the open, dead); nothing reads it back.</summary>
+/// <summary>What a guard is doing (passive, searching, fighting from cover or in the open, dead).</summary>
 public class BodyGuardBehaviour : MonoBehaviour {
 
+	public GuardBehaviourState currentState;
+
 	public void setBehaviourState(GuardBehaviourState newState){
+		currentState = newState;
 	}
 }

@@ -9,10 +9,13 @@ public class CoffeeMachine : MonoBehaviour
     public Transform spawnLocation;
 
     [HideInInspector]
+    public CoffeeMachineState state;
+    [HideInInspector]
     public bool hasBeenSpawnedIn;
 
     public void setState(CoffeeMachineState newState)
     {
+        state = newState;
         Animator anim = GetComponent<Animator>();
         if (anim != null)
         {

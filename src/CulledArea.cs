@@ -13,6 +13,8 @@ public class CulledArea : MonoBehaviour
 
 	[HideInInspector]
 	public List<AreaCullingBoundSphere> visibleSpheres = new List<AreaCullingBoundSphere>();
+	[HideInInspector]
+	public bool isHidden;
 
 	void Awake()
 	{
@@ -77,6 +79,7 @@ public class CulledArea : MonoBehaviour
 	// The bounding spheres are children too: they stay active so that their markers keep their place.
 	void setChildrenActive(bool active)
 	{
+		isHidden = !active;
 		foreach (Transform child in transform)
 		{
 			if (child.GetComponent<AreaCullingBoundSphere>() == null)

@@ -13,6 +13,10 @@ public class MainCameraController : MonoBehaviour
 
     [HideInInspector]
     public int cameraInteger = 1;
+    [HideInInspector]
+    public bool cameraIsAntiClockwise;
+    [HideInInspector]
+    public float zoomFactor = 1f;
 
     private float normalSize;
     private float normalFarPlane;
@@ -40,6 +44,7 @@ public class MainCameraController : MonoBehaviour
 
     public void setCameraClockWise(bool isAntiClockwise)
     {
+        cameraIsAntiClockwise = isAntiClockwise;
     }
 
     /// <summary>
@@ -55,6 +60,7 @@ public class MainCameraController : MonoBehaviour
     /// </summary>
     public void changeCameraZoomToFactor(float factor)
     {
+        zoomFactor = factor;
         if (mainCam != null)
         {
             mainCam.orthographicSize = normalSize * factor;

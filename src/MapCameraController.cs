@@ -20,6 +20,8 @@ public class MapCameraController : MonoBehaviour
     public GameObject objToSelect;
     [HideInInspector]
     public int cameraInteger = 1;
+    [HideInInspector]
+    public bool cameraIsAntiClockwise;
 
     void Awake()
     {
@@ -69,6 +71,7 @@ public class MapCameraController : MonoBehaviour
 
     public void setCameraClockWise(bool isAntiClockwise)
     {
+        cameraIsAntiClockwise = isAntiClockwise;
     }
 
     public void autoSwivelToCorrectRotation(int camInt)

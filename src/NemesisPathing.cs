@@ -9,8 +9,10 @@ using UnityEngine;
 public class NemesisPathing : MonoBehaviour {
 
 	public NemesisType type;
+	public float walkSpeed = 2f;
 	public float runSpeed = 6f;
 	public float shootingRange = 15f;
+	public float meleeRange = 1.5f;
 
 	[HideInInspector] public GameObject target;
 	[HideInInspector] public List<GameObject> coverZones = new List<GameObject> ();

@@ -12,6 +12,7 @@ public class NemesisRagdollReactions : MonoBehaviour {
 	public float panicRadius = 15f;
 	[HideInInspector] public bool shouldSkipScore;
 	[HideInInspector] public bool shouldStayDown;
+	[HideInInspector] public NetworkInstanceId killerNetworkViewId = NetworkInstanceId.Invalid;
 
 	private NemesisPathing pathing;
 	private NemesisReactions reactions;
@@ -41,6 +42,7 @@ public class NemesisRagdollReactions : MonoBehaviour {
 	}
 
 	public void setKillerNetworkViewId(NetworkInstanceId killerId){
+		killerNetworkViewId = killerId;
 	}
 
 	void stayDownTimeOver(){

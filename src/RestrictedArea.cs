@@ -20,6 +20,8 @@ public class RestrictedArea : MonoBehaviour
     [HideInInspector]
     public UnityAction playerSpottedAction;
 
+    [HideInInspector]
+    public bool playerInArea;
 
     public bool checkIfFactionIsAllowed(Faction faction)
     {
@@ -63,6 +65,7 @@ public class RestrictedArea : MonoBehaviour
     {
         if (other.gameObject.tag == "Player")
         {
+            playerInArea = true;
             if (PlayerReactions.current != null)
             {
                 PlayerReactions.current.isInRestrictedArea = true;
@@ -74,6 +77,7 @@ public class RestrictedArea : MonoBehaviour
     {
         if (other.gameObject.tag == "Player")
         {
+            playerInArea = false;
             if (PlayerReactions.current != null)
             {
                 PlayerReactions.current.isInRestrictedArea = false;

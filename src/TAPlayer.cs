@@ -8,6 +8,7 @@ public class TAPlayer
 {
 	public string playerName;
 	public NetworkInstanceId playerId;
+	public string playerCustomData;
 	public int playerKills;
 	public int playerDeaths;
 	public ScoreBoard scoreBoard;
@@ -16,6 +17,7 @@ public class TAPlayer
 	{
 		playerName = name;
 		playerId = id;
+		playerCustomData = customData;
 	}
 
 	public void addKill()

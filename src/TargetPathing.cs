@@ -44,6 +44,7 @@ public class TargetPathing : MonoBehaviour {
 	[HideInInspector] public bool crouching;
 	[HideInInspector] public bool isThreatened;
 	[HideInInspector] public GameObject currentThreat;
+	[HideInInspector] public GameObject playerFiringNearby;
 
 	void Awake(){
 		agent = GetComponent<NavMeshAgent> ();
@@ -92,6 +93,7 @@ public class TargetPathing : MonoBehaviour {
 			AgentEnforcerBallistics ballistics = armature.GetComponent<AgentEnforcerBallistics> ();
 			if (ballistics) {
 				ballistics.accuracyOffset = accuracyOffsetOfSpawnedBodyguards;
+				ballistics.grenadeAmmo = Random.Range (0, grenadeAmmoMaxForSpawnedBodyguards + 1);
 			}
 			FactionDetails faction = armature.GetComponent<FactionDetails> ();
 			if (faction && myGang) {
@@ -189,6 +191,7 @@ public class TargetPathing : MonoBehaviour {
 
 	/// <summary>Someone shooting close by: every guard remembers him for a while.</summary>
 	public void setPlayerFiringNearby(GameObject player){
+		playerFiringNearby = player;
 		for (int i = 0; i < guardScripts.Count; i++) {
 			BodyGuardReactions reactions = guardScripts [i].bodyReactions;
 			if (reactions && reactions.playerFiringNearby != player) {

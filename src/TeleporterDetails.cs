@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 /// <summary>
-/// A teleport pad (tagged Teleporter). PlayerReactions tells it where the player touched it and, for
+/// A teleport pad (tagged Teleporter). PlayerReactions records where the player touched it and, for
 /// the local player while canTeleport holds, asks the network to send him to destinationGameObject.
 /// Performing the teleport keeps the arrival pad from sending him straight back until he steps off it.
 /// </summary>
@@ -11,8 +11,12 @@ public class TeleporterDetails : NetworkBehaviour
 	public GameObject destinationGameObject;
 	public bool canTeleport = true;
 
+	[HideInInspector]
+	public Vector3 bouncePoint;
+
 	public void setBouncePoint(Vector3 point)
 	{
+		bouncePoint = point;
 	}
 
 	public virtual void SetPerformTeleport()

@@ -117,6 +117,7 @@ public class CharacterTests : EngineTest
 
         first.GetComponent<BodyGuardReactions>().hitByBullet(first.transform.position, Vector3.forward, 1f, NetworkInstanceId.Invalid, false);
         Assert.True(first.getIsRagdolling());
+        Assert.Equal(GuardBehaviourState.dead, first.behavior.currentState);
         Assert.Equal(LayerMask.NameToLayer("PanicAgent"), first.gameObject.layer);
 
         var zones = new GameObject("CoverZones");
@@ -696,6 +697,7 @@ public class CharacterTests : EngineTest
         PlayerMovement.current.isRagdolling = true;
         Engine.RunFor(1.5f);
         Assert.False(patrol.threatDetected || stand.threatDetected);
+        Assert.Equal(GuardBehaviourState.passive, patrol.behavior.currentState);
         Assert.Null(patrol.bodyBallistics.target);
         Assert.Empty(log);
     }

@@ -427,6 +427,7 @@ public class PlayerTests : EngineTest
         Assert.False(DeathScreenController.controller.isVisible);
         Assert.Null(arm.transform.Find("RootJoint").GetComponent<PlayerRagdollReactions>());
         Assert.Equal(machine.spawnLocation.position, arm.transform.position);
+        Assert.Equal(CoffeeMachineState.saved, machine.state);
     }
 
     static GameObject Effect<T>(string name) where T : MonoBehaviour
