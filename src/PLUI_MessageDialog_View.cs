@@ -216,7 +216,7 @@ public class PLUI_MessageDialog_View : MonoBehaviour
         {
           if ( EventSystem.current.currentSelectedGameObject != m_ButtonOne.gameObject && EventSystem.current.currentSelectedGameObject != m_ButtonTwo.gameObject )
           {
-            // Button one as the default focuses button one, button two focuses button two; the same rule as at
+            // One as the default focuses button one, anything else button two; the same rule as at
             // show time.
             GameObject objFocusButton = (PLD_MessageDialog_Model.EDefaultButton.One == m_cCurrentlyDisplayedDialog.GetDefaultButton()) ? m_ButtonOne.gameObject : m_ButtonTwo.gameObject;
             m_UIInputModule.ManuallySelect( objFocusButton );
