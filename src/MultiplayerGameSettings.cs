@@ -80,26 +80,12 @@ public class MultiplayerGameSettings : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Sets the type of game to play; if the current map cannot host it, the first map that can
-	/// becomes the current one.
+	/// Sets the type of game to play, as MultiplayerTypePicker does.
 	/// </summary>
 	public void setGameType(MultiplayerGameType type)
 	{
-		gameType = type;
 		currentGameData.cMapDetails.gameType = type;
-
-		MultiplayerMap map = getMapForMapDesignation(currentGameData.eMapCode);
-		if (map == null || !map.checkIfAvailableForGameType(type))
-		{
-			for (int i = 0; i < maps.Length; i++)
-			{
-				if (maps[i].checkIfAvailableForGameType(type))
-				{
-					currentGameData.eMapCode = maps[i].mapCode;
-					break;
-				}
-			}
-		}
+		gameType = type;
 	}
 
 	/// <summary>

@@ -1,8 +1,7 @@
 using UnityEngine.Networking;
 
 /// <summary>
-/// One player on the multiplayer scoreboard, with their kills and deaths. In deathmatch, the
-/// server's scoreboard ends the match when a player reaches the kill limit.
+/// One player on the multiplayer scoreboard, with their kills and deaths.
 /// </summary>
 public class TAPlayer
 {
@@ -23,12 +22,6 @@ public class TAPlayer
 	public void addKill()
 	{
 		playerKills++;
-		if (scoreBoard != null && scoreBoard.isServer
-			&& ApplicationModel.currentLoadoutProfile != null && ApplicationModel.currentLoadoutProfile.gameType == MultiplayerGameType.deathMatch
-			&& playerKills >= ApplicationModel.multiplayerKillLimit)
-		{
-			scoreBoard.playerWonRoyale(playerId);
-		}
 	}
 
 	public void removeKill()

@@ -138,23 +138,6 @@ public class MatchTests : EngineTest
         NoExceptions();
     }
 
-    [Fact]
-    public void Deathmatch_ReachingTheKillLimitEndsTheMatch()
-    {
-        MakeMatch();
-        ApplicationModel.currentLoadoutProfile = new MultiplayerMapDetails(MultiplayerGameType.deathMatch, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, new Weapon[0], new Grenade[0], new Weapon[0], new Grenade[0]);
-        ApplicationModel.multiplayerKillLimit = 2;
-        NetworkInstanceId ann = Player("Ann"), bob = Player("Bob");
-        board.playerGotKillWithId(bob);
-        Engine.Run(2);
-        Assert.False(gameOver.showing);
-
-        board.playerGotKillWithId(bob);
-        Engine.Run(2);
-        Assert.Equal("Bob", Text(gameOver.gameObject, "GameOverCanvasGroup/Details_Panel/Content/Text_Winner"));
-        NoExceptions();
-    }
-
     // ---- 58. Multiplayer audio settings ----
 
     [Fact]
