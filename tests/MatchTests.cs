@@ -241,16 +241,26 @@ public class MatchTests : EngineTest
     }
 
     [Fact]
-    public void AmmoPad_ThePickedUpBoxComesBack()
+    public void AmmoPad_TheBoxThePlayerPicksUpComesBack()
     {
+        PlayerTests.Scene.World();
+        GameObject armature = PlayerTests.Scene.Player();
         AmmoSpawnPad pad = Make<AmmoSpawnPad>();
         pad.ammoBox = At(pad.gameObject, "AmmoBox");
         pad.respawnTime = 2f;
-        pad.ammoPickedUp();
+        AmmoPickup box = At(pad.ammoBox, "AmmoBoxCollider").AddComponent<AmmoPickup>();
+        box.parentPad = pad;
+        PlayerWeaponInventory inventory = armature.GetComponent<PlayerWeaponInventory>();
+        inventory.ammoPickupPopupPrefab = new GameObject("Popup");
+        inventory.ammoPickupPopupPrefab.AddComponent<AmmoPickupPopup>().amountText = inventory.ammoPickupPopupPrefab.AddComponent<Text>();
+        Engine.Step();
+
+        inventory.OnTriggerEnter(box.gameObject.AddComponent<BoxCollider>());
         Engine.RunFor(1f);
         Assert.False(pad.ammoBox.activeSelf);
         Engine.RunFor(1.1f);
         Assert.True(pad.ammoBox.activeSelf);
+        NoExceptions();
     }
 
     // ---- 55. Royale ----

@@ -507,20 +507,32 @@ public class OnlineTests : EngineTest
         NoExceptions();
     }
 
+    static WeaponSelectionToggle LoadoutToggle(WeaponType type, bool selected)
+    {
+        var go = new GameObject(type + "Toggle");
+        At(go, "WeaponDetails").AddComponent<Animator>();
+        WeaponSelectionToggle toggle = go.AddComponent<WeaponSelectionToggle>();
+        toggle.isLoadout = true;
+        toggle.weapDes = new WeaponDesignation(type, 0);
+        toggle.setSelectedFromInitial(selected);
+        return toggle;
+    }
+
     [Fact]
-    public void Settings_TheLoadoutKeepsOneToThreeWeapons()
+    public void Settings_LoadoutTogglesKeepOneToThreeWeapons()
     {
         MakeMenus();
-        var knife = new WeaponDesignation(WeaponType.melee, 0);
-        var sniper = new WeaponDesignation(WeaponType.sniper, 0);
-        Assert.False(settings.loadoutWeaponDesignationToggled(sniper));
-        Assert.True(settings.loadoutWeaponDesignationToggled(knife));
-        Assert.True(settings.loadoutWeaponDesignationToggled(sniper));
-        Assert.True(settings.loadoutWeaponDesignationToggled(new WeaponDesignation(WeaponType.pistol, 0)));
-        Assert.True(settings.loadoutWeaponDesignationToggled(new WeaponDesignation(WeaponType.rifle, 0)));
-        Assert.False(settings.loadoutWeaponDesignationToggled(sniper));
+        WeaponSelectionToggle knife = LoadoutToggle(WeaponType.melee, true), sniper = LoadoutToggle(WeaponType.sniper, false);
+
+        sniper.toggleSelected();
+        Assert.False(sniper.selected);
+        knife.toggleSelected();
+        sniper.toggleSelected();
+        Assert.False(knife.selected);
+        Assert.True(sniper.selected);
 
         settings.saveMatchSettingsPressed();
-        Assert.Equal(new[] { WeaponType.sniper }, GameSaveManager.Instance.GetMultiplayerSetupStatus().loadOut.Select(d => d.type));
+        Assert.Equal(new[] { WeaponType.pistol, WeaponType.rifle, WeaponType.sniper }, GameSaveManager.Instance.GetMultiplayerSetupStatus().loadOut.Select(d => d.type));
+        NoExceptions();
     }
 }
