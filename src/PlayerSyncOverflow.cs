@@ -28,8 +28,7 @@ public class PlayerSyncOverflow : NetworkBehaviour {
 		anim = armature.GetComponent<Animator>();
 	}
 
-	// The members below were called as PlayerSync's: each acts here and, when networked, on the
-	// other copies of this player.
+	// Each member below acts here and, when networked, on the other copies of this player.
 
 	public bool isLocal() {
 		return !isNetworked || isLocalPlayer;

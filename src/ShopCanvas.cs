@@ -117,18 +117,18 @@ public class ShopCanvas : MonoBehaviour
 	}
 
 	/// <summary>
-	/// True when the item was paid for and given. Without the money, the warning shows instead.
+	/// Pays for the item and gives it. Without the money, the warning shows instead.
 	/// </summary>
-	public bool purchaseItem(ShopItem item)
+	void purchaseItem(ShopItem item)
 	{
 		if (!canBeBought(item)) {
-			return false;
+			return;
 		}
 		if (PlayerPurse.current.playerMoney < item.yenCost) {
 			if (warningGroup != null) {
 				warningGroup.SetActive(true);
 			}
-			return false;
+			return;
 		}
 
 		PlayerPurse.current.addFunds(-item.yenCost, true);
@@ -152,7 +152,6 @@ public class ShopCanvas : MonoBehaviour
 		} else {
 			itemSelected(item, null);
 		}
-		return true;
 	}
 
 	void giveItem(ShopItem item)

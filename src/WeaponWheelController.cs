@@ -108,7 +108,7 @@ public class WeaponWheelController : MonoBehaviour {
 			this.wheelCanvasWrapper.GetComponent<ChildCanvasEnabler> ().setShouldShow (true);
 			if (ApplicationModel.gameType == GameType.singlePlayer &&
 				GamePauseController.controller != null) {
-				// Pauses only in single player. The matching resume is in hidingFinished.
+				// Pauses only in the safe house. The matching resume is in hidingFinished.
 				GamePauseController.controller.pauseForObserver (this);
 			}
 		}

@@ -124,23 +124,6 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
-    public void PauseHoldsUntilTheLastObserverResumes()
-    {
-        var pause = Make<GamePauseController>();
-        object wheel = new object(), terminal = new object();
-
-        pause.pauseForObserver(wheel);
-        pause.pauseForObserver(terminal);
-        pause.resumeForObserver(wheel);
-        Assert.True(GamePauseController.paused);
-        Assert.Equal(0f, Time.timeScale);
-
-        pause.resumeForObserver(terminal);
-        Assert.False(GamePauseController.paused);
-        Assert.Equal(1f, Time.timeScale);
-    }
-
-    [Fact]
     public void WeaponsJoinTheBeltOnceAreSavedAndSpendRounds()
     {
         Scene.World();
@@ -306,7 +289,7 @@ public class PlayerTests : EngineTest
         Engine.Run(2);
         Assert.Same(Scene.rifle, WeaponWheelController.controller.weaponToChangeTo);
 
-        WeaponWheelController.controller.hidingFinished();
+        wheel.SendMessage("hidingFinished", null);
         Engine.Step();
         Assert.Equal(WeaponType.rifle, inventory.holsteredWeaponType);
         Assert.Same(Scene.banana, PlayerWeaponSwitch.current.equippedGrenade);

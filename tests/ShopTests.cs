@@ -45,9 +45,9 @@ public class ShopTests : EngineTest
         Assert.Equal(3, counter.shopId);
     }
 
-    // Job 30: at the counter, interact opens the shop with the barge's items; buying takes the
-    // price and gives the weapon; an owned item is not sold again; what the purse can't pay is
-    // refused with the warning.
+    // Job 30: at the counter, interact opens the shop with the barge's items, one row each; the
+    // buy button takes the price and gives the weapon; an owned item is not sold again; the row
+    // picked whose price the purse can't pay is refused with the warning.
     [Fact]
     public void TheCounterOpensTheShopWhichSellsWhatThePurseCanPay()
     {
@@ -60,6 +60,10 @@ public class ShopTests : EngineTest
         canvasGo.SetActive(false);
         var shop = canvasGo.AddComponent<ShopCanvas>();
         shop.warningGroup = PlayerTests.Scene.Child(canvasGo, "Warning");
+        shop.listParent = PlayerTests.Scene.Child(canvasGo, "List").transform;
+        shop.listItemPrefab = new GameObject("ItemRow");
+        shop.listItemPrefab.AddComponent<ShopListItem>();
+        PlayerTests.Scene.Child(shop.listItemPrefab, "ItemListButton");
         wrapper.AddComponent<ChildCanvasEnabler>().childTransform = canvasGo.transform;
         Make<ShopBargeSpawnManager>();
         Make<MissionManager>();
@@ -80,13 +84,17 @@ public class ShopTests : EngineTest
         Assert.True(ShopCanvas.isShowing);
         Assert.Same(rifle, shop.selectedItem);
 
-        Assert.True(shop.purchaseItem(rifle));
+        shop.buyPressed();
         Assert.Equal(40, purse.playerMoney);
         Assert.True(PlayerWeaponInventory.current.checkIfWeaponExists(PlayerTests.Scene.rifle));
-        Assert.False(shop.purchaseItem(rifle));
-        Assert.False(shop.purchaseItem(banana));
+        shop.buyPressed();
+        Assert.Equal(40, purse.playerMoney);
+        shop.listParent.GetChild(1).GetComponent<ShopListItem>().itemSelected();
+        Assert.Same(banana, shop.selectedItem);
+        shop.buyPressed();
         Assert.True(shop.warningGroup.activeSelf);
         Assert.Equal(40, purse.playerMoney);
+        Assert.False(PlayerWeaponInventory.current.checkIfGrenadeIsOwned(PlayerTests.Scene.banana));
     }
 
     // Job 30, ownership per type: each type asks its own inventory, ammo is always owned.
