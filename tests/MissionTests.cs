@@ -135,7 +135,7 @@ public class MissionTests : EngineTest
 
         group.setAgentAsCleared(guard);
         Assert.Equal(ObjectiveState.complete, clear.objectiveState);
-        Assert.DoesNotContain(guard.transform.Find("Armature/RootJoint"), markers.miscWorldTransforms);
+        Assert.False(markers.miscWorldTransforms.Contains(guard.transform.Find("Armature/RootJoint")));
         Assert.True(MissionManager.manager.checkIfMissionIsCompleted(7));
         Assert.Null(MissionManager.activeMissionObject);
         Assert.Contains(7, GameSaveManager.Instance.GetStatusTracker().completedMissionIds);
