@@ -119,16 +119,15 @@ public class CivSphereDetails{
 
 /// <summary>
 /// Added by AgentReactions to the fallen civilian's RootJoint. While it lives the civilian counts as
-/// ragdolling; a kill by the local player raises his wanted level. After the stay-down time (varied
-/// by up to half either way unless the time is constant) the civilian gets up, or CivilianRegister
-/// stands a reused body up at once through disableRagdoll and enableAgent.
+/// ragdolling and keeps the killer's id. After the stay-down time (varied by up to half either way
+/// unless the time is constant) the civilian gets up, or CivilianRegister stands a reused body up
+/// at once through disableRagdoll and enableAgent.
 /// </summary>
 public class AgentRagdollReactions : MonoBehaviour {
 
 	public bool shouldHaveStayDownRandomness = true;
 	public float avgStayDownTime = 15.0f;
 	public bool isAFakeRagdoll;
-	public int wantedPointsForKill = 10;
 	public NetworkInstanceId killerNetworkViewId = NetworkInstanceId.Invalid;
 
 	private AgentPathing pathing;
@@ -152,14 +151,6 @@ public class AgentRagdollReactions : MonoBehaviour {
 
 	public void setKillerNetworkViewId(NetworkInstanceId killerId){
 		killerNetworkViewId = killerId;
-		if (killerId == NetworkInstanceId.Invalid || WantedSystem.shared == null) {
-			return;
-		}
-		GameObject killer = ClientScene.FindLocalObject (killerId);
-		NetworkIdentity killerIdentity = killer == null ? null : killer.GetComponent<NetworkIdentity> ();
-		if (killerIdentity != null && killerIdentity.isLocalPlayer) {
-			WantedSystem.shared.addWantedPoints (wantedPointsForKill);
-		}
 	}
 
 	public void getUp(){

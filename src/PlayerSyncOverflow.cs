@@ -127,8 +127,10 @@ public class PlayerSyncOverflow : NetworkBehaviour {
 		GameObject teleporter = ClientScene.FindLocalObject(teleporterId);
 		GameObject destination = ClientScene.FindLocalObject(destinationId);
 		if(teleporter != null && destination != null) {
-			teleporter.GetComponent<TeleporterDetails>().SetPerformTeleport();
-			SetSendPlayerToPosition(destination.transform.position);
+			// A temple teleporter picks its destination while performing.
+			TeleporterDetails details = teleporter.GetComponent<TeleporterDetails>();
+			details.SetPerformTeleport();
+			SetSendPlayerToPosition(details.destinationGameObject.transform.position);
 		}
 	}
 

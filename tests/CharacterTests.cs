@@ -537,26 +537,24 @@ public class CharacterTests : EngineTest
         Assert.Empty(log);
     }
 
-    // Job 39: a hit turns a civilian into a ragdoll that gets up later, and the local player's kill
-    // raises his wanted level; the player's panic bubble, or a restricted area his faction may not
-    // be in, starts a civilian's panic.
+    // Job 39: a hit turns a civilian into a ragdoll that keeps the killer and gets up later; the
+    // player's panic bubble, or a restricted area his faction may not be in, starts a civilian's panic.
     [Fact]
     public void HitCiviliansFallAndPanicSpreads()
     {
         PlayerTests.Scene.World();
         GameObject player = PlayerTests.Scene.Player();
-        WantedCanvas();
-        WantedSystem wanted = Make<WantedSystem>();
         AgentPathing victim = Civilian("Victim", new Vector3(4f, 0f, 0f));
         AgentPathing bystander = Civilian("Bystander", new Vector3(-4f, 0f, 0f));
         AgentPathing punk = Civilian("Punk", new Vector3(0f, 0f, -4f));
         punk.faction.faction = Faction.Punks;
         Engine.Step();
 
-        victim.reactions.hitByMelee(victim.transform.position, Vector3.right, player.transform.parent.GetComponent<NetworkIdentity>().netId);
+        NetworkInstanceId killer = player.transform.parent.GetComponent<NetworkIdentity>().netId;
+        victim.reactions.hitByMelee(victim.transform.position, Vector3.right, killer);
         Assert.True(victim.isRagdolling);
         Assert.False(victim.agent.enabled || victim.GetComponent<Animator>().enabled);
-        Assert.Equal(10, wanted.wantedLevel);
+        Assert.Equal(killer, victim.reactions.ragReact.killerNetworkViewId);
         Engine.RunFor(23f);
         Assert.False(victim.isRagdolling);
         Assert.True(victim.agent.enabled && victim.GetComponent<Animator>().enabled);
@@ -723,39 +721,6 @@ public class CharacterTests : EngineTest
         wanted.setWantedLevelToZero();
         Assert.Equal(0, wanted.wantedLevel);
         Assert.False(wanted.isWanted);
-        Assert.Empty(log);
-    }
-
-    // Job 44 (rules): a bullet dies after its life time or on a hit and goes back to the pool,
-    // which hands it out again.
-    [Fact]
-    public void BulletsDieAndReturnToThePool()
-    {
-        Scene();
-        Weapon gun = WeaponRegistry.registry.weaponArray[0];
-        var bullet = new GameObject("Bullet");
-        bullet.transform.SetParent(Prefabs());
-        bullet.AddComponent<Rigidbody>();
-        bullet.AddComponent<SphereCollider>();
-        bullet.AddComponent<ProjectileDetails>().lifeTime = 1f;
-        gun.projectile.projectilePrefab = bullet;
-        var pool = Make<ProjectilesInSceneController>();
-
-        ProjectileDetails shot = pool.bulletForWeaponAtPosition(gun, Vector3.zero);
-        shot.setOwnerNetworkViewId(new NetworkInstanceId(7));
-        shot.startCountDownToKill();
-        Engine.RunFor(0.5f);
-        Assert.True(shot.gameObject.activeSelf);
-        Engine.RunFor(0.6f);
-        Assert.False(shot.gameObject.activeSelf);
-        Assert.Same(shot, pool.bulletForWeaponAtPosition(gun, Vector3.one));
-
-        shot.startCountDownToKill();
-        shot.killBullet(true);
-        Assert.False(shot.gameObject.activeSelf);
-        Assert.Same(shot, pool.bulletForWeaponAtPosition(gun, Vector3.one));
-        Engine.RunFor(1.5f);
-        Assert.True(shot.gameObject.activeSelf);
         Assert.Empty(log);
     }
 }

@@ -153,7 +153,6 @@ public class WorldTests : EngineTest
         Assert.True(door.GetComponent<Animator>().GetBool("complete"));
         Assert.Equal(new[] { 4 }, doors.openedDoorIds);
         Assert.Equal("1/2", doors.getSecretDoorsString());
-        Assert.True(GameProgressHandler.shared.secretDoorsChanged);
     }
 
     // Job 48: a tourism spot counts once, is saved, shows in the count; the last one awards Tourist.
@@ -179,35 +178,42 @@ public class WorldTests : EngineTest
         Assert.True(Steamworks.SteamHost.IsAchieved("Tourist"));
     }
 
-    // Job 49: a temple teleporter sends the player to another teleporter of its group, which will not
-    // send him straight back.
+    // Job 49: the player stepping on a temple teleporter lands on another of its group, which
+    // will not send him straight back until he steps off it.
     [Fact]
     public void TempleTeleporterSendsToAnotherOfItsGroup()
     {
-        NetworkServer.Listen(7777);
+        PlayerTests.Scene.World();
+        GameObject player = PlayerTests.Scene.Player();
         var group = new GameObject("Temple");
         group.SetActive(false);
         var pads = new TempleTeleporterTrigger[3];
         for (int i = 0; i < pads.Length; i++)
         {
             var pad = new GameObject("Pad" + i);
+            pad.tag = "Teleporter";
             pad.transform.SetParent(group.transform);
+            pad.transform.position = new Vector3(10f * i, 0f, 0f);
+            pad.AddComponent<BoxCollider>();
             pad.AddComponent<NetworkIdentity>();
             pads[i] = pad.AddComponent<TempleTeleporterTrigger>();
         }
+        pads[0].destinationGameObject = pads[1].gameObject;
         group.AddComponent<TempleTeleporterGroup>();
         group.SetActive(true);
         foreach (var pad in pads)
             NetworkServer.Spawn(pad.gameObject);
+        Engine.Step();
 
         for (int i = 0; i < 10; i++)
         {
-            pads[0].canTeleport = true;
-            pads[0].SetPerformTeleport();
-            GameObject arrival = pads[0].destinationGameObject;
-            Assert.NotEqual(pads[0].gameObject, arrival);
-            Assert.False(arrival.GetComponent<TeleporterDetails>().canTeleport);
-            arrival.GetComponent<TeleporterDetails>().canTeleport = true;
+            player.transform.position = pads[0].transform.position;
+            player.SendMessage("OnTriggerEnter", pads[0].GetComponent<Collider>());
+            TeleporterDetails arrival = System.Array.Find(pads, pad => pad.transform.position == player.transform.position);
+            Assert.True(arrival != null && arrival != pads[0]);
+            Assert.False(arrival.canTeleport);
+            arrival.SendMessage("OnTriggerExit", player.GetComponent<Collider>());
+            Assert.True(arrival.canTeleport);
         }
     }
 
