@@ -5,8 +5,8 @@ using System.Collections.Generic;
 /// <summary>
 /// A guarded area (a trigger tagged "RestrictedArea"). Agents of a faction not allowed in it
 /// panic when they enter; the player inside it counts as restricted (no fast travel). Its guards
-/// are listed, and each gang boss guarding it records whether its guards were alerted. When the
-/// player is spotted inside, playerSpottedAction runs once.
+/// are listed, and each gang boss guarding it records whether its guards were alerted. When a
+/// boss's guards spot the player, playerSpottedAction runs.
 /// </summary>
 public class RestrictedArea : MonoBehaviour
 {
@@ -19,9 +19,6 @@ public class RestrictedArea : MonoBehaviour
 
     [HideInInspector]
     public UnityAction playerSpottedAction;
-
-    [HideInInspector]
-    public bool playerInArea;
 
     public bool checkIfFactionIsAllowed(Faction faction)
     {
@@ -36,23 +33,13 @@ public class RestrictedArea : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Called when a guard of the area sees the player inside it.
-    /// </summary>
-    public void playerWasSpotted()
-    {
-        UnityAction action = playerSpottedAction;
-        playerSpottedAction = null;
-        if (action != null)
-        {
-            action();
-        }
-    }
-
-    /// <summary>A guard of the boss saw the player: BodyGuardPathing calls this once per boss.</summary>
+    /// <summary>A guard of the boss saw the player: BodyGuardPathing calls this once per alert of the boss.</summary>
     public void playerSpotted(TargetPathing boss)
     {
-        playerWasSpotted();
+        if (playerSpottedAction != null)
+        {
+            playerSpottedAction();
+        }
     }
 
     /// <summary>guard: the dead guard's root object; he no longer guards the area.</summary>
@@ -65,7 +52,6 @@ public class RestrictedArea : MonoBehaviour
     {
         if (other.gameObject.tag == "Player")
         {
-            playerInArea = true;
             if (PlayerReactions.current != null)
             {
                 PlayerReactions.current.isInRestrictedArea = true;
@@ -77,7 +63,6 @@ public class RestrictedArea : MonoBehaviour
     {
         if (other.gameObject.tag == "Player")
         {
-            playerInArea = false;
             if (PlayerReactions.current != null)
             {
                 PlayerReactions.current.isInRestrictedArea = false;

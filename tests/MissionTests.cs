@@ -233,7 +233,7 @@ public class MissionTests : EngineTest
         details.reputationEarned = 20;
 
         MissionManager.manager.setMissionWithIdAsActive(18);
-        area.playerWasSpotted();
+        area.playerSpotted(null);
         Assert.Equal(ObjectiveState.skipped, sneak.objectiveState);
         Assert.Equal(ObjectiveState.inProgress, escape.objectiveState);
 
