@@ -124,6 +124,8 @@ public class MissionTests : EngineTest
         Assert.Single(markers.missionTransforms);
         Engine.Step();
         Assert.Equal(2, markers.miscWorldTransforms.Count);
+        Transform guardMarker = guard.transform.Find("Armature/RootJoint");
+        Assert.Contains(guardMarker, markers.miscWorldTransforms);
 
         trigger.OnTriggerEnter(PlayerCollider());
         Assert.Equal(ObjectiveState.complete, reach.objectiveState);
@@ -135,7 +137,8 @@ public class MissionTests : EngineTest
 
         group.setAgentAsCleared(guard);
         Assert.Equal(ObjectiveState.complete, clear.objectiveState);
-        Assert.False(markers.miscWorldTransforms.Contains(guard.transform.Find("Armature/RootJoint")));
+        Assert.Single(markers.miscWorldTransforms);
+        Assert.False(markers.miscWorldTransforms.Contains(guardMarker));
         Assert.True(MissionManager.manager.checkIfMissionIsCompleted(7));
         Assert.Null(MissionManager.activeMissionObject);
         Assert.Contains(7, GameSaveManager.Instance.GetStatusTracker().completedMissionIds);
