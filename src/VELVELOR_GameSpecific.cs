@@ -118,21 +118,9 @@ public class VELVELOR_GameSpecific : MonoBehaviour
         return GameSaveManager.Instance.GetCurrentSaveDataAsBytes();
     }
 
-    /// <summary>
-    /// Data that cannot be read is replaced by the defaults, so the game can go on (and the next
-    /// save overwrites it).
-    /// </summary>
     public void SaveDataWasLoaded(byte[] au8LoadedData)
     {
-        try
-        {
-            GameSaveManager.Instance.DeserialiseSaveDataFromBytes(au8LoadedData);
-        }
-        catch (Exception e)
-        {
-            Debug.LogError("The save data could not be read, using the defaults: " + e.Message);
-            GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GetDefaultSaveData());
-        }
+        GameSaveManager.Instance.DeserialiseSaveDataFromBytes(au8LoadedData);
     }
     #endregion
 

@@ -121,14 +121,13 @@ public class SaveTests : EngineTest, IDisposable
         Assert.Equal(0u, GameSaveManager.Instance.GetCurrentSaveSlot());
     }
 
-    // An unreadable file: a file held by another process fails the load; one that is not save data
-    // leaves the defaults in place and logs the error.
+    // A save file held by another process fails the load, and the data in memory stays.
     [Fact]
-    public void AnUnreadableSaveFailsTheLoadOrFallsBackToDefaults()
+    public void ASaveFileThatCannotBeReadFailsTheLoad()
     {
         SignInAndLoad();
         GameSaveManager.Instance.SetPurseContents(new PurseContents { cash = 99 });
-        bool failed = false, loaded = false;
+        bool failed = false;
         using (new FileStream(SaveFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
         {
             m_userData.RequestLoad((u, data) => { }, u => failed = true);
@@ -136,11 +135,5 @@ public class SaveTests : EngineTest, IDisposable
         }
         Assert.True(m_userData.StateIs(PLID_UserDataManager.EState.Error_Load));
         Assert.Equal(99, GameSaveManager.Instance.GetPurseContent().cash);
-
-        File.WriteAllText(SaveFile, "not a save");
-        m_userData.RequestLoad((u, data) => loaded = true, u => { });
-        Assert.True(Engine.RunUntil(() => loaded, 1000));
-        Assert.Equal(0, GameSaveManager.Instance.GetPurseContent().cash);
-        Assert.Contains(log, l => l.StartsWith("The save data could not be read"));
     }
 }
