@@ -123,7 +123,7 @@ public class AgentEnforcerPathing : MonoBehaviour {
 		}
 	}
 
-	/// <summary>Dropped from a drop ship: physics carries the agent until it lands (see OnCollisionEnter).</summary>
+	/// <summary>Dropped from a drop ship: physics carries the agent until it lands (BodyGuardPathing.OnCollisionEnter).</summary>
 	public void setEnforcerFalling(){
 		isFalling = true;
 		if (agent) {

@@ -11,7 +11,6 @@ public class AgentEnforcerReactions : MonoBehaviour {
 	public LayerMask worldColliderAndLowWallLayerMask;
 
 	[HideInInspector] public bool markedForRagdoll;
-	[HideInInspector] public NetworkInstanceId killerNetworkViewId = NetworkInstanceId.Invalid;
 	[HideInInspector] public AgentEnforcerPathing pathing;
 	[HideInInspector] public AgentEnforcerBallistics ballistics;
 	[HideInInspector] public AgentEnforcerSync sync;
@@ -31,27 +30,26 @@ public class AgentEnforcerReactions : MonoBehaviour {
 	}
 
 	public virtual void hitByBullet(Vector3 collisionPoint, Vector3 bulletVelocity, float bulletForce, NetworkInstanceId bulletOwnerId, bool fromExtraTrigger){
-		ragdollAgent (collisionPoint, bulletVelocity.normalized * bulletForce, bulletOwnerId);
+		ragdollAgent (collisionPoint, bulletVelocity.normalized * bulletForce);
 	}
 
 	public virtual void hitByGrenade(Vector3 forceVec, NetworkInstanceId grenadeOwnerId){
-		ragdollAgent (transform.position, forceVec, grenadeOwnerId);
+		ragdollAgent (transform.position, forceVec);
 	}
 
 	public virtual void hitByMelee(Vector3 collisionPoint, Vector3 forceVec, NetworkInstanceId meleeOwnerId){
-		ragdollAgent (collisionPoint, forceVec, meleeOwnerId);
+		ragdollAgent (collisionPoint, forceVec);
 	}
 
 	public virtual void hitByBike(Vector3 collisionPoint, Vector3 forceVec, NetworkInstanceId meleeOwnerId){
-		ragdollAgent (collisionPoint, forceVec, meleeOwnerId);
+		ragdollAgent (collisionPoint, forceVec);
 	}
 
-	/// <summary>The first hit takes the agent off its feet and keeps the killer; later hits only push the body.</summary>
-	void ragdollAgent(Vector3 collisionPoint, Vector3 forceVec, NetworkInstanceId ownerId){
+	/// <summary>The first hit takes the agent off its feet; later hits only push the body.</summary>
+	void ragdollAgent(Vector3 collisionPoint, Vector3 forceVec){
 		Transform rootj = transform.Find ("RootJoint");
 		if (!markedForRagdoll) {
 			markedForRagdoll = true;
-			killerNetworkViewId = ownerId;
 			if (pathing) {
 				pathing.isRagdolling = true;
 				if (pathing.agent) {

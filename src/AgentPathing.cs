@@ -28,7 +28,6 @@ public class AgentPathing : MonoBehaviour {
 	[HideInInspector] public CivilianWaypoint startingWayPoint;
 	[HideInInspector] public StandingCrowdSpawner parentCrowdSpawner;
 	[HideInInspector] public GameObject[] pathTargets;
-	[HideInInspector] public GameObject despawnTarget;
 
 	[HideInInspector] public bool busyWithActivity;
 	[HideInInspector] public CivilianActivity activity;
@@ -166,7 +165,6 @@ public class AgentPathing : MonoBehaviour {
 	/// <summary>Heads for the despawn point (along the given path when there is one) at a run.</summary>
 	public virtual void setLeaveArea(GameObject despawnObject, NavMeshPath pathToUse){
 		isLeaving = true;
-		despawnTarget = despawnObject;
 		if (agent.enabled && agent.isOnNavMesh) {
 			agent.speed = runSpeed;
 			if (pathToUse != null) {

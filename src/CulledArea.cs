@@ -13,8 +13,6 @@ public class CulledArea : MonoBehaviour
 
 	[HideInInspector]
 	public List<AreaCullingBoundSphere> visibleSpheres = new List<AreaCullingBoundSphere>();
-	[HideInInspector]
-	public bool isHidden;
 
 	void Awake()
 	{
@@ -79,7 +77,6 @@ public class CulledArea : MonoBehaviour
 	// The bounding spheres are children too: they stay active so that their markers keep their place.
 	void setChildrenActive(bool active)
 	{
-		isHidden = !active;
 		foreach (Transform child in transform)
 		{
 			if (child.GetComponent<AreaCullingBoundSphere>() == null)

@@ -26,7 +26,6 @@ public class NemesisBallistics : MonoBehaviour {
 	[HideInInspector] public GameObject target;
 	[HideInInspector] public List<GameObject> enemies = new List<GameObject> ();
 	[HideInInspector] public bool isHunting;
-	[HideInInspector] public bool isStriking;
 	[HideInInspector] public bool shouldSwitchTargets;
 	[HideInInspector] public bool alwaysMiss;
 	[HideInInspector] public float accuracyOffsetMax = 1f;
@@ -126,14 +125,12 @@ public class NemesisBallistics : MonoBehaviour {
 	}
 
 	public void setStriking(){
-		isStriking = true;
 		if (animator) {
 			animator.SetBool ("isStriking", true);
 		}
 	}
 
 	public void setNotStriking(){
-		isStriking = false;
 		if (animator) {
 			animator.SetBool ("isStriking", false);
 		}

@@ -12,7 +12,6 @@ public class NemesisPathing : MonoBehaviour {
 	public float walkSpeed = 2f;
 	public float runSpeed = 6f;
 	public float shootingRange = 15f;
-	public float meleeRange = 1.5f;
 
 	[HideInInspector] public GameObject target;
 	[HideInInspector] public List<GameObject> coverZones = new List<GameObject> ();
