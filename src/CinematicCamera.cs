@@ -5,7 +5,7 @@ using UnityEngine.Events;
 /// The camera that takes over for cutscenes. Its animator plays the named cinematics; the
 /// animation events at their ends call the ...Finished methods below, which hand on to the
 /// mission waiting for them. While following an object the camera keeps looking at it.
-/// frozenForCinematic tells other scripts that a cutscene holds the scene still.
+/// Missions set frozenForCinematic while a cutscene holds the scene still.
 /// </summary>
 public class CinematicCamera : MonoBehaviour
 {

@@ -31,7 +31,7 @@ public class MissionManager : MonoBehaviour
     public MissionDetails currentStoryMission;
 
     /// <summary>
-    /// While set, shop counters ignore the player.
+    /// While set, shop counters and mission terminals ignore the player.
     /// </summary>
     [HideInInspector]
     public bool terminalsDisabled;
@@ -147,7 +147,7 @@ public class MissionManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The details as they stood when the mission was completed, or null if it never was.
+    /// The completed mission's details from the completed record, or null if it never was completed.
     /// </summary>
     public MissionDetails getCompletedMissionForId(int missionId)
     {
@@ -275,13 +275,12 @@ public class MissionManager : MonoBehaviour
     #region Running a mission
 
     /// <summary>
-    /// Spawns the mission's prefab and starts it. Ignored for an unknown id or while another
-    /// mission is active.
+    /// Spawns the mission's prefab and starts it. Ignored for an unknown id.
     /// </summary>
     public void setMissionWithIdAsActive(int missionId)
     {
         MissionDetails details = getMissionForMissionId(missionId);
-        if (details == null || activeMissionObject != null)
+        if (details == null)
         {
             return;
         }
@@ -297,31 +296,14 @@ public class MissionManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Objectives after the active checkpoint (all of them without one) start again: the first
-    /// unfinished primary objective and every optional one are in progress, the other primaries
+    /// The first primary objective and every optional one are in progress, the other primaries
     /// not started.
     /// </summary>
     void resetObjectives(MissionDetails details)
     {
-        int keepUpToIndex = -1;
-        if (details.checkPointActive && details.currentCheckPointObjective != null)
-        {
-            keepUpToIndex = System.Array.IndexOf(details.primaryObjectives, details.currentCheckPointObjective);
-        }
         for (int i = 0; i < details.primaryObjectives.Length; i++)
         {
-            MissionObjective objective = details.primaryObjectives[i];
-            if (i <= keepUpToIndex)
-            {
-                if (objective.objectiveState != ObjectiveState.skipped)
-                {
-                    objective.objectiveState = ObjectiveState.complete;
-                }
-            }
-            else
-            {
-                objective.objectiveState = (i == keepUpToIndex + 1) ? ObjectiveState.inProgress : ObjectiveState.notStarted;
-            }
+            details.primaryObjectives[i].objectiveState = (i == 0) ? ObjectiveState.inProgress : ObjectiveState.notStarted;
         }
         foreach (MissionObjective objective in details.optionalObjectives)
         {
