@@ -48,11 +48,16 @@ public class MainCameraController : MonoBehaviour
     }
 
     /// <summary>
-    /// Turns the rig to the given position, e.g. after a teleport or for a cinematic.
+    /// Turns the rig to the given position, e.g. after a teleport or for a cinematic; the player's
+    /// movement directions follow at once.
     /// </summary>
     public void autoSwivelToCorrectRotation(int camInt)
     {
         setCameraInteger(camInt);
+        if (PlayerMovement.current != null)
+        {
+            PlayerMovement.current.setCameraPos(camInt);
+        }
     }
 
     /// <summary>

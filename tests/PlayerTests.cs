@@ -309,8 +309,8 @@ public class PlayerTests : EngineTest
     }
 
     // Job 22: the up key walks the player along the camera's forward (camera position 1: +x+z) at
-    // walk speed, and sprints with run held; the camera key turns the cameras one step; crouch
-    // shrinks the capsule; jump leaves the ground.
+    // walk speed, and sprints with run held; the camera key turns the cameras one step, and a
+    // mission's swivel turns the movement with it; crouch shrinks the capsule; jump leaves the ground.
     [Fact]
     public void ControlsMoveAndTurnThePlayerRelativeToTheCamera()
     {
@@ -332,6 +332,11 @@ public class PlayerTests : EngineTest
 
         Press(VELVELOR_KeyAction.eCSpin);
         Assert.Equal(2, MainCameraController.controller.cameraInteger);
+        MainCameraController.controller.autoSwivelToCorrectRotation(5);
+        Input.SetKey(Key(VELVELOR_KeyAction.eUp), true);
+        Engine.Step();
+        Assert.Equal(new Vector3(-1, 0, -1).normalized, movement.translatingVelocity.normalized);
+        Input.SetKey(Key(VELVELOR_KeyAction.eUp), false);
         Press(VELVELOR_KeyAction.eCrouch);
         Assert.True(movement.crouching);
         Assert.Equal(PlayerMovement.crouchHeight, movement.playerCapsule.height);
