@@ -130,9 +130,9 @@ public class MissionActions : MonoBehaviour
     }
 
     /// <summary>
-    /// Completes the objective if it is in progress and returns whether it did. A checkpoint
-    /// objective records the checkpoint; the next primary objective starts, and completing the
-    /// last primary completes the mission.
+    /// Completes the objective if it is in progress and returns whether it did. An objective
+    /// that asks for it turns the camera; a checkpoint objective records the checkpoint; the next
+    /// primary objective starts, and completing the last primary completes the mission.
     /// </summary>
     public virtual bool tryToCompleteObjective(int objId)
     {
@@ -179,6 +179,11 @@ public class MissionActions : MonoBehaviour
             return false;
         }
         objective.objectiveState = endState;
+
+        if (objective.shouldRotateCameraOnCompletion && MainCameraController.controller != null)
+        {
+            MainCameraController.controller.autoSwivelToCorrectRotation(objective.cameraRotationInt);
+        }
 
         if (objective.isCheckPoint)
         {

@@ -386,7 +386,8 @@ public class MissionManager : MonoBehaviour
     /// <summary>
     /// Records the active mission as completed (with its ninja, ronin and roninja ratings when
     /// earned), pays its rewards, ends it, moves the story on and
-    /// saves the record. A mission that asks for it starts its follow-up.
+    /// saves the record. The completion screen follows the mission's wire chat when it has one. A
+    /// mission that asks for it starts its follow-up.
     /// </summary>
     public void completeCurrentMission()
     {
@@ -429,7 +430,16 @@ public class MissionManager : MonoBehaviour
 
         if (MissionUpdate.shared != null && !details.shouldSkipCompletedScreen)
         {
-            MissionUpdate.shared.showMissionComplete(details);
+            if (details.shouldHaveWireChatBeforeCompletionScreen && WireChatCanvas.shared != null)
+            {
+                WireChatCanvas.shared.convo = details.convoBeforeComplete;
+                WireChatCanvas.shared.postConvoAction = () => MissionUpdate.shared.showMissionComplete(details);
+                WireChatCanvas.shared.initChat();
+            }
+            else
+            {
+                MissionUpdate.shared.showMissionComplete(details);
+            }
         }
         if (details.shouldAutoStartNextMission)
         {

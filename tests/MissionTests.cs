@@ -144,6 +144,34 @@ public class MissionTests : EngineTest
         Assert.Contains(7, GameSaveManager.Instance.GetStatusTracker().completedMissionIds);
     }
 
+    // An objective that asks for it turns the camera when the player completes it, and a mission
+    // with a wire chat before its completion screen shows that chat, the screen following it.
+    [Fact]
+    public void CompletedObjectiveTurnsTheCameraAndTheMissionChatsBeforeItsScreen()
+    {
+        ScreenTests.NewSave();
+        WireChatCanvas chat = ScreenTests.WireChat();
+        Make<MissionUpdate>();
+        Transform rig = Make<MainCameraController>().transform;
+        Conversation wrapUp = Make<Conversation>();
+        BoxCollider triggerCollider = Make<BoxCollider>("Trigger");
+        triggerCollider.gameObject.AddComponent<ObjectiveTrigger>();
+        MissionObjective reach = Objective(0, ObjectiveType.trigger);
+        reach.triggerCollider = triggerCollider;
+        reach.shouldRotateCameraOnCompletion = true;
+        reach.cameraRotationInt = 3;
+        MissionDetails details = Mission<MissionActions>(9, a => { }, reach);
+        details.shouldHaveWireChatBeforeCompletionScreen = true;
+        details.convoBeforeComplete = wrapUp;
+
+        MissionManager.manager.setMissionWithIdAsActive(9);
+        triggerCollider.GetComponent<ObjectiveTrigger>().OnTriggerEnter(PlayerCollider());
+        Engine.Step();
+        Assert.Equal(90f, rig.localEulerAngles.y, 3);
+        Assert.True(MissionManager.manager.checkIfMissionIsCompleted(9));
+        Assert.Same(wrapUp, chat.convo);
+    }
+
     // Objectives complete in order and once: one not yet started is refused, and a clear group
     // that reports again does not complete the next one.
     [Fact]
