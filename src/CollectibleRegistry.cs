@@ -6,8 +6,8 @@ using System.Linq;
 /// Keeps count of what the player has collected. The cash collectibles placed in the level are
 /// listed here (their id is their index): a collected one is gone from the world, and stays gone
 /// once saved. Whenever something is collected, tryUpdateCollectibleStatus saves the collected
-/// cash ids and the total of unlocked items (weapons, grenades, skins, coats, cat skins, cash,
-/// secret doors and sights).
+/// cash ids, the opened secret doors and the total of unlocked items (weapons, grenades, skins,
+/// coats, cat skins, cash, secret doors and sights).
 /// </summary>
 public class CollectibleRegistry : MonoBehaviour
 {
@@ -65,6 +65,7 @@ public class CollectibleRegistry : MonoBehaviour
 		}
 		if (SecretDoorController.shared != null) {
 			total += SecretDoorController.shared.openedDoorIds.Count;
+			SecretDoorController.shared.saveDoorOpenedStatus();
 		}
 		if (TokyoTourismController.shared != null) {
 			total += TokyoTourismController.shared.touredTriggerIds.Count;

@@ -128,8 +128,8 @@ public class WorldTests : EngineTest
         return button.AddComponent<SecretDoorButton>();
     }
 
-    // Job 47: buttons pressed in the required order open a door, which the controller records; a
-    // button out of order only fails.
+    // Job 47: buttons pressed in the required order open a door, which the controller records and
+    // the save keeps; a button out of order only fails.
     [Fact]
     public void ButtonsInOrderOpenTheDoorAndItIsRecorded()
     {
@@ -137,6 +137,7 @@ public class WorldTests : EngineTest
         Music();
         Make<GameProgressHandler>();
         var doors = Make<SecretDoorController>();
+        Make<CollectibleRegistry>();
         SecretDoorButton first = Button("First"), second = Button("Second");
         SecretDoor door = Door(4, first, second);
         door.sequenceLock = true;
@@ -153,6 +154,7 @@ public class WorldTests : EngineTest
         Assert.True(door.GetComponent<Animator>().GetBool("complete"));
         Assert.Equal(new[] { 4 }, doors.openedDoorIds);
         Assert.Equal("1/2", doors.getSecretDoorsString());
+        Assert.Equal(new[] { 4 }, GameSaveManager.Instance.GetSecretDoorsStatus().openedDoorIds);
     }
 
     // Job 48: a tourism spot counts once, is saved, shows in the count; the last one awards Tourist.
