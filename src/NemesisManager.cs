@@ -17,7 +17,8 @@ public class NemesisManager : MonoBehaviour {
 
 	/// <summary>
 	/// A nemesis of the type at the position (on the NavMesh if one is near), after the target, moving
-	/// among the cover zones given; he waits until the mission sets him engaging. Returns his Armature.
+	/// among the cover zones given; he waits until the mission sets him engaging, and the music plays
+	/// the nemesis cue. Returns his Armature.
 	/// </summary>
 	public GameObject spawnNemesisAtLocationWithTarget(NemesisType type, Vector3 position, GameObject target, List<GameObject> coverZones, string nemesisName, bool shouldStayDown){
 		NavMeshHit hit;
@@ -41,6 +42,9 @@ public class NemesisManager : MonoBehaviour {
 		armature.GetComponent<NemesisReactions> ().shouldStayDown = shouldStayDown;
 		pathing.postInit ();
 		pathing.setBehaviour (NemesisBehaviour.waiting);
+		if (SoundLoopController.controller != null) {
+			SoundLoopController.controller.nemesisSpawned ();
+		}
 		return armature;
 	}
 

@@ -364,6 +364,18 @@ public class CharacterTests : EngineTest
         return reactions;
     }
 
+    // A nemesis that a mission spawns sounds the music's nemesis cue.
+    [Fact]
+    public void SpawnedNemesisSoundsTheCue()
+    {
+        WantedScene();
+        SoundLoopController.controller.nemesisSpawnPlayer.clip = new AudioClip();
+        GameObject prefab = Nemesis(new Vector3(10f, 0f, 0f), null).transform.parent.gameObject;
+        Make<NemesisManager>().nemesisPrefab = prefab;
+        NemesisManager.manager.spawnNemesisAtLocationWithTarget(NemesisType.assault, Vector3.zero, PlayerReactions.current.gameObject, null, "Siva", false);
+        Assert.True(SoundLoopController.controller.nemesisSpawnPlayer.isPlaying);
+    }
+
     // Job 44: a logic mini aggroes on the player and fires at him, loses a life a rear hit and dies
     // once; a killed nemesis sinks into the floor and drops his cash; a swarm hunts the player once
     // he sets off its trigger.
