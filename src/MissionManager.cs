@@ -275,7 +275,8 @@ public class MissionManager : MonoBehaviour
     #region Running a mission
 
     /// <summary>
-    /// Spawns the mission's prefab and starts it. Ignored for an unknown id.
+    /// Spawns the mission's prefab and starts it; the wanted system hears of it. Ignored for an
+    /// unknown id.
     /// </summary>
     public void setMissionWithIdAsActive(int missionId)
     {
@@ -292,6 +293,10 @@ public class MissionManager : MonoBehaviour
         details.roninAchieved = false;
         details.latestSpawnPoint = (details.defaultSpawnObject != null) ? details.defaultSpawnObject.transform.position : Vector3.zero;
         resetObjectives(details);
+        if (WantedSystem.shared != null)
+        {
+            WantedSystem.shared.missionStarted();
+        }
         spawnAndStartMission(details, false);
     }
 

@@ -364,6 +364,28 @@ public class CharacterTests : EngineTest
         return reactions;
     }
 
+    // Starting a mission while wanted lets the player evade the cops.
+    [Fact]
+    public void StartingAMissionClearsTheWantedLevel()
+    {
+        WantedSystem wanted = WantedScene();
+        Make<PlayerAggroManager>();
+        Make<DropShipManager>();
+        MissionDetails details = Make<MissionDetails>();
+        details.missionPrefab = Make<MissionActions>("M_5").gameObject;
+        details.missionId = 5;
+        details.primaryObjectives = details.optionalObjectives = new MissionObjective[0];
+        Make<MissionManager>().availableMissionDetails = new[] { details };
+        wanted.responseTeamExists = true;
+        Engine.Step();
+        wanted.addWantedPoints(30);
+        wanted.isWanted = true;
+
+        MissionManager.manager.setMissionWithIdAsActive(5);
+        Assert.False(wanted.isWanted);
+        Assert.Equal(0, wanted.wantedLevel);
+    }
+
     // A nemesis that a mission spawns sounds the music's nemesis cue.
     [Fact]
     public void SpawnedNemesisSoundsTheCue()
