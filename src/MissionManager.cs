@@ -316,6 +316,9 @@ public class MissionManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Civilian spheres in the mission's colliderToDisallowCivsIn get no bodies until it ends.
+    /// </summary>
     void spawnAndStartMission(MissionDetails details, bool restarting)
     {
         activeMissionObject = Instantiate(details.missionPrefab, Vector3.zero, Quaternion.identity) as GameObject;
@@ -323,8 +326,15 @@ public class MissionManager : MonoBehaviour
         actions.mission = details;
         actions.isRestarting = restarting;
         actions.startMission();
+        if (details.colliderToDisallowCivsIn != null && CivilianRegister.shared != null)
+        {
+            CivilianRegister.shared.removeSpheresFromInsideBoxCollider(details.colliderToDisallowCivsIn);
+        }
     }
 
+    /// <summary>
+    /// Every end of the mission (completion, cancel, restart) passes here; the no-civ zone goes.
+    /// </summary>
     void tearDownActiveMission()
     {
         if (activeMissionObject != null)
@@ -337,6 +347,10 @@ public class MissionManager : MonoBehaviour
             Destroy(activeMissionObject);
         }
         activeMissionObject = null;
+        if (CivilianRegister.shared != null)
+        {
+            CivilianRegister.shared.clearNoCivZone();
+        }
     }
 
     /// <summary>

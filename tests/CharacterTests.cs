@@ -618,25 +618,7 @@ public class CharacterTests : EngineTest
         ApplicationModel.multiplayerCivilianCount = 4;
         try
         {
-            var camera = Make<Camera>("Main Camera");
-            camera.gameObject.tag = "MainCamera";
-            var music = new GameObject("Music");
-            music.SetActive(false);
-            var loops = music.AddComponent<SoundLoopController>();
-            loops.cityZoneSoundScapes = new CityZoneSoundScape[0];
-            loops.crowdPanicPlayer = music.AddComponent<AudioSource>();
-            music.SetActive(true);
-            GameObject waypoint = Point("Waypoint", new Vector3(0f, 0f, 10f));
-            waypoint.tag = "CivilianWaypoint";
-            waypoint.AddComponent<CivilianWaypoint>();
-            GameObject spawn = Point("Spawner", new Vector3(0f, 0f, 30f));
-            spawn.tag = "AgentSpawner";
-            spawn.AddComponent<FactionDetails>();
-            spawn.AddComponent<CivilianSpawner>();
-            Make<WayPointRegistry>();
-            Child(new GameObject("01_Characters").transform, "Agents/Agents_People");
-            var register = Make<CivilianRegister>();
-            register.civilianPrefab = Civilian("Civilian", Vector3.zero, Prefabs()).transform.parent.gameObject;
+            CivilianRegister register = CivilianScene(out Camera camera, out GameObject waypoint);
             Engine.Run(10);
             Assert.Equal(3, register.civilianArray.Count);
 
@@ -661,6 +643,69 @@ public class CharacterTests : EngineTest
             ApplicationModel.maximumOnScreenCivilians = maxOnScreen;
             ApplicationModel.multiplayerCivilianCount = slots;
         }
+    }
+
+    /// <summary>A camera looking down +z at one waypoint 10 ahead, with its spawner further on, and the register.</summary>
+    CivilianRegister CivilianScene(out Camera camera, out GameObject waypoint)
+    {
+        camera = Make<Camera>("Main Camera");
+        camera.gameObject.tag = "MainCamera";
+        var music = new GameObject("Music");
+        music.SetActive(false);
+        var loops = music.AddComponent<SoundLoopController>();
+        loops.cityZoneSoundScapes = new CityZoneSoundScape[0];
+        loops.crowdPanicPlayer = music.AddComponent<AudioSource>();
+        music.SetActive(true);
+        waypoint = Point("Waypoint", new Vector3(0f, 0f, 10f));
+        waypoint.tag = "CivilianWaypoint";
+        waypoint.AddComponent<CivilianWaypoint>();
+        GameObject spawn = Point("Spawner", new Vector3(0f, 0f, 30f));
+        spawn.tag = "AgentSpawner";
+        spawn.AddComponent<FactionDetails>();
+        spawn.AddComponent<CivilianSpawner>();
+        Make<WayPointRegistry>();
+        Child(new GameObject("01_Characters").transform, "Agents/Agents_People");
+        var register = Make<CivilianRegister>();
+        register.civilianPrefab = Civilian("Civilian", Vector3.zero, Prefabs()).transform.parent.gameObject;
+        return register;
+    }
+
+    // A mission's no-civ box keeps the civilian spheres inside it without bodies while the mission
+    // runs; once it ends they take bodies again.
+    [Fact]
+    public void MissionNoCivZoneKeepsCiviliansOutUntilItEnds()
+    {
+        ApplicationModel.maximumOnScreenCivilians = 1;
+        ApplicationModel.multiplayerCivilianCount = 1;
+        CivilianRegister register = CivilianScene(out Camera camera, out GameObject waypoint);
+        camera.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        BoxCollider box = Make<BoxCollider>("NoCivZone");
+        box.transform.position = waypoint.transform.position;
+        box.size = new Vector3(4f, 4f, 4f);
+        MissionDetails details = Make<MissionDetails>();
+        details.missionPrefab = Make<MissionActions>("M_5").gameObject;
+        details.missionId = 5;
+        details.primaryObjectives = details.optionalObjectives = new MissionObjective[0];
+        details.colliderToDisallowCivsIn = box;
+        Make<MissionManager>().availableMissionDetails = new[] { details };
+        Engine.Run(10);
+
+        MissionManager.manager.setMissionWithIdAsActive(5);
+        camera.transform.rotation = Quaternion.identity;
+        Engine.Run(10);
+        Assert.Equal(new[] { 0 }, register.boundingSphereIndiciesToRemainHidden);
+        Assert.Null(register.civSpheres[0].civSphere);
+        Assert.Single(register.reuseableCivs);
+
+        MissionManager.manager.cancelCurrentMission();
+        Assert.Empty(register.boundingSphereIndiciesToRemainHidden);
+        camera.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        Engine.Run(10);
+        camera.transform.rotation = Quaternion.identity;
+        Engine.Run(10);
+        Assert.NotNull(register.civSpheres[0].civSphere);
+        Assert.Empty(register.reuseableCivs);
+        Assert.Empty(log);
     }
 
     // Job 42 (rules): the scaling spawner spawns the gang of the last level the player's reputation
