@@ -420,6 +420,10 @@ public class MissionManager : MonoBehaviour
         {
             listOfCompletedIds.Add(details.missionId);
             listOfCompletedDetails.Add(details);
+            if (GameProgressHandler.shared != null)
+            {
+                GameProgressHandler.shared.updateCompletionState(true, false, false, false);
+            }
         }
         bool ninja = details.canGetNinja && details.ninjaAchieved;
         bool ronin = details.canGetRonin && details.roninAchieved;

@@ -157,7 +157,8 @@ public class WorldTests : EngineTest
         Assert.Equal(new[] { 4 }, GameSaveManager.Instance.GetSecretDoorsStatus().openedDoorIds);
     }
 
-    // Job 48: a tourism spot counts once, is saved, shows in the count; the last one awards Tourist.
+    // Job 48: a tourism spot counts once, is saved, shows in the count and in the game's completion;
+    // the last one awards Tourist.
     [Fact]
     public void EachTourismSpotCountsOnceAndAllAwardTheAchievement()
     {
@@ -174,6 +175,7 @@ public class WorldTests : EngineTest
         Assert.True(temple.hasBeenClicked);
         Assert.Equal("1/2", tourism.getTokyoTourismString());
         Assert.Equal(new[] { 0 }, GameSaveManager.Instance.GetTourismStatus().touredTriggerIds);
+        Assert.Equal(50f, GameSaveManager.Instance.GetGameProgress().gameCompletionPercentage);
         Assert.False(Steamworks.SteamHost.IsAchieved("Tourist"));
 
         tower.wasClicked();
