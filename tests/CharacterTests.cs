@@ -8,17 +8,7 @@ public class CharacterTests : EngineTest
     /// <summary>Children along the path under the parent (made where missing); returns the last.</summary>
     static Transform Child(Transform parent, string path)
     {
-        foreach (string name in path.Split('/'))
-        {
-            Transform next = parent.Find(name);
-            if (next == null)
-            {
-                next = new GameObject(name).transform;
-                next.SetParent(parent);
-            }
-            parent = next;
-        }
-        return parent;
+        return ChildAtPath(parent, path);
     }
 
     /// <summary>The local player's armature as the network would have spawned it, held inactive.</summary>

@@ -64,6 +64,40 @@ public abstract class EngineTest : IDisposable
         Engine.Reset();
     }
 
+    /// <summary>The child at a path of names ("A/B") under the parent, made with the parents it needs.</summary>
+    protected static Transform ChildAtPath(Transform parent, string path)
+    {
+        foreach (string name in path.Split('/'))
+        {
+            Transform next = parent.Find(name);
+            if (next == null)
+            {
+                next = new GameObject(name).transform;
+                next.SetParent(parent, false);
+            }
+            parent = next;
+        }
+        return parent;
+    }
+
+    /// <summary>The component at a path of children under the parent, made as needed.</summary>
+    protected static T Child<T>(Transform parent, string path) where T : Component
+    {
+        Transform t = ChildAtPath(parent, path);
+        return t.GetComponent<T>() ?? t.gameObject.AddComponent<T>();
+    }
+
+    /// <summary>The local player as the network would have spawned him: held inactive, only his object is used.</summary>
+    protected static Collider Player()
+    {
+        var root = new GameObject("Player");
+        root.SetActive(false);
+        var armature = new GameObject("Armature");
+        armature.transform.SetParent(root.transform);
+        PlayerMovement.current = armature.AddComponent<PlayerMovement>();
+        return armature.AddComponent<CapsuleCollider>();
+    }
+
     /// <summary>A new object holding a component of the given type, as a scene would.</summary>
     protected static T Make<T>(string name = null) where T : Component
     {

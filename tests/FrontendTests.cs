@@ -8,38 +8,12 @@ using Xunit;
 
 public class FrontendTests : EngineTest
 {
-    /// <summary>The component at a path of children ("A/B") under the parent, made as needed.</summary>
-    static T Child<T>(Transform parent, string path) where T : Component
-    {
-        foreach (string name in path.Split('/'))
-        {
-            Transform next = parent.FindChild(name);
-            if (next == null)
-            {
-                next = new GameObject(name).transform;
-                next.SetParent(parent);
-            }
-            parent = next;
-        }
-        return parent.GetComponent<T>() ?? parent.gameObject.AddComponent<T>();
-    }
-
     static void NewSave()
     {
         GameSaveManager.CreateInstance();
         GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
     }
 
-    /// <summary>The local player as the network would have spawned him: held inactive, only his object is used.</summary>
-    static Collider Player()
-    {
-        var root = new GameObject("Player");
-        root.SetActive(false);
-        var armature = new GameObject("Armature");
-        armature.transform.SetParent(root.transform);
-        PlayerMovement.current = armature.AddComponent<PlayerMovement>();
-        return armature.AddComponent<CapsuleCollider>();
-    }
 
     /// <summary>The main menu scene (the menu's objects and the network manager), then the platform layer's
     /// parts that it calls, which live on in their own scenes.</summary>

@@ -11,18 +11,7 @@ public class MatchTests : EngineTest
 {
     static GameObject At(GameObject root, string path)
     {
-        Transform t = root.transform;
-        foreach (string name in path.Split('/'))
-        {
-            Transform c = t.Find(name);
-            if (c == null)
-            {
-                c = new GameObject(name).transform;
-                c.SetParent(t, false);
-            }
-            t = c;
-        }
-        return t.gameObject;
+        return ChildAtPath(root.transform, path).gameObject;
     }
 
     static string Text(GameObject go, string path) { return go.transform.Find(path).GetComponent<Text>().text; }

@@ -5,22 +5,6 @@ using Xunit;
 
 public class MissionTests : EngineTest
 {
-    static T Child<T>(Transform parent, string path) where T : Component
-    {
-        Transform t = parent;
-        foreach (string name in path.Split('/'))
-        {
-            Transform next = t.Find(name);
-            if (next == null)
-            {
-                next = new GameObject(name).transform;
-                next.SetParent(t);
-            }
-            t = next;
-        }
-        return t.gameObject.GetComponent<T>() ?? t.gameObject.AddComponent<T>();
-    }
-
     /// <summary>A scene object whose serialised fields are set before its Awake, as a scene loads it.</summary>
     static T Scene<T>(string name, Action<T> set) where T : Component
     {

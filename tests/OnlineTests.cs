@@ -118,18 +118,7 @@ public class OnlineTests : EngineTest
     /// <summary>A child at the given path under root, made with the parents it needs.</summary>
     static GameObject At(GameObject root, string path)
     {
-        Transform t = root.transform;
-        foreach (string name in path.Split('/'))
-        {
-            Transform c = t.Find(name);
-            if (c == null)
-            {
-                c = new GameObject(name).transform;
-                c.SetParent(t, false);
-            }
-            t = c;
-        }
-        return t.gameObject;
+        return ChildAtPath(root.transform, path).gameObject;
     }
 
     /// <summary>Adds a component to an inactive object, lets the caller set its fields, then activates it (Awake sees the fields).</summary>

@@ -5,22 +5,6 @@ using Xunit;
 
 public class ScreenTests : EngineTest
 {
-    internal static T Child<T>(Transform parent, string path) where T : Component
-    {
-        Transform t = parent;
-        foreach (string name in path.Split('/'))
-        {
-            Transform next = t.Find(name);
-            if (next == null)
-            {
-                next = new GameObject(name).transform;
-                next.SetParent(t);
-            }
-            t = next;
-        }
-        return t.gameObject.GetComponent<T>() ?? t.gameObject.AddComponent<T>();
-    }
-
     internal static void StringTable()
     {
         Make<PL_UpdateFirst>();

@@ -4,17 +4,6 @@ using Xunit;
 
 public class WorldTests : EngineTest
 {
-    /// <summary>The local player as the network would have spawned him: held inactive, only his object is used.</summary>
-    static Collider Player()
-    {
-        var root = new GameObject("Player");
-        root.SetActive(false);
-        var armature = new GameObject("Armature");
-        armature.transform.SetParent(root.transform);
-        PlayerMovement.current = armature.AddComponent<PlayerMovement>();
-        return armature.AddComponent<CapsuleCollider>();
-    }
-
     static CulledArea Area(string name)
     {
         var area = Make<CulledArea>(name);
