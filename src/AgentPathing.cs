@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// A civilian's walking, on its Armature beside the NavMeshAgent. It wanders from one waypoint of
@@ -122,9 +123,9 @@ public class AgentPathing : MonoBehaviour {
 		}
 	}
 
-	/// <summary>A random waypoint of its spawner's area (CivilianRegister keeps them by area).</summary>
+	/// <summary>A random waypoint of its spawner's area (CivilianRegister keeps them by area); a patroller keeps to his AgentPatrolScript's points.</summary>
 	public virtual void changeTargetToNewRandom(){
-		if (agent == null || !agent.enabled || !agent.isOnNavMesh) {
+		if (agent == null || !agent.enabled || !agent.isOnNavMesh || GetComponent<AgentPatrolScript> () != null) {
 			return;
 		}
 		if ((pathTargets == null || pathTargets.Length == 0) && CivilianRegister.shared != null) {
@@ -175,9 +176,16 @@ public class AgentPathing : MonoBehaviour {
 		}
 	}
 
-	/// <summary>Arriving at its activity starts the activity's animation.</summary>
+	/// <summary>Arriving at its activity starts the activity's animation. It is looked at once the
+	/// frame's triggers are through: a patroller is given the activity by his AgentPatrolScript on
+	/// the same arrival.</summary>
 	public virtual void OnTriggerEnter(Collider other){
-		if (busyWithActivity && activity != null && other.gameObject == activity.activityLocationObject) {
+		StartCoroutine (startActivityAt (other.gameObject));
+	}
+
+	IEnumerator startActivityAt(GameObject spot){
+		yield return null;
+		if (busyWithActivity && activity != null && spot == activity.activityLocationObject) {
 			activity.setAgentActivity (gameObject);
 		}
 	}

@@ -523,6 +523,7 @@ public class CharacterTests : EngineTest
         area.activities = new[] { new CivilianActivity { activityLocationObject = b,
             control = new AnimatorCustomControlObject { type = AnimatorControlType.floatType, animatorFloatName = "idle", floatToUse = 3f } } };
         b.SetActive(true);
+        CivilianScene(out _, out _);
         AgentPathing civilian = Civilian("Walker", Vector3.zero);
         var patrol = civilian.gameObject.AddComponent<AgentPatrolScript>();
         patrol.patrolPoints = new[] { a, b, c };
@@ -533,10 +534,10 @@ public class CharacterTests : EngineTest
         patrol.OnTriggerEnter(a.GetComponent<Collider>());
         Assert.Equal(1, patrol.patrolPointIndex);
         Engine.RunFor(4f);
-        patrol.OnTriggerEnter(b.GetComponent<Collider>());
+        civilian.SendMessage("OnTriggerEnter", b.GetComponent<Collider>());
         Assert.True(civilian.busyWithActivity);
         Assert.Equal(civilian.gameObject, area.activities[0].agentCurrentlyUsing);
-        civilian.OnTriggerEnter(b.GetComponent<Collider>());
+        Engine.Step();
         Assert.Equal(3f, civilian.GetComponent<Animator>().GetFloat("idle"));
         Engine.RunFor(2.5f);
         Assert.Equal(2, patrol.patrolPointIndex);
