@@ -102,7 +102,7 @@ public class TargetPathing : MonoBehaviour {
 		}
 	}
 
-	/// <summary>Registers a guard; the target's own guard script (a leader guarding himself) keeps index 0.</summary>
+	/// <summary>Registers a guard; index 0 is the target's own (his guard script, when he guards himself), so the others take ring slots from 1.</summary>
 	public void addBodyGuardToOtherArray(BodyGuardPathing guard){
 		if (guardScripts.Contains (guard)) {
 			return;
@@ -122,9 +122,10 @@ public class TargetPathing : MonoBehaviour {
 	}
 
 	void reindexGuards(){
+		int first = guardScripts [0].gameObject == gameObject ? 0 : 1;
 		for (int i = 0; i < guardScripts.Count; i++) {
-			guardScripts [i].index = i;
-			guardScripts [i].numberOfBodyGuards = guardScripts.Count;
+			guardScripts [i].index = i + first;
+			guardScripts [i].numberOfBodyGuards = guardScripts.Count + first;
 		}
 	}
 

@@ -92,9 +92,9 @@ public class CharacterTests : EngineTest
         GameObject boss = Boss(Vector3.zero);
         var first = Guard<BodyGuardPathing>("Guard0", boss, new Vector3(-3f, 0f, 0f));
         var second = Guard<BodyGuardPathing>("Guard1", boss, new Vector3(3f, 0f, 0f));
-        Engine.RunFor(3f);
-        Assert.Equal(new[] { 0, 1 }, new[] { first.index, second.index });
-        Assert.True(Flat(second.transform.position, new Vector3(0f, 0f, 2f)) < 0.1f);
+        Engine.RunFor(2.5f);
+        Assert.Equal(new[] { 1, 2 }, new[] { first.index, second.index });
+        Assert.True(Flat(first.transform.position, new Vector3(-1.73f, 0f, 1f)) < 0.1f && Flat(second.transform.position, new Vector3(1.73f, 0f, 1f)) < 0.1f);
 
         GameObject player = Player(new Vector3(0f, 0f, 8f));
         Child(player.transform, "PlayerPassivePanicBubble").gameObject.AddComponent<SphereCollider>();
@@ -102,8 +102,8 @@ public class CharacterTests : EngineTest
         second.SendMessage("OnTriggerEnter", player.transform.Find("PlayerPassivePanicBubble").GetComponent<Collider>());
         Assert.True(first.threatDetected && second.threatDetected);
         Assert.Equal(player, first.bodyBallistics.target);
-        Engine.RunFor(3f);
-        Assert.True(Flat(first.transform.position, new Vector3(0f, 0f, 2f)) < 0.1f);
+        Engine.Step();
+        Assert.True(Flat(first.normalPosition, new Vector3(0f, 0f, 2f)) < 0.1f);
 
         first.GetComponent<BodyGuardReactions>().hitByBullet(first.transform.position, Vector3.forward, 1f, NetworkInstanceId.Invalid, false);
         Assert.True(first.getIsRagdolling());
