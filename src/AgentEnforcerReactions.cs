@@ -45,12 +45,16 @@ public class AgentEnforcerReactions : MonoBehaviour {
 		ragdollAgent (collisionPoint, forceVec);
 	}
 
-	/// <summary>The first hit takes the agent off its feet; later hits only push the body.</summary>
+	/// <summary>The first hit takes the agent off its feet, his marker showing Dead first
+	/// (EmotionalController.setDead refuses a ragdolling agent); later hits only push the body.</summary>
 	void ragdollAgent(Vector3 collisionPoint, Vector3 forceVec){
 		Transform rootj = transform.Find ("RootJoint");
 		if (!markedForRagdoll) {
 			markedForRagdoll = true;
 			if (pathing) {
+				if (GetComponent<EmotionalController> ()) {
+					GetComponent<EmotionalController> ().setDead ();
+				}
 				pathing.isRagdolling = true;
 				if (pathing.agent) {
 					pathing.agent.enabled = false;

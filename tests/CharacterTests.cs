@@ -459,7 +459,7 @@ public class CharacterTests : EngineTest
     }
 
     // Job 41: an emotion change fires its trigger on the agent's marker and on his screen marker,
-    // which shows while he is not calm.
+    // which shows while he is not calm; a guard shot dead fires Dead.
     [Fact]
     public void EmotionChangesFireTheMarkers()
     {
@@ -477,6 +477,8 @@ public class CharacterTests : EngineTest
         Assert.True(marker.GetBool("Chill"));
         Assert.False(emotions.guiMarker.markerActive);
         Assert.Equal(EmotionState.chill, emotions.state);
+        Shoot(guard.gameObject);
+        Assert.True(marker.GetBool("Dead"));
         Assert.Empty(log);
     }
 
