@@ -75,11 +75,21 @@ public class CulledArea : MonoBehaviour
 	}
 
 	// The bounding spheres are children too: they stay active so that their markers keep their place.
+	// A Streamer child stays active and streams its contents off and on over several frames.
 	void setChildrenActive(bool active)
 	{
 		foreach (Transform child in transform)
 		{
-			if (child.GetComponent<AreaCullingBoundSphere>() == null)
+			Streamer streamer = child.GetComponent<Streamer>();
+			if (streamer != null && active)
+			{
+				streamer.startEnable();
+			}
+			else if (streamer != null)
+			{
+				streamer.startDisable();
+			}
+			else if (child.GetComponent<AreaCullingBoundSphere>() == null)
 			{
 				child.gameObject.SetActive(active);
 			}

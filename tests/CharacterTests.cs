@@ -84,7 +84,7 @@ public class CharacterTests : EngineTest
 
     // Job 40: guards take their ring slots around their target; a guard who sees the player turns
     // the whole group on him, the shield closing between target and player; a shot guard dies;
-    // a cover zone streamer switches its zones off and on, one a frame.
+    // culling an area streams its cover zones off and on, one a frame.
     [Fact]
     public void GuardsTakePositionsProtectAndDie()
     {
@@ -110,18 +110,20 @@ public class CharacterTests : EngineTest
         Assert.Equal(GuardBehaviourState.dead, first.behavior.currentState);
         Assert.Equal(LayerMask.NameToLayer("PanicAgent"), first.gameObject.layer);
 
+        var area = Make<CulledArea>("Area");
         var zones = new GameObject("CoverZones");
         zones.SetActive(false);
+        zones.transform.SetParent(area.transform);
         Make<CoverZone>("Wall").transform.SetParent(zones.transform);
         Make<CoverZone>("Crates").transform.SetParent(zones.transform);
         var streamer = zones.AddComponent<CoverZoneStreamer>();
         zones.SetActive(true);
-        streamer.startDisable();
+        area.setHidden();
         Assert.Single(streamer.disabledZones);
         Engine.Step();
         Assert.Equal(2, streamer.disabledZones.Count);
         Assert.False(streamer.zonesInChildren[1].gameObject.activeSelf);
-        streamer.startEnable();
+        area.setVisible();
         Engine.Step();
         Assert.True(streamer.zonesInChildren[0].gameObject.activeSelf && streamer.zonesInChildren[1].gameObject.activeSelf);
         Assert.Empty(log);
