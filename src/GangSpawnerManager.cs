@@ -29,7 +29,8 @@ public class GangSpawnerManager : MonoBehaviour {
 
 	/// <summary>
 	/// FindGameObjectsWithTag returns only active objects, so spawners inactive now are never
-	/// managed. One object can hold both spawner types and lands in both lists.
+	/// managed. One object can hold both spawner types and lands in both lists. The scaling
+	/// spawners start polling here, as the level starts.
 	/// </summary>
 	void Start () 
 	{
@@ -53,6 +54,7 @@ public class GangSpawnerManager : MonoBehaviour {
 		}
 
 		makeCullingGroupOfScalingSpawners ();
+		initSpawners ();
 	}
 
 	void makeCullingGroupOfScalingSpawners ()

@@ -703,8 +703,8 @@ public class CharacterTests : EngineTest
         Assert.Empty(log);
     }
 
-    // Job 42 (rules): the scaling spawner spawns the gang of the last level the player's reputation
-    // has reached, and nothing below the first level.
+    // Job 42 (rules): from the level's start the scaling spawner polls and spawns the gang of the
+    // last level the player's reputation has reached, and nothing below the first level.
     [Fact]
     public void ScalingSpawnerPicksTheGangByReputation()
     {
@@ -720,11 +720,10 @@ public class CharacterTests : EngineTest
         Engine.Step();
 
         purse.playerReputation = 5;
-        spawner.checkRPAndSpawnApproriate();
+        Engine.RunFor(3f);
         Assert.Null(spawner.gangGroupObject);
         purse.playerReputation = 120;
-        spawner.checkRPAndSpawnApproriate();
-        Engine.Run(2);
+        Engine.RunFor(5f);
         TargetPathing leader = spawner.activeGangGroup.gangLeader.GetComponent<TargetPathing>();
         Assert.Equal(2, leader.numberOfBodyGuards);
         Assert.Equal(3, leader.guardScripts.Count);
