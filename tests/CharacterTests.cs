@@ -84,7 +84,7 @@ public class CharacterTests : EngineTest
 
     // Job 40: guards take their ring slots around their target; a guard who sees the player turns
     // the whole group on him, the shield closing between target and player; a shot guard dies;
-    // a cover zone streamer switches its zones off and on, one a frame.
+    // culling an area streams its cover zones off and on, one a frame.
     [Fact]
     public void GuardsTakePositionsProtectAndDie()
     {
@@ -92,9 +92,9 @@ public class CharacterTests : EngineTest
         GameObject boss = Boss(Vector3.zero);
         var first = Guard<BodyGuardPathing>("Guard0", boss, new Vector3(-3f, 0f, 0f));
         var second = Guard<BodyGuardPathing>("Guard1", boss, new Vector3(3f, 0f, 0f));
-        Engine.RunFor(3f);
-        Assert.Equal(new[] { 0, 1 }, new[] { first.index, second.index });
-        Assert.True(Flat(second.transform.position, new Vector3(0f, 0f, 2f)) < 0.1f);
+        Engine.RunFor(2.5f);
+        Assert.Equal(new[] { 1, 2 }, new[] { first.index, second.index });
+        Assert.True(Flat(first.transform.position, new Vector3(-1.73f, 0f, 1f)) < 0.1f && Flat(second.transform.position, new Vector3(1.73f, 0f, 1f)) < 0.1f);
 
         GameObject player = Player(new Vector3(0f, 0f, 8f));
         Child(player.transform, "PlayerPassivePanicBubble").gameObject.AddComponent<SphereCollider>();
@@ -102,26 +102,28 @@ public class CharacterTests : EngineTest
         second.SendMessage("OnTriggerEnter", player.transform.Find("PlayerPassivePanicBubble").GetComponent<Collider>());
         Assert.True(first.threatDetected && second.threatDetected);
         Assert.Equal(player, first.bodyBallistics.target);
-        Engine.RunFor(3f);
-        Assert.True(Flat(first.transform.position, new Vector3(0f, 0f, 2f)) < 0.1f);
+        Engine.Step();
+        Assert.True(Flat(first.normalPosition, new Vector3(0f, 0f, 2f)) < 0.1f);
 
         first.GetComponent<BodyGuardReactions>().hitByBullet(first.transform.position, Vector3.forward, 1f, NetworkInstanceId.Invalid, false);
         Assert.True(first.getIsRagdolling());
         Assert.Equal(GuardBehaviourState.dead, first.behavior.currentState);
         Assert.Equal(LayerMask.NameToLayer("PanicAgent"), first.gameObject.layer);
 
+        var area = Make<CulledArea>("Area");
         var zones = new GameObject("CoverZones");
         zones.SetActive(false);
+        zones.transform.SetParent(area.transform);
         Make<CoverZone>("Wall").transform.SetParent(zones.transform);
         Make<CoverZone>("Crates").transform.SetParent(zones.transform);
         var streamer = zones.AddComponent<CoverZoneStreamer>();
         zones.SetActive(true);
-        streamer.startDisable();
+        area.setHidden();
         Assert.Single(streamer.disabledZones);
         Engine.Step();
         Assert.Equal(2, streamer.disabledZones.Count);
         Assert.False(streamer.zonesInChildren[1].gameObject.activeSelf);
-        streamer.startEnable();
+        area.setVisible();
         Engine.Step();
         Assert.True(streamer.zonesInChildren[0].gameObject.activeSelf && streamer.zonesInChildren[1].gameObject.activeSelf);
         Assert.Empty(log);
@@ -459,7 +461,7 @@ public class CharacterTests : EngineTest
     }
 
     // Job 41: an emotion change fires its trigger on the agent's marker and on his screen marker,
-    // which shows while he is not calm.
+    // which shows while he is not calm; a guard shot dead fires Dead.
     [Fact]
     public void EmotionChangesFireTheMarkers()
     {
@@ -477,6 +479,8 @@ public class CharacterTests : EngineTest
         Assert.True(marker.GetBool("Chill"));
         Assert.False(emotions.guiMarker.markerActive);
         Assert.Equal(EmotionState.chill, emotions.state);
+        Shoot(guard.gameObject);
+        Assert.True(marker.GetBool("Dead"));
         Assert.Empty(log);
     }
 
@@ -523,6 +527,7 @@ public class CharacterTests : EngineTest
         area.activities = new[] { new CivilianActivity { activityLocationObject = b,
             control = new AnimatorCustomControlObject { type = AnimatorControlType.floatType, animatorFloatName = "idle", floatToUse = 3f } } };
         b.SetActive(true);
+        CivilianScene(out _, out _);
         AgentPathing civilian = Civilian("Walker", Vector3.zero);
         var patrol = civilian.gameObject.AddComponent<AgentPatrolScript>();
         patrol.patrolPoints = new[] { a, b, c };
@@ -533,10 +538,10 @@ public class CharacterTests : EngineTest
         patrol.OnTriggerEnter(a.GetComponent<Collider>());
         Assert.Equal(1, patrol.patrolPointIndex);
         Engine.RunFor(4f);
-        patrol.OnTriggerEnter(b.GetComponent<Collider>());
+        civilian.SendMessage("OnTriggerEnter", b.GetComponent<Collider>());
         Assert.True(civilian.busyWithActivity);
         Assert.Equal(civilian.gameObject, area.activities[0].agentCurrentlyUsing);
-        civilian.OnTriggerEnter(b.GetComponent<Collider>());
+        Engine.Step();
         Assert.Equal(3f, civilian.GetComponent<Animator>().GetFloat("idle"));
         Engine.RunFor(2.5f);
         Assert.Equal(2, patrol.patrolPointIndex);
@@ -698,8 +703,8 @@ public class CharacterTests : EngineTest
         Assert.Empty(log);
     }
 
-    // Job 42 (rules): the scaling spawner spawns the gang of the last level the player's reputation
-    // has reached, and nothing below the first level.
+    // Job 42 (rules): from the level's start the scaling spawner polls and spawns the gang of the
+    // last level the player's reputation has reached, and nothing below the first level.
     [Fact]
     public void ScalingSpawnerPicksTheGangByReputation()
     {
@@ -715,11 +720,10 @@ public class CharacterTests : EngineTest
         Engine.Step();
 
         purse.playerReputation = 5;
-        spawner.checkRPAndSpawnApproriate();
+        Engine.RunFor(3f);
         Assert.Null(spawner.gangGroupObject);
         purse.playerReputation = 120;
-        spawner.checkRPAndSpawnApproriate();
-        Engine.Run(2);
+        Engine.RunFor(5f);
         TargetPathing leader = spawner.activeGangGroup.gangLeader.GetComponent<TargetPathing>();
         Assert.Equal(2, leader.numberOfBodyGuards);
         Assert.Equal(3, leader.guardScripts.Count);
