@@ -19,6 +19,14 @@ public class StoryEventController : MonoBehaviour
         }
     }
 
+    void Start()
+    {
+        if (status.pizzaDoorHasBeenOpened && PizzaDoorController.shared != null)
+        {
+            PizzaDoorController.shared.setPizzaDoorOpen();
+        }
+    }
+
     /// <summary>
     /// Set once the NuBaba missions have been opened and their introduction played.
     /// </summary>

@@ -118,11 +118,14 @@ public class WorldTests : EngineTest
     }
 
     // Job 47: buttons pressed in the required order open a door, which the controller records and
-    // the save keeps; a button out of order only fails.
+    // the save keeps; a button out of order only fails; a save whose pizza door was opened shows it open.
     [Fact]
     public void ButtonsInOrderOpenTheDoorAndItIsRecorded()
     {
         NewSave();
+        GameSaveManager.Instance.SetStoryEventStatus(new StoryEventStatus { pizzaDoorHasBeenOpened = true });
+        Make<StoryEventController>();
+        var pizza = Make<Animator>("PizzaDoor").gameObject.AddComponent<PizzaDoorController>();
         Music();
         Make<GameProgressHandler>();
         var doors = Make<SecretDoorController>();
@@ -133,6 +136,7 @@ public class WorldTests : EngineTest
         Door(5);
         Collider player = Player();
         Engine.Run(2);
+        Assert.True(pizza.GetComponent<Animator>().GetBool("complete"));
 
         second.SendMessage("OnTriggerEnter", player);
         Assert.False(second.activated);
