@@ -1,12 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Trigger volume that tells the controller which areas to show while the player is inside. Needs a
-/// BoxCollider on the same object.
+/// Trigger volume that tells the controller which areas to show while the player is inside, and the
+/// music which city zone he is in. Needs a BoxCollider on the same object.
 /// </summary>
 public class AreaCullingZone : MonoBehaviour
 {
     public CulledArea[] areasVisibleFromZone;
+    public CityZone cityZone;
     bool playerInZone; //use this to make sure we aren't returning back to the same zone we just left - the player can go back and forth quite quickly
     BoxCollider zoneCollider;
 
@@ -25,6 +26,11 @@ public class AreaCullingZone : MonoBehaviour
             if (AreaCullingController.shared != null)
             {
                 AreaCullingController.shared.playerEnteredZone(this);
+            }
+
+            if (SoundLoopController.controller != null)
+            {
+                SoundLoopController.controller.playerEnteredZone(cityZone);
             }
         }
 

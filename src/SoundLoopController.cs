@@ -55,7 +55,7 @@ public class SoundLoopController : MonoBehaviour {
 	public AudioSource endSequencePlayer;
 	[HideInInspector] public bool crowdsInitialised = false;
 
-	public CityZone currentZone; 								// The type of zone the player is currently in; is written from player controller when entering a new zone
+	public CityZone currentZone; 								// The type of zone the player is currently in; is written from the AreaCullingZone the player enters
 	public CityZone zoneAtTimeOfAggro; 							// Which action loop we're currently in, in case we got aggro'd near the edge
 	public float clipTimeAtTimeOfAggro;							// Clip time of the loop we were in when we got aggro'd, so we can go back to it if the player went in and out the same zone fast
 	public bool cityZoneChangesIgnored = false; 				// When there's a cutscene happening, don't react to the player entering a new city zone

@@ -231,7 +231,9 @@ public class WorldTests : EngineTest
 
         music.startAmbient();
         Assert.Equal("apartmentAmbient", music.mainLoopPlayer.clip.name);
-        music.playerEnteredZone(CityZone.market);
+        var market = Make<AreaCullingZone>("Market");
+        market.cityZone = CityZone.market;
+        market.SendMessage("OnTriggerEnter", Player());
         Engine.RunFor(6f);
         Assert.Equal("marketAmbient", music.mainLoopPlayer.clip.name);
         music.transitionToState(LoopState.action);
