@@ -46,6 +46,10 @@ public class GameShortcuts : MonoBehaviour
         {
             escapeMenuEnabler.setShouldShow(menuShown);
         }
+        if (SoundLoopController.controller != null)
+        {
+            SoundLoopController.controller.setEscapeMenuShowing(menuShown);
+        }
         if (GamePauseController.controller != null)
         {
             if (menuShown)

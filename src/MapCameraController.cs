@@ -54,6 +54,10 @@ public class MapCameraController : MonoBehaviour
         {
             mapCam.enabled = mapShown;
         }
+        if (SoundLoopController.controller != null)
+        {
+            SoundLoopController.controller.setMapMenuShowing(mapShown);
+        }
     }
 
     /// <summary>

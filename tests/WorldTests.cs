@@ -222,8 +222,9 @@ public class WorldTests : EngineTest
     }
 
     // Job 50: the zone's ambient loop plays and follows the player into a new zone, aggro brings
-    // the zone's action loop, the crowd gets louder with the civilians on screen; the tutorial
-    // applies the stored audio settings and saves a change.
+    // the zone's action loop, the crowd gets louder with the civilians on screen; the escape menu
+    // fades the music out and the map the crowd, and each comes back when its screen closes; the
+    // tutorial applies the stored audio settings and saves a change.
     [Fact]
     public void MusicFollowsZoneAndActionAndTheCrowd()
     {
@@ -244,6 +245,23 @@ public class WorldTests : EngineTest
         music.setCivilianScreenCount(30);
         music.crowdMixer.GetFloat("CrowdVolume", out volume);
         Assert.Equal(-48f, volume);
+
+        Make<GameControls>();
+        Make<GameShortcuts>().toggleEscapeMenu();
+        Engine.RunFor(1.1f);
+        music.mainMixer.GetFloat("EscapeMenuChannelMusic", out volume);
+        Assert.Equal(-80f, volume);
+        GameShortcuts.shortcuts.toggleEscapeMenu();
+        Make<MapCameraController>().toggleMapScreen();
+        Engine.RunFor(1.1f);
+        music.mainMixer.GetFloat("EscapeMenuChannelMusic", out volume);
+        Assert.Equal(0f, volume);
+        music.crowdMixer.GetFloat("EscapeMenuChannelCrowd", out volume);
+        Assert.Equal(-80f, volume);
+        MapCameraController.controller.toggleMapScreen();
+        Engine.RunFor(1.1f);
+        music.crowdMixer.GetFloat("EscapeMenuChannelCrowd", out volume);
+        Assert.Equal(0f, volume);
 
         PlayerPrefs.SetFloat("MusicVolume", -10f);
         var tutorialObj = new GameObject("Tutorial");
