@@ -275,8 +275,8 @@ public class MissionManager : MonoBehaviour
     #region Running a mission
 
     /// <summary>
-    /// Spawns the mission's prefab and starts it; the wanted system hears of it. Ignored for an
-    /// unknown id.
+    /// Spawns the mission's prefab and starts it; the wanted system hears of it. A mission still
+    /// running is cancelled first. Ignored for an unknown id.
     /// </summary>
     public void setMissionWithIdAsActive(int missionId)
     {
@@ -285,6 +285,7 @@ public class MissionManager : MonoBehaviour
         {
             return;
         }
+        cancelCurrentMission();
         activeMissionDetails = details;
         details.checkPointActive = false;
         details.currentCheckPointObjective = null;

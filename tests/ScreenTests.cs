@@ -417,7 +417,8 @@ public class ScreenTests : EngineTest
     }
 
     // Job 52 (NuBaba): NuBaba shows the mission and a greeting; the first opening plays the
-    // opening chat before the intro; accepting activates the mission and closes the screen.
+    // opening chat before the intro; accepting activates the mission, ending the one running, and
+    // closes the screen.
     [Fact]
     public void NuBabaShowsItsMissionAndGreetingAndAcceptsIt()
     {
@@ -430,7 +431,7 @@ public class ScreenTests : EngineTest
         mission.reward = 300;
         GameObject managerObj = new GameObject("MissionManager");
         managerObj.SetActive(false);
-        managerObj.AddComponent<MissionManager>().availableMissionDetails = new[] { mission };
+        managerObj.AddComponent<MissionManager>().availableMissionDetails = new[] { mission, TerminalMission(41, 0) };
         managerObj.SetActive(true);
         GameObject wrapper = new GameObject("NuBabaWrapper");
         ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
@@ -462,9 +463,12 @@ public class ScreenTests : EngineTest
         Engine.Run(2);
         Assert.True(StoryEventController.controller.nuBabaMissionsOpened);
 
+        MissionManager.manager.setMissionWithIdAsActive(41);
+        GameObject running = MissionManager.activeMissionObject;
         nuBaba.acceptMissionPressed();
         Engine.Step();
         Assert.Same(mission, MissionManager.activeMissionDetails);
+        Assert.True(running == null);
         Assert.False(NuBabaAgentCanvas.isShowing);
     }
 }
