@@ -4,6 +4,10 @@ public class AgentClickedScript : MonoBehaviour {
 
 	public UnityEngine.Events.UnityAction clickedEvent;
 
+	void OnMouseDown(){
+		agentWasClicked();
+	}
+
 	public virtual void agentWasClicked(){
 	
 		Debug.Log ("agent was clicked");

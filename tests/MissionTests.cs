@@ -116,7 +116,7 @@ public class MissionTests : EngineTest
         Assert.False(trigger.gameObject.activeSelf);
         Assert.Empty(markers.missionTransforms);
 
-        target.transform.Find("Armature").GetComponent<AgentClickedScript>().agentWasClicked();
+        Child<CapsuleCollider>(target.transform, "Armature").SendMessage("OnMouseDown", null);
         Assert.Equal(ObjectiveState.complete, find.objectiveState);
 
         group.setAgentAsCleared(guard);
@@ -299,7 +299,7 @@ public class MissionTests : EngineTest
         MissionManager.manager.setMissionWithIdAsActive(21);
         MissionActions actions = MissionManager.activeMissionObject.GetComponent<MissionActions>();
         clicked.mission = actions;
-        clicked.agentWasClicked();
+        cat.SendMessage("OnMouseDown", null);
         Assert.Equal(ObjectiveState.complete, find.objectiveState);
         Assert.True(cat.GetComponent<TrackaCatEmotions>().guiMarker.markerActive);
         Engine.RunFor(8f);
