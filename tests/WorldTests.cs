@@ -118,11 +118,14 @@ public class WorldTests : EngineTest
     }
 
     // Job 47: buttons pressed in the required order open a door, which the controller records and
-    // the save keeps; a button out of order only fails.
+    // the save keeps; a button out of order only fails; a save whose pizza door was opened shows it open.
     [Fact]
     public void ButtonsInOrderOpenTheDoorAndItIsRecorded()
     {
         NewSave();
+        GameSaveManager.Instance.SetStoryEventStatus(new StoryEventStatus { pizzaDoorHasBeenOpened = true });
+        Make<StoryEventController>();
+        var pizza = Make<Animator>("PizzaDoor").gameObject.AddComponent<PizzaDoorController>();
         Music();
         Make<GameProgressHandler>();
         var doors = Make<SecretDoorController>();
@@ -133,6 +136,7 @@ public class WorldTests : EngineTest
         Door(5);
         Collider player = Player();
         Engine.Run(2);
+        Assert.True(pizza.GetComponent<Animator>().GetBool("complete"));
 
         second.SendMessage("OnTriggerEnter", player);
         Assert.False(second.activated);
@@ -218,8 +222,9 @@ public class WorldTests : EngineTest
     }
 
     // Job 50: the zone's ambient loop plays and follows the player into a new zone, aggro brings
-    // the zone's action loop, the crowd gets louder with the civilians on screen; the tutorial
-    // applies the stored audio settings and saves a change.
+    // the zone's action loop, the crowd gets louder with the civilians on screen; the escape menu
+    // fades the music out and the map the crowd, and each comes back when its screen closes; the
+    // tutorial applies the stored audio settings and saves a change.
     [Fact]
     public void MusicFollowsZoneAndActionAndTheCrowd()
     {
@@ -227,7 +232,9 @@ public class WorldTests : EngineTest
 
         music.startAmbient();
         Assert.Equal("apartmentAmbient", music.mainLoopPlayer.clip.name);
-        music.playerEnteredZone(CityZone.market);
+        var market = Make<AreaCullingZone>("Market");
+        market.cityZone = CityZone.market;
+        market.SendMessage("OnTriggerEnter", Player());
         Engine.RunFor(6f);
         Assert.Equal("marketAmbient", music.mainLoopPlayer.clip.name);
         music.transitionToState(LoopState.action);
@@ -238,6 +245,23 @@ public class WorldTests : EngineTest
         music.setCivilianScreenCount(30);
         music.crowdMixer.GetFloat("CrowdVolume", out volume);
         Assert.Equal(-48f, volume);
+
+        Make<GameControls>();
+        Make<GameShortcuts>().toggleEscapeMenu();
+        Engine.RunFor(1.1f);
+        music.mainMixer.GetFloat("EscapeMenuChannelMusic", out volume);
+        Assert.Equal(-80f, volume);
+        GameShortcuts.shortcuts.toggleEscapeMenu();
+        Make<MapCameraController>().toggleMapScreen();
+        Engine.RunFor(1.1f);
+        music.mainMixer.GetFloat("EscapeMenuChannelMusic", out volume);
+        Assert.Equal(0f, volume);
+        music.crowdMixer.GetFloat("EscapeMenuChannelCrowd", out volume);
+        Assert.Equal(-80f, volume);
+        MapCameraController.controller.toggleMapScreen();
+        Engine.RunFor(1.1f);
+        music.crowdMixer.GetFloat("EscapeMenuChannelCrowd", out volume);
+        Assert.Equal(0f, volume);
 
         PlayerPrefs.SetFloat("MusicVolume", -10f);
         var tutorialObj = new GameObject("Tutorial");
