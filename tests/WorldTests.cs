@@ -247,11 +247,16 @@ public class WorldTests : EngineTest
         Assert.Equal(-48f, volume);
 
         Make<GameControls>();
-        Make<GameShortcuts>().toggleEscapeMenu();
+        Make<GameShortcuts>();
+        Input.SetKey(KeyCode.Escape, true);
         Engine.RunFor(1.1f);
         music.mainMixer.GetFloat("EscapeMenuChannelMusic", out volume);
         Assert.Equal(-80f, volume);
-        GameShortcuts.shortcuts.toggleEscapeMenu();
+        Input.SetKey(KeyCode.Escape, false);
+        Engine.Step();
+        Input.SetKey(KeyCode.Escape, true);
+        Engine.Step();
+        Input.SetKey(KeyCode.Escape, false);
         Make<MapCameraController>().toggleMapScreen();
         Engine.RunFor(1.1f);
         music.mainMixer.GetFloat("EscapeMenuChannelMusic", out volume);
