@@ -131,6 +131,31 @@ public class PlatformTests : EngineTest, IDisposable
         Assert.Equal(Constants.k_strScene_02_TitleScreen, SceneManager.GetActiveScene().name);
     }
 
+    // Job 3 (the tracker): after a level that the network manager loads, the hub is told of the
+    // loading while the level's post-load manager is enabling, and of its end once it has finished.
+    [Fact]
+    public void TrackerReportsTheNetworkLoadUntilThePostLoadInitHasFinished()
+    {
+        MakePlatformLayer();
+        SceneLoadingTracker tracker = Make<SceneLoadingTracker>();
+        NetworkManager_Custom network = Make<NetworkManager_Custom>();
+        network.onlineScene = "LEVEL01";
+        network.StartServer();
+        Engine.Step();
+        var manager = Make<ScenePostLoadInitManager>();
+        var waiter = Make<PL_OnScreenLog>();
+        manager.addBehaviourToWaitFor(waiter, 1);
+        Engine.Step();
+        Assert.Equal(SceneLoadingTracker.ESceneLoadingStatus.Initialising, tracker.SceneLoadingStatus);
+        Assert.True(m_plm.IsLoading());
+
+        manager.setTickForBehaviour(waiter);
+        Engine.Run(2);
+        Assert.Equal(SceneLoadingTracker.ESceneLoadingStatus.NotLoading, tracker.SceneLoadingStatus);
+        Assert.False(m_plm.IsLoading());
+        Assert.DoesNotContain(log, l => l.Contains("Exception"));
+    }
+
     // Job 3 (part): the post-load manager switches its scene's DelayedEnablers on and reports
     // completion once the registered behaviours have ticked through.
     [Fact]

@@ -16,6 +16,7 @@ namespace UnityEngine.Networking
             NetworkDiscovery.Reset();
             NetworkManager.singleton = null;
             NetworkManager.networkSceneName = string.Empty;
+            NetworkManager.s_LoadingSceneAsync = null;
         }
 
         /// <summary>A match made by another player's host, as NetworkMatch.CreateMatch makes it.</summary>

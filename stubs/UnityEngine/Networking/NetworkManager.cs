@@ -1,6 +1,7 @@
 // Stand-in for UNet's NetworkManager: keeps its singleton; StartHost/StartServer/StartClient and the
 // Stop calls set the flags, call the virtual callbacks that the game overrides and switch to the
-// onlineScene/offlineScene. One process plays host, server and client; no socket is opened.
+// onlineScene/offlineScene, keeping the scene load in s_LoadingSceneAsync while it runs. One process
+// plays host, server and client; no socket is opened.
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -13,6 +14,7 @@ namespace UnityEngine.Networking
     {
         public static NetworkManager singleton;
         public static string networkSceneName = string.Empty;
+        internal static AsyncOperation s_LoadingSceneAsync;
 
         public string networkAddress = "localhost";
         public int networkPort = 7777;
@@ -155,11 +157,13 @@ namespace UnityEngine.Networking
         void ChangeScene(string sceneName)
         {
             networkSceneName = sceneName;
-            SceneManager.LoadSceneAsync(sceneName).completed += op => FinishLoadScene();
+            s_LoadingSceneAsync = SceneManager.LoadSceneAsync(sceneName);
+            s_LoadingSceneAsync.completed += op => FinishLoadScene();
         }
 
         void FinishLoadScene()
         {
+            s_LoadingSceneAsync = null;
             if (NetworkServer.active)
             {
                 NetworkServer.SpawnObjects();
