@@ -219,6 +219,9 @@ public class PlayerMovement : MonoBehaviour {
 		if(transform.parent.GetComponent<NetworkIdentity>().isLocalPlayer)
 		{
 			current = this;
+			// The level present places the local player (and, in a match, gives him the loadout).
+			if(SinglePlayerLevel.level != null) SinglePlayerLevel.level.initPlayer(transform.parent.gameObject);
+			if(MultiplayerLevel.level != null) MultiplayerLevel.level.initPlayer(transform.parent.gameObject);
 		}
 		
 		if (sync.isLocal() || !isNetworked) {

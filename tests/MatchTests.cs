@@ -216,9 +216,6 @@ public class MatchTests : EngineTest
         go.SetActive(true);
         GameObject armature = PlayerTests.Scene.Player();
         Engine.Step();
-
-        level.initPlayer(armature.transform.parent.gameObject);
-        Engine.Step();
         PlayerWeaponInventory inventory = armature.GetComponent<PlayerWeaponInventory>();
         Assert.Equal(new Vector3(7, 0, 7), armature.transform.position);
         Assert.False(inventory.addWeaponToBelt(PlayerTests.Scene.pistol, false));

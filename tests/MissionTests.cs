@@ -492,28 +492,29 @@ public class MissionTests : EngineTest
         Assert.True(prerequisites.getPrerequisitesMet());
     }
 
-    // Job 37: the player starts at the spawn stored in the save, else at the level's spawn.
+    // Job 37: the local player starts at the spawn stored in the save, else at the level's spawn.
     [Fact]
     public void LevelPlacesThePlayerAtTheStoredSpawnElseTheLevelSpawn()
     {
-        ScreenTests.NewSave();
+        PlayerTests.Scene.World();
         GameObject spawn = new GameObject("PlayerSpawn");
         spawn.transform.position = new Vector3(1f, 2f, 3f);
-        SinglePlayerLevel level = Scene<SinglePlayerLevel>("Level", l =>
+        Scene<SinglePlayerLevel>("Level", l =>
         {
             l.playerSpawn = spawn;
             l.shouldAutoStartMusic = false;
         });
-        GameObject player = new GameObject("Player");
         Make<SpawnPointController>();
-        level.initPlayer(player);
-        Assert.Equal(spawn.transform.position, player.transform.position);
+        Transform player = PlayerTests.Scene.Player().transform.parent;
+        Engine.Step();
+        Assert.Equal(spawn.transform.position, player.position);
+        Assert.Same(player.gameObject, ScoreBoard.ownPlayer);
 
         GameSaveManager.Instance.GetSpawnPointsStatus().startSpawn = new Vector3(40f, 0f, -8f);
         Make<SpawnPointController>();
-        level.initPlayer(player);
-        Assert.Equal(new Vector3(40f, 0f, -8f), player.transform.position);
-        Assert.Same(player, ScoreBoard.ownPlayer);
+        player = PlayerTests.Scene.Player().transform.parent;
+        Engine.Step();
+        Assert.Equal(new Vector3(40f, 0f, -8f), player.position);
     }
 
     /// <summary>The race canvas with its texts and tag prefabs, inside its wrapper.</summary>
