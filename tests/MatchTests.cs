@@ -227,13 +227,15 @@ public class MatchTests : EngineTest
     }
 
     [Fact]
-    public void AmmoPad_TheBoxThePlayerPicksUpComesBack()
+    public void AmmoPad_TheBoxGivesThePadsAmountAndComesBack()
     {
         PlayerTests.Scene.World();
         GameObject armature = PlayerTests.Scene.Player();
         AmmoSpawnPad pad = Make<AmmoSpawnPad>();
         pad.ammoBox = At(pad.gameObject, "AmmoBox");
         pad.respawnTime = 2f;
+        pad.weaponTypeToSpawn = WeaponType.pistol;
+        pad.ammoAmountToSpawn = 30;
         AmmoPickup box = At(pad.ammoBox, "AmmoBoxCollider").AddComponent<AmmoPickup>();
         box.parentPad = pad;
         PlayerWeaponInventory inventory = armature.GetComponent<PlayerWeaponInventory>();
@@ -241,8 +243,10 @@ public class MatchTests : EngineTest
         inventory.ammoPickupPopupPrefab.AddComponent<AmmoPickupPopup>().amountText = inventory.ammoPickupPopupPrefab.AddComponent<Text>();
         Engine.Step();
 
+        int pistolAmmo = inventory.pistolAmmo;
         inventory.OnTriggerEnter(box.gameObject.AddComponent<BoxCollider>());
         Engine.RunFor(1f);
+        Assert.Equal(pistolAmmo + 30, inventory.pistolAmmo);
         Assert.False(pad.ammoBox.activeSelf);
         Engine.RunFor(1.1f);
         Assert.True(pad.ammoBox.activeSelf);
