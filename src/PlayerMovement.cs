@@ -223,6 +223,8 @@ public class PlayerMovement : MonoBehaviour {
 			if(SinglePlayerLevel.level != null) SinglePlayerLevel.level.initPlayer(transform.parent.gameObject);
 			if(MultiplayerLevel.level != null) MultiplayerLevel.level.initPlayer(transform.parent.gameObject);
 		}
+		// Every player of a royale match is counted in, alive, as he starts.
+		if(RoyaleCanvas.shared != null) RoyaleCanvas.shared.tryToAddPlayer(this);
 		
 		if (sync.isLocal() || !isNetworked) {
 

@@ -257,20 +257,20 @@ public class MatchTests : EngineTest
 
     PlayerMovement RoyalePlayer(string name)
     {
-        NetworkInstanceId id = Player(name);
-        GameObject armature = At(NetworkServer.FindLocalObject(id), "Armature");
-        armature.SetActive(false);
-        PlayerMovement movement = armature.AddComponent<PlayerMovement>();
-        movement.enabled = false;
-        armature.SetActive(true);
-        RoyaleCanvas.shared.tryToAddPlayer(movement);
-        return movement;
+        GameObject armature = PlayerTests.Scene.Player();
+        CharacterDetails details = armature.transform.parent.gameObject.AddComponent<CharacterDetails>();
+        details.agentType = AgentType.Player;
+        details.charName = name;
+        board.addPlayer(name, details.netId, string.Empty);
+        return armature.GetComponent<PlayerMovement>();
     }
 
     [Fact]
     public void Job55_TheRingClosesInStages_OutsideItACountdownRuns_TheLastPlayerWins()
     {
-        MakeMatch();
+        PlayerTests.Scene.World();
+        PlayerTests.Scene.Strings();
+        MakeMatch(false);
         ApplicationModel.gameType = GameType.server;
         var circle = new GameObject("DeathCircle");
         circle.SetActive(false);
@@ -301,6 +301,7 @@ public class MatchTests : EngineTest
         Assert.Equal("00:00", countdown.text);
 
         PlayerMovement ann = RoyalePlayer("Ann"), bob = RoyalePlayer("Bob"), cat = RoyalePlayer("Cat");
+        Engine.Step();
         royale.playerDied(ann);
         Engine.Run(2);
         Assert.False(gameOver.showing);
