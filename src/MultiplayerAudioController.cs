@@ -28,6 +28,17 @@ public class MultiplayerAudioController : MonoBehaviour
         loadAudioStatus();
     }
 
+    /// <summary>
+    /// Leaving the settings saves their changes and asks for an autosave, as the main menu does.
+    /// </summary>
+    void OnDisable()
+    {
+        if (checkIfChangedAndSave())
+        {
+            GameSaveManager.Instance.RequestAutoSave();
+        }
+    }
+
     public void loadAudioStatus()
     {
         GameAudioSettings audioSettings = GameSaveManager.Instance.GetGameAudioSettings();

@@ -130,7 +130,7 @@ public class MatchTests : EngineTest
     // ---- 58. Multiplayer audio settings ----
 
     [Fact]
-    public void Job58_AudioSettingsLoadAndAreSavedWhenChanged()
+    public void Job58_AudioSettingsLoadAndAreSavedOnLeavingThem()
     {
         GameSaveManager.CreateInstance();
         GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
@@ -155,9 +155,12 @@ public class MatchTests : EngineTest
         float music;
         audio.mainMixer.GetFloat("MusicVolume", out music);
         Assert.Equal(-80f, music);
-        Assert.True(audio.checkIfChangedAndSave());
+        // The platform's hub and user data (no user signed in), then the player leaves the settings.
+        foreach (System.Type t in new[] { typeof(PLManager), typeof(PL_IdentityManager), typeof(PLID_UserDataManager) }) new GameObject(t.Name).AddComponent(t);
+        go.SetActive(false);
         Assert.Equal(-40f, GameSaveManager.Instance.GetGameAudioSettings().musicVolume);
-        Assert.False(audio.checkIfChangedAndSave());
+        Assert.NotEqual(PLManager.EAutoSaveStatus.Idle, PLManager.Get().CheckAutoSaveProgress());
+        NoExceptions();
     }
 
     // ---- 54. Match setup ----
