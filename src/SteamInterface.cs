@@ -590,8 +590,8 @@ public class SteamInterface : MonoBehaviour {
 
 			Grenade cGrenade = cMap.possibleGrenadeSpawns [e];
 			if (cGrenade != null) {
-				isFirstPossible = true;
 				spawnAbleWeaponStr += string.Empty + (isFirstPossible == true ? "#" : string.Empty) + ((int)WeaponType.grenade) + "," + cGrenade.id;
+				isFirstPossible = true;
 			}
 
 		}

@@ -156,7 +156,7 @@ public class OnlineTests : EngineTest
         GameSaveManager.CreateInstance();
         GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
         Make<WeaponRegistry>().weaponArray = new[] { new Weapon { weaponName = "Pistol", weaponClass = WeaponType.pistol } };
-        Make<GrenadeRegistry>();
+        Make<GrenadeRegistry>().grenadeArray = new[] { new Grenade { id = 1 } };
         Make<SteamManager>();
         Make<SteamInterface>();
         var nm = new GameObject("NetworkManager");
@@ -310,6 +310,8 @@ public class OnlineTests : EngineTest
         SteamMatchmaking.RequestLobbyList();
         CSteamID hosted = SteamMatchmaking.GetLobbyByIndex(0);
         Assert.Equal(SteamUser.GetSteamID().ToString(), SteamMatchmaking.GetLobbyData(hosted, "HostId"));
+        // The default pickups that the registries hold are grenade 1 alone: a member reads "type,id".
+        Assert.Equal("6,1", SteamMatchmaking.GetLobbyData(hosted, "PickupLoadout"));
 
         CSteamID eve = SteamHost.AddUser("Eve");
         SteamHost.Join(hosted, eve);
