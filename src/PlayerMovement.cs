@@ -219,7 +219,12 @@ public class PlayerMovement : MonoBehaviour {
 		if(transform.parent.GetComponent<NetworkIdentity>().isLocalPlayer)
 		{
 			current = this;
+			// The level present places the local player (and, in a match, gives him the loadout).
+			if(SinglePlayerLevel.level != null) SinglePlayerLevel.level.initPlayer(transform.parent.gameObject);
+			if(MultiplayerLevel.level != null) MultiplayerLevel.level.initPlayer(transform.parent.gameObject);
 		}
+		// Every player of a royale match is counted in, alive, as he starts.
+		if(RoyaleCanvas.shared != null) RoyaleCanvas.shared.tryToAddPlayer(this);
 		
 		if (sync.isLocal() || !isNetworked) {
 

@@ -130,7 +130,7 @@ public class MatchTests : EngineTest
     // ---- 58. Multiplayer audio settings ----
 
     [Fact]
-    public void Job58_AudioSettingsLoadAndAreSavedWhenChanged()
+    public void Job58_AudioSettingsLoadAndAreSavedOnLeavingThem()
     {
         GameSaveManager.CreateInstance();
         GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
@@ -155,9 +155,12 @@ public class MatchTests : EngineTest
         float music;
         audio.mainMixer.GetFloat("MusicVolume", out music);
         Assert.Equal(-80f, music);
-        Assert.True(audio.checkIfChangedAndSave());
+        // The platform's hub and user data (no user signed in), then the player leaves the settings.
+        foreach (System.Type t in new[] { typeof(PLManager), typeof(PL_IdentityManager), typeof(PLID_UserDataManager) }) new GameObject(t.Name).AddComponent(t);
+        go.SetActive(false);
         Assert.Equal(-40f, GameSaveManager.Instance.GetGameAudioSettings().musicVolume);
-        Assert.False(audio.checkIfChangedAndSave());
+        Assert.NotEqual(PLManager.EAutoSaveStatus.Idle, PLManager.Get().CheckAutoSaveProgress());
+        NoExceptions();
     }
 
     // ---- 54. Match setup ----
@@ -216,9 +219,6 @@ public class MatchTests : EngineTest
         go.SetActive(true);
         GameObject armature = PlayerTests.Scene.Player();
         Engine.Step();
-
-        level.initPlayer(armature.transform.parent.gameObject);
-        Engine.Step();
         PlayerWeaponInventory inventory = armature.GetComponent<PlayerWeaponInventory>();
         Assert.Equal(new Vector3(7, 0, 7), armature.transform.position);
         Assert.False(inventory.addWeaponToBelt(PlayerTests.Scene.pistol, false));
@@ -230,13 +230,15 @@ public class MatchTests : EngineTest
     }
 
     [Fact]
-    public void AmmoPad_TheBoxThePlayerPicksUpComesBack()
+    public void AmmoPad_TheBoxGivesThePadsAmountAndComesBack()
     {
         PlayerTests.Scene.World();
         GameObject armature = PlayerTests.Scene.Player();
         AmmoSpawnPad pad = Make<AmmoSpawnPad>();
         pad.ammoBox = At(pad.gameObject, "AmmoBox");
         pad.respawnTime = 2f;
+        pad.weaponTypeToSpawn = WeaponType.pistol;
+        pad.ammoAmountToSpawn = 30;
         AmmoPickup box = At(pad.ammoBox, "AmmoBoxCollider").AddComponent<AmmoPickup>();
         box.parentPad = pad;
         PlayerWeaponInventory inventory = armature.GetComponent<PlayerWeaponInventory>();
@@ -244,8 +246,10 @@ public class MatchTests : EngineTest
         inventory.ammoPickupPopupPrefab.AddComponent<AmmoPickupPopup>().amountText = inventory.ammoPickupPopupPrefab.AddComponent<Text>();
         Engine.Step();
 
+        int pistolAmmo = inventory.pistolAmmo;
         inventory.OnTriggerEnter(box.gameObject.AddComponent<BoxCollider>());
         Engine.RunFor(1f);
+        Assert.Equal(pistolAmmo + 30, inventory.pistolAmmo);
         Assert.False(pad.ammoBox.activeSelf);
         Engine.RunFor(1.1f);
         Assert.True(pad.ammoBox.activeSelf);
@@ -256,20 +260,20 @@ public class MatchTests : EngineTest
 
     PlayerMovement RoyalePlayer(string name)
     {
-        NetworkInstanceId id = Player(name);
-        GameObject armature = At(NetworkServer.FindLocalObject(id), "Armature");
-        armature.SetActive(false);
-        PlayerMovement movement = armature.AddComponent<PlayerMovement>();
-        movement.enabled = false;
-        armature.SetActive(true);
-        RoyaleCanvas.shared.tryToAddPlayer(movement);
-        return movement;
+        GameObject armature = PlayerTests.Scene.Player();
+        CharacterDetails details = armature.transform.parent.gameObject.AddComponent<CharacterDetails>();
+        details.agentType = AgentType.Player;
+        details.charName = name;
+        board.addPlayer(name, details.netId, string.Empty);
+        return armature.GetComponent<PlayerMovement>();
     }
 
     [Fact]
     public void Job55_TheRingClosesInStages_OutsideItACountdownRuns_TheLastPlayerWins()
     {
-        MakeMatch();
+        PlayerTests.Scene.World();
+        PlayerTests.Scene.Strings();
+        MakeMatch(false);
         ApplicationModel.gameType = GameType.server;
         var circle = new GameObject("DeathCircle");
         circle.SetActive(false);
@@ -300,6 +304,7 @@ public class MatchTests : EngineTest
         Assert.Equal("00:00", countdown.text);
 
         PlayerMovement ann = RoyalePlayer("Ann"), bob = RoyalePlayer("Bob"), cat = RoyalePlayer("Cat");
+        Engine.Step();
         royale.playerDied(ann);
         Engine.Run(2);
         Assert.False(gameOver.showing);
