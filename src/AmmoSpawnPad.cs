@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A pad in a multiplayer level that offers ammo of one weapon type. The level sets the amount
-/// from the match's loadout; once the ammo box is picked up it comes back after respawnTime.
+/// from the match's loadout, and the box picked up gives it; the box comes back after respawnTime.
 /// </summary>
 public class AmmoSpawnPad : MonoBehaviour
 {
@@ -13,6 +13,9 @@ public class AmmoSpawnPad : MonoBehaviour
 
 	public void ammoPickedUp()
 	{
+		AmmoPickup box = ammoBox.GetComponentInChildren<AmmoPickup>();
+		box.ammoType = weaponTypeToSpawn;
+		box.ammoAmount = ammoAmountToSpawn;
 		ammoBox.SetActive(false);
 		Invoke("respawnAmmo", respawnTime);
 	}

@@ -370,9 +370,6 @@ public class PlayerWeaponInventory : WeaponInventory
         if (pickup.parentPad != null)
         {
           pickup.parentPad.ammoPickedUp();
-          // A pad's box gives the pad's amount and type, which the level sets from the loadout.
-          pickup.ammoAmount = pickup.parentPad.ammoAmountToSpawn;
-          pickup.ammoType = pickup.parentPad.weaponTypeToSpawn;
         }
 
         pickup.suckUpToObject(gameObject);
