@@ -52,8 +52,9 @@ public class AgentEnforcerReactions : MonoBehaviour {
 		if (!markedForRagdoll) {
 			markedForRagdoll = true;
 			if (pathing) {
-				if (GetComponent<EmotionalController> ()) {
-					GetComponent<EmotionalController> ().setDead ();
+				EmotionalController emotions = GetComponent<EmotionalController> ();
+				if (emotions) {
+					emotions.setDead ();
 				}
 				pathing.isRagdolling = true;
 				if (pathing.agent) {

@@ -81,13 +81,16 @@ public class CulledArea : MonoBehaviour
 		foreach (Transform child in transform)
 		{
 			Streamer streamer = child.GetComponent<Streamer>();
-			if (streamer != null && active)
+			if (streamer != null)
 			{
-				streamer.startEnable();
-			}
-			else if (streamer != null)
-			{
-				streamer.startDisable();
+				if (active)
+				{
+					streamer.startEnable();
+				}
+				else
+				{
+					streamer.startDisable();
+				}
 			}
 			else if (child.GetComponent<AreaCullingBoundSphere>() == null)
 			{
