@@ -156,12 +156,12 @@ public class ArenaDeathMatch :  MissionActions
             } else
             {
                 BodyGuardPathing enemyBg = agentsInDeathmatch[randomI];
-                while (enemyBg == bg)
+                while (enemyBg == bg && agentsInDeathmatch.Count > 1)
                 {
                     randomI = Random.Range(0, agentsInDeathmatch.Count);
                     enemyBg = agentsInDeathmatch[randomI];
                 }
-                bg.ballistics.setHunting(enemyBg.gameObject);
+                bg.ballistics.setHunting(enemyBg == bg ? PlayerMovement.current.gameObject : enemyBg.gameObject);
             }
 
         }
