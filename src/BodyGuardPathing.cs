@@ -344,8 +344,9 @@ public class BodyGuardPathing : AgentEnforcerPathing {
 		targetsPathing.bodyGuardDidDie (this.gameObject);
 		cover.comeOutOfCover();
 		behavior.setBehaviourState (GuardBehaviourState.dead);
-		// The mask below is built after this layer change, so the overlap sphere finds colliders
-		// on the PanicAgent layer.
+		// The layer is saved before this change, so the overlap sphere below still finds
+		// colliders on the guards' own layer.
+		int guardLayer = this.gameObject.layer;
 		this.gameObject.layer = LayerMask.NameToLayer("PanicAgent");
 		if (guardingArea) {
 			guardingArea.guardDidDie(this.gameObject.transform.parent.gameObject);
@@ -364,7 +365,7 @@ public class BodyGuardPathing : AgentEnforcerPathing {
 			// Set before the scan so this alert runs only once per guard, and never when a threat
 			// was already known.
 			threatDetected = true;
-			LayerMask layerMask = (LayerMask)(1 << gameObject.layer);
+			LayerMask layerMask = (LayerMask)(1 << guardLayer);
 			Collider[] colliders = Physics.OverlapSphere (transform.position, noticeBodyWithDirectLineThreshold, layerMask);
 			
 			foreach (Collider col in colliders) {
