@@ -108,7 +108,7 @@ public class BodyGuardPathingStanding : BodyGuardPathing {
 
 	public override void protectFromDanger (GameObject threat, bool overrideReaction)
 	{
-		atPost = false;
+		atPost = true;
 		base.protectFromDanger (threat, overrideReaction);
 	}
 }
