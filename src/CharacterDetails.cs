@@ -24,8 +24,8 @@ public class CharacterDetails : NetworkBehaviour {
     /// takes the player off the scoreboard.
     /// </summary>
     public override void OnNetworkDestroy(){
-        if(!markedForDeletion){
-            CmdRemovePlayer(netId);
+        if(!markedForDeletion && isServer){
+            ScoreBoard.shared.removePlayer(netId);
         }
     }
 		
