@@ -39,9 +39,9 @@ public class CivilianLegacyAnimation : AgentAnimationController {
 			if (this.agent != null) {
 		
 				if(agent.speed != 0){
-					// This reduces to 2.4 - (agent.speed - speed). With agent.speed 3.5 and speed
-					// 2, the rate is 2.4 - 1.5 = 0.9. At full agent speed the rate is 2.4.
-					legacyAnim[walk].speed = 2.4f - (agent.speed * (1-speed/agent.speed));
+					// This scales 2.4 by speed / agent.speed. With agent.speed 3.5 and speed
+					// 2, the rate is about 1.37. At full agent speed the rate is 2.4.
+					legacyAnim[walk].speed = 2.4f * (speed / agent.speed);
 				}
 				else{
 					// Here agent.speed is 0, so the rate stays at 2.4.
