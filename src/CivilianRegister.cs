@@ -201,11 +201,15 @@ public class CivilianRegister : MonoBehaviour
         {
             spawnCullGroup.Dispose();
             spawnCullGroup = null;
+            visibleSpawners.Clear();
+            spawnCullGroup = new CullingGroup();
+            spawnCullGroup.targetCamera = Camera.main;
+            spawnCullGroup.SetBoundingSpheres(spawnerSpheres);
+            spawnCullGroup.SetBoundingSphereCount(civilianSpawnPositions.Length);
+            spawnCullGroup.onStateChanged = spawnerSphereStateChanged;
         }
         civilianCullGroup = new CullingGroup();
         civilianCullGroup.targetCamera = Camera.main;
-        spheres = new BoundingSphere[numberOfCiviliansToSpawn];
-        civSpheres = new CivSphereDetails[numberOfCiviliansToSpawn];
 
         // Spawner occupancy is cleared so the placeholder pass below counts caps from zero.
         foreach (GameObject obj in civilianSpawnPositions)
@@ -242,6 +246,11 @@ public class CivilianRegister : MonoBehaviour
                         }
 
                         cSphere.sphereActive = false;
+                        cSphere.currentDetails = null;
+                        if (pathing && !reuseableCivs.Contains(pathing))
+                        {
+                            reuseableCivs.Add(pathing);
+                        }
                         e.position = hiddenGatherPointObject.transform.position;
                     }
                 }
@@ -249,6 +258,8 @@ public class CivilianRegister : MonoBehaviour
             }
         }
 
+        spheres = new BoundingSphere[numberOfCiviliansToSpawn];
+        civSpheres = new CivSphereDetails[numberOfCiviliansToSpawn];
         for (int i = 0; i < numberOfCiviliansToSpawn; i++)
         {
             spawnPlaceHolderAtRandomWaypoint(i);
@@ -566,6 +577,10 @@ public class CivilianRegister : MonoBehaviour
                 return;
             }
             CivSphereDetails details = civSpheres[index];
+            if (details == null)
+            {
+                return;
+            }
             // The visible count goes up before a body is found, and the hide branch lowers it
             // regardless, so these counters follow sphere visibility rather than attached bodies.
             numberOfVisibleCivs += 1;
@@ -784,6 +799,10 @@ public class CivilianRegister : MonoBehaviour
         {
             BoundingSphere sp = spheres[index];
             if (someCivsHidden && boxBounds.Contains(sp.position))
+            {
+                return;
+            }
+            if (civSpheres[index] == null)
             {
                 return;
             }
