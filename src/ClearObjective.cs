@@ -31,12 +31,12 @@ public class ClearObjective :  MonoBehaviour
                 if (armature)
                 {
                     AgentEnforcerPathing t = armature.GetComponent<AgentEnforcerPathing>();
-                    if (t)
+                    if (t && targetsToClear.IndexOf(child.gameObject) == -1)
                     {
                         targetsToClear.Add(child.gameObject);
                     }
                     MiniTankBallistics lm = armature.GetComponent<MiniTankBallistics>();
-                    if (lm)
+                    if (lm && logicMinisToClear.IndexOf(child.gameObject) == -1)
                     {
                         logicMinisToClear.Add(child.gameObject);
                     }
@@ -45,7 +45,7 @@ public class ClearObjective :  MonoBehaviour
                 if (strut)
                 {
                     TankBallistics lm = strut.GetComponent<TankBallistics>();
-                    if (lm)
+                    if (lm && maxLogicsToClear.IndexOf(child.gameObject) == -1)
                     {
                         maxLogicsToClear.Add(child.gameObject);
                     }
