@@ -43,6 +43,7 @@ public class CoverScript : MonoBehaviour {
 	public Vector3 threatPosition;
 
 	NavMeshAgent agent;
+	bool hideTimerRunning;
 
 	public virtual void Awake(){
 		agent = GetComponent<NavMeshAgent>();
@@ -229,7 +230,8 @@ public class CoverScript : MonoBehaviour {
 						return cs.peekPoint.transform.position;
 					} else {
 						//crouchcover
-						if (coverObjectToUse.GetComponent<CoverZone> ().isCrouchCover) {
+						if (coverObjectToUse.GetComponent<CoverZone> ().isCrouchCover && !hideTimerRunning) {
+							hideTimerRunning = true;
 							standingToPeek ();
 						}
 						return cs.transform.position;
@@ -299,6 +301,7 @@ public class CoverScript : MonoBehaviour {
 	}
 	public IEnumerator waitBeforeGoBackIntoCover(float timeToPeekFor){
 		yield return new WaitForSeconds (timeToPeekFor);
+		hideTimerRunning = false;
 		peekState = PeekState.startPeek;
 	}
 
@@ -426,6 +429,7 @@ public class CoverScript : MonoBehaviour {
 		atEdgePoint = false;
 		stopCrouchingInCover ();
 		peekState = PeekState.none;
+		hideTimerRunning = false;
 
 		if (coverZoneEdgePoint != null) {
 			coverZoneEdgePoint.GetComponent<CoverZoneEdgePoint> ().agentUsingPoint = null;
