@@ -64,7 +64,7 @@ public class CustomOffMeshLinkBehaviour : MonoBehaviour {
 								// Check if we're going uphill or downhill and get the velocity from the appropriate curve
 								bool goingDownHill = false;
 								if (data.endPos.y < data.startPos.y) { goingDownHill = true; speedCurve = curveProf.downhillSpeedCurve; }
-								else { goingDownHill = true; speedCurve = curveProf.uphillSpeedCurve; }
+								else { goingDownHill = false; speedCurve = curveProf.uphillSpeedCurve; }
 
 								//Choose move method
 								if		(method == OffMeshLinkMoveMethod.NormalSpeed)	yield return StartCoroutine(NormalSpeed(agent));
