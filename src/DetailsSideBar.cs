@@ -154,7 +154,7 @@ public class DetailsSideBar : MonoBehaviour
 	{
 		if (needsUpdate) {
 			// update the position of each spawn point icon in line with the position of the map
-			for (int i = 0; i < (worldSpawnPoints.Length); i++) {
+			for (int i = 0; i < (spawnPointObjects.Count); i++) {
 				
 				// spawnPointObjects[i] belongs to worldSpawnPoints[i] because showSpawnLocations
 				// adds one icon per point, in order.
