@@ -274,6 +274,7 @@ public class GameSaveSlot
 		cNewGameSlot.m_cInventoryStatus = new InventoryStatus();
 		cNewGameSlot.m_cMultiplayerSetupStatus = new MultiplayerSetupStatus();
 		cNewGameSlot.m_cGameAudioSettings =  new GameAudioSettings();
+		cNewGameSlot.m_cGameProgress = new GameProgress();
 
 		return cNewGameSlot;
 	}
