@@ -61,11 +61,16 @@ public class InteractiveMeshCombiner : MonoBehaviour
 		Dictionary<Material, List<MeshFilter>> dictPerMaterialList = new Dictionary<Material, List<MeshFilter>>();
 		foreach(Renderer cRenderer in acAllSubRenderers)
 		{
+			MeshFilter cFilter = cRenderer.GetComponent<MeshFilter>();
+			if (cFilter == null)
+			{
+				continue;
+			}
 			if (!dictPerMaterialList.ContainsKey(cRenderer.sharedMaterial))
 			{
 				dictPerMaterialList.Add(cRenderer.sharedMaterial, new List<MeshFilter>());
 			}
-			dictPerMaterialList[cRenderer.sharedMaterial].Add(cRenderer.GetComponent<MeshFilter>());
+			dictPerMaterialList[cRenderer.sharedMaterial].Add(cFilter);
 		}
 
 		Material[] acMaterialsToCombine = new Material[dictPerMaterialList.Keys.Count];
@@ -85,6 +90,7 @@ public class InteractiveMeshCombiner : MonoBehaviour
 				GameObject cNewGo = new GameObject(cCurrentMaterial.name);
 				cNewGo.transform.position = transform.position;
 				cNewGo.transform.rotation = transform.rotation;
+				cNewGo.transform.localScale = transform.lossyScale;
 				cNewGo.transform.parent = cCombinedMeshesRoot.transform;
 
 				MeshRenderer cCombinedRenderer = cNewGo.AddComponent<MeshRenderer>();
