@@ -28,7 +28,7 @@ public class LobbyPlayer
 
 	public override int GetHashCode()
 	{
-		return this.playerAddress.GetHashCode();
+		return this.playerName.GetHashCode();
 	}
 
 	public string playerName;
