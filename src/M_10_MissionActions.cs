@@ -156,6 +156,11 @@ public class M_10_MissionActions : MissionActions {
     public override void clearBeforeDeletion ()
     {
         showGuiStuff ();
+        LerpFollowTarget.shared.uiCam.enabled = true;
+
+        if (CinematicCamera.frozenForCinematic && TipsCanvas.shared != null) {
+            TipsCanvas.shared.resumeTip ();
+        }
 
         PlayerRotation.current.cinematicCameraActive = false;
         PlayerRotation.current.cinematicCameraObject = null;
