@@ -44,7 +44,7 @@ public class M_13_MissionActions : MissionActions {
         // areas; the status check only logs.
         if (NavMesh.SamplePosition (courier1Target.transform.position, out hitNearStart, 5f, courier1Agent.areaMask)) {
 
-            NavMesh.CalculatePath (courier1Armature.transform.position, courier1Target.transform.position, courier1Agent.areaMask, courier1Path);
+            NavMesh.CalculatePath (courier1Armature.transform.position, hitNearStart.position, courier1Agent.areaMask, courier1Path);
 
             if (courier1Path.status != NavMeshPathStatus.PathPartial && courier1Path.status != NavMeshPathStatus.PathInvalid) {
                 Debug.Log ("courier1Path calculated");
@@ -55,7 +55,7 @@ public class M_13_MissionActions : MissionActions {
         NavMeshHit hitNearStart2;
         if (NavMesh.SamplePosition (courier2Target.transform.position, out hitNearStart2, 5f, courier2Agent.areaMask)) {
 
-            NavMesh.CalculatePath (courier2Armature.transform.position, courier2Target.transform.position, courier2Agent.areaMask, courier2Path);
+            NavMesh.CalculatePath (courier2Armature.transform.position, hitNearStart2.position, courier2Agent.areaMask, courier2Path);
 
             if (courier2Path.status != NavMeshPathStatus.PathPartial && courier2Path.status != NavMeshPathStatus.PathInvalid) {
                 Debug.Log ("courier2Path calculated");
@@ -66,7 +66,7 @@ public class M_13_MissionActions : MissionActions {
         NavMeshHit hitNearStart3;
         if (NavMesh.SamplePosition (courier3Target.transform.position, out hitNearStart3, 5f, courier3Agent.areaMask)) {
 
-            NavMesh.CalculatePath (courier3Armature.transform.position, courier3Target.transform.position, courier3Agent.areaMask, courier3Path);
+            NavMesh.CalculatePath (courier3Armature.transform.position, hitNearStart3.position, courier3Agent.areaMask, courier3Path);
 
             if (courier3Path.status != NavMeshPathStatus.PathPartial && courier3Path.status != NavMeshPathStatus.PathInvalid) {
                 Debug.Log ("courier3Path calculated");
