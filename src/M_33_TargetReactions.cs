@@ -22,7 +22,7 @@ public class M_33_TargetReactions : TargetReactions {
 			if(killerObj.GetComponent<NetworkIdentity>().isLocalPlayer){
 				MissionUpdate.shared.failMission(LocalizableStrings.shared.getStringForStringCode("VELVELOR_MISSIONFAILED_33_0"));
 			}else{
-				Debug.Log("killer:"+killerObj.transform.parent.gameObject);
+				Debug.Log("killer:"+killerObj);
 				// The owner id resolves to Bart's parent object, not the bartArm child, so the
 				// comparison uses the parent.
 				if(killerObj == mission.bartArm.transform.parent.gameObject){
