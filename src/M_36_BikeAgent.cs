@@ -277,7 +277,7 @@ public class M_36_BikeAgent : MonoBehaviour {
                 }
             }
 
-            mainBody.localRotation = Quaternion.Euler(mainBody.localRotation.x,newRotationValue,mainBody.localRotation.z);
+            mainBody.localRotation = Quaternion.Euler(mainBody.localRotation.eulerAngles.x,newRotationValue,mainBody.localRotation.eulerAngles.z);
             if(goingRightInOpposingAxis == false) {
                 Vector3 upRightRotation = new Vector3(bikeBodyDefaultRotation.eulerAngles.x, mainBody.localRotation.eulerAngles.y, bikeBodyDefaultRotation.eulerAngles.z - 25f);
                 mainBody.localRotation = Quaternion.Lerp(mainBody.localRotation, Quaternion.Euler(upRightRotation), upRightLerpSpeed * Time.fixedDeltaTime / StaticMethods.getFixedRateModifier());
