@@ -276,7 +276,9 @@ public class M_36_MissionActions : MissionActions
 	public override void cancelCallback()
 	{
 		// Stops a later dismount from failing a mission that has already been cancelled.
-		BikeMovement.playerBike.getOffBikeAction = null;
+		if (BikeMovement.playerBike != null) {
+			BikeMovement.playerBike.getOffBikeAction = null;
+		}
 		SoundLoopController.controller.exitCinematicMusic(1.5f);
 		base.cancelCallback();
 	}
