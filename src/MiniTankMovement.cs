@@ -35,11 +35,10 @@ public class MiniTankMovement : MonoBehaviour {
 	private void Update() {
 		getAgentVelocity();
 		
-		// Tracking runs without checking the target or the agent. Engaging also needs a target and
-		// an enabled agent on the NavMesh.
-		if(behaviour.currentBehaviour == TankBehaviourState.tracking
-		|| (behaviour.currentBehaviour == TankBehaviourState.engaging
-		&& targetTransform != null && agent.enabled && agent.isOnNavMesh)
+		// Tracking and engaging both need a target and an enabled agent on the NavMesh.
+		if((behaviour.currentBehaviour == TankBehaviourState.tracking
+		|| behaviour.currentBehaviour == TankBehaviourState.engaging)
+		&& targetTransform != null && agent.enabled && agent.isOnNavMesh
 		) {	
 			// Re-paths only beyond 15 units, so inside that range the tank stops closing in and
 			// just turns.
