@@ -246,7 +246,7 @@ public class MissionAgentTracker : MonoBehaviour {
                 }
 
                 if (tempAgent.skin) {
-                    tempAgent.skin.enabled = true;
+                    tempAgent.skin.enabled = false;
                 }
 
                 EmotionalController tempemo = tempAgent.GetComponent<EmotionalController>();
