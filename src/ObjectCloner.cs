@@ -45,9 +45,9 @@ public class ObjectCloner : MonoBehaviour
 		Quaternion qRotation = m_objRootObject.transform.rotation;
 		Vector3 vNewPosition = vFirstCloneOffset;
 
-		for(int i=0; i<m_NumToClone; i++)
+		for(int i=0; i<m_NumToClone; )
 		{
-			for(int j=0; j<m_NumPerRow; j++)
+			for(int j=0; j<m_NumPerRow && i<m_NumToClone; j++)
 			{
 				GameObject objNew = Instantiate(m_objRootObject, vNewPosition, qRotation) as GameObject;
 				// Clones share the root's parent, so they sit beside it in the hierarchy.
