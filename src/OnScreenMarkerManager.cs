@@ -210,6 +210,8 @@ public class OnScreenMarkerManager : MonoBehaviour
     {
         foreach (Component miscWorldTransform in this.miscWorldTransforms)
         {
+            if (miscWorldTransform == null)
+                continue;
             GenericMarker component1 = miscWorldTransform.GetComponent<GenericMarker>();
             if (component1 != null && component1.guiMarker != null)
             {
