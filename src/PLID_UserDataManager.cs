@@ -522,6 +522,7 @@ public class PLID_UserDataManager : MonoBehaviour
 			bDirectoryWasMounted = true;
 		}
 		catch (IOException e) {}
+		catch (UnauthorizedAccessException e) {}
 
 		bool bSaveWasMounted = false;
 		if (true == bDirectoryWasMounted)
@@ -538,6 +539,7 @@ public class PLID_UserDataManager : MonoBehaviour
 				}
 			}
 			catch (IOException e) {}
+			catch (UnauthorizedAccessException e) {}
 		}
 
 		// call success
@@ -604,6 +606,7 @@ public class PLID_UserDataManager : MonoBehaviour
 			}
 		}
 		catch (IOException e) {}
+		catch (UnauthorizedAccessException e) {}
 
 		// while minimum time for save hasnt passed 
 		while (false == MinimumTimeForAutoSaveHasPassed())
@@ -649,6 +652,7 @@ public class PLID_UserDataManager : MonoBehaviour
 			}
 		}
 		catch (IOException e) {}
+		catch (UnauthorizedAccessException e) {}
 
 		// while minimum time for save hasnt passed 
 		while (false == MinimumTimeForAutoSaveHasPassed())
@@ -695,6 +699,7 @@ public class PLID_UserDataManager : MonoBehaviour
 			}
 		}
 		catch (IOException e) { }
+		catch (UnauthorizedAccessException e) { }
 
 		// while minimum time for save hasnt passed 
 		while (false == MinimumTimeForLoadHasPassed())
@@ -707,8 +712,9 @@ public class PLID_UserDataManager : MonoBehaviour
 		if (iLengthOfSave == iNumBytesRead)
 		{
 			PLManager.Get().GameSpecific.SaveDataWasLoaded(au8LoadedData);
-			fnCBOnSuccess(this, au8LoadedData);
 			SetState(EState.Available);
+			ActiveUserDataState = EActiveUserDataState.Loaded;
+			fnCBOnSuccess(this, au8LoadedData);
 		}
 		// call failure
 		else
