@@ -122,7 +122,7 @@ public class PL_LocalisationManager : MonoBehaviour
 
     void OnDestroy()
     {
-        if (PlatformLayer.Singleton<PL_LocalisationManager>.Instance != null)
+        if (PlatformLayer.Singleton<PL_LocalisationManager>.Instance == this)
         {
             PlatformLayer.Singleton<PL_LocalisationManager>.DestroyBySettingToNull();
         }
