@@ -70,69 +70,69 @@ namespace PlatformLayer
         /// <summary>
         /// Frame 0 is _WriteLine_ExtendedCallerInfo, 1 is its _Runtime wrapper, 2 is this method
         /// and 3 is the direct caller, so 4 reports the caller's caller. The category methods below
-        /// use the same count, and each has its own symbol so it can be enabled alone.
+        /// use 3 to report their direct caller, and each has its own symbol so it can be enabled alone.
         /// </summary>
         [Conditional("PL_DBGLOG_STARTUP")]
         public static void PL_StartUp(string strLogMessage, bool bDoLog = true)
         {
             if (bDoLog)
             {
-                _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+                _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
             }
         }
 
         [Conditional("PL_DBGLOG_TITLESCREEN")]
         public static void PL_TitleScreen(string strLogMessage)
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_GAMELOADING")]
         public static void PL_GameLoading(string strLogMessage)
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_USER")]
         public static void PL_User(string strLogMessage)
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DEBUG_CONTROLLER")]
         public static void PL_Controller(string strLogMessage)
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DEBUG_IDENTITY")]
         public static void PL_Identity(string strLogMessage)
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DEBUG_DIALOGS")]
         public static void PL_Dialogs(string strLogMessage)
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_USERDATA")]
         public static void PL_UserData(string strLogMessage)
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
         }
 
         [Conditional("PL_DBGLOG_UI")]
         public static void PL_UI(string strLogMessage)
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_UI_VERBOSE")]
         public static void PL_UIVerbose(string strLogMessage)
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
         }
         
         /// <summary>
@@ -142,79 +142,79 @@ namespace PlatformLayer
         [Conditional("PL_DBGLOG_ONLINE")]
         public static void PL_Online(string strLogMessage, string sColour = "orange")
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 3);
         }
 
         [Conditional("PL_DBGLOG_MPSERVICE")]
         public static void PL_MPService(string strLogMessage, string sColour = "#00cc00ff")
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_MPSERVICE_VERBOSE")]
         public static void PL_MPServiceVerbose(string strLogMessage, string sColour = "#00cc0080")
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_MPSESSION")]
         public static void PL_MPSession(string strLogMessage, string sColour = "#808000ff")
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_MPSESSION_VERBOSE")]
         public static void PL_MPSessionVerbose(string strLogMessage, string sColour = "#80800080")
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_INVITES")]
         public static void PL_Invites(string strLogMessage, string sColour = "#CC4444ff")
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_MPCHAT")]
         public static void PL_MPChat(string strLogMessage, string sColour = "orange")
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_MPCHAT_VERBOSE")]
         public static void PL_MPChatVerbose(string strLogMessage, string sColour = "#FF800080")
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_NETMANCUSTOM")]
         public static void NetManCustom(string strLogMessage, string sColour = "#FF00FFAA")
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, sColour, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_ACHIEVEMENTS")]
         public static void PL_Chieves(string strLogMessage)
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_PRESENCE")]
         public static void PL_Presence(string strLogMessage)
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_HEROSTATS")]
         public static void PL_HeroStats(string strLogMessage)
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
         }
         
         [Conditional("PL_DBGLOG_LOCALISATION")]
         public static void PL_Locs(string strLogMessage)
         {
-            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 4);
+            _WriteLine_ExtendedCallerInfo_Runtime(strLogMessage, iNumStackFramesToGetToCaller: 3);
         }
 
         /// <summary>
