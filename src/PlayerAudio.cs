@@ -248,6 +248,11 @@ public class PlayerAudio : MonoBehaviour {
 			
 		}
 		
+		// If the flag is false, stop
+		if (!playingWalk) {
+			yield break;
+		}
+		
 		// Get a random index for the sound
 		int stepIndex = Random.Range(0, walkSteps.Length);
 		
@@ -289,6 +294,11 @@ public class PlayerAudio : MonoBehaviour {
 			// If we haven't stopped, yield
 			yield return true;
 			
+		}
+		
+		// If the flag is false, stop
+		if (!playingRun) {
+			yield break;
 		}
 		
 		// Get a random index for the sound
