@@ -407,7 +407,9 @@ public class PlayerMovement : MonoBehaviour {
 
 		}
 
-		PlayerMarkerController.controller.passFloatToJumpIndicator ("speed", characterSpeed);
+		if (sync.isLocal() || !isNetworked) {
+			PlayerMarkerController.controller.passFloatToJumpIndicator ("speed", characterSpeed);
+		}
 
 	}
 
