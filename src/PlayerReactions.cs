@@ -174,30 +174,30 @@ public class PlayerReactions : MonoBehaviour {
 	/* ragdoll methods */
 
 	public void hitByBullet (Vector3 collisionPoint, Vector3 bulletVelocity, float bulletForce, NetworkInstanceId bulletOwnerId, WeaponType weaponType, float weaponSubId, bool fromExtraTrigger) {
-		// This checks the local player's frozen state through the static, not this instance's
-		// movement. Only ragdollSet changes here; the ragdoll itself comes from sync.
-		if (!PlayerMovement.current.frozenInAnim && !godMode) {
+		// This checks this instance's own frozen state through movement. Only ragdollSet changes
+		// here; the ragdoll itself comes from sync.
+		if (!movement.frozenInAnim && !godMode) {
 			sync.SetBulletRagdollPlayer(collisionPoint, bulletVelocity, bulletForce, bulletOwnerId, (int)weaponType, weaponSubId);
 			this.ragdollSet = true;
 		}
 	}
 
 	public void hitByGrenade (Vector3 forceVec, NetworkInstanceId grenadeOwnerId, int grenadeId) {
-		if (!PlayerMovement.current.frozenInAnim && !godMode) {
+		if (!movement.frozenInAnim && !godMode) {
 			sync.SetGrenadeRagdollPlayer(forceVec, grenadeOwnerId, grenadeId);
 			this.ragdollSet = true;
 		}
 	}
 
 	public void hitByMelee (Vector3 collisionPoint, Vector3 forceVec, NetworkInstanceId meleeOwnerId, float meleeWeaponSubId) {
-		if (!PlayerMovement.current.frozenInAnim && !godMode) {
+		if (!movement.frozenInAnim && !godMode) {
 			sync.SetMeleeRagdollPlayer(collisionPoint, forceVec, meleeOwnerId, meleeWeaponSubId);
 			this.ragdollSet = true;
 		}
 	}
 
 	public void hitByBike (Vector3 collisionPoint, Vector3 forceVec, NetworkInstanceId meleeOwnerId) {
-		if (!PlayerMovement.current.frozenInAnim && !godMode) {
+		if (!movement.frozenInAnim && !godMode) {
 			sync.SetBikeRagdollPlayer(collisionPoint, forceVec, meleeOwnerId);
 			this.ragdollSet = true;
 		}
