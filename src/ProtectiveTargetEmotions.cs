@@ -17,11 +17,11 @@ public class ProtectiveTargetEmotions : GenericMarker {
     }
 
     void OnDisable() {
-        OnScreenMarkerManager.manager.removeMarker(transform);
+        if(OnScreenMarkerManager.manager != null) OnScreenMarkerManager.manager.removeMarker(transform);
     }
 
     void OnDestroy() {
-        OnScreenMarkerManager.manager.removeMarker(transform);
+        if(OnScreenMarkerManager.manager != null) OnScreenMarkerManager.manager.removeMarker(transform);
     }
 
     IEnumerator waitUntilManagerReadyToAdd() {
