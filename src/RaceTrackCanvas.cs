@@ -62,7 +62,7 @@ public class RaceTrackCanvas : MonoBehaviour
                 secondsCount = 59;
             }
 
-            currentTimeText.text = string.Format("{0:00}:{1:00}:{2:00}", minutesCount, secondsCount, millisecondsCount);
+            currentTimeText.text = string.Format("{0:00}:{1:00}:{2:00}", minutesCount, Mathf.Floor(secondsCount), millisecondsCount);
         }
     }
 
@@ -135,7 +135,7 @@ public class RaceTrackCanvas : MonoBehaviour
         }
         else
         {
-            playerTime.text = "+" + string.Format("{0:0}:{1:00}", minutesRecord, secondsRecord);
+            playerTime.text = "+" + string.Format("{0:0}:{1:00}", Mathf.Floor(minutesRecord), secondsRecord);
         }
 
         if (isPlayer)
