@@ -23,6 +23,7 @@ public class RocketLifeCycle : NetworkBehaviour {
 	
 	Rigidbody body;
 	int theta;
+	bool explodeSent;
 
 	void Awake(){
 		body = GetComponent<Rigidbody>();
@@ -171,7 +172,8 @@ public class RocketLifeCycle : NetworkBehaviour {
 	}
 	
 	void OnCollisionEnter(Collision collision){
-		if(hasAuthority || isLocalPlayer || !GetComponent<ProjectileDetails>().isNetworked || isServer){
+		if(!explodeSent && (hasAuthority || isLocalPlayer || !GetComponent<ProjectileDetails>().isNetworked || isServer)){
+			explodeSent = true;
 			CmdExplodeRocketAtPositionAndThenDestroy( transform.position, GetComponent<ProjectileDetails>().ownerNetworkViewID);
 		}
 		ProjectileDetails prod = GetComponent<ProjectileDetails> ();
