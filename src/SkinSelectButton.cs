@@ -29,6 +29,8 @@ public class SkinSelectButton : MonoBehaviour {
 
     void Awake() {
         this.imgAnim = this.transform.FindChild("Skin_Image_Wrapper").GetComponent<Animator>();
+        this.skinNameText = this.transform.FindChild("TextButton").GetComponent<Text>();
+        this.skinImage = this.transform.FindChild("Skin_Image_Wrapper/Skin_Image").GetComponent<Image>();
 
     }
 
@@ -42,21 +44,27 @@ public class SkinSelectButton : MonoBehaviour {
                 if (PlayerWeaponInventory.current != null) {
                     this.skins = PlayerWeaponInventory.current.ownedWeaponSkins.ToArray();
                     this.currentIndex = PlayerWeaponInventory.current.selectedSkinIndex;
-                    this.setSelectedSkin(this.skins[this.currentIndex], false);
+                    if (this.skins.Length > 0 && this.skins.Length > this.currentIndex) {
+                        this.setSelectedSkin(this.skins[this.currentIndex], false);
+                    }
                 }
                 break;
             case SkinType.cat:
                 if (PlayerTrackaInventory.current != null) {
                     this.skins = PlayerTrackaInventory.current.ownedCatSkins.ToArray();
                     this.currentIndex = PlayerTrackaInventory.current.currentCatIndex;
-                    this.setSelectedSkin(this.skins[this.currentIndex], false);
+                    if (this.skins.Length > 0 && this.skins.Length > this.currentIndex) {
+                        this.setSelectedSkin(this.skins[this.currentIndex], false);
+                    }
                 }
                 break;
             case SkinType.coat:
                 if (PlayerClothing.current != null) {
                     this.skins = PlayerClothing.current.ownedCoatSkins.ToArray();
                     this.currentIndex = PlayerClothing.current.currentCoatIndex;
-                    this.setSelectedSkin(this.skins[this.currentIndex], false);
+                    if (this.skins.Length > 0 && this.skins.Length > this.currentIndex) {
+                        this.setSelectedSkin(this.skins[this.currentIndex], false);
+                    }
                 }
                 break;
         }
@@ -64,8 +72,6 @@ public class SkinSelectButton : MonoBehaviour {
     }
 
     void Start() {
-        this.skinNameText = this.transform.FindChild("TextButton").GetComponent<Text>();
-        this.skinImage = this.transform.FindChild("Skin_Image_Wrapper/Skin_Image").GetComponent<Image>();
         // Skips an empty list or a stored index past the end, for example index 3 with 3 skins.
         if (this.skins.Length > 0 && this.skins.Length > this.currentIndex) {
             this.setSelectedSkin(this.skins[this.currentIndex], false);
