@@ -381,12 +381,20 @@ public class SteamInterface : MonoBehaviour {
 
 	private void OnLobbyEnter(LobbyEnter_t pCallback) {
 
+		if (pCallback.m_EChatRoomEnterResponse != (uint)EChatRoomEnterResponse.k_EChatRoomEnterResponseSuccess) {
+			return;
+		}
 		m_Lobby = new CSteamID (pCallback.m_ulSteamIDLobby);
 
 	}
 
 	private void OnLobbyEnter(LobbyEnter_t pCallback, bool bIOFailure){
 
+		if (bIOFailure || pCallback.m_EChatRoomEnterResponse != (uint)EChatRoomEnterResponse.k_EChatRoomEnterResponseSuccess) {
+			Debug.LogWarning ("Steam lobby join failed");
+			joinLobbyAction = null;
+			return;
+		}
 		m_Lobby = new CSteamID (pCallback.m_ulSteamIDLobby);
 		if (MultiplayerGamePreview.shared != null) {
 			MultiplayerGameData lobbyData = getMPGameDataFromLobbyData (m_Lobby);
