@@ -133,6 +133,10 @@ public class TankEmotionController : MonoBehaviour
 					emotionAnim.SetTrigger("Aggro");
 					guiMarker.anim.SetTrigger("Aggro");
 					break;
+				case EmotionState.scanning:
+					emotionAnim.SetTrigger("Scanning");
+					guiMarker.anim.SetTrigger("Scanning");
+					break;
 				case EmotionState.protective:
 					emotionAnim.SetTrigger("Protective");
 					guiMarker.anim.SetTrigger("Protective");
