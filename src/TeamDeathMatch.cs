@@ -81,10 +81,9 @@ public class TeamDeathMatch : MissionActions
                             BodyGuardPathing bg = armature.GetComponent<BodyGuardPathing>();
                             if (bg)
                             {
-                                // The team's first agent gets the TargetPathing that every later
-                                // teammate uses as its target. Later agents depend on that first
-                                // spawn succeeding.
-                                if (a == 0)
+                                // The team's first agent that spawns gets the TargetPathing that
+                                // every later teammate uses as its target.
+                                if (target == null)
                                 {
                                     target = bg.gameObject.AddComponent<TargetPathing>();
                                     if(isPlayerTeam)
