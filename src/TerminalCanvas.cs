@@ -481,9 +481,12 @@ public class TerminalCanvas : MonoBehaviour
         {
             warningUp = true;
             transform.Find("WarningGroup").GetComponent<Animator>().SetBool("showWarning", true);
-            PLManager.Get().UIButtonHelpBar.Show(this,
-                PLUI_ButtonHelpBar.EDisplayFlags.Navigation | PLUI_ButtonHelpBar.EDisplayFlags.Confirm |
-                PLUI_ButtonHelpBar.EDisplayFlags.Back | PLUI_ButtonHelpBar.EDisplayFlags.UserName);
+            if(null != PLManager.Get())
+            {
+                PLManager.Get().UIButtonHelpBar.Show(this,
+                    PLUI_ButtonHelpBar.EDisplayFlags.Navigation | PLUI_ButtonHelpBar.EDisplayFlags.Confirm |
+                    PLUI_ButtonHelpBar.EDisplayFlags.Back | PLUI_ButtonHelpBar.EDisplayFlags.UserName);
+            }
         }
     }
 
@@ -493,7 +496,10 @@ public class TerminalCanvas : MonoBehaviour
     /// </summary>
     public void confirmChangeLossPressed()
     {
-        PLManager.Get().UIButtonHelpBar.Hide(this);
+        if(null != PLManager.Get())
+        {
+            PLManager.Get().UIButtonHelpBar.Hide(this);
+        }
         warningUp = false;
         transform.Find("WarningGroup").GetComponent<Animator>().SetBool("showWarning", false);
         MissionManager.manager.cancelCurrentMission();
@@ -503,7 +509,10 @@ public class TerminalCanvas : MonoBehaviour
 
     public void cancelChangeLossPressed()
     {
-        PLManager.Get().UIButtonHelpBar.Hide(this);
+        if(null != PLManager.Get())
+        {
+            PLManager.Get().UIButtonHelpBar.Hide(this);
+        }
         warningUp = false;
         transform.Find("WarningGroup").GetComponent<Animator>().SetBool("showWarning", false);
     }
