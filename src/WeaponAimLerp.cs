@@ -57,9 +57,8 @@ public class WeaponAimLerp : MonoBehaviour {
 			{
 			// Time to turn toward time
 			case AimRestriction.none: // Aims both
-                // && short-circuits, so pitch is only adjusted on frames where the yaw check
-                // already reports lined up.
-                linedUp = adjustHorizontallyToRotation(rotationToTurnToward) && adjustVerticallyToRotation(rotationToTurnToward);
+                // & does not short-circuit, so yaw and pitch are both adjusted every frame.
+                linedUp = adjustHorizontallyToRotation(rotationToTurnToward) & adjustVerticallyToRotation(rotationToTurnToward);
             break;
 			case AimRestriction.horizontalOnly: // Aims only horizontally
 				linedUp = adjustHorizontallyToRotation(rotationToTurnToward);
