@@ -162,7 +162,10 @@ public class WireChatCanvas : MonoBehaviour
 
     public void playOpeningSound()
     {
-        chatStart.Play();
+        if (chatStart != null)
+        {
+            chatStart.Play();
+        }
     }
 
     void OnDisable()
@@ -490,7 +493,10 @@ public class WireChatCanvas : MonoBehaviour
                 }
                 waitingForUser = false;
                 setNextEventDelayRoutine(waitBeforeNextEvent(0.0f));
-                nextSound.Play();
+                if (nextSound != null)
+                {
+                    nextSound.Play();
+                }
             }
         }
     }
@@ -530,7 +536,10 @@ public class WireChatCanvas : MonoBehaviour
             StopCoroutine(fallbackDelayRoutine);
         }
         anim.SetTrigger("wireClose");
-        skipSound.Play();
+        if (skipSound != null)
+        {
+            skipSound.Play();
+        }
     }
 
     /// <summary>
