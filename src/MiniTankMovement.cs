@@ -99,7 +99,7 @@ public class MiniTankMovement : MonoBehaviour {
 				}
 			}
 			
-			parent.localRotation = Quaternion.Euler(parent.localRotation.x, newYRotation, parent.localRotation.z);
+			parent.localRotation = Quaternion.Euler(parent.localRotation.eulerAngles.x, newYRotation, parent.localRotation.eulerAngles.z);
 		}
 	}
 	

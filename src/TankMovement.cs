@@ -118,7 +118,7 @@ public class TankMovement : MonoBehaviour
 				
 			}
 			
-			ownerTankTransform.localRotation = Quaternion.Euler(ownerTankTransform.localRotation.x, newYRotation, ownerTankTransform.localRotation.z);
+			ownerTankTransform.localRotation = Quaternion.Euler(ownerTankTransform.localRotation.eulerAngles.x, newYRotation, ownerTankTransform.localRotation.eulerAngles.z);
 		}
 	}
 }
