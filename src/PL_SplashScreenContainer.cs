@@ -81,6 +81,9 @@ public class PL_SplashScreenContainer : MonoBehaviour
 
     private void OnDestroy()
     {
-        Singleton<PL_SplashScreenContainer>.DestroyBySettingToNull();
+        if (this == Singleton<PL_SplashScreenContainer>.Instance)
+        {
+            Singleton<PL_SplashScreenContainer>.DestroyBySettingToNull();
+        }
     }
 }
