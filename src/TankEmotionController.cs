@@ -41,7 +41,10 @@ public class TankEmotionController : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		OnScreenMarkerManager.manager.removeMarker(transform);
+		if (OnScreenMarkerManager.manager != null)
+		{
+			OnScreenMarkerManager.manager.removeMarker(transform);
+		}
 	}
 	
 	public void setChill()
