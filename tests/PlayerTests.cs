@@ -366,6 +366,8 @@ public class PlayerTests : EngineTest
 
         anim.setIsMoving(false);
         Assert.False(arm.GetComponent<PlayerAudio>().isMoving);
+        Engine.Step();
+        Assert.False(walking.isPlaying);
     }
 
     /// <summary>The single player level's death and respawn parts: score board, death screen, prompt, and one coffee machine that was saved at.</summary>
