@@ -392,7 +392,7 @@ public class CharacterTests : EngineTest
 
     // Job 44: a logic mini aggroes on the player and fires at him, loses a life a rear hit and dies
     // once; a killed nemesis sinks into the floor and drops his cash; a swarm hunts the player once
-    // he sets off its trigger.
+    // he sets off its trigger, and a turret above him that it wakes turns and tilts its gun onto him.
     [Fact]
     public void MiniTankNemesisAndSwarmFight()
     {
@@ -448,15 +448,21 @@ public class CharacterTests : EngineTest
         swarmObj.AddComponent<NavMeshAgent>();
         var swarm = swarmObj.AddComponent<SwarmMovement>();
         swarm.moveUpdateInterval = 0.5f;
+        var turret = Make<TurretAgent>("Turret");
+        turret.transform.position = new Vector3(-6f, 4f, 0f);
+        turret.gunAim = Child<WeaponAimLerp>(turret.transform, "Gun");
+        turret.gunAim.aimSpeed = 5f;
+        turret.gunAim.linedUpThresholdAngle = 5f;
         var trigger = Make<SwarmTrigger>();
         trigger.swarms = new[] { swarm };
-        trigger.turretAgents = new TurretAgent[0];
+        trigger.turretAgents = new[] { turret };
         trigger.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
         Assert.True(swarm.isActive && swarm.GetComponent<Animator>().GetBool("swarmOn"));
         Assert.Equal(player.transform, swarm.targetTransform);
         Assert.False(trigger.gameObject.activeSelf);
         Engine.RunFor(3f);
         Assert.True((swarm.transform.position - player.transform.position).magnitude < 6f);
+        Assert.True(turret.gunAim.linedUp);
         Assert.Empty(log);
     }
 
