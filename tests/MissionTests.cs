@@ -178,6 +178,28 @@ public class MissionTests : EngineTest
         Assert.False(actions.tryToCompleteObjective(0));
     }
 
+    // A group that gathers its children counts a child that is also listed by hand once, so
+    // clearing him completes its objective.
+    [Fact]
+    public void ClearGroupCountsAListedChildOnce()
+    {
+        GameObject guard = Agent("Guard");
+        ClearObjective group = Scene<ClearObjective>("Group", g =>
+        {
+            g.shouldAddChildrenToGroup = true;
+            guard.transform.SetParent(g.transform);
+            guard.transform.Find("Armature").gameObject.AddComponent<AgentEnforcerPathing>();
+            g.targetsToClear.Add(guard);
+        });
+        MissionObjective clear = Objective(0, ObjectiveType.clear);
+        clear.clearGroup = group.gameObject;
+        Mission<MissionActions>(3, a => { }, clear);
+        MissionManager.manager.setMissionWithIdAsActive(3);
+
+        group.setAgentAsCleared(guard);
+        Assert.Equal(ObjectiveState.complete, clear.objectiveState);
+    }
+
     // The mission's agents are tracked: their alive state and positions are saved into the
     // mission, and the ronin rating needs all of them down.
     [Fact]
@@ -560,6 +582,8 @@ public class MissionTests : EngineTest
         canvas.startRace(3);
         Assert.Equal("1/3", LapText(canvas).text);
         Engine.RunFor(1.5f);
+        Assert.StartsWith("00:01", time.text);
+        Engine.RunFor(0.2f);
         Assert.StartsWith("00:01", time.text);
         canvas.setLap(2);
         Assert.Equal("2/3", LapText(canvas).text);
