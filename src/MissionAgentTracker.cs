@@ -100,7 +100,7 @@ public class MissionAgentTracker : MonoBehaviour {
         if (async) {
             StartCoroutine(disableAgentsAsync());
         } else {
-            enableAgentsNotAsync();
+            disableAgentsNotAsync();
         }
     }
 
@@ -210,7 +210,7 @@ public class MissionAgentTracker : MonoBehaviour {
     /// <summary>
     /// This switches agents off in one pass, like disableAgentsAsync without the per-frame yield.
     /// </summary>
-    public void enableAgentsNotAsync() {
+    public void disableAgentsNotAsync() {
 
         for (int i = 0; i < agents.Length; i++) {
             AgentEnforcerPathing tempAgent = agents[i];
