@@ -55,14 +55,14 @@ public class RaceTrackCanvas : MonoBehaviour
             float raceTimePassed = Time.time - timeAtRaceStart;
             float minutesCount = Mathf.Floor(raceTimePassed / 60f);
             float secondsCount = raceTimePassed % 60f;
-            float millisecondsCount = (secondsCount * 100) % 100;
+            float hundredthsCount = (secondsCount * 100) % 100;
             // Stops rounding in the format from showing 60 in the seconds field.
             if (secondsCount > 59)
             {
                 secondsCount = 59;
             }
 
-            currentTimeText.text = string.Format("{0:00}:{1:00}:{2:00}", minutesCount, Mathf.Floor(secondsCount), millisecondsCount);
+            currentTimeText.text = string.Format("{0:00}:{1:00}:{2:00}", minutesCount, Mathf.Floor(secondsCount), hundredthsCount);
         }
     }
 
@@ -122,11 +122,11 @@ public class RaceTrackCanvas : MonoBehaviour
         playerPos.text = string.Empty + currentPosition;
 
         float raceRecord = time;
-        float minutesRecord = raceRecord % 60f;
-        float secondsRecord = (raceRecord * 100) % 100;
-        if (minutesRecord > 59)
+        float secondsRecord = raceRecord % 60f;
+        float hundredthsRecord = (raceRecord * 100) % 100;
+        if (secondsRecord > 59)
         {
-            minutesRecord = 59;
+            secondsRecord = 59;
         }
 
         if (currentPosition == 1)
@@ -135,7 +135,7 @@ public class RaceTrackCanvas : MonoBehaviour
         }
         else
         {
-            playerTime.text = "+" + string.Format("{0:0}:{1:00}", Mathf.Floor(minutesRecord), secondsRecord);
+            playerTime.text = "+" + string.Format("{0:0}:{1:00}", Mathf.Floor(secondsRecord), hundredthsRecord);
         }
 
         if (isPlayer)
