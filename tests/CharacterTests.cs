@@ -82,7 +82,7 @@ public class CharacterTests : EngineTest
 
     static float Flat(Vector3 a, Vector3 b) { a.y = b.y = 0f; return (a - b).magnitude; }
 
-    // Job 40: guards take their ring slots around their target; a guard who sees the player turns
+    // Guards take their ring slots around their target; a guard who sees the player turns
     // the whole group on him, the shield closing between target and player; a shot guard dies;
     // culling an area streams its cover zones off and on, one a frame.
     [Fact]
@@ -157,7 +157,7 @@ public class CharacterTests : EngineTest
         armature.GetComponent<BodyGuardReactions>().hitByBullet(armature.transform.position, Vector3.forward, 1f, NetworkInstanceId.Invalid, false);
     }
 
-    // Job 42: a gang spawner's gang comes with its leader and the bodyguards he spawns; killed, it is
+    // A gang spawner's gang comes with its leader and the bodyguards he spawns; killed, it is
     // reported once and removed, and a new one comes after the respawn delay.
     [Fact]
     public void GangSpawnsIsKilledOnceAndRespawns()
@@ -235,7 +235,7 @@ public class CharacterTests : EngineTest
         Make<Animator>("TrackaCatCanvas").gameObject.AddComponent<TrackaCatCanvasController>();
     }
 
-    // Job 43: wanted points raise the level through its bands in single player, each band adding a
+    // Wanted points raise the level through its bands in single player, each band adding a
     // star and calling a drop ship with its enforcers; the level decays to the band's floor; the
     // score shows what was added.
     [Fact]
@@ -390,7 +390,7 @@ public class CharacterTests : EngineTest
         Assert.True(SoundLoopController.controller.nemesisSpawnPlayer.isPlaying);
     }
 
-    // Job 44: a logic mini aggroes on the player and fires at him, loses a life a rear hit and dies
+    // A logic mini aggroes on the player and fires at him, loses a life a rear hit and dies
     // once; a killed nemesis sinks into the floor and drops his cash; a swarm hunts the player once
     // he sets off its trigger, and a turret above him that it wakes turns and tilts its gun onto him.
     [Fact]
@@ -466,7 +466,7 @@ public class CharacterTests : EngineTest
         Assert.Empty(log);
     }
 
-    // Job 41: an emotion change fires its trigger on the agent's marker and on his screen marker,
+    // An emotion change fires its trigger on the agent's marker and on his screen marker,
     // which shows while he is not calm; a guard shot dead fires Dead.
     [Fact]
     public void EmotionChangesFireTheMarkers()
@@ -520,7 +520,7 @@ public class CharacterTests : EngineTest
         return point;
     }
 
-    // Job 38: a patrolling civilian walks his points in order and wraps; at an activity area he
+    // A patrolling civilian walks his points in order and wraps; at an activity area he
     // takes up its pose, waits, and walks on; a standing crowd spawns its civilians around it.
     [Fact]
     public void PatrolsWalkTheirPointsAndCrowdsSpawn()
@@ -572,7 +572,7 @@ public class CharacterTests : EngineTest
         Assert.Empty(log);
     }
 
-    // Job 39: a hit turns a civilian into a ragdoll that keeps the killer and gets up later; the
+    // A hit turns a civilian into a ragdoll that keeps the killer and gets up later; the
     // player's panic bubble, or a restricted area his faction may not be in, starts a civilian's panic.
     [Fact]
     public void HitCiviliansFallAndPanicSpreads()
@@ -609,7 +609,7 @@ public class CharacterTests : EngineTest
         Assert.DoesNotContain(log, line => line.Contains("Exception"));
     }
 
-    // Job 38: the civilian register builds its pool of bodies, gives them to the placeholder slots
+    // The civilian register builds its pool of bodies, gives them to the placeholder slots
     // the camera sees, takes them back when the slots leave the view, and reuses them.
     [Fact]
     public void CivilianRegisterPoolsBodiesByVisibility()
@@ -709,7 +709,7 @@ public class CharacterTests : EngineTest
         Assert.Empty(log);
     }
 
-    // Job 42 (rules): from the level's start the scaling spawner polls and spawns the gang of the
+    // From the level's start the scaling spawner polls and spawns the gang of the
     // last level the player's reputation has reached, and nothing below the first level.
     [Fact]
     public void ScalingSpawnerPicksTheGangByReputation()
@@ -737,7 +737,7 @@ public class CharacterTests : EngineTest
         Assert.Empty(log);
     }
 
-    // Job 40 (rules): a patrolling guard walks his points and wraps until threatened; a standing
+    // A patrolling guard walks his points and wraps until threatened; a standing
     // guard returns to his post and its facing; the target ignores his allies; once the threat is
     // down the danger passes and the guards calm down.
     [Fact]
@@ -779,7 +779,7 @@ public class CharacterTests : EngineTest
         Assert.Empty(log);
     }
 
-    // Job 43 (rules): wanted points count only in single player and not while the system is
+    // Wanted points count only in single player and not while the system is
     // overridden; the level is capped above the last band; evading the cops clears level and stars.
     [Fact]
     public void WantedPointsCountOnlyInSinglePlayerAndAreCapped()

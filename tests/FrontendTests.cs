@@ -45,7 +45,7 @@ public class FrontendTests : EngineTest
         return last == null ? null : last.Substring(prefix.Length);
     }
 
-    // Job 17: start-up, multiplayer, exit, and single player through a save slot into the hosted starting area.
+    // Start-up, multiplayer, exit, and single player through a save slot into the hosted starting area.
     [Fact]
     public void MainMenuStartsUpAndEachButtonLeadsOn()
     {
@@ -124,7 +124,7 @@ public class FrontendTests : EngineTest
         return value;
     }
 
-    // Job 18: the sliders set the mixers and ApplicationModel; a changed setting is saved.
+    // The sliders set the mixers and ApplicationModel; a changed setting is saved.
     [Fact]
     public void AudioSlidersSetTheMixersAndChangedValuesAreSaved()
     {
@@ -174,7 +174,7 @@ public class FrontendTests : EngineTest
         "Collectables/Weapons/Text_Number_Weapons", "Collectables/Cashdrops/Text_Number_Cashdrops", "Collectables/Portals/Text_Number_Portals",
         "Collectables/WheresThat/Text_Number_WheresThat" };
 
-    // Job 19: the progress screen fills its counts and its mission and tourism lists.
+    // The progress screen fills its counts and its mission and tourism lists.
     [Fact]
     public void ProgressScreenFillsTheCountsAndTheLists()
     {
@@ -248,7 +248,7 @@ public class FrontendTests : EngineTest
         Assert.False(menuObject.activeSelf);
     }
 
-    // Job 20: a tip shows for its trigger and hides only for its own id; the mission-accepted screen continues on a press.
+    // A tip shows for its trigger and hides only for its own id; the mission-accepted screen continues on a press.
     [Fact]
     public void TipsShowForTheirTriggerAndTheAcceptedScreenContinues()
     {
@@ -320,7 +320,7 @@ public class FrontendTests : EngineTest
         Assert.True(shown == null);
     }
 
-    // Job 21: the cheat menu shows and hides through its canvas enabler; the chosen cheat runs once it is closed.
+    // The cheat menu shows and hides through its canvas enabler; the chosen cheat runs once it is closed.
     [Fact]
     public void CheatMenuRunsTheChosenCheatOnceClosed()
     {

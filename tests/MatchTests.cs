@@ -6,7 +6,7 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Multiplayer matches (jobs 54-59): setup, royale, scoreboard, game over, audio settings and the arena modes.</summary>
+/// <summary>Multiplayer matches: setup, royale, scoreboard, game over, audio settings and the arena modes.</summary>
 public class MatchTests : EngineTest
 {
     static GameObject At(GameObject root, string path)
@@ -86,7 +86,7 @@ public class MatchTests : EngineTest
     // ---- 56. Scoreboard ----
 
     [Fact]
-    public void Job56_PlayersKillsAndDeathsReachEveryTag()
+    public void PlayersKillsAndDeathsReachEveryTag()
     {
         MakeMatch();
         NetworkInstanceId ann = Player("Ann"), bob = Player("Bob");
@@ -108,7 +108,7 @@ public class MatchTests : EngineTest
     // ---- 57. Game over ----
 
     [Fact]
-    public void Job57_TheWinnerShowsFirstAndTheOthersByKills_BackStopsTheHost()
+    public void TheWinnerShowsFirstAndTheOthersByKills_BackStopsTheHost()
     {
         MakeMatch();
         NetworkInstanceId ann = Player("Ann"), bob = Player("Bob"), cat = Player("Cat");
@@ -130,7 +130,7 @@ public class MatchTests : EngineTest
     // ---- 58. Multiplayer audio settings ----
 
     [Fact]
-    public void Job58_AudioSettingsLoadAndAreSavedOnLeavingThem()
+    public void AudioSettingsLoadAndAreSavedOnLeavingThem()
     {
         GameSaveManager.CreateInstance();
         GameSaveManager.Instance.DeserialiseSaveDataFromBytes(GameSaveManager.Instance.GetDefaultSaveDataAsBytes());
@@ -166,7 +166,7 @@ public class MatchTests : EngineTest
     // ---- 54. Match setup ----
 
     [Fact]
-    public void Job54_LoadoutAmmoReachesThePads_SpawnPointsAreFound_TheTimerRunsOut()
+    public void LoadoutAmmoReachesThePads_SpawnPointsAreFound_TheTimerRunsOut()
     {
         ApplicationModel.gameType = GameType.server;
         ApplicationModel.multiplayerGameLength = 5;
@@ -269,7 +269,7 @@ public class MatchTests : EngineTest
     }
 
     [Fact]
-    public void Job55_TheRingClosesInStages_OutsideItACountdownRuns_TheLastPlayerWins()
+    public void TheRingClosesInStages_OutsideItACountdownRuns_TheLastPlayerWins()
     {
         PlayerTests.Scene.World();
         PlayerTests.Scene.Strings();
@@ -317,7 +317,7 @@ public class MatchTests : EngineTest
     // ---- 59. Arena modes ----
 
     [Fact]
-    public void Job59_WaveModeCountsDownAndSendsTheFirstWave_AFinishedWaveStartsTheNext()
+    public void WaveModeCountsDownAndSendsTheFirstWave_AFinishedWaveStartsTheNext()
     {
         GameObject armature = ArenaScene();
         ArenaWaveMode arena = Arena<ArenaWaveMode>(a =>

@@ -60,7 +60,7 @@ public class MissionTests : EngineTest
         return player.AddComponent<CapsuleCollider>();
     }
 
-    // Job 33: names, descriptions, blurbs and prerequisites are looked up by the mission's id;
+    // Names, descriptions, blurbs and prerequisites are looked up by the mission's id;
     // without a string the id shows, without the string table the FAIL-LOCALE text.
     [Fact]
     public void MissionTextIsLocalisedById()
@@ -78,7 +78,7 @@ public class MissionTests : EngineTest
         Assert.Equal("FAIL-LOCALE-MB_14", mission.getLocalisedMissionBlurb());
     }
 
-    // Job 34: a trigger, a located agent clicked and a cleared group complete the objectives in
+    // A trigger, a located agent clicked and a cleared group complete the objectives in
     // turn; the markers follow, and the last objective completes and records the mission.
     [Fact]
     public void ObjectivesCompleteFromTheWorld()
@@ -248,7 +248,7 @@ public class MissionTests : EngineTest
         Assert.True(MissionManager.manager.checkIfMissionIsCompleted(9));
     }
 
-    // Job 35: M_18 started through MissionManager: being spotted in the restricted area skips the
+    // M_18 started through MissionManager: being spotted in the restricted area skips the
     // stealth objective, the last objective completes the mission with its debrief, and the
     // completion and rewards are recorded.
     [Fact]
@@ -281,7 +281,7 @@ public class MissionTests : EngineTest
         Assert.Equal(20, GameSaveManager.Instance.GetPurseContent().reputation);
     }
 
-    // Job 35 (M_21): clicking the lost cat completes the first objective, shows the cat's marker
+    // M_21: clicking the lost cat completes the first objective, shows the cat's marker
     // and sends it after the player; bringing it back completes the mission only after the
     // returned-cat chat, which gives the player the cat and its HUD toggle.
     [Fact]
@@ -514,7 +514,7 @@ public class MissionTests : EngineTest
         Assert.True(prerequisites.getPrerequisitesMet());
     }
 
-    // Job 37: the local player starts at the spawn stored in the save, else at the level's spawn.
+    // The local player starts at the spawn stored in the save, else at the level's spawn.
     [Fact]
     public void LevelPlacesThePlayerAtTheStoredSpawnElseTheLevelSpawn()
     {
@@ -571,7 +571,7 @@ public class MissionTests : EngineTest
         return canvas.transform.Find("TopLeftGroup/TopTopLeftWhiteBG/Lap_Group/Lap_Ammount").GetComponent<Text>();
     }
 
-    // Job 36 (the canvas part): the race canvas shows the lap and the running time.
+    // The race canvas shows the lap and the running time.
     [Fact]
     public void RaceCanvasShowsLapAndTime()
     {
@@ -589,7 +589,7 @@ public class MissionTests : EngineTest
         Assert.Equal("2/3", LapText(canvas).text);
     }
 
-    // Job 36: the checkpoints count each racer's laps, the player's lap shows, and the first
+    // The checkpoints count each racer's laps, the player's lap shows, and the first
     // racer through the finish line on the last lap wins.
     [Fact]
     public void FirstRacerToFinishAllLapsWins()

@@ -11,7 +11,7 @@ using Xunit;
 using MP = PLO_MultiPlayerService;
 using EType = PL_MPServiceChangedEvent.EType;
 
-/// <summary>Online and lobbies (jobs 12-16): the platform online layer, the Steam lobbies, LAN and the multiplayer menus.</summary>
+/// <summary>Online and lobbies: the platform online layer, the Steam lobbies, LAN and the multiplayer menus.</summary>
 public class OnlineTests : EngineTest
 {
     // ---- 16. Platform online layer ----
@@ -27,7 +27,7 @@ public class OnlineTests : EngineTest
     }
 
     [Fact]
-    public void Job16_OnlineManagerReportsItsStateAndEndpoint_ServiceInitialisesAndReportsEvents()
+    public void OnlineManagerReportsItsStateAndEndpoint_ServiceInitialisesAndReportsEvents()
     {
         MP service = MakeService();
         PL_OnlineManager online = Make<PL_OnlineManager>();
@@ -266,7 +266,7 @@ public class OnlineTests : EngineTest
     // ---- 12. Mode choice and game list ----
 
     [Fact]
-    public void Job12_ModeButtonsShowTheirScreen_ListFillsFromSteamLobbiesAndLanBroadcasts()
+    public void ModeButtonsShowTheirScreen_ListFillsFromSteamLobbiesAndLanBroadcasts()
     {
         MakeMenus();
 
@@ -299,7 +299,7 @@ public class OnlineTests : EngineTest
     // ---- 13. Lobby ----
 
     [Fact]
-    public void Job13_SteamHostHasTheLocalRow_AFriendJoinsAndBeginOpens()
+    public void SteamHostHasTheLocalRow_AFriendJoinsAndBeginOpens()
     {
         MakeMenus();
         menu.ButtonPressCreateGame();
@@ -396,7 +396,7 @@ public class OnlineTests : EngineTest
     // ---- 14. Match start ----
 
     [Fact]
-    public void Job14_LanHostHostsTheMapScene_OnlineHostPublishesItsMatch()
+    public void LanHostHostsTheMapScene_OnlineHostPublishesItsMatch()
     {
         MakeMenus();
         menu.ButtonPressTypeDeathMatch();
@@ -465,7 +465,7 @@ public class OnlineTests : EngineTest
     // ---- 15. Match settings ----
 
     [Fact]
-    public void Job15_SettingsSaveOrCancel_PreviewShowsTheGame_MapPickerCyclesAndWraps()
+    public void SettingsSaveOrCancel_PreviewShowsTheGame_MapPickerCyclesAndWraps()
     {
         MakeMenus();
         menu.ButtonPressTypeDeathMatch();

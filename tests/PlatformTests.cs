@@ -105,7 +105,7 @@ public class PlatformTests : EngineTest, IDisposable
         Make<PL_UpdateLast>();
     }
 
-    // Job 3: the platform layer starts, the UIs register with the hub, the safe-area scale applies and
+    // The platform layer starts, the UIs register with the hub, the safe-area scale applies and
     // the loading overlay covers a level load.
     [Fact]
     public void StartUpRegistersTheUIsAndTheLoadingOverlayCoversALoad()
@@ -131,7 +131,7 @@ public class PlatformTests : EngineTest, IDisposable
         Assert.Equal(Constants.k_strScene_02_TitleScreen, SceneManager.GetActiveScene().name);
     }
 
-    // Job 3 (the tracker): after a level that the network manager loads, the hub is told of the
+    // The tracker: after a level that the network manager loads, the hub is told of the
     // loading while the level's post-load manager is enabling, and of its end once it has finished.
     [Fact]
     public void TrackerReportsTheNetworkLoadUntilThePostLoadInitHasFinished()
@@ -156,7 +156,7 @@ public class PlatformTests : EngineTest, IDisposable
         Assert.DoesNotContain(log, l => l.Contains("Exception"));
     }
 
-    // Job 3 (part): the post-load manager switches its scene's DelayedEnablers on and reports
+    // The post-load manager switches its scene's DelayedEnablers on and reports
     // completion once the registered behaviours have ticked through.
     [Fact]
     public void PostLoadInitEnablesDelayedObjectsAndCompletesAfterTheTicks()
@@ -184,7 +184,7 @@ public class PlatformTests : EngineTest, IDisposable
         Assert.True(manager.HasFinishedEnabling());
     }
 
-    // Job 4: each splash fades in with its sprite and clip, then the autosave message shows and the
+    // Each splash fades in with its sprite and clip, then the autosave message shows and the
     // title screen loads through the loading screen.
     [Fact]
     public void SplashesFadeInThenTheAutosaveMessageThenTheTitleScreen()
@@ -224,7 +224,7 @@ public class PlatformTests : EngineTest, IDisposable
         Assert.Equal(0f, m_saveUI.m_AutoSaveMessage.alpha);
     }
 
-    // Job 5: a pad and mouse-and-keys are listed with connect and disconnect events, and the pad's
+    // A pad and mouse-and-keys are listed with connect and disconnect events, and the pad's
     // buttons and sticks, the mouse and its wheel read through the input manager.
     [Fact]
     public void ControllersConnectAndReadThroughTheInputManager()
@@ -263,7 +263,7 @@ public class PlatformTests : EngineTest, IDisposable
         Assert.Equal(new[] { pad }, disconnected);
     }
 
-    // Job 5 (part): a key is read and rebound by action.
+    // A key is read and rebound by action.
     [Fact]
     public void KeyBindingsGetAndSetTheKeyOfAnAction()
     {
@@ -274,7 +274,7 @@ public class PlatformTests : EngineTest, IDisposable
         Assert.Equal(KeyCode.J, bindings.getKeyCodeForAction(VELVELOR_KeyAction.eJump));
     }
 
-    // Job 7: user 0 signs in on the first update with mouse and keys; a sign-in request answers on
+    // User 0 signs in on the first update with mouse and keys; a sign-in request answers on
     // the next frame; the display name is the Steam persona.
     [Fact]
     public void TheUserSignsInOnTheFirstUpdateAndARequestAnswersNextFrame()
@@ -297,7 +297,7 @@ public class PlatformTests : EngineTest, IDisposable
         Assert.Equal(Steamworks.SteamFriends.GetPersonaName(), users.GetUserDisplayName(answered));
     }
 
-    // Job 6: the menu's module restores the remembered selection when the pad takes over, repeats a
+    // The menu's module restores the remembered selection when the pad takes over, repeats a
     // held move after the threshold, submits (cancel wins over confirm), and gives way to a dialog's
     // EventSystem and back.
     [Fact]
@@ -357,7 +357,7 @@ public class PlatformTests : EngineTest, IDisposable
         Assert.Same(system, EventSystem.current);
     }
 
-    // Job 8: the dialog stack shows each kind through the view with its localised texts; a press, a
+    // The dialog stack shows each kind through the view with its localised texts; a press, a
     // met condition, the end of a wait or a pad's confirm closes it and the callback gets the result.
     [Fact]
     public void MessageDialogsShowTheirTextsAndCloseOnAPressOrCondition()
@@ -411,7 +411,7 @@ public class PlatformTests : EngineTest, IDisposable
         Assert.Equal(4, results.Count);
     }
 
-    // Job 8 (the one-button kinds): updatable text, a cancellable wait, confirm with any pad (space on
+    // The one-button kinds: updatable text, a cancellable wait, confirm with any pad (space on
     // the keyboard) and no-controllers, which closes once a controller can engage.
     [Fact]
     public void OneButtonDialogsUpdateTheirTextAndCloseOnAPressOrAnyConfirm()
@@ -455,7 +455,7 @@ public class PlatformTests : EngineTest, IDisposable
             PLUI_MessageDialog_View.EButtonPressResult.None, PLUI_MessageDialog_View.EButtonPressResult.None }, results);
     }
 
-    // Job 9: the language file loads and strings are looked up by id; an id with no text comes back
+    // The language file loads and strings are looked up by id; an id with no text comes back
     // as itself.
     [Fact]
     public void TheLanguageFileLoadsAndStringsAreFoundById()
@@ -468,7 +468,7 @@ public class PlatformTests : EngineTest, IDisposable
         Assert.Equal("NO_SUCH_ID", loc.GetLocalisedStringForStringID("NO_SUCH_ID"));
     }
 
-    // Job 9 (fallback): Steam reports French, which has no file, so English loads.
+    // Fallback: Steam reports French, which has no file, so English loads.
     [Fact]
     public void ALanguageWithNoFileFallsBackToEnglish()
     {

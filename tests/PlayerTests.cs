@@ -161,7 +161,7 @@ public class PlayerTests : EngineTest
         return popup;
     }
 
-    // Job 24, pickups: ammo and weapons go to the inventory with their pop-up (a weapon already
+    // Pickups: ammo and weapons go to the inventory with their pop-up (a weapon already
     // owned gives its rounds, shown as ammo), a skin to its inventory, money to the purse and the
     // cash collectibles' count;
     // each pickup flies into the player and is gone.
@@ -255,7 +255,7 @@ public class PlayerTests : EngineTest
         return canvas;
     }
 
-    // Job 25: the wheel key opens the wheel; the mouse up and right of centre highlights the rifle;
+    // The wheel key opens the wheel; the mouse up and right of centre highlights the rifle;
     // releasing fire confirms it and closes the wheel, and at the end of the exit animation the
     // rifle is the holstered weapon and the changed grenade is equipped.
     [Fact]
@@ -308,7 +308,7 @@ public class PlayerTests : EngineTest
         Input.SetKey(Key(action), false);
     }
 
-    // Job 22: the up key walks the player along the camera's forward (camera position 1: +x+z) at
+    // The up key walks the player along the camera's forward (camera position 1: +x+z) at
     // walk speed, and sprints with run held; the camera key turns the cameras one step, and a
     // mission's swivel turns the movement with it; crouch shrinks the capsule; jump leaves the ground.
     [Fact]
@@ -345,7 +345,7 @@ public class PlayerTests : EngineTest
         Assert.True(movement.jumping);
     }
 
-    // Job 23: a new value goes to the animator (through the sync) and starts the footsteps; the
+    // A new value goes to the animator (through the sync) and starts the footsteps; the
     // same value again sends nothing; stopping stops the steps.
     [Fact]
     public void OnlyChangedAnimationValuesGoToTheSyncAndTheFootsteps()
@@ -389,7 +389,7 @@ public class PlayerTests : EngineTest
         return machine;
     }
 
-    // Job 26: a bullet ragdolls the player and reports the death; after the respawn time the player
+    // A bullet ragdolls the player and reports the death; after the respawn time the player
     // gets up at the coffee machine. In god mode a hit does nothing.
     [Fact]
     public void AHitRagdollsThePlayerWhoRespawnsAtTheCoffeeMachine()
@@ -430,7 +430,7 @@ public class PlayerTests : EngineTest
         return effect;
     }
 
-    // Job 27: aiming and firing the pistol spends a round and sends a pooled bullet; a shield
+    // Aiming and firing the pistol spends a round and sends a pooled bullet; a shield
     // reflects it and it flies on; a turret takes the hit and the bullet goes back to the pool,
     // so the next shot reuses it; the ricochet effect returns to its pool after its time.
     [Fact]
@@ -481,7 +481,7 @@ public class PlayerTests : EngineTest
         Assert.True(bullet.gameObject.activeSelf);
     }
 
-    // Job 28: a scroll up eases the zoom from 7 toward 5, a step smaller each frame, and lands on 5.
+    // A scroll up eases the zoom from 7 toward 5, a step smaller each frame, and lands on 5.
     [Fact]
     public void ZoomEasesToItsLevel()
     {
@@ -507,7 +507,7 @@ public class PlayerTests : EngineTest
         Assert.Equal(ControllerZoom.zoomedInDefault, GameControls.controls.zoomLevel);
     }
 
-    // Job 28: on the pad the player takes the backpack; holding jump boosts and burns juice until
+    // On the pad the player takes the backpack; holding jump boosts and burns juice until
     // none is left; switched off, the backpack is back on its pad.
     [Fact]
     public void TheJetpackBurnsJuice()
@@ -606,7 +606,7 @@ public class PlayerTests : EngineTest
         Assert.Same(wheel.pistol, at(359f));
     }
 
-    // Job 26, the other respawn: a frozen player is not hit; with no coffee machine saved at, the
+    // The other respawn: a frozen player is not hit; with no coffee machine saved at, the
     // player gets up at the spawn point closest to where he fell.
     [Fact]
     public void WithoutASaveMachineThePlayerRespawnsAtTheClosestSpawnPoint()

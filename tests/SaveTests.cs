@@ -45,7 +45,7 @@ public class SaveTests : EngineTest, IDisposable
         if (Directory.Exists(m_folder)) Directory.Delete(m_folder, true);
     }
 
-    // Job 10: three slots and the key bindings; a setter marks the slot, the bytes clear the flag, and
+    // Three slots and the key bindings; a setter marks the slot, the bytes clear the flag, and
     // the data goes to JSON and back unchanged.
     [Fact]
     public void SaveSlotsGoToJsonAndBackUnchanged()
@@ -76,7 +76,7 @@ public class SaveTests : EngineTest, IDisposable
         Assert.Equal(Encoding.UTF8.GetString(bytes), Encoding.UTF8.GetString(saves.GetCurrentSaveDataAsBytes()));
     }
 
-    // Job 11: the signed-in user's save folder is mounted; the autosave writes the current data with
+    // The signed-in user's save folder is mounted; the autosave writes the current data with
     // the saving overlay up, and a load finds the file and hands it back through SaveDataWasLoaded.
     [Fact]
     public void AutosaveWritesTheFileAndALoadReadsItBack()

@@ -82,7 +82,7 @@ public class ScreenTests : EngineTest
         return convo;
     }
 
-    // Job 51 (wire chat): the speaker enters from the registry, the line is looked up by its
+    // Wire chat: the speaker enters from the registry, the line is looked up by its
     // section and id, the chat waits for next, and the follow-up runs once it has closed.
     [Fact]
     public void WireChatPlaysItsEventsThenTheFollowUp()
@@ -148,7 +148,7 @@ public class ScreenTests : EngineTest
         return chat;
     }
 
-    // Job 51 (in the world): both speakers enter, the right one's line shows on its side and waits
+    // In the world: both speakers enter, the right one's line shows on its side and waits
     // for skip, the in-chat action runs, and the follow-up runs once the chat has closed.
     [Fact]
     public void InWorldConversationPlaysBothSidesThenTheFollowUp()
@@ -271,7 +271,7 @@ public class ScreenTests : EngineTest
         return terminal;
     }
 
-    // Job 52: the terminal lists the missions the reputation allows first and clickable; accepting
+    // The terminal lists the missions the reputation allows first and clickable; accepting
     // one activates it and closes the terminal; accepting with a mission active warns instead.
     [Fact]
     public void TerminalListsMissionsByReputationAndAcceptsOne()
@@ -363,7 +363,7 @@ public class ScreenTests : EngineTest
         return player;
     }
 
-    // Job 53: the map shows money, reputation and the story mission with why it is locked;
+    // The map shows money, reputation and the story mission with why it is locked;
     // teleporters are off while the player is wanted or restricted, with the reason; a spawn
     // point's button moves the player there and closes the map.
     [Fact]
@@ -416,7 +416,7 @@ public class ScreenTests : EngineTest
         Assert.False(map.gameObject.activeSelf);
     }
 
-    // Job 52 (NuBaba): NuBaba shows the mission and a greeting; the first opening plays the
+    // NuBaba shows the mission and a greeting; the first opening plays the
     // opening chat before the intro; accepting activates the mission, ending the one running, and
     // closes the screen.
     [Fact]

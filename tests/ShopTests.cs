@@ -20,7 +20,7 @@ public class ShopTests : EngineTest
         return spawner;
     }
 
-    // Job 29: a saved barge comes back on start; unlocking another spawns it, saves both ids, and
+    // A saved barge comes back on start; unlocking another spawns it, saves both ids, and
     // after its entrance the counter opens for that shop.
     [Fact]
     public void BargesAreUnlockedSpawnedSavedAndTheirCounterSwitchedOn()
@@ -45,7 +45,7 @@ public class ShopTests : EngineTest
         Assert.Equal(3, counter.shopId);
     }
 
-    // Job 30: at the counter, interact opens the shop with the barge's items, one row each; the
+    // At the counter, interact opens the shop with the barge's items, one row each; the
     // buy button takes the price and gives the weapon; an owned item is not sold again; the row
     // picked whose price the purse can't pay is refused with the warning.
     [Fact]
@@ -97,7 +97,7 @@ public class ShopTests : EngineTest
         Assert.False(PlayerWeaponInventory.current.checkIfGrenadeIsOwned(PlayerTests.Scene.banana));
     }
 
-    // Job 30, ownership per type: each type asks its own inventory, ammo is always owned.
+    // Ownership per type: each type asks its own inventory, ammo is always owned.
     [Fact]
     public void OwnershipIsCheckedPerType()
     {
@@ -124,7 +124,7 @@ public class ShopTests : EngineTest
         return carousel;
     }
 
-    // Job 31: the weapon skin carousel steps through the owned skins and wraps, selecting each on
+    // The weapon skin carousel steps through the owned skins and wraps, selecting each on
     // the inventory; the clothing key toggles the outfit on and off; an NPC's clothing takes its
     // material from the registry.
     [Fact]
@@ -170,7 +170,7 @@ public class ShopTests : EngineTest
         Assert.Same(material, npc.transform.Find("Skin").GetComponent<SkinnedMeshRenderer>().sharedMaterial);
     }
 
-    // Job 32: a tracka and a cat skin join once and are saved; the last cat skin awards the
+    // A tracka and a cat skin join once and are saved; the last cat skin awards the
     // achievement; the cat toggle spawns the cat wearing the selected skin.
     [Fact]
     public void TrackasAndCatSkinsAreKeptAndTheCatWearsTheSkin()

@@ -35,7 +35,7 @@ public class WorldTests : EngineTest
         return music;
     }
 
-    // Job 45: entering a zone shows its areas and hides, in time, an area with no visible sphere;
+    // Entering a zone shows its areas and hides, in time, an area with no visible sphere;
     // an observer asking for all shown brings it back at once.
     [Fact]
     public void EnteringAZoneShowsItsAreasAndHidesTheOthers()
@@ -60,7 +60,7 @@ public class WorldTests : EngineTest
         Assert.False(Shown(temple));
     }
 
-    // Job 46: vehicle lines are filled one a frame and run only while the player's zone sees them;
+    // Vehicle lines are filled one a frame and run only while the player's zone sees them;
     // the bus opens its doors and closes them after its time.
     [Fact]
     public void TrafficFollowsThePlayersZoneAndTheBusClosesItsDoors()
@@ -117,7 +117,7 @@ public class WorldTests : EngineTest
         return button.AddComponent<SecretDoorButton>();
     }
 
-    // Job 47: buttons pressed in the required order open a door, which the controller records and
+    // Buttons pressed in the required order open a door, which the controller records and
     // the save keeps; a button out of order only fails; a save whose pizza door was opened shows it open.
     [Fact]
     public void ButtonsInOrderOpenTheDoorAndItIsRecorded()
@@ -150,7 +150,7 @@ public class WorldTests : EngineTest
         Assert.Equal(new[] { 4 }, GameSaveManager.Instance.GetSecretDoorsStatus().openedDoorIds);
     }
 
-    // Job 48: a tourism spot counts once, is saved, shows in the count and in the game's completion;
+    // A tourism spot counts once, is saved, shows in the count and in the game's completion;
     // the last one awards Tourist.
     [Fact]
     public void EachTourismSpotCountsOnceAndAllAwardTheAchievement()
@@ -175,7 +175,7 @@ public class WorldTests : EngineTest
         Assert.True(Steamworks.SteamHost.IsAchieved("Tourist"));
     }
 
-    // Job 49: the player stepping on a temple teleporter lands on another of its group, which
+    // The player stepping on a temple teleporter lands on another of its group, which
     // will not send him straight back until he steps off it.
     [Fact]
     public void TempleTeleporterSendsToAnotherOfItsGroup()
@@ -221,7 +221,7 @@ public class WorldTests : EngineTest
             actionLoopTransitionOut = new AudioClip { name = zone + "Out" } };
     }
 
-    // Job 50: the zone's ambient loop plays and follows the player into a new zone, aggro brings
+    // The zone's ambient loop plays and follows the player into a new zone, aggro brings
     // the zone's action loop, the crowd gets louder with the civilians on screen; the escape menu
     // fades the music out and the map the crowd, and each comes back when its screen closes; the
     // tutorial applies the stored audio settings and saves a change.
@@ -286,7 +286,7 @@ public class WorldTests : EngineTest
         Assert.Equal(-80f, PlayerPrefs.GetFloat("MusicVolume"));
     }
 
-    // Job 45 (frustum culling): an animator tagged for culling and an activity area run only while
+    // Frustum culling: an animator tagged for culling and an activity area run only while
     // their spheres are in the main camera's view.
     [Fact]
     public void FrustumCullingSwitchesAnimatorsAndActivityAreas()
@@ -320,7 +320,7 @@ public class WorldTests : EngineTest
         Assert.Empty(log);
     }
 
-    // Job 47 (rules): buttons of a door without order open it once all are hit; a wrong button
+    // Buttons of a door without order open it once all are hit; a wrong button
     // of a resetting sequence resets it; a door saved as open opens at load; the last door opened
     // plays the pizza door cutscene and awards the achievement.
     [Fact]
