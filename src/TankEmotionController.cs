@@ -41,7 +41,10 @@ public class TankEmotionController : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		OnScreenMarkerManager.manager.removeMarker(transform);
+		if (OnScreenMarkerManager.manager != null)
+		{
+			OnScreenMarkerManager.manager.removeMarker(transform);
+		}
 	}
 	
 	public void setChill()
@@ -132,6 +135,10 @@ public class TankEmotionController : MonoBehaviour
 				case EmotionState.aggro:
 					emotionAnim.SetTrigger("Aggro");
 					guiMarker.anim.SetTrigger("Aggro");
+					break;
+				case EmotionState.scanning:
+					emotionAnim.SetTrigger("Scanning");
+					guiMarker.anim.SetTrigger("Scanning");
 					break;
 				case EmotionState.protective:
 					emotionAnim.SetTrigger("Protective");
