@@ -87,6 +87,16 @@ public abstract class EngineTest : IDisposable
         return t.GetComponent<T>() ?? t.gameObject.AddComponent<T>();
     }
 
+    /// <summary>A canvas object inside its wrapper, whose ChildCanvasEnabler shows and hides it.</summary>
+    protected static GameObject WrappedCanvas(string wrapperName, string canvasName)
+    {
+        ChildCanvasEnabler enabler = new GameObject(wrapperName).AddComponent<ChildCanvasEnabler>();
+        GameObject canvas = new GameObject(canvasName);
+        canvas.transform.SetParent(enabler.transform);
+        enabler.childTransform = canvas.transform;
+        return canvas;
+    }
+
     /// <summary>The local player as the network would have spawned him: held inactive, only his object is used.</summary>
     protected static Collider Player()
     {

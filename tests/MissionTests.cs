@@ -542,11 +542,7 @@ public class MissionTests : EngineTest
     /// <summary>The race canvas with its texts and tag prefabs, inside its wrapper.</summary>
     static RaceTrackCanvas RaceCanvas()
     {
-        GameObject wrapper = new GameObject("RaceWrapper");
-        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
-        GameObject canvasObj = new GameObject("RaceTrackCanvas");
-        canvasObj.transform.SetParent(wrapper.transform);
-        enabler.childTransform = canvasObj.transform;
+        GameObject canvasObj = WrappedCanvas("RaceWrapper", "RaceTrackCanvas");
         const string bg = "TopLeftGroup/TopTopLeftWhiteBG/";
         foreach (string part in new[] { "Lap_Group/Lap_Ammount", "Time_Group/Time_Ammount", "Position_Group/P_Ammount" })
         {

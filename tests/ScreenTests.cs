@@ -31,11 +31,7 @@ public class ScreenTests : EngineTest
         {
             Child<AudioSource>(pivot, "MenuSoundEffects/WireChatSounds/" + clip);
         }
-        GameObject wrapper = new GameObject("WireChatWrapper");
-        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
-        GameObject canvas = new GameObject("WireChatCanvas");
-        canvas.transform.SetParent(wrapper.transform);
-        enabler.childTransform = canvas.transform;
+        GameObject canvas = WrappedCanvas("WireChatWrapper", "WireChatCanvas");
         canvas.AddComponent<Animator>();
         foreach (string part in new[] { "WireChatMask", "WireChatMask/Bubble1" })
         {
@@ -125,11 +121,7 @@ public class ScreenTests : EngineTest
     /// <summary>The in-world conversation canvas: two stages, two bubbles and the skip buttons.</summary>
     static InWorldConversationCanvas WorldChat()
     {
-        GameObject wrapper = new GameObject("ConversationWrapper");
-        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
-        GameObject canvas = new GameObject("InWorldConversationCanvas");
-        canvas.transform.SetParent(wrapper.transform);
-        enabler.childTransform = canvas.transform;
+        GameObject canvas = WrappedCanvas("ConversationWrapper", "InWorldConversationCanvas");
         canvas.AddComponent<RectTransform>();
         canvas.AddComponent<Animator>();
         foreach (string part in new[] { "Speaker1_Wrapper/Speaker_1Container", "Speaker2_Wrapper/Speaker_2Container", "Chat_BubblesContainer/Bubble1", "Chat_BubblesContainer/Bubble2" })
@@ -236,11 +228,7 @@ public class ScreenTests : EngineTest
     /// <summary>The mission terminal as the scene holds it: its groups, texts and list prefabs.</summary>
     static TerminalCanvas Terminal()
     {
-        GameObject wrapper = new GameObject("TerminalWrapper");
-        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
-        GameObject canvas = new GameObject("TerminalCanvas");
-        canvas.transform.SetParent(wrapper.transform);
-        enabler.childTransform = canvas.transform;
+        GameObject canvas = WrappedCanvas("TerminalWrapper", "TerminalCanvas");
         canvas.AddComponent<Animator>();
         Child<CanvasGroup>(canvas.transform, "InterfaceGroup").interactable = true;
         Child<ScrollRect>(canvas.transform, "InterfaceGroup/MissionDetailsHolder/ScrollArea");
@@ -314,11 +302,7 @@ public class ScreenTests : EngineTest
     /// <summary>The map screen with its top groups, inside the wrapper the map camera shows.</summary>
     static MapCanvas Map()
     {
-        GameObject wrapper = new GameObject("MapWrapper");
-        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
-        GameObject canvas = new GameObject("MapCanvas");
-        canvas.transform.SetParent(wrapper.transform);
-        enabler.childTransform = canvas.transform;
+        GameObject canvas = WrappedCanvas("MapWrapper", "MapCanvas");
         canvas.AddComponent<Animator>();
         Child<Animator>(canvas.transform, "WarningGroup");
         Child<Animator>(canvas.transform, "RestartWarningGroup");
@@ -335,7 +319,7 @@ public class ScreenTests : EngineTest
         }
         right.gameObject.AddComponent<MapScreenTopRightGroup>();
         MapCanvas map = canvas.AddComponent<MapCanvas>();
-        Make<MapCameraController>().mapCanvasEnabler = enabler;
+        Make<MapCameraController>().mapCanvasEnabler = canvas.transform.parent.GetComponent<ChildCanvasEnabler>();
         Make<MainCameraController>();
         Engine.Step();
         return map;
@@ -433,11 +417,7 @@ public class ScreenTests : EngineTest
         managerObj.SetActive(false);
         managerObj.AddComponent<MissionManager>().availableMissionDetails = new[] { mission, TerminalMission(41, 0) };
         managerObj.SetActive(true);
-        GameObject wrapper = new GameObject("NuBabaWrapper");
-        ChildCanvasEnabler enabler = wrapper.AddComponent<ChildCanvasEnabler>();
-        GameObject canvas = new GameObject("NuBabaAgentCanvas");
-        canvas.transform.SetParent(wrapper.transform);
-        enabler.childTransform = canvas.transform;
+        GameObject canvas = WrappedCanvas("NuBabaWrapper", "NuBabaAgentCanvas");
         canvas.AddComponent<Animator>();
         Child<ScrollRect>(canvas.transform, "DetailsGroup/MissionDetailsHolder/ScrollArea");
         Text greeting = Child<Text>(canvas.transform, "FaceGroup/Mask/Bubble1/BubbleWrapper/Bubble_Text");
