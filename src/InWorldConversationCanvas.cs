@@ -150,7 +150,7 @@ public class InWorldConversationCanvas : MonoBehaviour {
 				skipConvoButton.gameObject.SetActive(false);
 				fullScreenSkipConvoButton.gameObject.SetActive(false);
 			}
-			if (shouldStopTime){
+			if (shouldStopTime && ApplicationModel.gameType == GameType.singlePlayer){
 				// The pause is released in OnDisable, but only on a real close and not on a
 				// restart.
 				GamePauseController.controller.pauseForObserver(this);
@@ -607,6 +607,7 @@ public class InWorldConversationCanvas : MonoBehaviour {
 			rightSpeakerObj = null;
 		}
 		skipConvoFlag  = false;
+		speakerBusy    = false;
 		currentEvent   = null;
 		if (!resetIntoNewConvo){
 			convo          = null;

@@ -292,7 +292,7 @@ public class ScoreBoard : NetworkBehaviour
 				foreach (GameObject p in playerTagList)
 				{
 					listener = p.GetComponent<PlayerTagListener>();
-					CmdUpdateClientsWithPlayer(listener.thisPlayer.playerName, listener.thisPlayer.playerId, listener.thisPlayer.playerKills, listener.thisPlayer.playerDeaths, newPlayerCustomData);
+					CmdUpdateClientsWithPlayer(listener.thisPlayer.playerName, listener.thisPlayer.playerId, listener.thisPlayer.playerKills, listener.thisPlayer.playerDeaths, listener.thisPlayer.playerCustomData);
 				}
 			}
 			

@@ -6,7 +6,8 @@ using UnityEngine;
 public class TempleTeleporterGroup : MonoBehaviour 
 {
 
-	TempleTeleporterTrigger[] childTemplePorters;
+	[HideInInspector]
+	public TempleTeleporterTrigger[] childTemplePorters;
 	
 	
 	void Awake()

@@ -12,19 +12,20 @@ public class TempleTeleporterTrigger : TeleporterDetails {
 
 			TempleTeleporterTrigger newPoint = parentGroup.getRandomNewTarget();
 			
-			// Draws again until the destination differs from this trigger.
-			while(newPoint == this)
+			// Draws again until the destination differs from this trigger, while the group holds
+			// another one.
+			while(newPoint == this && parentGroup.childTemplePorters.Length > 1)
 			{
 				newPoint = parentGroup.getRandomNewTarget();
 			}
 			
-			if(newPoint != null)
+			if(newPoint != null && newPoint != this)
 			{
 				destinationGameObject = newPoint.gameObject;
 			}
 		}
 
-		// Without a group, the destination already set is kept.
+		// Without a group, or in a group of one, the destination already set is kept.
 		base.SetPerformTeleport ();
 	}
 

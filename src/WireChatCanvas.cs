@@ -344,7 +344,7 @@ public class WireChatCanvas : MonoBehaviour
             }
             if (endConvoFlag)
             {
-                yield return true;
+                yield break;
             }
             timer += Time.realtimeSinceStartup - lastTime;
             lastTime = Time.realtimeSinceStartup;

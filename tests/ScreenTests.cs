@@ -118,6 +118,34 @@ public class ScreenTests : EngineTest
         Assert.Equal(1, followUps);
     }
 
+    // Ended while a delay counts down, the chat goes no further while the close animation
+    // plays.
+    [Fact]
+    public void WireChatEndedDuringADelayGoesNoFurther()
+    {
+        StringTable();
+        Speakers(4);
+        WireChatCanvas chat = WireChat();
+        ConversationEvent mood = Event(ConversationEventType.SpeakerOneSetMood);
+        mood.shouldWaitForInput = false;
+        mood.postDelay = 1f;
+        chat.convo = Convo(Event(ConversationEventType.SpeakerOneEnters, 4), mood,
+            Event(ConversationEventType.CallUnityEvent), Event(ConversationEventType.EndConversation));
+
+        chat.initChat();
+        Engine.RunFor(0.6f);
+        chat.callBack_wireUpdate();
+        chat.introComplete();
+        Engine.Step();
+        Assert.Equal(ConversationEventType.SpeakerOneSetMood, chat.currentEvent.eventType);
+        chat.endButtonPressed();
+        Engine.RunFor(1.5f);
+        Assert.Equal(ConversationEventType.SpeakerOneSetMood, chat.currentEvent.eventType);
+        chat.callback_endConvo();
+        Engine.Run(2);
+        Assert.False(WireChatCanvas.isShowing);
+    }
+
     /// <summary>The in-world conversation canvas: two stages, two bubbles and the skip buttons.</summary>
     static InWorldConversationCanvas WorldChat()
     {
@@ -183,6 +211,44 @@ public class ScreenTests : EngineTest
         Engine.Run(2);
         Assert.False(InWorldConversationCanvas.isShowing);
         Assert.Equal(1, followUps);
+    }
+
+    // A time-stopping chat restarted while a line is being revealed shows the new chat's line,
+    // and in a multiplayer game it leaves the game running.
+    [Fact]
+    public void InWorldConversationRestartedMidLineShowsTheNewLineAndKeepsAMatchRunning()
+    {
+        StringTable();
+        Speakers(1, 2);
+        Make<GamePauseController>();
+        ApplicationModel.gameType = GameType.server;
+        InWorldConversationCanvas chat = WorldChat();
+        chat.shouldStopTime = true;
+        Func<int, Conversation> convo = textId =>
+        {
+            ConversationEvent enter = Event(ConversationEventType.TwoSpeakersEnter, 1);
+            enter.rightSpeakerId = 2;
+            ConversationEvent speak = Event(ConversationEventType.SpeakerTwoSpeaks);
+            speak.rightTextId = textId;
+            return Convo(enter, speak, Event(ConversationEventType.EndConversation));
+        };
+
+        foreach (int textId in new[] { 3, 5 })
+        {
+            chat.showConvoWithPartiesAndActions(convo(textId), null, null, null, null, Vector3.zero, false);
+            Engine.RunFor(0.6f);
+            chat.callback_EntryExit();
+            Engine.Step();
+            chat.callback_speakerTwoReady();
+            Assert.Equal("VELVELOR_CONVO_2_" + textId, chat.transform.Find("Chat_BubblesContainer/Bubble2/BubbleWrapper/Bubble_Text").GetComponent<Text>().text);
+        }
+        chat.textShown();
+        chat.endButtonPressed();
+        chat.callback_endConvo();
+        Engine.Run(2);
+        Assert.False(InWorldConversationCanvas.isShowing);
+        Assert.False(GamePauseController.paused);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     static MissionDetails TerminalMission(int id, int reputation)

@@ -212,6 +212,19 @@ public class WorldTests : EngineTest
             arrival.SendMessage("OnTriggerExit", player.GetComponent<Collider>());
             Assert.True(arrival.canTeleport);
         }
+
+        // A group of one keeps the pad's own destination.
+        var lone = new GameObject("LoneTemple");
+        lone.SetActive(false);
+        pads[2].transform.SetParent(lone.transform);
+        pads[2].destinationGameObject = pads[1].gameObject;
+        lone.AddComponent<TempleTeleporterGroup>();
+        lone.SetActive(true);
+        Engine.Step();
+        player.transform.position = pads[2].transform.position;
+        var stepOn = System.Threading.Tasks.Task.Run(() => player.SendMessage("OnTriggerEnter", pads[2].GetComponent<Collider>()));
+        Assert.True(stepOn.Wait(5000));
+        Assert.Equal(pads[1].transform.position, player.transform.position);
     }
 
     static CityZoneSoundScape Scape(CityZone zone)
